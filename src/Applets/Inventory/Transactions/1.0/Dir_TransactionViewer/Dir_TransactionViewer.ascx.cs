@@ -1,0 +1,43 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+namespace Welririx.Inventory.Transactions
+{
+	public class Dir_TransactionViewer : System.Web.UI.UserControl
+	{
+		protected Welririx.UI.Web.Controls.EditBox ebTransactionNo;
+		protected Welririx.UI.Web.Controls.EditBox ebPartNumber;
+		protected Welririx.UI.Web.Controls.EditBox ebPartDescription;
+		protected Welririx.UI.Web.Controls.TabPane tpTRInfoViewer;
+
+		protected Welririx.UI.Web.Controls.EditBox ebStockArea;
+
+		protected Welririx.UI.Web.Controls.GroupBox GroupBox1;
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Web.UI.WebControls;
+
+namespace Welririx.Inventory.Transactions
+{
+	public class LotTrackedPartPopup : Welririx.UI.Web.Controls.Page
+	{
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+            this.HeaderTitle = "Lot-Tracked Part Popup";
+            this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

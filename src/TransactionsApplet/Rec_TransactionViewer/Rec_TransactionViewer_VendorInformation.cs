@@ -1,0 +1,50 @@
+using Welririx.UI.Web.Controls;
+using System;
+using System.ComponentModel;
+using System.Data.SqlClient;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+namespace Welririx.Inventory.Transactions
+{
+    /// <summary>
+    ///		Summary description for Rec_TransactionViewer_VendorInformation.
+    /// </summary>
+    public class Rec_TransactionViewer_VendorInformation : System.Web.UI.UserControl
+    {
+        protected EditBox ebVendorPartNumber;
+        protected EditBox ebVendor;
+        protected EditBox ebManufPartNumber;
+        protected EditBox ebManufacturer;
+        protected EditBox ebContainer;
+        protected EditBox ebCarrier;
+        protected EditBox ebPOLineItem;
+        protected EditBox ebPurchaseOrder;
+
+        private void Page_Load(object sender, System.EventArgs e)
+        {
+        }
+
+        #region Web Form Designer generated code
+        override protected void OnInit(EventArgs e)
+        {
+            //
+            // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+            //
+            InitializeComponent();
+            base.OnInit(e);
+        }
+		
+        /// <summary>
+        ///		Required method for Designer support - do not modify
+        ///		the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+        #endregion
+    }
+}

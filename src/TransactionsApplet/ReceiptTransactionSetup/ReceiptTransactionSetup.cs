@@ -1,0 +1,79 @@
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using System;
+using System.ComponentModel;
+using System.Data.SqlClient;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+namespace Welririx.Inventory.Transactions
+{
+    /// <summary>
+    ///		Summary description for ReceiptTransactionSetup.
+    /// </summary>
+    public class ReceiptTransactionSetup : Welririx.UI.Web.Controls.Page
+    {
+        protected HTMLComments HTMLComments;
+        protected GroupBox gbComments;
+        protected EditBox ebUnitOfIssue;
+        protected EditBox ebTransactionLocation;
+        protected EditBox ebQuantity;
+        protected EditBox ebDate;
+        protected EditBox ebEmployee;
+        protected EditBox ebPartDescription;
+        protected EditBox ebPartNumber;
+        protected EditBox ebLocationName;
+        protected EditBox ebUnitCost;
+        protected EditBox ebBackOrderQty;
+        protected EditBox ebTotalCost;
+        protected EditBox ebAreaAvgCost;
+        protected EditBox ebPartsReceived;
+        protected EditBox ebQtyPerUOP;
+        protected EditBox ebQtyOrdered;
+        protected EditBox ebQuotedCostForPO;
+        protected EditBox ebPackingSlipNumber;
+        protected GroupBox gbVendorInfo;
+        protected GroupBox gbAssociated;
+        protected EditBox ebPurchaseOrder;
+        protected EditBox ebManufacturer;
+        protected EditBox ebVendor;
+        protected EditBox ebManufPartNumber;
+        protected EditBox ebCarrier;
+        protected EditBox ebContainer;
+        protected EditBox ebVendorPartNumber;
+        protected EditBox ebPOLineItem;
+        protected NavigationBar NavigationBar1;
+        protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
+        protected UserControlContainer uccSourceBudgetNum;
+        protected UserControlContainer uccDestBudgetNum;
+        protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
+        protected EditBox ebStockArea;
+	
+        private void Page_Load(object sender, System.EventArgs e)
+        {
+        }
+
+        #region Web Form Designer generated code
+        override protected void OnInit(EventArgs e)
+        {
+            //
+            // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+            //
+            InitializeComponent();
+            base.OnInit(e);
+        }
+		
+        /// <summary>
+        ///		Required method for Designer support - do not modify
+        ///		the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.HeaderTitle = "Receipt Transaction";
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,55 @@
+using Welririx.UI.Web.Controls;
+using System;
+using System.ComponentModel;
+using System.Data.SqlClient;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+namespace Welririx.Inventory.Transactions
+{
+    /// <summary>
+    ///		Summary description for Res_TransactionViewer.
+    /// </summary>
+    public class Res_TransactionViewer_Information : System.Web.UI.UserControl
+    {
+        protected EditBox ebServiceNumber;
+        protected EditBox ebGroupProjectNumber;
+        protected EditBox ebWorkOrderNumber;
+        protected EditBox ebQtyReturned;
+        protected EditBox ebQtyIssued;
+        protected EditBox ebDateCompleted;
+        protected EditBox ebDateNeeded;
+        protected EditBox ebPriority;
+        protected EditBox ebReserveEmployee;
+        protected EditBox ebQuantity;
+        protected EditBox ebLocation;
+        protected EditBox ebDate;
+        protected EditBox ebEmployee;
+	
+        private void Page_Load(object sender, System.EventArgs e)
+        {
+        }
+
+        #region Web Form Designer generated code
+        override protected void OnInit(EventArgs e)
+        {
+            //
+            // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+            //
+            InitializeComponent();
+            base.OnInit(e);
+        }
+		
+        /// <summary>
+        ///		Required method for Designer support - do not modify
+        ///		the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+        #endregion
+    }
+}

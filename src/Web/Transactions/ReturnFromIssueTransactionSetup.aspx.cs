@@ -1,0 +1,84 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.User.Compatibility;
+using Welririx.UI.Web.Controls;
+using Welririx.Data.Query;
+using Welririx.Inventory.Assets.Interface;
+using Welririx.Common.Controls.Interface;
+
+
+namespace Welririx.Inventory.Transactions
+{
+	/// <summary>
+	/// Summary description for ReturnFromIssueTransactionSetup.
+	/// </summary>
+	public class ReturnFromIssueTransactionSetup : Welririx.UI.Web.Controls.Page
+	{
+		protected Welririx.UI.Web.Controls.HTMLComments HTMLComments;
+        protected Welririx.UI.Web.Controls.GroupBox gbComments;
+        protected Welririx.UI.Web.Controls.EditBox ebUnitOfIssue;
+		protected Welririx.UI.Web.Controls.EditBox ebTransactionLocation;
+		protected Welririx.UI.Web.Controls.EditBox ebQuantity;
+		protected Welririx.UI.Web.Controls.EditBox ebDate;
+		protected Welririx.UI.Web.Controls.EditBox ebRecEmployee;
+		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
+		protected Welririx.UI.Web.Controls.GroupBox gbAdditionalInfo;
+		protected Welririx.UI.Web.Controls.EditBox ebPartDescription;
+		protected Welririx.UI.Web.Controls.EditBox ebPartNumber;
+		protected Welririx.UI.Web.Controls.EditBox ebLocationName;
+		protected Welririx.UI.Web.Controls.EditBox ebIssTransNumber;
+		protected Welririx.UI.Web.Controls.EditBox ebTotalCost;
+		protected Welririx.UI.Web.Controls.EditBox ebPartsReturned;
+		protected Welririx.UI.Web.Controls.EditBox ebReason;
+		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
+
+		#region IPWEB20059568
+		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
+		protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
+		#endregion
+
+		#region "UI Variable Declaration"
+		
+		//PWEB20051123 - Stockarea needs to be added to the RFI screen.
+		protected Welririx.UI.Web.Controls.EditBox ebStockArea;
+
+		#endregion
+
+		#region "Page Load"
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+		#endregion
+
+		#region "Web Form Designer generated code"
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			base.HeaderTitle = "Return From Issue Transaction";
+			this.Load += new EventHandler(this.Page_Load);
+
+		}
+		#endregion
+
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+using Welririx.User.Compatibility;
+using Welririx.Inventory.Assets.Interface;
+using Welririx.Common.Controls.Interface;
+
+using Welririx.Unit;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web.Controls;
+using Welririx.Inventory.AggregateTypes;
+
+
+namespace Welririx.Inventory.Transactions
+{
+	/// <summary>
+	///		Summary description for Rfi_TransactionViewer_Information.
+	///	</summary>
+	public class Rfi_TransactionViewer_Information : System.Web.UI.UserControl
+	{
+		#region "UI Variable declaration"
+		
+		//R5.8 - To capture whether the Parts was returned to stock
+		protected Welririx.UI.Web.Controls.EditBox ebPartsReturned;
+		protected Welririx.UI.Web.Controls.EditBox ebTotalCost;
+		protected Welririx.UI.Web.Controls.EditBox ebReason;
+		protected Welririx.UI.Web.Controls.EditBox ebTransactionLocation;
+		protected Welririx.UI.Web.Controls.EditBox ebIssTransNumber;
+		protected Welririx.UI.Web.Controls.EditBox ebUnitOfIssue;
+		protected Welririx.UI.Web.Controls.EditBox ebQuantity;
+		protected Welririx.UI.Web.Controls.EditBox ebRecEmployee;
+		protected Welririx.UI.Web.Controls.EditBox ebDate;
+		#endregion
+
+		#region IPWEB20059568
+		
+		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
+		protected Welririx.UI.Web.Controls.Label Label1;
+		
+		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
+
+		#endregion 
+		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
+		
+		#region "Page Load"
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+		#endregion
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}
