@@ -16,7 +16,7 @@ using Welririx.CRM;
 
 namespace Welririx.Inventory.Transactions
 {
-  public class TransactionsApplet : TransactionBaseApplet
+  public partial class TransactionsApplet : TransactionBaseApplet
   {
     private const string m_TRANSACTIONLISTING = "TransactionListing";
     protected const int m_ROOT_DB_KEY = 1;

@@ -118,7 +118,7 @@ namespace Welririx.Inventory.Transactions
             if (!isCommingFromResourceUsage)
             {
                 // enable the Part Number field
-                UI.EditBox ebPartNoCntrl = FindControl("SearchEdit_ebPartNumber") as UI.EditBox;
+                UI.Web.Controls.EditBox ebPartNoCntrl = FindControl("SearchEdit_ebPartNumber") as UI.Web.Controls.EditBox;
                 if (null != ebPartNoCntrl)
                 {
                     ebPartNoCntrl.Enabled = true;

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using Welririx.Core;
 using Welririx.UI.Web.Controls;
 using Welririx.Core.Business;
-using Welririx.Unit;
 using Welririx.AccessControl.Business;
 using Welririx.Units.Aggregates;
 using Welririx.Units.Aggregates.Interface;

@@ -7,7 +7,6 @@ using Welririx.User.Compatibility;
 using Welririx.Inventory.Assets.Interface;
 using Welririx.Common.Controls.Interface;
 
-using Welririx.Unit;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;

@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using Welririx.Core;
-using Welririx.Unit;
 using Welririx.User.Compatibility;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;

@@ -16,8 +16,7 @@ using Welririx.Inventory;
 using Welririx.Inventory.FixedAssets;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.GridState;
-using Welririx.UI.Web.Controls.GridState.RuleEditor;
+using static Welririx.UI.Web.Controls.GridState;
 using Welririx.UI.Web.Events;
 using Welririx.WorkManagement;
 using Welririx.CRM;
@@ -186,7 +185,7 @@ public Result InitView(List<int> stockItems, string stockAreaName, string Parent
 					// Create template control
 					TextTemplate ttControl = new TextTemplate();
 					ttControl.ID = "tt" + iLabelPositionSeq.ToString();
-					result = result + this.LoadLocalString(ref sText, this.m_RES_TRANSACTION, "{0}", row[2].ToString(), row[1].ToString());
+					result = result + this.LoadLocalString(ref sText, m_RES_TRANSACTION, "{0}", row[2].ToString(), row[1].ToString());
 					ttControl.Template = sText;
 					ttControl.Style.Add("POSITION", "absolute");
 					ttControl.Style.Add("LEFT", "20px");

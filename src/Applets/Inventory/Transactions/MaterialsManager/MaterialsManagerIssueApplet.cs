@@ -11,7 +11,7 @@ using Welririx.Inventory;
 using Welririx.Inventory.MaterialsManagement;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.GridState;
+using static Welririx.UI.Web.Controls.GridState;
 using Welririx.UI.Web.Events;
 
 namespace Welririx.Inventory.Transactions

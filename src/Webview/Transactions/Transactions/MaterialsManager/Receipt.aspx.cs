@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.GridState;
+using static Welririx.UI.Web.Controls.GridState;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
@@ -28,6 +28,7 @@ namespace Welririx.Inventory.Transactions
 	public class MaterialsManagerReceiptApplet : TransactionsApplet
 	{
 		const string m_BO_Receipt = "ReceiptTransaction";
+		static readonly string m_ThisNamespace = typeof(MaterialsManagerReceiptApplet).Namespace;
 
 		#region protected_member_variables
 

@@ -17,7 +17,7 @@ using Welririx.WebApplication.Business.Service;
 namespace Welririx.Inventory.Transactions 
 {
 	//---------------------------------------------------------------------------------
-	public class TransactionsApplet: TransactionBaseApplet
+	public partial class TransactionsApplet: TransactionBaseApplet
 	{
         public Result ReserveTransactionPopup()
         {

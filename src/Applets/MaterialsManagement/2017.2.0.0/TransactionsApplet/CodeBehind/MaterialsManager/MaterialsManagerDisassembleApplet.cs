@@ -8,7 +8,7 @@ using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.GridState;
+using static Welririx.UI.Web.Controls.GridState;
 using Welririx.UI.Web.Events;
 
 namespace Welririx.Inventory.Transactions
@@ -58,7 +58,7 @@ namespace Welririx.Inventory.Transactions
             result += base.SetDefaultValues();
 
             // REGISTER COMPONENTS ------------------
-            this.m_CompList.Add("Welririx.Inventory.DisassembleTransaction", m_BO_DisassembleTransaction);
+            this.CompList.Add("Welririx.Inventory.DisassembleTransaction", m_BO_DisassembleTransaction);
             return result;
         }
 
@@ -239,7 +239,7 @@ namespace Welririx.Inventory.Transactions
             bool bToClose = false;
 
             bToClose = !base.ValidatePageControls();
-            IDisassembleTransaction oMainTransaction = (IDisassembleTransaction)this.m_CompList.GetByID(m_BO_DisassembleTransaction); // previously selected parts
+            IDisassembleTransaction oMainTransaction = (IDisassembleTransaction)this.CompList.GetByID(m_BO_DisassembleTransaction); // previously selected parts
             IDisassembleTransaction oSubTransaction = (IDisassembleTransaction)this.NewComponent("Welririx.Inventory.DisassembleTransaction");
 
             GridState oKitParts = (GridState)GetControlValueContaining("gDisassemble");
@@ -465,7 +465,7 @@ namespace Welririx.Inventory.Transactions
         public Result MaterialsManagerPreSaveDisassemble()
         {
             Result result = Result.Success;
-            IDisassembleTransaction oMainTransaction = (IDisassembleTransaction)this.m_CompList.GetByID(m_BO_DisassembleTransaction); // previously selected parts
+            IDisassembleTransaction oMainTransaction = (IDisassembleTransaction)this.CompList.GetByID(m_BO_DisassembleTransaction); // previously selected parts
             IDisassembleTransaction oSubTransaction = (IDisassembleTransaction)this.NewComponent("Welririx.Inventory.DisassembleTransaction");
 
             GridState oKitParts = (GridState)GetControlValueContaining("gDisassemble");
