@@ -1,0 +1,317 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Welririx.Core;
+using Welririx.Core.Data.Paging;
+
+namespace Welririx.UI.Web.Controls
+{
+	/// <summary>A column of a grid: its id is the data column's name.</summary>
+	[Serializable]
+	public class GridColumn
+	{
+		internal GridColumn(string id)
+		{
+			ID = id;
+		}
+
+		public string ID { get; private set; }
+	}
+
+	/// <summary>A grid's rows, selection and edits; the key of a row is its first column.</summary>
+	[Serializable]
+	public class GridState
+	{
+		/// <summary>Row key of the inline editor row.</summary>
+		public const string EditorRecord = "_EDITOR_RECORD_";
+		const int PageSize = 50;
+
+		public GridState(string id)
+		{
+			ID = id;
+			SelectedRows = new GridRowCollection();
+			UpdatedRows = new GridRowCollection();
+			AddedRows = new GridRowCollection();
+			DeletedKeys = new ArrayList();
+			EditorValues = new Dictionary<string, object>();
+		}
+
+		public string ID { get; private set; }
+		public DataView Data { get; private set; }
+		public object DataSource { get { return Data != null && Data.Table is IPager ? (object)Data.Table : Data; } }
+		public GridRowCollection SelectedRows { get; private set; }
+		public GridRowCollection UpdatedRows { get; private set; }
+		public GridRowCollection AddedRows { get; private set; }
+		public IList DeletedKeys { get; private set; }
+		public bool CanAdd { get; set; }
+		public bool CanEdit { get; set; }
+		public bool CanDelete { get; set; }
+		public object SelectedKey { get { return SelectedRows.Count == 0 ? null : SelectedRows[0].Key; } }
+		public object EditorKey { get; internal set; }
+		internal Dictionary<string, object> EditorValues { get; private set; }
+		internal bool Rebind { get; private set; }
+
+		public GridColumnCollection Columns
+		{
+			get { return new GridColumnCollection(Data == null ? new List<GridColumn>() : Data.Table.Columns.Cast<DataColumn>().Select(c => new GridColumn(c.ColumnName)).ToList()); }
+		}
+
+		/// <summary>Rows shown: all, or the first page when the data is an auto-paged DataTablePager.</summary>
+		internal IEnumerable<DataRowView> ShownRows
+		{
+			get
+			{
+				if (Data == null) return Enumerable.Empty<DataRowView>();
+				DataTablePager pager = Data.Table as DataTablePager;
+				IEnumerable<DataRowView> rows = Data.Cast<DataRowView>();
+				return pager != null && pager.AutoPage ? rows.Take(PageSize) : rows;
+			}
+		}
+
+		/// <summary>Replaces the rows with the table's.</summary>
+		public Result AddData(DataTable data)
+		{
+			Data = data == null ? null : data.DefaultView;
+			ClearSelection();
+			Rebind = true;
+			return Result.Success;
+		}
+
+		public Result ClearData()
+		{
+			if (Data != null) Data.Table.Rows.Clear();
+			ClearSelection();
+			return Result.Success;
+		}
+
+		void ClearSelection()
+		{
+			SelectedRows.Clear();
+			UpdatedRows.Clear();
+			AddedRows.Clear();
+			DeletedKeys.Clear();
+			EditorKey = null;
+		}
+
+		public Result Refresh(bool rebind)
+		{
+			Rebind = rebind;
+			return Result.Success;
+		}
+
+		internal DataRow RowByKey(object key)
+		{
+			return Data == null || key == null ? null : Data.Table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && Converter.CastToString(r[0]) == Converter.CastToString(key));
+		}
+
+		internal GridRow Row(object key)
+		{
+			DataRow row = RowByKey(key);
+			return row == null ? null : new GridRow(row);
+		}
+
+		/// <summary>Posted selection and edits: keys of ticked rows, edited cells by row key and column.</summary>
+		internal void Post(IEnumerable<object> selectedKeys, IDictionary<object, Dictionary<string, object>> edits)
+		{
+			SelectedRows.Clear();
+			UpdatedRows.Clear();
+			foreach (object key in selectedKeys)
+			{
+				GridRow row = Row(key);
+				if (row != null) SelectedRows.Add(row);
+			}
+			foreach (KeyValuePair<object, Dictionary<string, object>> edit in edits)
+			{
+				GridRow row = Row(edit.Key);
+				if (row == null) continue;
+				row.Edits = edit.Value;
+				UpdatedRows.Add(row);
+			}
+		}
+
+		/// <summary>Writes the posted edits into the data.</summary>
+		public Result AcceptEdits()
+		{
+			foreach (GridRow row in UpdatedRows)
+			{
+				foreach (KeyValuePair<string, object> edit in row.Edits)
+				{
+					row.DataRow[edit.Key] = edit.Value == null ? DBNull.Value : Convert.ChangeType(edit.Value, row.DataRow.Table.Columns[edit.Key].DataType);
+				}
+			}
+			foreach (object key in DeletedKeys)
+			{
+				DataRow row = RowByKey(key);
+				if (row != null) row.Delete();
+			}
+			Data.Table.AcceptChanges();
+			UpdatedRows.Clear();
+			return Result.Success;
+		}
+
+		/// <summary>Sets a cell of a row (by key) or of the editor row (EditorRecord).</summary>
+		public Result SetCellValue(object rowKey, GridColumn column, object value)
+		{
+			if (column == null) return Result.Error("No such column in " + ID + ".");
+			if (Converter.CastToString(rowKey) == EditorRecord && EditorKey == null)
+			{
+				EditorValues[column.ID] = value;
+				return Result.Success;
+			}
+			DataRow row = RowByKey(Converter.CastToString(rowKey) == EditorRecord ? EditorKey : rowKey);
+			if (row == null) return Result.Error("No row " + rowKey + " in " + ID + ".");
+			row[column.ID] = value ?? DBNull.Value;
+			return Result.Success;
+		}
+
+		public Result SynchronizeDataView(string filter)
+		{
+			if (Data == null) return Result.NoDataFound;
+			Data.RowFilter = filter;
+			Rebind = true;
+			return Result.Success;
+		}
+
+		public Result SynchronizeDataView()
+		{
+			return SynchronizeDataView(string.Empty);
+		}
+
+		/// <summary>Columns by id or position.</summary>
+		public class GridColumnCollection : List<GridColumn>
+		{
+			internal GridColumnCollection(List<GridColumn> columns) : base(columns)
+			{
+			}
+
+			public GridColumn this[string columnId] { get { return this.FirstOrDefault(c => c.ID == columnId) ?? this.FirstOrDefault(c => string.Equals(c.ID, columnId.Replace("gc", ""), StringComparison.OrdinalIgnoreCase)); } }
+		}
+
+		[Serializable]
+		public class GridRowCollection : List<GridRow>
+		{
+		}
+
+		/// <summary>A row: its cells by column id, data path ("Part.PartNumber" finds column PartNumber) or position.</summary>
+		[Serializable]
+		public class GridRow
+		{
+			internal GridRow(DataRow row)
+			{
+				DataRow = row;
+				Edits = new Dictionary<string, object>();
+			}
+
+			internal DataRow DataRow { get; private set; }
+			internal Dictionary<string, object> Edits { get; set; }
+			internal object Key { get { return DataRow[0]; } }
+
+			public GridCellCollection Cells
+			{
+				get
+				{
+					return new GridCellCollection(DataRow.Table.Columns.Cast<DataColumn>()
+						.Select(c => new GridCell(new GridColumn(c.ColumnName), Edits.ContainsKey(c.ColumnName) ? Edits[c.ColumnName] : DataRow[c])).ToList());
+				}
+			}
+		}
+
+		public class GridCellCollection : List<GridCell>
+		{
+			internal GridCellCollection(List<GridCell> cells) : base(cells)
+			{
+			}
+
+			public GridCell this[string columnId]
+			{
+				get
+				{
+					string name = columnId.Substring(columnId.LastIndexOf('.') + 1);
+					return this.FirstOrDefault(c => c.Column.ID == columnId) ?? this.FirstOrDefault(c => string.Equals(c.Column.ID, name, StringComparison.OrdinalIgnoreCase))
+						?? this.FirstOrDefault(c => string.Equals("gc" + c.Column.ID, name, StringComparison.OrdinalIgnoreCase));
+				}
+			}
+
+			public GridCell GetByInternalColumnID(string internalId)
+			{
+				return this.FirstOrDefault(c => c.Column.ID == internalId);
+			}
+		}
+
+		[Serializable]
+		public class GridCell
+		{
+			internal GridCell(GridColumn column, object value)
+			{
+				Column = column;
+				Value = value is DBNull ? null : value;
+			}
+
+			public GridColumn Column { get; private set; }
+			public object Value { get; private set; }
+		}
+	}
+
+	/// <summary>A data grid: rows with a selection box; clicking a row chooses it and runs the grid's Rule.</summary>
+	public class Grid : WebControl, IValueControl
+	{
+		GridState m_State;
+
+		public GridState State { get { return m_State ?? (m_State = new GridState(ID)); } }
+		public bool CanAdd { get { return State.CanAdd; } set { State.CanAdd = value; } }
+		public bool CanEdit { get { return State.CanEdit; } set { State.CanEdit = value; } }
+		public bool CanDelete { get { return State.CanDelete; } set { State.CanDelete = value; } }
+		public string Title { get; set; }
+
+		public Result AddData(DataTable data)
+		{
+			return State.AddData(data);
+		}
+
+		object IValueControl.ControlValue { get { return State; } set { m_State = value as GridState ?? m_State; } }
+
+		/// <summary>Reads the ticked rows, the clicked row (argument) and edited cells of the posted form.</summary>
+		internal void ReadPost(System.Collections.Specialized.NameValueCollection form, string clickedKey)
+		{
+			List<object> selected = (form[UniqueID + "$sel"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Cast<object>().ToList();
+			if (clickedKey != null) selected = new List<object> { clickedKey };
+			Dictionary<object, Dictionary<string, object>> edits = new Dictionary<object, Dictionary<string, object>>();
+			string prefix = UniqueID + "$cell$";
+			foreach (string name in form.AllKeys.Where(k => k != null && k.StartsWith(prefix)))
+			{
+				string[] parts = name.Substring(prefix.Length).Split('$');
+				DataRow row = State.RowByKey(parts[0]);
+				if (row == null || Converter.CastToString(row[parts[1]]) == form[name]) continue;
+				if (!edits.ContainsKey(parts[0])) edits[parts[0]] = new Dictionary<string, object>();
+				edits[parts[0]][parts[1]] = form[name];
+			}
+			State.Post(selected, edits);
+		}
+
+		protected override void RenderContents(HtmlTextWriter writer)
+		{
+			if (Title != null) writer.Write("<div class=\"wx-grid-title\">" + Page.Server.HtmlEncode(Title) + "</div>");
+			writer.Write("<table class=\"wx-grid\"><tr><th></th>");
+			foreach (GridColumn column in State.Columns) writer.Write("<th>" + Page.Server.HtmlEncode(column.ID) + "</th>");
+			writer.Write("</tr>");
+			HashSet<string> selected = new HashSet<string>(State.SelectedRows.Select(r => Converter.CastToString(r.Key)));
+			foreach (DataRowView row in State.ShownRows)
+			{
+				string key = Converter.CastToString(row[0]);
+				writer.Write("<tr><td><input type=\"checkbox\" name=\"" + UniqueID + "$sel\" value=\"" + Page.Server.HtmlEncode(key) + "\"" + (selected.Contains(key) ? " checked" : "") + " /></td>");
+				foreach (GridColumn column in State.Columns)
+				{
+					string text = Page.Server.HtmlEncode(Converter.CastToString(row[column.ID]));
+					writer.Write(State.CanEdit ? "<td><input name=\"" + UniqueID + "$cell$" + Page.Server.HtmlEncode(key) + "$" + column.ID + "\" value=\"" + text + "\" /></td>"
+						: "<td><a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, key) + "\">" + text + "</a></td>");
+				}
+				writer.Write("</tr>");
+			}
+			writer.Write("</table>");
+		}
+	}
+}

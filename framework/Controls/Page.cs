@@ -1,0 +1,190 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Welririx.Core;
+
+namespace Welririx.UI.Web.Controls
+{
+	/// <summary>Base of the views: learns its applet from ?aid=, posts control values and runs the Rule of the control that posted,
+	/// shows the applet's current view (redirects when it changed), applies the applet's commands and a message box when it renders.</summary>
+	public class Page : System.Web.UI.Page
+	{
+		string m_AppletId;
+		ViewResult m_Shown;
+		Panel m_MessageBox;
+
+		internal AppletHost Host { get; private set; }
+		/// <summary>True while ASP.NET processes this page (false for the page object of a host without web server).</summary>
+		internal bool IsLive { get; private set; }
+
+		public string HeaderTitle { get; set; }
+
+		/// <summary>File name of the applet's current view ("PostAddTransaction.aspx").</summary>
+		public string ViewPage
+		{
+			get
+			{
+				ViewEntry view = Host == null ? null : Host.Stack.LastOrDefault(v => v.AppletId == m_AppletId);
+				return view == null ? System.IO.Path.GetFileName(Request.Path) : System.Web.VirtualPathUtility.GetFileName(view.Url);
+			}
+		}
+
+		public Result AddCommand(PageCommand command)
+		{
+			if (Host == null) return Result.Error("The page shows no applet.");
+			Host.Commands.Add(command);
+			return Result.Success;
+		}
+
+		internal void Attach(AppletHost host, string appletId)
+		{
+			Host = host;
+			if (m_AppletId == null) m_AppletId = appletId;
+		}
+
+		/// <summary>The session's applet host over a dictionary kept in the ASP.NET session.</summary>
+		internal static AppletHost SessionHost(System.Web.SessionState.HttpSessionState session)
+		{
+			Hashtable store = session["wx"] as Hashtable;
+			if (store == null) session["wx"] = store = new Hashtable();
+			return new AppletHost(store, null);
+		}
+
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			IsLive = true;
+			m_AppletId = Request.QueryString["aid"];
+			if (m_AppletId == null) return;
+			Host = SessionHost(Session);
+			Host.Page = this;
+			VisualApplet applet = Host.Load(m_AppletId);
+			if (applet == null) return;
+			ViewEntry view = applet.TopEntry;
+			UserControlContainer main = FindControlDeep("ucView") as UserControlContainer;
+			if (main != null && view != null && view.Url.EndsWith(".ascx")) main.Controls.Add(LoadControl(view.Url));
+			foreach (KeyValuePair<string, string> swap in applet.Record.Swaps)
+			{
+				UserControlContainer container = FindControlDeep(swap.Key) as UserControlContainer;
+				if (container != null) container.Controls.Add(LoadControl(swap.Value));
+			}
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			if (Host == null) return;
+			ViewResult result = IsPostBack ? Post() : null;
+			ViewEntry view = result == null ? Host.Stack.LastOrDefault() : result.View;
+			if (view == null)
+			{
+				Response.Redirect(Session["wx:home"] as string ?? "~/", false);
+				return;
+			}
+			if (view.AppletId != m_AppletId || !string.Equals(ResolveTarget(view), Request.AppRelativeCurrentExecutionFilePath, StringComparison.OrdinalIgnoreCase))
+			{
+				Response.Redirect(ResolveTarget(view) + "?aid=" + view.AppletId, false);
+				return;
+			}
+			m_Shown = Host.Show(m_AppletId);
+			if (!string.IsNullOrEmpty(view.Title)) HeaderTitle = view.Title;
+		}
+
+		/// <summary>The page that shows a view: its own .aspx, or View.aspx for a lookup .ascx.</summary>
+		internal static string ResolveTarget(ViewEntry view)
+		{
+			return view.Url.EndsWith(".ascx", StringComparison.OrdinalIgnoreCase) ? "~/View.aspx" : view.Url;
+		}
+
+		ViewResult Post()
+		{
+			VisualApplet applet = Host.Load(m_AppletId);
+			if (applet == null) return null;
+			string target = Request.Form["__EVENTTARGET"];
+			string argument = Request.Form["__EVENTARGUMENT"];
+			if (target == "wx$msgbox") return Host.Answer(argument);
+			Control source = string.IsNullOrEmpty(target) ? null : FindControl(target);
+			Dictionary<string, object> posted = new Dictionary<string, object>();
+			foreach (Control control in All(this).Where(c => c.ID != null))
+			{
+				object stored;
+				IValueControl valued = control as IValueControl;
+				if (control is IButtonControl && Request.Form[control.UniqueID] != null) source = control;
+				if (valued == null) continue;
+				if (control is Grid || control is Tree)
+				{
+					if (applet.Record.Controls.TryGetValue(control.ID, out stored)) valued.ControlValue = stored;
+					if (control is Grid) ((Grid)control).ReadPost(Request.Form, source == control ? argument : null);
+					if (control is Tree && source == control) ((Tree)control).Select(argument);
+				}
+				posted[control.ID] = valued.ControlValue;
+			}
+			return Host.Run(m_AppletId, source == null ? null : RuleOf(source, argument), posted, source == null ? null : source.ID);
+		}
+
+		static string RuleOf(Control source, string argument)
+		{
+			if (source is NavigationBar || source is Label) return argument;
+			WebControl web = source as WebControl;
+			EditBox edit = source as EditBox;
+			if (edit != null && argument != "popup") return edit.OnTextChangedRule ?? edit.Attributes["OnChangeRule"] ?? edit.Attributes["Rule"];
+			return web == null ? null : web.Attributes["Rule"];
+		}
+
+		static IEnumerable<Control> All(Control root)
+		{
+			foreach (Control control in root.Controls)
+			{
+				yield return control;
+				foreach (Control child in All(control)) yield return child;
+			}
+		}
+
+		/// <summary>The control with this id anywhere in the page (also "prefix_id" decorated ids).</summary>
+		internal Control FindControlDeep(string id)
+		{
+			List<Control> controls = All(this).Where(c => c.ID != null).ToList();
+			return controls.FirstOrDefault(c => c.ID == id) ?? controls.FirstOrDefault(c => id.EndsWith("_" + c.ID) || c.ClientID == id);
+		}
+
+		internal void ShowMessage(string message, CmdShowMessageBox.MessageBoxButton buttons)
+		{
+			if (m_MessageBox == null)
+			{
+				m_MessageBox = new Panel { CssClass = "wx-msgbox" };
+				m_MessageBox.Style["border"] = "2px solid #888";
+				m_MessageBox.Style["padding"] = "8px";
+				Control form = (Control)Form ?? this;
+				form.Controls.AddAt(0, m_MessageBox);
+			}
+			string post = "__doPostBack('wx$msgbox','{0}')";
+			ClientScript.GetPostBackEventReference(this, string.Empty);
+			string choices = buttons == CmdShowMessageBox.MessageBoxButton.Ok
+				? "<input type=\"button\" value=\"OK\" onclick=\"this.parentNode.style.display='none'\" />"
+				: "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "OK") + "\" onclick=\"" + string.Format(post, "Ok") + "\" /> "
+				+ "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" onclick=\"" + string.Format(post, "Cancel") + "\" />";
+			m_MessageBox.Controls.Add(new Literal { Text = "<p>" + Server.HtmlEncode(message) + "</p>" + choices });
+		}
+
+		protected override void OnPreRender(EventArgs e)
+		{
+			base.OnPreRender(e);
+			Title = HeaderTitle;
+			if (m_Shown == null) return;
+			foreach (Control control in All(this).Where(c => c.ID != null && c is IValueControl).ToList())
+			{
+				object value;
+				if (m_Shown.Controls.TryGetValue(control.ID, out value)) ((IValueControl)control).ControlValue = value;
+			}
+			foreach (PageCommand command in m_Shown.Commands) command.Apply(this);
+		}
+	}
+
+	/// <summary>Base of info-viewer pages.</summary>
+	public class InfoViewerPage : Page
+	{
+	}
+}

@@ -1,0 +1,159 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Linq;
+using System.Web.UI.WebControls;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Data.Paging;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.Search
+{
+	/// <summary>A lookup: criteria controls bound to a component's properties ("PartCatalog.PartNumber") and the result grid gdSearch;
+	/// PerformSearch fills the grid, SelectRow closes the lookup with the chosen row.</summary>
+	public class SearchApplet : ChildVisualApplet
+	{
+		public SearchApplet()
+		{
+		}
+
+		public bool UseDistinctSelect
+		{
+			get { return Converter.CastToBool(GetStateValue("wx:Distinct")); }
+			set { SaveStateValue("wx:Distinct", value); }
+		}
+
+		bool MultiSelect { get { return Converter.CastToBool(GetStateValue("wx:MultiSelect")); } }
+
+		public Result InitView(bool isPopup, bool multiSelect, string lookupAscxUrl)
+		{
+			SaveStateValue("wx:MultiSelect", multiSelect);
+			return isPopup ? OpenModalWindow(lookupAscxUrl, 1000, 636, DefaultTitle) : SetViewPage(lookupAscxUrl);
+		}
+
+		public Result InitView(bool isPopup, string lookupAscxUrl)
+		{
+			return InitView(isPopup, false, lookupAscxUrl);
+		}
+
+		public Result InitView(bool isPopup, bool multiSelect)
+		{
+			return InitView(isPopup, multiSelect, PagePath + "/" + GetType().Name + ".ascx");
+		}
+
+		/// <summary>Searches moniker's component; keyColumn (a bind path) is the column the chosen rows are keyed by.</summary>
+		public Result InitView(bool isPopup, bool multiSelect, string moniker, string keyColumn)
+		{
+			SaveStateValue("wx:Moniker", moniker);
+			SaveStateValue("wx:KeyColumn", keyColumn.Substring(keyColumn.LastIndexOf('.') + 1));
+			return InitView(isPopup, multiSelect);
+		}
+
+		public string GetGridName()
+		{
+			return "gdSearch";
+		}
+
+		public virtual Result PerformSearch()
+		{
+			return PerformSearch(null, false);
+		}
+
+		public Result PerformSearchAddingWhereOps(DBOperativeCollection ops)
+		{
+			return PerformSearch(ops, false);
+		}
+
+		/// <summary>Searches with the screen criteria plus wheres (substitute: wheres alone) and the applet's AddWhereCriteria.</summary>
+		protected virtual Result PerformSearch(DBOperativeCollection wheres, bool substitute)
+		{
+			SqlBuilder builder;
+			ArrayList components;
+			Result result = GetSearchWheres(out builder, out components);
+			if (substitute) builder = new SqlBuilder();
+			foreach (IDOperative op in wheres ?? new DBOperativeCollection())
+			{
+				if (builder.WhereOperatives == null || !builder.WhereOperatives.Contains(op)) builder.AddWhereIDOperative(op);
+			}
+			result += AddWhereCriteria(builder, ref components);
+			string moniker = Moniker(components);
+			if (moniker == null) return result + Result.Error("The lookup names no component.");
+			DataTable rows;
+			result += Component.Search(moniker, builder.WhereOperatives, UseDistinctSelect, out rows);
+			if (result.HasFailed) return result;
+			string key = GetStateValue("wx:KeyColumn") as string;
+			if (key != null && rows.Columns.Contains(key)) rows.Columns[key].SetOrdinal(0);
+			GridState grid = GetControlValue(GetGridName()) as GridState ?? new GridState(GetGridName());
+			return result + LoadGridData(new DataTablePager(rows), grid);
+		}
+
+		string Moniker(ArrayList components)
+		{
+			string moniker = GetStateValue("wx:Moniker") as string;
+			return moniker ?? components.OfType<string>().FirstOrDefault();
+		}
+
+		/// <summary>Terms of the filled-in criteria controls: text starts with, a SearchRange gives its bounds, other values equal;
+		/// operatives lists the monikers of the components they search.</summary>
+		public Result GetSearchWheres(out SqlBuilder where, out ArrayList operatives)
+		{
+			where = new SqlBuilder();
+			operatives = new ArrayList();
+			foreach (System.Collections.Generic.KeyValuePair<string, string> bind in Binds())
+			{
+				string entity = bind.Value.Split('.')[0];
+				Type type = typeof(SearchApplet).Assembly.GetTypes().FirstOrDefault(t => t.Name == entity && typeof(IComponent).IsAssignableFrom(t) && !t.IsInterface);
+				if (type == null) continue;
+				if (!operatives.Contains(type.FullName)) operatives.Add(type.FullName);
+				string module = type.Namespace.Substring(type.Namespace.IndexOf('.') + 1);
+				object value = GetControlValue(bind.Key);
+				SearchRange range = value as SearchRange;
+				if (range != null)
+				{
+					string from = ((TextBox)range.Items[0]).Text, to = ((TextBox)range.Items[1]).Text;
+					if (from.Length > 0) where.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, bind.Value, ComparisonOperator.GreatThanOrEqual, from));
+					if (to.Length > 0) where.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, bind.Value, ComparisonOperator.LessThanOrEqual, to));
+				}
+				else if (value is string && ((string)value).Trim().Length > 0)
+				{
+					where.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, bind.Value, ComparisonOperator.StartsWith, ((string)value).Trim()));
+				}
+				else if (value != null && !(value is string) && !(value is DateTime && (DateTime)value == NullDefault.DateTimeDefault))
+				{
+					where.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, bind.Value, ComparisonOperator.Equal, value));
+				}
+			}
+			return Result.Success;
+		}
+
+		/// <summary>Hook for the applet's own terms; the base leaves deleted records out.</summary>
+		protected virtual Result AddWhereCriteria(SqlBuilder builder, ref ArrayList componentCollection)
+		{
+			string moniker = Moniker(componentCollection);
+			if (moniker == null) return Result.Success;
+			string entity = moniker.Substring(moniker.LastIndexOf('.') + 1);
+			string module = moniker.Substring(moniker.IndexOf('.') + 1, moniker.LastIndexOf('.') - moniker.IndexOf('.') - 1);
+			builder.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, entity + ".IsDeleted", ComparisonOperator.Equal, 0));
+			return Result.Success;
+		}
+
+		/// <summary>Shows the rows in the grid.</summary>
+		protected virtual Result LoadGridData(DataTablePager data, GridState grid)
+		{
+			Result result = grid.AddData(data);
+			return result + SetControlValue(grid.ID, grid);
+		}
+
+		/// <summary>Rule of the result grid: closes the lookup with the chosen rows (multi-select: the grid state) or the chosen row's values.</summary>
+		public Result SelectRow()
+		{
+			GridState grid = GetControlValue(GetGridName()) as GridState;
+			if (grid == null || grid.SelectedRows.Count == 0) return OpenMessageBox(LoadLocalString("SelectRow", "Select a row from the grid."));
+			if (MultiSelect) return CloseModalView(false, grid);
+			return CloseModalView(grid.SelectedRows[0].Cells.Select(c => c.Value).ToArray());
+		}
+	}
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Events;
+using Xunit;
+
+namespace Welririx.Inventory.Transactions.Tests
+{
+	/// <summary>Drives applets through AppletHost as pages do: open, show, post values and run a rule, one host per request.</summary>
+	public class FrameworkTests : IDisposable
+	{
+		readonly string m_Root = Path.Combine(Path.GetTempPath(), "wxfw" + Guid.NewGuid().ToString("N"));
+		readonly Hashtable m_Session = new Hashtable();
+
+		public FrameworkTests()
+		{
+			// PagePath of this namespace: ~/Inventory/Transactions/Tests
+			string views = Path.Combine(m_Root, "Inventory", "Transactions", "Tests");
+			Directory.CreateDirectory(Path.Combine(views, "Strings"));
+			File.WriteAllText(Path.Combine(views, "Qty.aspx"), "<wx:EditBox id=\"ebQty\" runat=\"server\" Bind=\"Part.Quantity\" />");
+			File.WriteAllText(Path.Combine(views, "Child.aspx"), "<wx:EditBox id=\"ebName\" runat=\"server\" />");
+			File.WriteAllText(Path.Combine(views, "Strings", "QtyApplet.xml"), "<strings><string id=\"Hello\">Hello {0}</string></strings>");
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(m_Root, true);
+		}
+
+		AppletHost Request()
+		{
+			return new AppletHost(m_Session, m_Root);
+		}
+
+		[Fact]
+		public void PostedTextReachesTheBoundPropertyAsItsType()
+		{
+			string id = Request().Open(typeof(QtyApplet).FullName).AppletId;
+			Request().Show(id);
+			ViewResult result = Request().Run(id, "Save", new Dictionary<string, object> { { "ebQty", "3.5" } }, "btnSave");
+			Assert.True(result.Result.IsSuccess, result.Result.Description);
+			Assert.Equal(3.5, Request().Show(id).Controls["saved"]);
+		}
+
+		[Fact]
+		public void ChildValuesReachTheParentCallbackAcrossRequests()
+		{
+			string parent = Request().Open(typeof(QtyApplet).FullName).AppletId;
+			ViewResult opened = Request().Run(parent, "OpenChild", new Dictionary<string, object>(), "btnChild");
+			Assert.EndsWith("Child.aspx", opened.View.Url);
+			ViewResult closed = Request().Run(opened.AppletId, "Choose", new Dictionary<string, object> { { "ebName", "P-100" } }, "btnOk");
+			Assert.Equal(parent, closed.AppletId);
+			Assert.Equal("P-100", Request().Show(parent).Controls["chosen"]);
+		}
+
+		[Fact]
+		public void MissingStringGivesItsIdAndAFailedResult()
+		{
+			string id = Request().Open(typeof(QtyApplet).FullName).AppletId;
+			ViewResult result = Request().Run(id, "Strings", null, null);
+			Assert.False(result.Result.IsSuccess);
+			IDictionary<string, object> shown = Request().Show(id).Controls;
+			Assert.Equal("NoSuchId", shown["missing"]);
+			Assert.Equal("Hello Bob", shown["found"]);
+		}
+	}
+
+	/// <summary>A component with one typed property (no table needed for Get/SetProperty).</summary>
+	public class TestPart : Component
+	{
+		public double Quantity { get { return Get<double>(); } set { Set(value); } }
+	}
+
+	public class QtyApplet : VisualApplet
+	{
+		protected override Result SetDefaultValues()
+		{
+			Result result = base.SetDefaultValues();
+			return result + CompList.Add(new TestPart(), "Part");
+		}
+
+		public override Result InitView()
+		{
+			return SetViewPage("Qty.aspx");
+		}
+
+		public Result Save()
+		{
+			return SetControlValue("saved", ((TestPart)CompList.GetByID("Part")).Quantity);
+		}
+
+		public Result OpenChild()
+		{
+			return CallChildApplet(typeof(ChildApplet).FullName, new EventDelegate(OnChildClosed), "x");
+		}
+
+		public Result OnChildClosed(params object[] values)
+		{
+			return SetControlValue("chosen", values[0]);
+		}
+
+		public Result Strings()
+		{
+			string missing = null, found = null;
+			Result result = LoadLocalString(ref found, "Hello", "Bob");
+			result += LoadLocalString(ref missing, "NoSuchId");
+			SetControlValue("found", found);
+			SetControlValue("missing", missing);
+			return result;
+		}
+	}
+
+	public class ChildApplet : ChildVisualApplet
+	{
+		public Result InitView(string filter)
+		{
+			return OpenModalWindow("Child.aspx", 400, 300, filter);
+		}
+
+		public Result Choose()
+		{
+			return CloseModalView(false, GetControlValue("ebName"));
+		}
+	}
+}
