@@ -142,11 +142,6 @@ namespace Welririx.UI.Web
 			return SetViewPage(PageUrl);
 		}
 
-		public virtual Result InitView(object key)
-		{
-			return InitView();
-		}
-
 		internal Result RunSetDefaultValues() { return SetDefaultValues(); }
 		internal void RunRetrieveStateSettings() { RetrieveStateSettings(); }
 		internal void RunSaveStateSettings() { SaveStateSettings(); }
@@ -594,6 +589,11 @@ namespace Welririx.UI.Web
 	/// <summary>Base of popup and child applets.</summary>
 	public class ChildVisualApplet : VisualApplet
 	{
+		public virtual Result InitView(object key)
+		{
+			return InitView();
+		}
+
 		/// <summary>Deletes the components of the grid's deleted rows: each key is the PrimaryKey of a component of the grid's bind.</summary>
 		protected virtual Result BindDeletedGridRows(GridState grid)
 		{
@@ -612,6 +612,11 @@ namespace Welririx.UI.Web
 	/// <summary>Base of record viewers: a record by key in tabs, with next/previous.</summary>
 	public class InfoViewerApplet : VisualApplet
 	{
+		public virtual Result InitView(object key)
+		{
+			return InitView();
+		}
+
 		/// <summary>Loads the key into the component registered as componentId.</summary>
 		public Result InitInfoViewer(object key, string componentId)
 		{

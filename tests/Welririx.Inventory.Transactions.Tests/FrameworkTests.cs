@@ -37,6 +37,14 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
+		public void TransactionsAppletShowsTheSetupPageOfItsTypeCode()
+		{
+			ViewResult opened = Request().Open(typeof(TransactionsApplet).FullName, "REC");
+			Assert.True(opened.Result.IsSuccess, opened.Result.Description);
+			Assert.Equal("~/Inventory/Transactions/ReceiptTransactionSetup.aspx", opened.View.Url);
+		}
+
+		[Fact]
 		public void PostedTextReachesTheBoundPropertyAsItsType()
 		{
 			string id = Request().Open(typeof(QtyApplet).FullName).AppletId;

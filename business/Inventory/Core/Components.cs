@@ -16,7 +16,18 @@ namespace Welririx.Inventory
 		[Column("SERIALIZED")] public bool IsSerialized { get { return Get<bool>(); } set { Set(value); } }
 		[Column("LOTTRACKED")] public bool IsTrackedByLotNumber { get { return Get<bool>(); } set { Set(value); } }
 		[Column("QTYPERUOS")] public double QuantityPerStockUnitOfMeasure { get { return Get<double>(); } set { Set(value); } }
+		[Column("UOSKEY")] public IUnitOfMeasure StockUnitOfMeasure { get { return Nav<IUnitOfMeasure>(); } set { Set(value); } }
 		[Column("DELETED")] public short IsDeleted { get { return Get<short>(); } set { Set(value); } }
+
+		public IKitPartCollection KitParts
+		{
+			get
+			{
+				KitPartCollection parts = new KitPartCollection { KitPart = PartKey };
+				parts.Load();
+				return parts;
+			}
+		}
 
 		public Result Load(Expression<Func<IPartCatalog, bool>> predicate)
 		{
@@ -66,6 +77,7 @@ namespace Welririx.Inventory
 		[Column("QTYONHAND")] public double QuantityOnHand { get { return Get<double>(); } set { Set(value); } }
 		[Column("QTYRSV")] public double QuantityReserved { get { return Get<double>(); } set { Set(value); } }
 		[Column("QTYPERUOI")] public double QuantityPerUOI { get { return Get<double>(); } set { Set(value); } }
+		[Column("UOIKEY")] public IUnitOfMeasure IssueUnitOfMeasure { get { return Nav<IUnitOfMeasure>(); } set { Set(value); } }
 		[Column("AVGCOST")] public decimal AverageCost { get { return Get<decimal>(); } set { Set(value); } }
 		[Column("PRIMARYLOC")] public string PrimaryLocation { get { return Get<string>(); } set { Set(value); } }
 		[Column("DELETED")] public short IsDeleted { get { return Get<short>(); } set { Set(value); } }
@@ -159,5 +171,27 @@ namespace Welririx.Inventory
 
 	public class LotTransactionCollection : ComponentCollection<LotTransaction>, ILotTransactionCollection
 	{
+	}
+
+	[Table("PRTUOM", "UOMKEY")]
+	public class UnitOfMeasure : Component, IUnitOfMeasure
+	{
+		[Column("UOMKEY")] public int UnitOfMeasureKey { get { return Get<int>(); } set { Set(value); } }
+		[Column("UOMCODE", ID = true)] public string Code { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	/// <summary>A component part (Kit) of a kit part (KitPart), and how many of it one kit takes.</summary>
+	[Table("PRTSUB", "KITKEY")]
+	public class KitPartItem : Component, IKitPart
+	{
+		[Column("KITKEY")] public int KitPartItemKey { get { return Get<int>(); } set { Set(value); } }
+		[Column("PRTKEY")] public IPartCatalog KitPart { get { return Nav<IPartCatalog>(); } set { Set(value); } }
+		[Column("SUBPRTKEY")] public IPartCatalog Kit { get { return Nav<IPartCatalog>(); } set { Set(value); } }
+		[Column("QTY")] public double Quantity { get { return Get<double>(); } set { Set(value); } }
+	}
+
+	public class KitPartCollection : ComponentCollection<KitPartItem>, IKitPartCollection
+	{
+		public int KitPart { get; set; }
 	}
 }

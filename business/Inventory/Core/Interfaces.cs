@@ -11,6 +11,8 @@ namespace Welririx.Inventory
 	/// <summary>A catalog part (PRTCAT).</summary>
 	public interface IPartCatalog : IComponent
 	{
+		IUnitOfMeasure StockUnitOfMeasure { get; }
+		IKitPartCollection KitParts { get; }
 		int PartKey { get; set; }
 		string PartNumber { get; set; }
 		string Description { get; }
@@ -56,6 +58,7 @@ namespace Welririx.Inventory
 	/// <summary>The stock of a part in a location of a stock area (PRTSTK).</summary>
 	public interface IStockInformation : IComponent
 	{
+		IUnitOfMeasure IssueUnitOfMeasure { get; }
 		int StockInformationKey { get; set; }
 		IPartCatalog Part { get; set; }
 		IStockArea StockArea { get; set; }

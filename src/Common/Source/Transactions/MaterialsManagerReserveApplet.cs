@@ -17,6 +17,7 @@ using Welririx.Inventory.FixedAssets;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using static Welririx.UI.Web.Controls.GridState;
+using Label = Welririx.UI.Web.Controls.Label;
 using Welririx.UI.Web.Events;
 using Welririx.WorkManagement;
 using Welririx.CRM;

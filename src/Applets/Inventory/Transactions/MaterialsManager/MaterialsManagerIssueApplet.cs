@@ -840,7 +840,7 @@ namespace Welririx.Inventory.Transactions
             return result;
         }
 
-        public Result OnRequisitionPopup()
+        public new Result OnRequisitionPopup()
         {
             Result result = Result.Success;
 
@@ -1179,7 +1179,7 @@ namespace Welririx.Inventory.Transactions
             }
         }
 
-        public Result IssueAll()
+        public new Result IssueAll()
         {
             return CloseModalView("PerformIssueAll");
         }
@@ -1219,7 +1219,7 @@ namespace Welririx.Inventory.Transactions
             return result;
         }
 
-        public Result IssueAvailable()
+        public new Result IssueAvailable()
         {
             return CloseModalView("PerformIssueAvailable");
         }
@@ -1259,7 +1259,7 @@ namespace Welririx.Inventory.Transactions
             return result;
         }
 
-        public Result CancelTransaction()
+        public new Result CancelTransaction()
         {
             return CloseModalView("PerformCancelTransaction");
         }
