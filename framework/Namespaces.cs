@@ -1,3 +1,4 @@
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Welririx.Inventory.Transactions.Tests")]
 // Namespaces that only using directives of src/ name.
 namespace SearchTriggerMangement { }
 namespace Solmeto.Component { }

@@ -385,6 +385,13 @@ namespace Welririx.Core.Business
 		/// <summary>Rows of the moniker's table matching the where terms: the tables' columns plus a column per mapped property, named by the property.</summary>
 		public static Result Search(string moniker, DBOperativeCollection wheres, bool distinct, out DataTable rows)
 		{
+			return Search(moniker, wheres, distinct, null, out rows);
+		}
+
+		/// <summary>As Search; with columns (property paths from the component, "StockInformation.Part.PartNumber") the rows hold just those,
+		/// each named by its path, navigations joined.</summary>
+		public static Result Search(string moniker, DBOperativeCollection wheres, bool distinct, IList<string> columns, out DataTable rows)
+		{
 			rows = null;
 			Type type = typeof(Component).Assembly.GetType(moniker);
 			if (type == null)
@@ -394,9 +401,11 @@ namespace Welririx.Core.Business
 			ComponentMap map = ComponentMap.For(type);
 			Query query = new Query(map);
 			string where = wheres == null ? string.Empty : query.Condition(wheres, Concatinator.And);
-			string columns = string.Join(", ", query.Tables.Select(t => t + ".*").Concat(map.Properties.Select(p => query.Root + "." + p.Column + " AS " + p.Name)));
+			string selected = columns != null && columns.Count > 0
+				? string.Join(", ", columns.Select(c => query.Column(null, c) + " AS \"" + c + "\""))
+				: string.Join(", ", query.Tables.Select(t => t + ".*").Concat(map.Properties.Select(p => query.Root + "." + p.Column + " AS " + p.Name)));
 			DataSet data;
-			Result result = Provider.Query(query.Select(columns, where, distinct), query.Parameters, out data);
+			Result result = Provider.Query(query.Select(selected, where, distinct), query.Parameters, out data);
 			if (result.IsSuccess)
 			{
 				rows = data.Tables[0];
@@ -494,6 +503,13 @@ namespace Welririx.Core.Business
 				result += component.Add();
 			}
 			return result;
+		}
+
+		/// <summary>Puts a component into the list; Update saves it with the others.</summary>
+		public Result Add(IComponent component)
+		{
+			m_Items.Add((T)component);
+			return Result.Success;
 		}
 
 		/// <summary>Saves the items: new ones (no key) are added.</summary>

@@ -29,7 +29,7 @@ namespace Welririx.UI.Web.Controls
 		{
 			Control control = page.FindControlDeep(ControlId.Split('!')[0]);
 			Literal text = new Literal { Text = "<span class=\"wx-validation\" style=\"color:red\">" + page.Server.HtmlEncode(Message) + "</span>" };
-			if (control != null) control.Parent.Controls.AddAt(control.Parent.Controls.IndexOf(control) + 1, text);
+			if (control != null) page.AfterSave(() => control.Parent.Controls.AddAt(control.Parent.Controls.IndexOf(control) + 1, text));
 			else page.ShowMessage(Message, CmdShowMessageBox.MessageBoxButton.Ok);
 		}
 	}

@@ -54,7 +54,7 @@ namespace Welririx.UI.Web.Controls
 
 		internal static string Format(object value, TextFormats format, int decimals)
 		{
-			if (value is DateTime) return (DateTime)value == NullDefault.DateTimeDefault ? string.Empty : ((DateTime)value).ToShortDateString();
+			if (value is DateTime) return (DateTime)value <= NullDefault.DateTimeDefault ? string.Empty : ((DateTime)value).ToShortDateString();
 			if ((value is double || value is decimal || value is float) && format != TextFormats.None)
 			{
 				return Convert.ToDouble(value).ToString("N" + (format == TextFormats.Quantity && decimals == 0 ? 2 : decimals));
@@ -206,7 +206,8 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>Text "{0} {1}" whose placeholders are the Labels.</summary>
+	/// <summary>Text "{0} {1}" whose placeholders are the Labels (its child wx:Label controls and those added to Labels).</summary>
+	[ParseChildren(false)]
 	public class TextTemplate : WebControl
 	{
 		readonly List<Label> m_Labels = new List<Label>();
@@ -219,6 +220,12 @@ namespace Welririx.UI.Web.Controls
 		public bool AllowInternalLineBreak { get; set; }
 		public string Template { get; set; }
 		public List<Label> Labels { get { return m_Labels; } }
+
+		protected override void AddedControl(Control control, int index)
+		{
+			base.AddedControl(control, index);
+			if (control is Label) m_Labels.Add((Label)control);
+		}
 
 		protected override void RenderContents(HtmlTextWriter writer)
 		{

@@ -15,6 +15,7 @@ namespace Welririx.UI.Web.Controls
 		string m_AppletId;
 		ViewResult m_Shown;
 		Panel m_MessageBox;
+		readonly List<Action> m_AfterSave = new List<Action>();
 
 		internal AppletHost Host { get; private set; }
 		/// <summary>True while ASP.NET processes this page (false for the page object of a host without web server).</summary>
@@ -150,7 +151,24 @@ namespace Welririx.UI.Web.Controls
 			return controls.FirstOrDefault(c => c.ID == id) ?? controls.FirstOrDefault(c => id.EndsWith("_" + c.ID) || c.ClientID == id);
 		}
 
+		/// <summary>A change to the control tree made when the page renders, after its view state is saved: the next postback finds the tree it saved.</summary>
+		internal void AfterSave(Action change)
+		{
+			m_AfterSave.Add(change);
+		}
+
+		protected override void Render(HtmlTextWriter writer)
+		{
+			foreach (Action change in m_AfterSave) change();
+			base.Render(writer);
+		}
+
 		internal void ShowMessage(string message, CmdShowMessageBox.MessageBoxButton buttons)
+		{
+			AfterSave(() => AddMessage(message, buttons));
+		}
+
+		void AddMessage(string message, CmdShowMessageBox.MessageBoxButton buttons)
 		{
 			if (m_MessageBox == null)
 			{

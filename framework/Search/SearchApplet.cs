@@ -12,12 +12,21 @@ using Welririx.UI.Web.Controls;
 
 namespace Welririx.Search
 {
-	/// <summary>A lookup: criteria controls bound to a component's properties ("PartCatalog.PartNumber") and the result grid gdSearch;
-	/// PerformSearch fills the grid, SelectRow closes the lookup with the chosen row.</summary>
+	/// <summary>A lookup: criteria controls bound to a component's properties ("PartCatalog.PartNumber") and the result grid gdSearch
+	/// (its Columns attribute names the property paths it shows, the first one keys the rows); PerformSearch fills the grid,
+	/// SelectRow closes the lookup with the chosen row.</summary>
 	public class SearchApplet : ChildVisualApplet
 	{
 		public SearchApplet()
 		{
+		}
+
+		/// <summary>The criteria keep what was typed: no component values are shown in them.</summary>
+		protected override Result SetDefaultValues()
+		{
+			Result result = base.SetDefaultValues();
+			PerformToWindow = false;
+			return result;
 		}
 
 		public bool UseDistinctSelect
@@ -82,7 +91,10 @@ namespace Welririx.Search
 			string moniker = Moniker(components);
 			if (moniker == null) return result + Result.Error("The lookup names no component.");
 			DataTable rows;
-			result += Component.Search(moniker, builder.WhereOperatives, UseDistinctSelect, out rows);
+			WebControl gridControl = FindControl(GetGridName()) as WebControl;
+			string columns = gridControl == null ? null : gridControl.Attributes["Columns"];
+			result += Component.Search(moniker, builder.WhereOperatives, UseDistinctSelect,
+				columns == null ? null : columns.Split(',').Select(c => c.Trim()).ToList(), out rows);
 			if (result.HasFailed) return result;
 			string key = GetStateValue("wx:KeyColumn") as string;
 			if (key != null && rows.Columns.Contains(key)) rows.Columns[key].SetOrdinal(0);
@@ -129,14 +141,16 @@ namespace Welririx.Search
 			return Result.Success;
 		}
 
-		/// <summary>Hook for the applet's own terms; the base leaves deleted records out.</summary>
+		/// <summary>Hook for the applet's own terms; the base leaves out deleted records and the "none" record (key 1).</summary>
 		protected virtual Result AddWhereCriteria(SqlBuilder builder, ref ArrayList componentCollection)
 		{
 			string moniker = Moniker(componentCollection);
-			if (moniker == null) return Result.Success;
-			string entity = moniker.Substring(moniker.LastIndexOf('.') + 1);
+			Type type = moniker == null ? null : typeof(Component).Assembly.GetType(moniker);
+			if (type == null) return Result.Success;
+			ComponentMap map = ComponentMap.For(type);
 			string module = moniker.Substring(moniker.IndexOf('.') + 1, moniker.LastIndexOf('.') - moniker.IndexOf('.') - 1);
-			builder.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, entity + ".IsDeleted", ComparisonOperator.Equal, 0));
+			if (map.Deleted != null) builder.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, map.Entity + "." + map.Deleted.Name, ComparisonOperator.Equal, 0));
+			if (map.Key != null) builder.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, map.Entity + "." + map.Key.Name, ComparisonOperator.GreaterThan, 1));
 			return Result.Success;
 		}
 

@@ -39,11 +39,13 @@ namespace Welririx.UI.Web
 	{
 		internal string AppletId;
 		internal string Method;
+		/// <summary>The control that raised the opening rule: the callback runs with it as VContext.SourceID.</summary>
+		internal string SourceId;
 
 		internal static DelegateRef From(EventDelegate del)
 		{
 			VisualApplet target = del == null ? null : del.Target as VisualApplet;
-			return target == null ? null : new DelegateRef { AppletId = target.VContext.InstanceId, Method = del.Method.Name };
+			return target == null ? null : new DelegateRef { AppletId = target.VContext.InstanceId, Method = del.Method.Name, SourceId = target.VContext.SourceID };
 		}
 	}
 

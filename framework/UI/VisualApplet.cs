@@ -258,6 +258,7 @@ namespace Welririx.UI.Web
 		{
 			ViewEntry top = TopEntry;
 			List<ViewEntry> stack = m_Host.Stack;
+			m_Record.LoadedViews.Remove(Resolve(url));
 			if (top != null && !overCurrent && stack.Last() == top)
 			{
 				top.Url = Resolve(url);
@@ -378,7 +379,9 @@ namespace Welririx.UI.Web
 			m_Host.Close(this);
 			if (callback == null) return Result.Success;
 			if (values.Length > 1 && values[0] is bool) values = values.Skip(1).ToArray();
-			return AppletHost.Invoke(m_Host.Load(callback.AppletId), callback.Method, values);
+			VisualApplet parent = m_Host.Load(callback.AppletId);
+			if (parent != null) parent.VContext.SourceID = callback.SourceId;
+			return AppletHost.Invoke(parent, callback.Method, values);
 		}
 
 		/// <summary>Closes this applet and runs methodName on the parent applet parentAppletId (of class parentAppletClass).</summary>

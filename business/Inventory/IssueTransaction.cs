@@ -1,0 +1,248 @@
+using System;
+using System.Data;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.CRM;
+using Welririx.Inventory.MaterialsManagement;
+using Welririx.Resources;
+using Welririx.WorkManagement;
+
+namespace Welririx.Inventory
+{
+	/// <summary>
+	/// An issue of parts from a stock bucket (ISS), or the issue half of a direct shipment (DIR): one PRTTRNV row.
+	/// Quantity is in units of issue; the bucket gives Quantity x QuantityPerUOI parts (stock units).
+	/// </summary>
+	[Table("PRTTRNV", "TRNNO")]
+	public class IssueTransaction : Component, IIssueTransaction
+	{
+		[Column("TRNNO")] public int TransactionNumber { get { return Get<int>(); } set { Set(value); } }
+		[Column("TRNTYPE")] public string TransType { get { return Get<string>(); } set { Set(value); } }
+		[Column("PRTKEY")] public IPartCatalog Part { get { return Nav<IPartCatalog>(); } set { Set(value); } }
+		[Column("STKAREAKEY")] public IStockArea StockArea { get { return Nav<IStockArea>(); } set { Set(value); } }
+		[Column("STKKEY")] public IStockInformation StockInformation { get { return Nav<IStockInformation>(); } set { Set(value); } }
+		[Column("TRNQTY")] public double Quantity { get { return Get<double>(); } set { Set(value); } }
+		[Column("QTYRET")] double QuantityReturned { get { return Get<double>(); } set { Set(value); } }
+		[Column("UNITCST")] public decimal UnitCost { get { return Get<decimal>(); } set { Set(value); } }
+		[Column("TRNDATE")] public DateTime TransactionDateTime { get { return Get<DateTime>(); } set { Set(value); } }
+		[Column("EMPKEY")] public IEmployee TransactionBy { get { return Nav<IEmployee>(); } set { Set(value); } }
+		[Column("RECVDBY")] public string ReceivedBy { get { return Get<string>(); } set { Set(value); } }
+		[Column("TRNLOC")] public string TransactionLocation { get { return Get<string>(); } set { Set(value); } }
+		[Column("COMMENTS")] public string Comments { get { return Get<string>(); } set { Set(value); } }
+		[Column("WONO")] public IWorkOrder WorkOrder { get { return Nav<IWorkOrder>(); } set { Set(value); } }
+		[Column("GPKEY")] public IGroupProject GroupProject { get { return Nav<IGroupProject>(); } set { Set(value); } }
+		[Column("SRNO")] public IServiceRequest ServiceRequestNumber { get { return Nav<IServiceRequest>(); } set { Set(value); } }
+		[Column("REQLNKEY")] public ILineItemSingle RequisitionLineItem { get { return Nav<ILineItemSingle>(); } set { Set(value); } }
+		[Column("SRCBGTNO")] public IBudgetNumber SourceBudgetKey { get { return Nav<IBudgetNumber>(); } set { Set(value); } }
+		[Column("DSTBGTNO")] public IBudgetNumber DestinationBudgetKey { get { return Nav<IBudgetNumber>(); } set { Set(value); } }
+		[Column("UOIKEY")] public IUnitOfMeasure UnitOfIssue { get { return Nav<IUnitOfMeasure>(); } set { Set(value); } }
+		[Column("RSVTRNNO")] public IPartReserveTransaction ReservedTransactionNumber { get { return Nav<IPartReserveTransaction>(); } set { Set(value); } }
+		[Column("RECTRNNO")] public IReceiptTransaction ReceiptTransactionNumber { get { return Nav<IReceiptTransaction>(); } set { Set(value); } }
+
+		/// <summary>Serial numbers and lots issued (rows as TransactionsApplet.GetTrackedInfo builds them for the part's tracking).</summary>
+		public object[,] TrackedParts { get { return Get<object[,]>(); } set { Set(value); } }
+
+		public bool OverrideSerial { get { return Get<bool>(); } set { Set(value); } }
+
+		public double ActualIssueQuantity
+		{
+			get { return Quantity - QuantityReturned; }
+		}
+
+		/// <summary>
+		/// Issues Quantity from StockInformation (loaded by the caller) to the work order, group project, service request and requisition line set.
+		/// Unless quantitySpecified, fails when the bucket can't give it from its available (unreserved) parts: 67895 when the parts on hand
+		/// would do, 67893 when none are available, else 67891; quantityAvailable is then the parts available.
+		/// </summary>
+		public Result AddIssue(ref double quantityAvailable, bool quantitySpecified)
+		{
+			IStockInformation stock = StockInformation;
+			if (stock.StockInformationKey <= 1)
+			{
+				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
+			}
+			Result result = stock.LoadByKey();
+			quantityAvailable = stock.QuantityAvailable;
+			double parts = Quantity * (stock.QuantityPerUOI > 0 ? stock.QuantityPerUOI : 1);
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+			if (Quantity <= 0)
+			{
+				return new Result(1078999, ResultSeverity.Error, "The quantity to issue must be greater than zero.");
+			}
+			if (!quantitySpecified && parts > quantityAvailable)
+			{
+				if (parts <= stock.QuantityOnHand)
+				{
+					return new Result(67895, ResultSeverity.Error, "Part of the quantity on hand is reserved.");
+				}
+				return quantityAvailable > 0 ? new Result(67891, ResultSeverity.Error, "Only " + quantityAvailable + " parts are available.")
+					: new Result(67893, ResultSeverity.Error, "No parts are available.");
+			}
+			ILineItemSingle line = RequisitionLineItem;
+			bool forRequisition = line.Requisition.RequisitionKey > 1 && line.LineItemSingleKey > 1;
+			if (forRequisition && line.QuantityIssued + Quantity > line.Quantity)
+			{
+				return new Result(67898, ResultSeverity.Error, (line.Quantity - line.QuantityIssued).ToString());
+			}
+			bool tracked = stock.Part.IsSerialized || stock.Part.IsTrackedByLotNumber;
+			if (tracked && TrackedParts == null && parts > UntrackedParts(stock.StockInformationKey))
+			{
+				return new Result(1254994, ResultSeverity.Error, "Choose the serial numbers or lots of the parts issued.");
+			}
+			if (TrackedParts != null && TrackedCount(stock.Part, TrackedParts) != parts)
+			{
+				return new Result(1254996, ResultSeverity.Error, "The tracked parts chosen are not the quantity issued.");
+			}
+
+			result = BeginTransaction("AddIssue");
+			TransType = "ISS";
+			Part = stock.Part;
+			StockArea = stock.StockArea;
+			UnitOfIssue = stock.IssueUnitOfMeasure;
+			UnitCost = stock.AverageCost;
+			Stamp();
+			result += Add();
+			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", parts, stock.StockInformationKey);
+			if (forRequisition)
+			{
+				result += Execute("UPDATE INVENTORY.REQLN SET STATUS = CASE WHEN QTYISS + @p0 >= QTY THEN 'I' ELSE STATUS END, QTYISS = QTYISS + @p0 WHERE REQLNKEY = @p1",
+					Quantity, line.LineItemSingleKey);
+			}
+			if (TrackedParts != null && result.IsSuccess)
+			{
+				result += TrackLots(stock, TrackedParts, TransactionNumber, true);
+			}
+			return result + (result.IsSuccess ? CommitTransaction("AddIssue") : RollBackTransaction("AddIssue"));
+		}
+
+		/// <summary>Records the issue half of a direct shipment (received and issued at once: no stock moves) for the receipt transaction.</summary>
+		public Result AddDirectShipment(int receiptTransactionNumber)
+		{
+			TransType = "DIR";
+			Set(receiptTransactionNumber, "ReceiptTransactionNumber");
+			Stamp();
+			return Add();
+		}
+
+		/// <summary>Names the serial numbers or lots of parts that issue transactionNumber took untracked: a lot row each (1254898 when more than those).</summary>
+		public Result ConvertToTrackedParts(int transactionNumber, int stockInformationKey, object[,] trackedParts)
+		{
+			StockInformation stock = new StockInformation { StockInformationKey = stockInformationKey };
+			Result result = stock.LoadByKey();
+			if (result.IsSuccess && TrackedCount(stock.Part, trackedParts) > GetUntrackedPartsForIssue(transactionNumber))
+			{
+				return new Result(1254898, ResultSeverity.Error, "More tracked parts were given than the issue has untracked parts.");
+			}
+			return result.IsSuccess ? TrackLots(stock, trackedParts, transactionNumber, false) : result;
+		}
+
+		/// <summary>Parts issued by transactionNumber (net of returns) that have no lot row.</summary>
+		public double GetUntrackedPartsForIssue(int transactionNumber)
+		{
+			DataTable rows;
+			Read("SELECT (T.TRNQTY - T.QTYRET) * (CASE WHEN S.QTYPERUOI > 0 THEN S.QTYPERUOI ELSE 1 END)"
+				+ " + ISNULL((SELECT SUM(L.QTY) FROM INVENTORY.PRTLTTN L WHERE L.TRNNO = T.TRNNO), 0) FROM INVENTORY.PRTTRNV T"
+				+ " JOIN INVENTORY.PRTSTK S ON S.STKKEY = T.STKKEY WHERE T.TRNNO = @p0", out rows, transactionNumber);
+			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
+		}
+
+		/// <summary>Date and employee of the transaction when not given: now and the signed-in user's.</summary>
+		void Stamp()
+		{
+			if (TransactionDateTime <= NullDefault.DateTimeDefault)
+			{
+				TransactionDateTime = ServerApplication.GetDateNow();
+			}
+			if (TransactionBy.EmployeeID <= 1)
+			{
+				TransactionBy = new Welririx.Core.AccessControl.User().Employee;
+			}
+		}
+
+		/// <summary>Parts on hand in the bucket that have no lot (serial) row.</summary>
+		static double UntrackedParts(int stockInformationKey)
+		{
+			DataTable rows;
+			Read("SELECT S.QTYONHAND - ISNULL((SELECT SUM(SL.QTY) FROM INVENTORY.PRTLTSK SL WHERE SL.STKKEY = S.STKKEY), 0) FROM INVENTORY.PRTSTK S WHERE S.STKKEY = @p0",
+				out rows, stockInformationKey);
+			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
+		}
+
+		/// <summary>Parts in tracked rows: one per serial number, the quantity of each lot.</summary>
+		static double TrackedCount(IPartCatalog part, object[,] trackedParts)
+		{
+			double count = 0;
+			for (int i = 0; i < trackedParts.GetLength(0); i++)
+			{
+				count += part.IsSerialized ? 1 : Converter.CastToDouble(trackedParts[i, 1]);
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// A lot row (PRTLTTN, quantity negative) of transactionNumber for each tracked row: fromStock takes it from the bucket's lots (PRTLTSK;
+		/// 1254995 when the bucket does not hold it), else the serial number or lot is found or created for parts that were never tracked.
+		/// </summary>
+		static Result TrackLots(IStockInformation stock, object[,] trackedParts, int transactionNumber, bool fromStock)
+		{
+			bool serialized = stock.Part.IsSerialized, lotTracked = stock.Part.IsTrackedByLotNumber;
+			Result result = Result.Success;
+			for (int i = 0; i < trackedParts.GetLength(0) && result.IsSuccess; i++)
+			{
+				string serial = serialized ? Converter.CastToString(trackedParts[i, 0]) : string.Empty;
+				string lot = lotTracked ? Converter.CastToString(trackedParts[i, serialized ? 1 : 0]) : string.Empty;
+				double quantity = serialized ? 1 : Converter.CastToDouble(trackedParts[i, 1]);
+				object expiry = trackedParts[i, serialized && !lotTracked ? 1 : 2];
+				DataTable rows;
+				result += Read("SELECT LOT.STKLOTKEY, SL.LTSKKEY, ISNULL(SL.QTY, 0) AS QTY FROM INVENTORY.PRTLOT LOT LEFT JOIN INVENTORY.PRTLTSK SL"
+					+ " ON SL.STKLOTKEY = LOT.STKLOTKEY AND SL.STKKEY = @p0 WHERE LOT.PRTKEY = @p1 AND ISNULL(LOT.SERNO, '') = @p2 AND ISNULL(LOT.LOTNO, '') = @p3"
+					+ " ORDER BY SL.QTY DESC", out rows, stock.StockInformationKey, stock.Part.PartKey, serial, lot);
+				bool found = rows != null && rows.Rows.Count > 0;
+				if (fromStock)
+				{
+					if (!found || Converter.CastToDouble(rows.Rows[0]["QTY"]) < quantity)
+					{
+						return new Result(1254995, ResultSeverity.Error, "Serial number or lot " + (serial + " " + lot).Trim() + " is not in stock at this location.");
+					}
+					result += Execute("UPDATE INVENTORY.PRTLTSK SET QTY = QTY - @p0 WHERE LTSKKEY = @p1", quantity, rows.Rows[0]["LTSKKEY"]);
+				}
+				else if (!found)
+				{
+					result += Execute("INSERT INTO INVENTORY.PRTLOT (STKLOTKEY, PRTKEY, SERNO, LOTNO, EXPDATE) SELECT ISNULL(MAX(STKLOTKEY), 1) + 1, @p0, @p1, @p2, @p3"
+						+ " FROM INVENTORY.PRTLOT", stock.Part.PartKey, serial.Length > 0 ? serial : null, lot.Length > 0 ? lot : null, expiry);
+					result += Read("SELECT MAX(STKLOTKEY) AS STKLOTKEY FROM INVENTORY.PRTLOT", out rows);
+				}
+				result += Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT ISNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, @p2, @p3"
+					+ " FROM INVENTORY.PRTLTTN", transactionNumber, stock.StockInformationKey, rows.Rows[0]["STKLOTKEY"], -quantity);
+			}
+			return result;
+		}
+
+		static DBParameterCollection Parameters(object[] values)
+		{
+			DBParameterCollection parameters = new DBParameterCollection();
+			for (int i = 0; i < values.Length; i++)
+			{
+				parameters.Add(new DBParameter("@p" + i, values[i]));
+			}
+			return parameters;
+		}
+
+		static Result Execute(string sql, params object[] values)
+		{
+			return DataProvider.Current.Execute(sql, Parameters(values));
+		}
+
+		static Result Read(string sql, out DataTable rows, params object[] values)
+		{
+			DataSet data;
+			Result result = DataServices.ExecSQL(DataProvider.Current, sql, Parameters(values), out data);
+			rows = data.Tables.Count > 0 ? data.Tables[0] : null;
+			return result;
+		}
+	}
+}

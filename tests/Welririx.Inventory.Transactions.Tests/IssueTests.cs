@@ -1,0 +1,118 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.Inventory.Transactions.Tests
+{
+	/// <summary>The issue job from the menu: TransactionsApplet "ISS" over the real web/ views, one AppletHost per request.</summary>
+	public class IssueTests
+	{
+		readonly Hashtable m_Session = new Hashtable();
+		readonly string m_Web;
+
+		public IssueTests()
+		{
+			TestDatabase.Create();
+			TestDatabase.Sql("INSERT INTO PRTAREA (STKAREAKEY, STKAREA) VALUES (2, 'MAIN');"
+				+ "INSERT INTO PRTLOC (STKLOCKEY, STKLOC, STKAREAKEY) VALUES (2, 'A1', 2), (3, 'B1', 2);"
+				+ "INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (2, 'P-100', 'Widget'), (3, 'P-200', 'Gadget');"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, AVGCOST) VALUES (2, 2, 2, 2, 10, 2.5), (3, 3, 2, 3, 4, 1);"
+				+ "INSERT INTO WKORD (WONO) VALUES (5); INSERT INTO GRPPRJ (GPKEY) VALUES (6);");
+			string folder = Path.GetDirectoryName(new System.Uri(typeof(IssueTests).Assembly.CodeBase).LocalPath);
+			while (!Directory.Exists(Path.Combine(folder, "web", "Inventory")))
+			{
+				folder = Path.GetDirectoryName(folder);
+			}
+			m_Web = Path.Combine(folder, "web");
+		}
+
+		AppletHost Request()
+		{
+			return new AppletHost(m_Session, m_Web);
+		}
+
+		/// <summary>Opens the issue page from the menu's link and saves it with these values, as the Save button posts them.</summary>
+		ViewResult Save(out string issue, string part, string quantity, string workOrder = "", string groupProject = "")
+		{
+			issue = Request().Open(typeof(TransactionsApplet).FullName, "ISS").AppletId;
+			// The signed-in user may use every stock area, as web.config grants ("*"); settings are read-only, and Mono swaps them once System.Web starts.
+			NameValueCollection settings = ConfigurationManager.AppSettings;
+			typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
+			settings["UserPrivileges"] = "*";
+			Assert.True(Request().Show(issue).Result.IsSuccess);
+			return Request().Run(issue, "PreSaveIssue", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
+				{ "ebPartNumber", part }, { "ebQuantity", quantity }, { "ebWorkOrderNumber", workOrder }, { "ebGroupProjectNumber", groupProject },
+				{ "ebServiceNumber", "" }, { "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebDate", "" } }, "btnSave");
+		}
+
+		static object Scalar(string sql)
+		{
+			return TestDatabase.Sql(sql).Rows[0][0];
+		}
+
+		/// <summary>The page shows without an error box (InitialLoad fills its templates from the applet's state).</summary>
+		void AssertShown(string issue, string page)
+		{
+			ViewResult shown = Request().Show(issue);
+			Assert.Equal("~/Inventory/Transactions/" + page, shown.View.Url);
+			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
+			Assert.Empty(shown.Commands);
+		}
+
+		[Fact]
+		public void IssueTakesTheQuantityFromStockAndShowsTheTransaction()
+		{
+			string issue;
+			ViewResult saved = Save(out issue, "P-100", "3");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal(7.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			Assert.Equal("ISS 3.0 2 2", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || PRTKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			AssertShown(issue, "PostAddTransaction.aspx");
+		}
+
+		[Fact]
+		public void TooLittleStockPromptsWithTheQuantityAvailableThenIssuesIt()
+		{
+			string issue;
+			ViewResult saved = Save(out issue, "P-100", "12");
+			Assert.Equal("~/Inventory/Transactions/QtyNotEnough.aspx", saved.View.Url);
+			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			AssertShown(issue, "QtyNotEnough.aspx");
+
+			ViewResult issued = Request().Run(issue, "IssueAvailable", new Dictionary<string, object>(), "tbNotEnoughQuantities");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", issued.View.Url);
+			Assert.Equal(0.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			Assert.Equal(10.0, Scalar("SELECT TRNQTY FROM INVENTORY.PRTTRNV WHERE TRNTYPE = 'ISS'"));
+		}
+
+		[Theory]
+		[InlineData("P-200", "", "", "ebPartNumber", "This part is not stocked at the stock area and location given.")]
+		[InlineData("P-100", "5", "6", "GroupBox1", "Give only one of work order, group project or service request.")]
+		public void InvalidIssueIsRefusedWithAMessageAtItsControl(string part, string workOrder, string groupProject, string control, string message)
+		{
+			string issue;
+			ViewResult saved = Save(out issue, part, "1", workOrder, groupProject);
+			CmdSetValidationMsg shown = saved.Commands.OfType<CmdSetValidationMsg>().Single();
+			Assert.Equal(control, shown.ControlId);
+			Assert.Equal(message, shown.Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+		}
+
+		[Fact]
+		public void IssueToAWorkOrderRecordsItsMaterialUsage()
+		{
+			string issue;
+			ViewResult saved = Save(out issue, "P-100", "3", "5");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("5 2 2 2 3.0 2.5 7.5", Scalar("SELECT WONO || ' ' || TRNNO || ' ' || PRTKEY || ' ' || STKKEY || ' ' || QTYUSED || ' ' || RATE || ' ' || TOTCOST FROM INVENTORY.MATCOST"));
+			Assert.Equal(5L, Scalar("SELECT WONO FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+		}
+	}
+}
