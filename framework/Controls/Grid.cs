@@ -215,7 +215,7 @@ namespace Welririx.UI.Web.Controls
 				get
 				{
 					return new GridCellCollection(DataRow.Table.Columns.Cast<DataColumn>()
-						.Select(c => new GridCell(new GridColumn(c.ColumnName), Edits.ContainsKey(c.ColumnName) ? Edits[c.ColumnName] : DataRow[c])).ToList());
+						.Select(c => new GridCell(new GridColumn(c.Caption), Edits.ContainsKey(c.ColumnName) ? Edits[c.ColumnName] : DataRow[c])).ToList());
 				}
 			}
 		}

@@ -161,12 +161,12 @@ namespace Welririx.Search
 			return result + SetControlValue(grid.ID, grid);
 		}
 
-		/// <summary>Rule of the result grid: closes the lookup with the chosen rows (multi-select: the grid state) or the chosen row's values.</summary>
+		/// <summary>Rule of the result grid: closes the lookup with the chosen rows (multi-select or custom search window: the grid state) or the chosen row's values.</summary>
 		public Result SelectRow()
 		{
 			GridState grid = GetControlValue(GetGridName()) as GridState;
 			if (grid == null || grid.SelectedRows.Count == 0) return OpenMessageBox(LoadLocalString("SelectRow", "Select a row from the grid."));
-			if (MultiSelect) return CloseModalView(false, grid);
+			if (MultiSelect || Converter.CastToBool(GetStateValue("wx:ReturnGrid"))) return CloseModalView(false, grid);
 			return CloseModalView(grid.SelectedRows[0].Cells.Select(c => c.Value).ToArray());
 		}
 	}

@@ -351,6 +351,7 @@ namespace Welririx.UI.Web
 			GridState grid = new GridState(((Welririx.Search.SearchApplet)child).GetGridName());
 			grid.AddData(data);
 			child.m_Record.Controls[grid.ID] = grid;
+			child.SaveStateValue("wx:ReturnGrid", true);
 			return result;
 		}
 

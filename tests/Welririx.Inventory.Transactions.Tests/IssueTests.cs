@@ -92,6 +92,23 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(10.0, Scalar("SELECT TRNQTY FROM INVENTORY.PRTTRNV WHERE TRNTYPE = 'ISS'"));
 		}
 
+		[Fact]
+		public void TooLittleStockCanBeIssuedFromTheLotStockOfAnotherLocation()
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 2, 2, 3, 20);"
+				+ "INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 1, 20);");
+			string issue;
+			Save(out issue, "P-100", "12");
+			string lookup = Request().Run(issue, "IssueFromOther", new Dictionary<string, object>(), "tbIssueFromOther").AppletId;
+			GridState grid = (GridState)Request().Show(lookup).Controls["gdSearch"];
+			Assert.Equal("B1", grid.Data.Cast<System.Data.DataRowView>().Single()["StockLocation"]);
+			grid.Post(new object[] { 4L }, new Dictionary<object, Dictionary<string, object>>());
+			ViewResult issued = Request().Run(lookup, "SelectRow", new Dictionary<string, object> { { "gdSearch", grid } }, "gdSearch");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", issued.View.Url);
+			Assert.Equal(8.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 4"));
+			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+		}
+
 		[Theory]
 		[InlineData("P-200", "", "", "ebPartNumber", "This part is not stocked at the stock area and location given.")]
 		[InlineData("P-100", "5", "6", "GroupBox1", "Give only one of work order, group project or service request.")]
