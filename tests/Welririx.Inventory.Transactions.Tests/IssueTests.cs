@@ -39,7 +39,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		/// <summary>Opens the issue page from the menu's link and saves it with these values, as the Save button posts them.</summary>
-		ViewResult Save(out string issue, string part, string quantity, string workOrder = "", string groupProject = "")
+		ViewResult Save(out string issue, string part, string quantity, string workOrder = "", string groupProject = "", string requisition = "", string lineItem = "")
 		{
 			issue = Request().Open(typeof(TransactionsApplet).FullName, "ISS").AppletId;
 			// The signed-in user may use every stock area, as web.config grants ("*"); settings are read-only, and Mono swaps them once System.Web starts.
@@ -49,7 +49,7 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.True(Request().Show(issue).Result.IsSuccess);
 			return Request().Run(issue, "PreSaveIssue", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
 				{ "ebPartNumber", part }, { "ebQuantity", quantity }, { "ebWorkOrderNumber", workOrder }, { "ebGroupProjectNumber", groupProject },
-				{ "ebServiceNumber", "" }, { "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebDate", "" } }, "btnSave");
+				{ "ebServiceNumber", "" }, { "ebRequisition", requisition }, { "ebRequisitionLineItem", lineItem }, { "ebDate", "" } }, "btnSave");
 		}
 
 		static object Scalar(string sql)
@@ -120,6 +120,22 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(control, shown.ControlId);
 			Assert.Equal(message, shown.Message);
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+		}
+
+		[Fact]
+		public void IssueAgainstARequisitionLineCountsOnItAndKeepsToItsWorkOrder()
+		{
+			TestDatabase.Sql("INSERT INTO WKORD (WONO) VALUES (7); INSERT INTO REQ (REQKEY, WONO) VALUES (3, 5);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, STATUS, REQTYPE) VALUES (2, 3, 1, 2, 5, 'A', 1);");
+			string issue;
+			ViewResult refused = Save(out issue, "P-100", "3", "7", "", "3", "1");
+			Assert.Equal("The work order is not the one of the requisition.", refused.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+
+			ViewResult saved = Save(out issue, "P-100", "3", "5", "", "3", "1");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal(3.0, Scalar("SELECT QTYISS FROM INVENTORY.REQLN WHERE REQLNKEY = 2"));
+			Assert.Equal(2L, Scalar("SELECT REQLNKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
 		}
 
 		[Fact]
