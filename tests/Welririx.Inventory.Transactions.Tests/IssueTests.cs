@@ -25,12 +25,7 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (2, 'P-100', 'Widget'), (3, 'P-200', 'Gadget');"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, AVGCOST) VALUES (2, 2, 2, 2, 10, 2.5), (3, 3, 2, 3, 4, 1);"
 				+ "INSERT INTO WKORD (WONO) VALUES (5); INSERT INTO GRPPRJ (GPKEY) VALUES (6);");
-			string folder = Path.GetDirectoryName(new System.Uri(typeof(IssueTests).Assembly.CodeBase).LocalPath);
-			while (!Directory.Exists(Path.Combine(folder, "web", "Inventory")))
-			{
-				folder = Path.GetDirectoryName(folder);
-			}
-			m_Web = Path.Combine(folder, "web");
+			m_Web = Path.Combine(TestDatabase.Root, "web");
 		}
 
 		AppletHost Request()

@@ -22,12 +22,7 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO PRTLOC (STKLOCKEY, STKLOC, STKAREAKEY) VALUES (2, 'A1', 2), (3, 'B1', 2), (4, 'W1', 3);"
 				+ "INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (2, 'P-100', 'Widget'), (3, 'P-200', 'Gadget'), (4, 'P-300', 'Bolt');"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (2, 2, 2, 2), (3, 3, 2, 3), (4, 4, 3, 4), (5, 3, 3, 4);");
-			string folder = Path.GetDirectoryName(new System.Uri(typeof(PopupTests).Assembly.CodeBase).LocalPath);
-			while (!Directory.Exists(Path.Combine(folder, "web", "Inventory")))
-			{
-				folder = Path.GetDirectoryName(folder);
-			}
-			m_Web = Path.Combine(folder, "web");
+			m_Web = Path.Combine(TestDatabase.Root, "web");
 		}
 
 		AppletHost Request()

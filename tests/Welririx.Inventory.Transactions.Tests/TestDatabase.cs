@@ -10,16 +10,25 @@ namespace Welririx.Inventory.Transactions.Tests
 	/// <summary>A new database from db/schema.sql in a temporary file, made DataProvider.Current.</summary>
 	public static class TestDatabase
 	{
+		/// <summary>The checkout's folder: the one holding db/schema.sql and web/.</summary>
+		public static string Root
+		{
+			get
+			{
+				string folder = Path.GetDirectoryName(new System.Uri(typeof(TestDatabase).Assembly.CodeBase).LocalPath);
+				while (!File.Exists(Path.Combine(folder, "db", "schema.sql")))
+				{
+					folder = Path.GetDirectoryName(folder);
+				}
+				return folder;
+			}
+		}
+
 		public static void Create()
 		{
-			string folder = Path.GetDirectoryName(new System.Uri(typeof(TestDatabase).Assembly.CodeBase).LocalPath);
-			while (!File.Exists(Path.Combine(folder, "db", "schema.sql")))
-			{
-				folder = Path.GetDirectoryName(folder);
-			}
 			string file = Path.GetTempFileName();
 			File.Delete(file);
-			DataProvider.CreateDatabase(file, File.ReadAllText(Path.Combine(folder, "db", "schema.sql")));
+			DataProvider.CreateDatabase(file, File.ReadAllText(Path.Combine(Root, "db", "schema.sql")));
 			DataProvider.Current = DataProvider.Open(file);
 		}
 
