@@ -1,9 +1,7 @@
-using System;
 using System.Collections;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Inventory;
-using Welririx.Resources;
+using Welririx.WorkManagement;
 
 namespace Welririx.CRM
 {
@@ -15,21 +13,9 @@ namespace Welririx.CRM
 	}
 
 	/// <summary>Material usage charged to a service request by an issue.</summary>
-	public interface IMaterialInspectionCost : IComponent
+	public interface IMaterialInspectionCost : IPartUsageCost
 	{
-		IIssueTransaction TransactionNumber { get; }
-		IIssueTransaction DirectShipmentTransaction { get; }
 		IServiceRequest ServiceRequest { get; }
-		IStockInformation StockInformation { get; }
-		IPartCatalog Part { get; set; }
-		double QuantityUsed { get; set; }
-		decimal Rate { get; set; }
-		decimal TotalCost { get; set; }
-		DateTime ChargeDateTime { get; set; }
-		string Comments { get; set; }
-		IBudgetNumber SourceBudgetKey { get; }
-		IBudgetNumber DestinationBudgetKey { get; }
-		Result Delete();
 	}
 
 	/// <summary>Service request material costs filtered by issue, direct shipment, service request, part or stock bucket.</summary>

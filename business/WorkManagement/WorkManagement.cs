@@ -21,12 +21,11 @@ namespace Welririx.WorkManagement
 		IGroupProjectPartCostCollection GroupProjectPartCosts { get; }
 	}
 
-	/// <summary>Material usage charged to a work order by an issue.</summary>
-	public interface IMaterialCost : IComponent
+	/// <summary>Parts an issue charged to a work: what the material costs of work orders, group projects and service requests share.</summary>
+	public interface IPartUsageCost : IComponent
 	{
 		IIssueTransaction TransactionNumber { get; }
 		IIssueTransaction DirectShipmentTransaction { get; }
-		IWorkOrder WorkOrder { get; }
 		IStockInformation StockInformation { get; }
 		IPartCatalog Part { get; set; }
 		double QuantityUsed { get; set; }
@@ -37,6 +36,12 @@ namespace Welririx.WorkManagement
 		IBudgetNumber SourceBudgetKey { get; }
 		IBudgetNumber DestinationBudgetKey { get; }
 		Result Delete();
+	}
+
+	/// <summary>Material usage charged to a work order by an issue.</summary>
+	public interface IMaterialCost : IPartUsageCost
+	{
+		IWorkOrder WorkOrder { get; }
 	}
 
 	/// <summary>Material costs filtered by issue, direct shipment, work order, part or stock bucket.</summary>
@@ -52,21 +57,9 @@ namespace Welririx.WorkManagement
 	}
 
 	/// <summary>Part usage charged to a group project by an issue.</summary>
-	public interface IGroupProjectPartCost : IComponent
+	public interface IGroupProjectPartCost : IPartUsageCost
 	{
-		IIssueTransaction TransactionNumber { get; }
-		IIssueTransaction DirectShipmentTransaction { get; }
 		IGroupProject GroupProject { get; }
-		IStockInformation StockInformation { get; }
-		IPartCatalog Part { get; set; }
-		double QuantityUsed { get; set; }
-		decimal Rate { get; set; }
-		decimal TotalCost { get; set; }
-		DateTime ChargeDateTime { get; set; }
-		string Comments { get; set; }
-		IBudgetNumber SourceBudgetKey { get; }
-		IBudgetNumber DestinationBudgetKey { get; }
-		Result Delete();
 	}
 
 	/// <summary>Group project part costs filtered by issue, direct shipment, group project, part or stock bucket.</summary>
