@@ -28,6 +28,7 @@
 		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.SerialLotSearchApplet">Serial and Lot Search</a></li>
 		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.InvoiceCostSetupApplet">Invoice Cost Setup</a></li>
 		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.InvoiceCostLookupApplet">Invoice Cost Lookup</a></li>
+		<li><a href="../../Open.ashx?applet=Welririx.Inventory.MaterialsManagement.MaterialsManagerInfoviewerApplet">Materials Manager</a></li>
 		</ul>
 	</wx:TabPane>
 </form>

@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.Inventory.MaterialsManagement
+{
+	/// <summary>The Materials Manager of a stock area: lists the area's stock items; each action button (btn + action) opens
+	/// MaterialsManager + action + Applet on the chosen items, and the list is searched again when that applet closes.</summary>
+	public class MaterialsManagerInfoviewerApplet : VisualApplet
+	{
+		const string StockGrid = "gStockItems";
+
+		/// <summary>Grid column and the StockInformation property it shows; the first (the stock item's key) keys the rows.</summary>
+		static readonly string[][] Columns =
+		{
+			new[] { "gcKey", "StockInformation.StockInformationKey" },
+			new[] { "gcPartNum", "StockInformation.Part.PartNumber" },
+			new[] { "gcDescription", "StockInformation.Part.Description" },
+			new[] { "gcLocation", "StockInformation.StockLocation.LocationName" },
+			new[] { "gcQtyOnHand", "StockInformation.QuantityOnHand" },
+			new[] { "gcQtyReserved", "StockInformation.QuantityReserved" },
+			new[] { "gcUOS", "StockInformation.Part.StockUnitOfMeasure.Code" },
+		};
+
+		protected override string PageUrl
+		{
+			get { return PagePath + "/MaterialsManager.aspx"; }
+		}
+
+		protected override Result SetDefaultValues()
+		{
+			Result result = base.SetDefaultValues();
+			DefaultTitle = LoadLocalString("WindowTitle");
+			return result;
+		}
+
+		/// <summary>Rule of btnSearch: lists the stock items of the stock area typed.</summary>
+		public Result Search()
+		{
+			if (!ValidatePageControls())
+			{
+				return Result.Success;
+			}
+			SaveStateValue("StockArea", Converter.CastToString(GetControlValue("ebStockArea")).Trim());
+			return SearchOnReturnFromAction();
+		}
+
+		/// <summary>Lists the stock items of the stock area searched last (an action applet runs it when it closes).</summary>
+		public Result SearchOnReturnFromAction()
+		{
+			DBOperativeCollection wheres = new DBOperativeCollection();
+			wheres.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockArea", ComparisonOperator.Equal, GetStateValue("StockArea")));
+			wheres.Add(new IDOperativeByCommonID("Inventory", "StockInformation.IsDeleted", ComparisonOperator.Equal, 0));
+			DataTable rows;
+			Result result = Component.Search(typeof(StockInformation).FullName, wheres, false, Columns.Select(c => c[1]).ToList(), out rows);
+			if (result.HasFailed)
+			{
+				return result;
+			}
+			for (int i = 0; i < Columns.Length; i++)
+			{
+				rows.Columns[i].ColumnName = Columns[i][0];
+			}
+			rows.Columns.Add("gcQtyAvail", typeof(double), "gcQtyOnHand - gcQtyReserved").SetOrdinal(5);
+			rows.DefaultView.Sort = "gcPartNum, gcLocation";
+			GridState grid = new GridState(StockGrid);
+			result += grid.AddData(rows);
+			return result + SetControlValue(StockGrid, grid);
+		}
+
+		/// <summary>Rule of the action buttons: opens the action's Materials Manager applet over the chosen stock items
+		/// (Direct Shipment over the chosen rows, PO Receipt over the stock area alone), this applet its parent.</summary>
+		public Result OpenAction()
+		{
+			string action = VContext.SourceID.Substring("btn".Length);
+			string moniker = "Welririx.Inventory.Transactions.MaterialsManager" + action + "Applet";
+			string stockArea = Converter.CastToString(GetStateValue("StockArea"));
+			if (action == "POReceipt")
+			{
+				return CallChildApplet(moniker, null, stockArea, VContext.InstanceId);
+			}
+			GridState grid = GetControlValue(StockGrid) as GridState;
+			if (grid == null || grid.SelectedRows.Count == 0)
+			{
+				return OpenMessageBox(LoadLocalString("SelectStockItems"));
+			}
+			if (action == "DirectShipment")
+			{
+				return CallChildApplet(moniker, null, grid.SelectedRows, stockArea, VContext.InstanceId);
+			}
+			List<int> stockItems = grid.SelectedRows.Select(r => Converter.CastToInt(r.Cells["gcKey"].Value)).ToList();
+			return CallChildApplet(moniker, null, stockItems, stockArea, VContext.InstanceId);
+		}
+	}
+}
