@@ -15,7 +15,6 @@ namespace Welririx.Inventory.Transactions.Tests
 	public class IssueTests
 	{
 		readonly Hashtable m_Session = new Hashtable();
-		readonly string m_Web;
 
 		public IssueTests()
 		{
@@ -25,12 +24,11 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (2, 'P-100', 'Widget'), (3, 'P-200', 'Gadget');"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, AVGCOST) VALUES (2, 2, 2, 2, 10, 2.5), (3, 3, 2, 3, 4, 1);"
 				+ "INSERT INTO WKORD (WONO) VALUES (5); INSERT INTO GRPPRJ (GPKEY) VALUES (6);");
-			m_Web = Path.Combine(TestDatabase.Root, "web");
 		}
 
 		AppletHost Request()
 		{
-			return new AppletHost(m_Session, m_Web);
+			return new AppletHost(m_Session, Path.Combine(TestDatabase.Root, "web"));
 		}
 
 		/// <summary>Opens the issue page from the menu's link and saves it with these values, as the Save button posts them.</summary>

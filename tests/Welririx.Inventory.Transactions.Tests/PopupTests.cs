@@ -13,7 +13,6 @@ namespace Welririx.Inventory.Transactions.Tests
 	public class PopupTests
 	{
 		readonly Hashtable m_Session = new Hashtable();
-		readonly string m_Web;
 
 		public PopupTests()
 		{
@@ -22,12 +21,11 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO PRTLOC (STKLOCKEY, STKLOC, STKAREAKEY) VALUES (2, 'A1', 2), (3, 'B1', 2), (4, 'W1', 3);"
 				+ "INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (2, 'P-100', 'Widget'), (3, 'P-200', 'Gadget'), (4, 'P-300', 'Bolt');"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (2, 2, 2, 2), (3, 3, 2, 3), (4, 4, 3, 4), (5, 3, 3, 4);");
-			m_Web = Path.Combine(TestDatabase.Root, "web");
 		}
 
 		AppletHost Request()
 		{
-			return new AppletHost(m_Session, m_Web);
+			return new AppletHost(m_Session, Path.Combine(TestDatabase.Root, "web"));
 		}
 
 		/// <summary>Opens the issue page's popup by rule with the page's values; returns the popup's id.</summary>
