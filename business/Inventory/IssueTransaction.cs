@@ -14,36 +14,18 @@ namespace Welririx.Inventory
 	/// An issue of parts from a stock bucket (ISS), or the issue half of a direct shipment (DIR): one PRTTRNV row.
 	/// Quantity is in units of issue; the bucket gives Quantity x QuantityPerUOI parts (stock units).
 	/// </summary>
-	[Table("PRTTRNV", "TRNNO")]
-	public class IssueTransaction : Component, IIssueTransaction
+	public class IssueTransaction : InventoryTransaction, IIssueTransaction
 	{
-		[Column("TRNNO")] public int TransactionNumber { get { return Get<int>(); } set { Set(value); } }
-		[Column("TRNTYPE")] public string TransType { get { return Get<string>(); } set { Set(value); } }
-		[Column("PRTKEY")] public IPartCatalog Part { get { return Nav<IPartCatalog>(); } set { Set(value); } }
-		[Column("STKAREAKEY")] public IStockArea StockArea { get { return Nav<IStockArea>(); } set { Set(value); } }
-		[Column("STKKEY")] public IStockInformation StockInformation { get { return Nav<IStockInformation>(); } set { Set(value); } }
-		[Column("TRNQTY")] public double Quantity { get { return Get<double>(); } set { Set(value); } }
 		[Column("QTYRET")] double QuantityReturned { get { return Get<double>(); } set { Set(value); } }
-		[Column("UNITCST")] public decimal UnitCost { get { return Get<decimal>(); } set { Set(value); } }
-		[Column("TRNDATE")] public DateTime TransactionDateTime { get { return Get<DateTime>(); } set { Set(value); } }
-		[Column("EMPKEY")] public IEmployee TransactionBy { get { return Nav<IEmployee>(); } set { Set(value); } }
 		[Column("RECVDBY")] public string ReceivedBy { get { return Get<string>(); } set { Set(value); } }
 		[Column("TRNLOC")] public string TransactionLocation { get { return Get<string>(); } set { Set(value); } }
-		[Column("COMMENTS")] public string Comments { get { return Get<string>(); } set { Set(value); } }
 		[Column("WONO")] public IWorkOrder WorkOrder { get { return Nav<IWorkOrder>(); } set { Set(value); } }
 		[Column("GPKEY")] public IGroupProject GroupProject { get { return Nav<IGroupProject>(); } set { Set(value); } }
 		[Column("SRNO")] public IServiceRequest ServiceRequestNumber { get { return Nav<IServiceRequest>(); } set { Set(value); } }
 		[Column("REQLNKEY")] public ILineItemSingle RequisitionLineItem { get { return Nav<ILineItemSingle>(); } set { Set(value); } }
-		[Column("SRCBGTNO")] public IBudgetNumber SourceBudgetKey { get { return Nav<IBudgetNumber>(); } set { Set(value); } }
-		[Column("DSTBGTNO")] public IBudgetNumber DestinationBudgetKey { get { return Nav<IBudgetNumber>(); } set { Set(value); } }
 		[Column("UOIKEY")] public IUnitOfMeasure UnitOfIssue { get { return Nav<IUnitOfMeasure>(); } set { Set(value); } }
 		[Column("RSVTRNNO")] public IPartReserveTransaction ReservedTransactionNumber { get { return Nav<IPartReserveTransaction>(); } set { Set(value); } }
 		[Column("RECTRNNO")] public IReceiptTransaction ReceiptTransactionNumber { get { return Nav<IReceiptTransaction>(); } set { Set(value); } }
-
-		/// <summary>Serial numbers and lots issued (rows as TransactionsApplet.GetTrackedInfo builds them for the part's tracking).</summary>
-		public object[,] TrackedParts { get { return Get<object[,]>(); } set { Set(value); } }
-
-		public bool OverrideSerial { get { return Get<bool>(); } set { Set(value); } }
 
 		public double ActualIssueQuantity
 		{
@@ -150,19 +132,6 @@ namespace Welririx.Inventory
 			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
 		}
 
-		/// <summary>Date and employee of the transaction when not given: now and the signed-in user's.</summary>
-		void Stamp()
-		{
-			if (TransactionDateTime <= NullDefault.DateTimeDefault)
-			{
-				TransactionDateTime = ServerApplication.GetDateNow();
-			}
-			if (TransactionBy.EmployeeID <= 1)
-			{
-				TransactionBy = new Welririx.Core.AccessControl.User().Employee;
-			}
-		}
-
 		/// <summary>Parts on hand in the bucket that have no lot (serial) row.</summary>
 		static double UntrackedParts(int stockInformationKey)
 		{
@@ -219,29 +188,6 @@ namespace Welririx.Inventory
 				result += Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT ISNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, @p2, @p3"
 					+ " FROM INVENTORY.PRTLTTN", transactionNumber, stock.StockInformationKey, rows.Rows[0]["STKLOTKEY"], -quantity);
 			}
-			return result;
-		}
-
-		static DBParameterCollection Parameters(object[] values)
-		{
-			DBParameterCollection parameters = new DBParameterCollection();
-			for (int i = 0; i < values.Length; i++)
-			{
-				parameters.Add(new DBParameter("@p" + i, values[i]));
-			}
-			return parameters;
-		}
-
-		static Result Execute(string sql, params object[] values)
-		{
-			return DataProvider.Current.Execute(sql, Parameters(values));
-		}
-
-		static Result Read(string sql, out DataTable rows, params object[] values)
-		{
-			DataSet data;
-			Result result = DataServices.ExecSQL(DataProvider.Current, sql, Parameters(values), out data);
-			rows = data.Tables.Count > 0 ? data.Tables[0] : null;
 			return result;
 		}
 	}

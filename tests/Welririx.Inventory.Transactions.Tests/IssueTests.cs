@@ -1,10 +1,5 @@
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.Specialized;
-using System.Configuration;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -12,51 +7,15 @@ using Xunit;
 namespace Welririx.Inventory.Transactions.Tests
 {
 	/// <summary>The issue job from the menu: TransactionsApplet "ISS" over the real web/ views, one AppletHost per request.</summary>
-	public class IssueTests
+	public class IssueTests : MenuTests
 	{
-		readonly Hashtable m_Session = new Hashtable();
-
-		public IssueTests()
-		{
-			TestDatabase.Create();
-			TestDatabase.Sql("INSERT INTO PRTAREA (STKAREAKEY, STKAREA) VALUES (2, 'MAIN');"
-				+ "INSERT INTO PRTLOC (STKLOCKEY, STKLOC, STKAREAKEY) VALUES (2, 'A1', 2), (3, 'B1', 2);"
-				+ "INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (2, 'P-100', 'Widget'), (3, 'P-200', 'Gadget');"
-				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, AVGCOST) VALUES (2, 2, 2, 2, 10, 2.5), (3, 3, 2, 3, 4, 1);"
-				+ "INSERT INTO WKORD (WONO) VALUES (5); INSERT INTO GRPPRJ (GPKEY) VALUES (6);");
-		}
-
-		AppletHost Request()
-		{
-			return new AppletHost(m_Session, Path.Combine(TestDatabase.Root, "web"));
-		}
-
 		/// <summary>Opens the issue page from the menu's link and saves it with these values, as the Save button posts them.</summary>
 		ViewResult Save(out string issue, string part, string quantity, string workOrder = "", string groupProject = "", string requisition = "", string lineItem = "")
 		{
-			issue = Request().Open(typeof(TransactionsApplet).FullName, "ISS").AppletId;
-			// The signed-in user may use every stock area, as web.config grants ("*"); settings are read-only, and Mono swaps them once System.Web starts.
-			NameValueCollection settings = ConfigurationManager.AppSettings;
-			typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
-			settings["UserPrivileges"] = "*";
-			Assert.True(Request().Show(issue).Result.IsSuccess);
+			issue = Open("ISS");
 			return Request().Run(issue, "PreSaveIssue", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
 				{ "ebPartNumber", part }, { "ebQuantity", quantity }, { "ebWorkOrderNumber", workOrder }, { "ebGroupProjectNumber", groupProject },
 				{ "ebServiceNumber", "" }, { "ebRequisition", requisition }, { "ebRequisitionLineItem", lineItem }, { "ebDate", "" } }, "btnSave");
-		}
-
-		static object Scalar(string sql)
-		{
-			return TestDatabase.Sql(sql).Rows[0][0];
-		}
-
-		/// <summary>The page shows without an error box (InitialLoad fills its templates from the applet's state).</summary>
-		void AssertShown(string issue, string page)
-		{
-			ViewResult shown = Request().Show(issue);
-			Assert.Equal("~/Inventory/Transactions/" + page, shown.View.Url);
-			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
-			Assert.Empty(shown.Commands);
 		}
 
 		[Fact]
