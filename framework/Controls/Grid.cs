@@ -236,9 +236,10 @@ namespace Welririx.UI.Web.Controls
 				}
 			}
 
+			/// <summary>The cell of the column by its id or by the data field its path ends in ("RequisitionKey").</summary>
 			public GridCell GetByInternalColumnID(string internalId)
 			{
-				return this.FirstOrDefault(c => c.Column.ID == internalId);
+				return this.FirstOrDefault(c => c.Column.ID == internalId || c.Column.ID.EndsWith("." + internalId));
 			}
 		}
 

@@ -82,7 +82,7 @@ namespace Welririx.Inventory.Transactions
         {
             Result result = Result.Success;
 
-            int iGroupProjectNumber = Converter.CastToInt( GetControlValueContaining( "ebGroupProjectNumber" ) );
+            int iGroupProjectNumber = Converter.CastToInt( GetControlValueContaining( "ebGroupProject" ) );
             result = CallChildApplet( "Welririx.WorkManagement.GroupProjectLookupApplet", new EventDelegate( BackFromGroupProjectPopup ), true, false, iGroupProjectNumber, false );
 
             return result;
