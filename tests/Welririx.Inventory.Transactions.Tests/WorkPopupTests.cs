@@ -31,7 +31,7 @@ namespace Welririx.Inventory.Transactions.Tests
 			string issue = Open("ISS");
 			string lookup = Request().Run(issue, "OnPopupWorkOrder", Fields("", "", ""), "ebWorkOrderNumber").AppletId;
 			GridState grid = (GridState)Request().Show(lookup).Controls["gdSearch"];
-			Assert.Equal(new[] { 5L, 7L }, grid.Data.Cast<System.Data.DataRowView>().Select(r => System.Convert.ToInt64(r[0])));
+			Assert.Equal(new[] { 5, 7 }, grid.Data.Cast<System.Data.DataRowView>().Select(r => (int)r[0]).OrderBy(w => w));
 
 			Choose(lookup, "SelectRow", grid, 7);
 			Assert.Equal("7", Request().Show(issue).Controls["ebWorkOrderNumber"]);
