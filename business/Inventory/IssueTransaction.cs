@@ -36,6 +36,9 @@ namespace Welririx.Inventory
 		/// Issues Quantity from StockInformation (loaded by the caller) to the work order, group project, service request and requisition line set.
 		/// Unless quantitySpecified, fails when the bucket can't give it from its available (unreserved) parts: 67895 when the parts on hand
 		/// would do, 67893 when none are available, else 67891; quantityAvailable is then the parts available.
+		/// Against a reservation (ReservedTransactionNumber) the parts come first from what it holds: 67889 when it is of another bucket;
+		/// unless quantitySpecified, more than it holds fails with 67896 when the available parts make up the rest, else 67897
+		/// (quantityAvailable is then the parts it holds).
 		/// </summary>
 		public Result AddIssue(ref double quantityAvailable, bool quantitySpecified)
 		{
@@ -55,7 +58,24 @@ namespace Welririx.Inventory
 			{
 				return new Result(1078999, ResultSeverity.Error, "The quantity to issue must be greater than zero.");
 			}
-			if (!quantitySpecified && parts > quantityAvailable)
+			PartReserveTransaction reserve = (PartReserveTransaction)ReservedTransactionNumber;
+			double reserved = 0;
+			if (reserve.TransactionNumber > 1)
+			{
+				result = reserve.LoadByKey();
+				if (!result.IsSuccess || reserve.StockInformation.StockInformationKey != stock.StockInformationKey)
+				{
+					return new Result(67889, ResultSeverity.Error, "The issue must be made from the location of the reservation.");
+				}
+				reserved = (reserve.Quantity - reserve.QuantityIssued - reserve.QuantityReturned) * parts / Quantity;
+				if (!quantitySpecified && parts > reserved)
+				{
+					double available = quantityAvailable;
+					quantityAvailable = reserved;
+					return new Result(parts <= reserved + available ? 67896 : 67897, ResultSeverity.Error, "The reservation holds " + reserved + " parts.");
+				}
+			}
+			else if (!quantitySpecified && parts > quantityAvailable)
 			{
 				if (parts <= stock.QuantityOnHand)
 				{
@@ -89,6 +109,12 @@ namespace Welririx.Inventory
 			Stamp();
 			result += Add();
 			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", parts, stock.StockInformationKey);
+			if (reserved > 0)
+			{
+				double fromReserve = Math.Min(parts, reserved);
+				result += Execute("UPDATE INVENTORY.PRTSTK SET QTYRSV = QTYRSV - @p0 WHERE STKKEY = @p1", fromReserve, stock.StockInformationKey);
+				result += Execute("UPDATE INVENTORY.PRTTRNV SET QTYISS = QTYISS + @p0 WHERE TRNNO = @p1", fromReserve * Quantity / parts, reserve.TransactionNumber);
+			}
 			if (forRequisition)
 			{
 				result += Execute("UPDATE INVENTORY.REQLN SET STATUS = CASE WHEN QTYISS + @p0 >= QTY THEN 'I' ELSE STATUS END, QTYISS = QTYISS + @p0 WHERE REQLNKEY = @p1",

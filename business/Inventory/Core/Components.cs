@@ -180,6 +180,13 @@ namespace Welririx.Inventory
 		[Column("UOMCODE", ID = true)] public string Code { get { return Get<string>(); } set { Set(value); } }
 	}
 
+	[Table("PRTPRI", "PRIKEY")]
+	public class Priority : Component, IPriority
+	{
+		[Column("PRIKEY")] public int PriorityKey { get { return Get<int>(); } set { Set(value); } }
+		[Column("PRICODE", ID = true)] public string Code { get { return Get<string>(); } set { Set(value); } }
+	}
+
 	/// <summary>A component part (Kit) of a kit part (KitPart), and how many of it one kit takes.</summary>
 	[Table("PRTSUB", "KITKEY")]
 	public class KitPartItem : Component, IKitPart

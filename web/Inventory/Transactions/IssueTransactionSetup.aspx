@@ -13,7 +13,7 @@
 		<div><wx:EditBox id="ebQuantity" runat="server" LabelText="Quantity" LabelOffset="150" Required="true" FormatType="Quantity" OnChangeRule="ValidatePartsCost" Bind="IssueTransaction.Quantity" />
 			<wx:EditBox id="ebUnitOfIssue" runat="server" LabelText="Unit of issue" LabelOffset="100" ReadOnly="true" Bind="IssueTransaction.UnitOfIssue.Code" /></div>
 		<div><wx:EditBox id="ebPartsIssued" runat="server" LabelText="Parts issued" LabelOffset="150" ReadOnly="true" /></div>
-		<div><wx:EditBox id="ebResTransNumber" runat="server" LabelText="Reservation" LabelOffset="150" HasPopupButton="true" Rule="OpenReserveTransaction" OnChangeRule="OnSelectReserveTrans" /></div>
+		<div><wx:EditBox id="ebResTransNumber" runat="server" LabelText="Reservation" LabelOffset="150" HasPopupButton="true" Rule="OpenReserveTransaction" OnChangeRule="OnSelectReserveTrans" Bind="IssueTransaction.ReservedTransactionNumber.TransactionNumber" /></div>
 		<div><wx:EditBox id="ebTransactionLocation" runat="server" LabelText="Delivered to" LabelOffset="150" Bind="IssueTransaction.TransactionLocation" /></div>
 		<div><wx:EditBox id="ebDate" runat="server" LabelText="Date" LabelOffset="150" FormatType="Date" Bind="IssueTransaction.TransactionDateTime" /></div>
 		<div><wx:EditBox id="ebEmployee" runat="server" LabelText="Issued by (employee)" LabelOffset="150" Bind="IssueTransaction.TransactionBy.EmployeeID" /></div>
