@@ -248,7 +248,8 @@ namespace Welririx.UI.Web.Controls
 			internal GridCell(GridColumn column, object value)
 			{
 				Column = column;
-				Value = value is DBNull ? null : value;
+				// An integer column reads as int, as SQL Server's int columns do (the SQLite stand-in gives long).
+				Value = value is DBNull ? null : value is long && (long)value >= int.MinValue && (long)value <= int.MaxValue ? (int)(long)value : value;
 			}
 
 			public GridColumn Column { get; private set; }

@@ -61,9 +61,11 @@ namespace Welririx.Search
 			return InitView(isPopup, multiSelect);
 		}
 
+		/// <summary>The view's result grid: gdSearch unless the view names it otherwise (gdPOLineItemSearch).</summary>
 		public string GetGridName()
 		{
-			return "gdSearch";
+			MarkupControl grid = ViewControls().FirstOrDefault(c => c.Type == "Grid");
+			return grid == null ? "gdSearch" : grid.Id;
 		}
 
 		public virtual Result PerformSearch()

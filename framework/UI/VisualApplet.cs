@@ -498,7 +498,7 @@ namespace Welririx.UI.Web
 			return SetControlAttribute(controlId, "Enabled", enabled);
 		}
 
-		IEnumerable<MarkupControl> ViewControls()
+		internal IEnumerable<MarkupControl> ViewControls()
 		{
 			ViewEntry view = TopEntry;
 			return view == null ? Enumerable.Empty<MarkupControl>() : new[] { view.Url }.Concat(m_Record.Swaps.Values).SelectMany(ViewMarkup.Parse).Where(c => c.Id != null);

@@ -4,6 +4,7 @@ using System.Linq.Expressions;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
+using Welririx.Resources;
 
 namespace Welririx.Inventory
 {
@@ -178,6 +179,19 @@ namespace Welririx.Inventory
 	{
 		[Column("UOMKEY")] public int UnitOfMeasureKey { get { return Get<int>(); } set { Set(value); } }
 		[Column("UOMCODE", ID = true)] public string Code { get { return Get<string>(); } set { Set(value); } }
+	}
+
+	/// <summary>A vendor's part number for a catalog part: the unit it is bought in and the parts (stock units) in one.</summary>
+	[Table("PRTVNDCAT", "VNDCATKEY")]
+	public class VendorCatalog : Component, IVendorCatalog
+	{
+		[Column("VNDCATKEY")] public int VendorCatalogKey { get { return Get<int>(); } set { Set(value); } }
+		[Column("VNDKEY", ID = true)] public IVendor Vendor { get { return Nav<IVendor>(); } set { Set(value); } }
+		[Column("PRTKEY")] public IPartCatalog Part { get { return Nav<IPartCatalog>(); } set { Set(value); } }
+		[Column("VNDPRTNO", ID = true)] public string VendorPartNumber { get { return Get<string>(); } set { Set(value); } }
+		[Column("UOPKEY")] public IUnitOfMeasure PurchaseUnitOfMeasure { get { return Nav<IUnitOfMeasure>(); } set { Set(value); } }
+		[Column("QTYPERUOP")] public double QuantityPerUnitOfPurchase { get { return Get<double>(); } set { Set(value); } }
+		[Column("DELETED")] public short IsDeleted { get { return Get<short>(); } set { Set(value); } }
 	}
 
 	/// <summary>A component part (Kit) of a kit part (KitPart), and how many of it one kit takes.</summary>

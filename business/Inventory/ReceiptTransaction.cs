@@ -1,0 +1,136 @@
+using System.Data;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Inventory.MaterialsManagement;
+using Welririx.Resources;
+
+namespace Welririx.Inventory
+{
+	/// <summary>
+	/// A receipt of parts into a stock bucket from a vendor or a purchase order delivery (REC), or the receipt half of a direct shipment (DIR):
+	/// one PRTTRNV row. Quantity and UnitCost are in units of purchase; the bucket gets NumberReceived = Quantity x the vendor catalog's
+	/// parts per unit of purchase.
+	/// </summary>
+	public class ReceiptTransaction : InventoryTransaction, IReceiptTransaction
+	{
+		[Column("NUMRECVD")] public double NumberReceived { get { return Get<double>(); } set { Set(value); } }
+		[Column("VNDKEY")] public IVendor Vendor { get { return Nav<IVendor>(); } set { Set(value); } }
+		[Column("VNDCATKEY")] public IVendorCatalog VendorCatalog { get { return Nav<IVendorCatalog>(); } set { Set(value); } }
+		[Column("MFRKEY")] public IManufacturer Manufacturer { get { return Nav<IManufacturer>(); } set { Set(value); } }
+		[Column("MFRCATKEY")] public IManufacturerCatalog ManufacturerCatalog { get { return Nav<IManufacturerCatalog>(); } set { Set(value); } }
+		[Column("POKEY")] public IPurchaseOrder PurchaseOrder { get { return Nav<IPurchaseOrder>(); } set { Set(value); } }
+		[Column("POLNKEY")] public IPurchaseOrderLineItem PurchaseOrderItem { get { return Nav<IPurchaseOrderLineItem>(); } set { Set(value); } }
+		[Column("PODLVKEY")] public IPurchaseOrderDelivery PurchaseOrderDelivery { get { return Nav<IPurchaseOrderDelivery>(); } set { Set(value); } }
+		[Column("PACKSLIP")] public string PackSlipNumber { get { return Get<string>(); } set { Set(value); } }
+		[Column("CARRIER")] public string Carrier { get { return Get<string>(); } set { Set(value); } }
+		[Column("CONTAINER")] public string Container { get { return Get<string>(); } set { Set(value); } }
+		[Column("TRNLOC")] public string TransactionLocation { get { return Get<string>(); } set { Set(value); } }
+
+		/// <summary>Parts (stock units) in one unit of purchase: the vendor catalog's, 1 when it gives none.</summary>
+		double QuantityPerUnitOfPurchase
+		{
+			get { return VendorCatalog.QuantityPerUnitOfPurchase > 0 ? VendorCatalog.QuantityPerUnitOfPurchase : 1; }
+		}
+
+		/// <summary>
+		/// Receives Quantity into StockInformation (loaded by the caller): the bucket's quantity on hand rises by NumberReceived, its average cost
+		/// is averaged over the parts on hand and received, its last received cost and date are the receipt's; against a purchase order delivery
+		/// the delivery counts Quantity received. Fails 67990 without a unit cost or a packing slip, 2145999 with a packing slip and no vendor.
+		/// </summary>
+		public Result AddReceipt()
+		{
+			IStockInformation stock = StockInformation;
+			if (stock.StockInformationKey <= 1)
+			{
+				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
+			}
+			Result result = stock.LoadByKey();
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+			if (Quantity <= 0)
+			{
+				return new Result(1078999, ResultSeverity.Error, "The quantity to receive must be greater than zero.");
+			}
+			if (UnitCost <= 0 && PackSlipNumber.Trim().Length == 0)
+			{
+				return new Result(67990, ResultSeverity.Error, "Unit cost or packing slip number must be entered.");
+			}
+			if (Vendor.Code.Trim().Length > 0)
+			{
+				result += Vendor.LoadByID();
+			}
+			if (PackSlipNumber.Trim().Length > 0 && Vendor.VendorKey <= 1)
+			{
+				return new Result(2145999, ResultSeverity.Error, "A vendor is required.");
+			}
+			if (Manufacturer.Code.Trim().Length > 0)
+			{
+				result += Manufacturer.Load();
+			}
+
+			result = BeginTransaction("AddReceipt");
+			TransType = "REC";
+			Part = stock.Part;
+			StockArea = stock.StockArea;
+			NumberReceived = Quantity * QuantityPerUnitOfPurchase;
+			Stamp();
+			result += Add();
+			result += Execute("UPDATE INVENTORY.PRTSTK SET AVGCOST = CASE WHEN QTYONHAND + @p0 > 0 THEN ROUND((QTYONHAND * AVGCOST + @p1) / (QTYONHAND + @p0), 4)"
+				+ " ELSE AVGCOST END, QTYONHAND = QTYONHAND + @p0, LSTRECDCST = @p2, LSTRECDDT = @p3 WHERE STKKEY = @p4",
+				NumberReceived, UnitCost * (decimal)Quantity, UnitCost / (decimal)QuantityPerUnitOfPurchase, TransactionDateTime, stock.StockInformationKey);
+			if (PurchaseOrderDelivery.PurchaseOrderDeliveryKey > 1)
+			{
+				result += Execute("UPDATE INVENTORY.PODLV SET QTYRECVD = QTYRECVD + @p0 WHERE PODLVKEY = @p1", Quantity, PurchaseOrderDelivery.PurchaseOrderDeliveryKey);
+			}
+			return result + (result.IsSuccess ? CommitTransaction("AddReceipt") : RollBackTransaction("AddReceipt"));
+		}
+
+		/// <summary>The parts received (currentQuantity), the quantity received in units of purchase (quantity) and the parts in one unit of purchase (toQuantity).</summary>
+		public Result GetActualReceivedQty(string transType, ref double currentQuantity, ref decimal quantity, ref double toQuantity)
+		{
+			toQuantity = QuantityPerUnitOfPurchase;
+			quantity = (decimal)Quantity;
+			currentQuantity = Quantity * toQuantity;
+			return Result.Success;
+		}
+
+		/// <summary>Parts on hand in the bucket that have no lot (serial) row.</summary>
+		public double GetTotalUntrackedParts(int stockInformationKey)
+		{
+			DataTable rows;
+			Read("SELECT S.QTYONHAND - ISNULL((SELECT SUM(SL.QTY) FROM INVENTORY.PRTLTSK SL WHERE SL.STKKEY = S.STKKEY), 0) FROM INVENTORY.PRTSTK S WHERE S.STKKEY = @p0",
+				out rows, stockInformationKey);
+			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
+		}
+
+		/// <summary>Parts received by direct shipment transactionNumber that have no lot row.</summary>
+		public double GetUntrackedPartsForDirectShipment(int transactionNumber)
+		{
+			DataTable rows;
+			Read("SELECT T.NUMRECVD - ISNULL((SELECT SUM(ABS(L.QTY)) FROM INVENTORY.PRTLTTN L WHERE L.TRNNO = T.TRNNO), 0) FROM INVENTORY.PRTTRNV T WHERE T.TRNNO = @p0",
+				out rows, transactionNumber);
+			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
+		}
+
+		/// <summary>The receipt half of a direct shipment: belongs to the direct shipment job.</summary>
+		public Result AddDirectShipment()
+		{
+			return new Result(1078999, ResultSeverity.Error, "Direct shipments are not received here.");
+		}
+
+		/// <summary>Tracking untracked stock belongs to the serial/lot job.</summary>
+		public Result ConvertToTrackedParts(int stockInformationKey, object[,] trackedParts)
+		{
+			return new Result(1078999, ResultSeverity.Error, "Tracked parts are not received here.");
+		}
+
+		/// <summary>Tracking a direct shipment's parts belongs to the serial/lot job.</summary>
+		public Result ConvertPartsForDirectShipment(int transactionNumber, int stockInformationKey, object[,] trackedParts)
+		{
+			return new Result(1078999, ResultSeverity.Error, "Tracked parts are not received here.");
+		}
+	}
+}
