@@ -1,7 +1,6 @@
 using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Data;
 using Welririx.Inventory.MaterialsManagement;
 using Welririx.Resources;
 
