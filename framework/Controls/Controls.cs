@@ -244,7 +244,7 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>Radio buttons; the value is the chosen index.</summary>
+	/// <summary>Radio buttons; the value is the chosen item's value.</summary>
 	public class RadioButtonArray : RadioButtonList, IValueControl
 	{
 		/// <summary>A caption of one radio button.</summary>
@@ -262,7 +262,13 @@ namespace Welririx.UI.Web.Controls
 
 		public List<Choice> Choices { get { return Items.Cast<ListItem>().Select(i => new Choice(i)).ToList(); } }
 
-		object IValueControl.ControlValue { get { return SelectedIndex; } set { SelectedIndex = Converter.CastToInt(value); } }
+		object IValueControl.ControlValue { get { return SelectedValue; } set { SelectedIndex = Items.IndexOf(Items.FindByValue(Converter.CastToString(value))); } }
+
+		protected override void OnPreRender(EventArgs e)
+		{
+			AutoPostBack = Attributes["OnChangeRule"] != null;
+			base.OnPreRender(e);
+		}
 	}
 
 	/// <summary>A drop-down list; the value is the chosen item's value.</summary>

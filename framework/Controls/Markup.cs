@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
@@ -36,16 +37,21 @@ namespace Welririx.UI.Web.Controls
 			}
 			foreach (MarkupControl child in Children)
 			{
+				if (control is ListControl && child.Type == "ListItem")
+				{
+					((ListControl)control).Items.Add(new ListItem(child.Attributes["Text"], child.Attributes["Value"]));
+					continue;
+				}
 				control.Controls.Add(child.Create());
 			}
 			return control;
 		}
 	}
 
-	/// <summary>Reads the wx: controls of .aspx/.ascx files (binds, rules and types of a view without a page).</summary>
+	/// <summary>Reads the wx: controls of .aspx/.ascx files (binds, rules and types of a view without a page), and the asp:ListItem items of list controls.</summary>
 	internal static class ViewMarkup
 	{
-		static readonly Regex s_Tag = new Regex(@"<(/?)wx:(\w+)((?:\s+[\w:.-]+\s*=\s*(?:""[^""]*""|'[^']*'))*)\s*(/?)>", RegexOptions.Compiled);
+		static readonly Regex s_Tag = new Regex(@"<(/?)(?:wx:|asp:(?=ListItem))(\w+)((?:\s+[\w:.-]+\s*=\s*(?:""[^""]*""|'[^']*'))*)\s*(/?)>", RegexOptions.Compiled);
 		static readonly Regex s_Attribute = new Regex(@"([\w:.-]+)\s*=\s*(?:""([^""]*)""|'([^']*)')", RegexOptions.Compiled);
 		static readonly Dictionary<string, List<MarkupControl>> s_Cache = new Dictionary<string, List<MarkupControl>>();
 

@@ -108,6 +108,7 @@ namespace Welririx.UI.Web.Controls
 			string argument = Request.Form["__EVENTARGUMENT"];
 			if (target == "wx$msgbox") return Host.Answer(argument);
 			Control source = string.IsNullOrEmpty(target) ? null : FindControl(target);
+			if (source == null && target != null && target.LastIndexOf('_') > 0) source = FindControl(target.Substring(0, target.LastIndexOf('_'))) as ListControl;
 			Dictionary<string, object> posted = new Dictionary<string, object>();
 			foreach (Control control in All(this).Where(c => c.ID != null))
 			{
@@ -132,7 +133,7 @@ namespace Welririx.UI.Web.Controls
 			WebControl web = source as WebControl;
 			EditBox edit = source as EditBox;
 			if (edit != null && argument != "popup") return edit.OnTextChangedRule ?? edit.Attributes["OnChangeRule"] ?? edit.Attributes["Rule"];
-			return web == null ? null : web.Attributes["Rule"];
+			return web == null ? null : web.Attributes["OnChangeRule"] ?? web.Attributes["Rule"];
 		}
 
 		static IEnumerable<Control> All(Control root)

@@ -2,12 +2,12 @@ using System;
 
 namespace Welririx.Core
 {
-	/// <summary>Severity of a Result, from best to worst; ERROR is the spelling one caller uses for Error.</summary>
+	/// <summary>Severity of a Result, from best to worst; ERROR is the spelling one caller uses for Error; callers test a result with nothing wrong as Success or as Information.</summary>
 	public enum ResultSeverity
 	{
 		Success = 0,
 		ones = 1,
-		Information = 2,
+		Information = Success,
 		Warning = 3,
 		Error = 4,
 		ERROR = Error
