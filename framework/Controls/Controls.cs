@@ -333,11 +333,12 @@ namespace Welririx.UI.Web.Controls
 		public bool MightHaveChildren { get; set; }
 	}
 
-	/// <summary>A tree's posted value: the node acted on.</summary>
+	/// <summary>A tree's posted value: the node acted on (and the tree's nodes, so a page shown again without view state keeps them).</summary>
 	[Serializable]
 	public class TreeSelectionState
 	{
 		public string ActionNodeId { get; internal set; }
+		internal List<TreeNodeWeb> Nodes;
 	}
 
 	/// <summary>A tree of nodes; clicking a node posts its id (ActionNodeId) and runs the tree's Rule.</summary>
@@ -350,7 +351,19 @@ namespace Welririx.UI.Web.Controls
 			get { return (List<TreeNodeWeb>)(ViewState["nodes"] ?? (ViewState["nodes"] = new List<TreeNodeWeb>())); }
 		}
 
-		object IValueControl.ControlValue { get { return m_Selection; } set { m_Selection = value as TreeSelectionState ?? new TreeSelectionState(); } }
+		object IValueControl.ControlValue
+		{
+			get
+			{
+				m_Selection.Nodes = Nodes;
+				return m_Selection;
+			}
+			set
+			{
+				m_Selection = value as TreeSelectionState ?? new TreeSelectionState();
+				if (m_Selection.Nodes != null && ViewState["nodes"] == null) ViewState["nodes"] = m_Selection.Nodes;
+			}
+		}
 
 		internal void Select(string nodeId)
 		{

@@ -95,6 +95,7 @@ namespace Welririx.UI.Web.Controls
 			AddedRows.Clear();
 			DeletedKeys.Clear();
 			EditorKey = null;
+			EditorValues.Clear();
 		}
 
 		public Result Refresh(bool rebind)
@@ -119,6 +120,8 @@ namespace Welririx.UI.Web.Controls
 		{
 			SelectedRows.Clear();
 			UpdatedRows.Clear();
+			AddedRows.Clear();
+			DeletedKeys.Clear();
 			foreach (object key in selectedKeys)
 			{
 				GridRow row = Row(key);
@@ -131,6 +134,29 @@ namespace Welririx.UI.Web.Controls
 				row.Edits = edit.Value;
 				UpdatedRows.Add(row);
 			}
+		}
+
+		/// <summary>The new row's posted values (typed as its columns, empty ones as the type's empty value): kept for the new row, a row of AddedRows when added.</summary>
+		internal void PostNew(IDictionary<string, string> values, bool add)
+		{
+			if (Data == null) return;
+			DataRow row = Data.Table.NewRow();
+			foreach (DataColumn column in Data.Table.Columns)
+			{
+				string text;
+				values.TryGetValue(column.ColumnName, out text);
+				EditorValues[column.ColumnName] = text;
+				row[column] = string.IsNullOrEmpty(text) ? (column.DataType == typeof(string) ? string.Empty : Activator.CreateInstance(column.DataType))
+					: Convert.ChangeType(text, column.DataType, System.Globalization.CultureInfo.CurrentCulture);
+			}
+			if (add) AddedRows.Add(new GridRow(row));
+		}
+
+		/// <summary>The rows deleted: their keys (a whole number as int).</summary>
+		internal void PostDeleted(IEnumerable<object> keys)
+		{
+			int number;
+			foreach (object key in keys) DeletedKeys.Add(int.TryParse(Converter.CastToString(key), out number) ? (object)number : key);
 		}
 
 		/// <summary>Writes the posted edits into the data.</summary>
@@ -150,6 +176,9 @@ namespace Welririx.UI.Web.Controls
 			}
 			Data.Table.AcceptChanges();
 			UpdatedRows.Clear();
+			AddedRows.Clear();
+			DeletedKeys.Clear();
+			EditorValues.Clear();
 			return Result.Success;
 		}
 
@@ -256,9 +285,13 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>A data grid: rows with a selection box; clicking a row chooses it and runs the grid's Rule.</summary>
+	/// <summary>A data grid: rows with a selection box; clicking a row chooses it and runs the grid's Rule. With CanAdd a new row whose Add button
+	/// runs AddRule (AddedRows), with CanEdit the Update button runs UpdateRule (UpdatedRows), with CanDelete the Delete button runs DeleteRule
+	/// (DeletedKeys: the ticked rows); the "..." of the new row's PopupColumn runs PopupRule.</summary>
 	public class Grid : WebControl, IValueControl
 	{
+		const string Add = "wx:add", Update = "wx:update", Delete = "wx:delete", Popup = "wx:popup";
+
 		GridState m_State;
 
 		public GridState State { get { return m_State ?? (m_State = new GridState(ID)); } }
@@ -277,6 +310,8 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Reads the ticked rows, the clicked row (argument) and edited cells of the posted form.</summary>
 		internal void ReadPost(System.Collections.Specialized.NameValueCollection form, string clickedKey)
 		{
+			string command = clickedKey != null && clickedKey.StartsWith("wx:") ? clickedKey : null;
+			if (command != null) clickedKey = null;
 			List<object> selected = (form[UniqueID + "$sel"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Cast<object>().ToList();
 			if (clickedKey != null) selected = new List<object> { clickedKey };
 			Dictionary<object, Dictionary<string, object>> edits = new Dictionary<object, Dictionary<string, object>>();
@@ -290,6 +325,28 @@ namespace Welririx.UI.Web.Controls
 				edits[parts[0]][parts[1]] = form[name];
 			}
 			State.Post(selected, edits);
+			if (command == Delete) State.PostDeleted(selected);
+			string prefixNew = UniqueID + "$new$";
+			Dictionary<string, string> added = form.AllKeys.Where(k => k != null && k.StartsWith(prefixNew)).ToDictionary(k => k.Substring(prefixNew.Length), k => form[k]);
+			if (added.Count > 0) State.PostNew(added, command == Add);
+		}
+
+		/// <summary>The rule a posted argument runs: the row command's rule, else Rule (a row clicked).</summary>
+		internal string RuleOf(string argument)
+		{
+			switch (argument)
+			{
+				case Add: return Attributes["AddRule"];
+				case Update: return Attributes["UpdateRule"];
+				case Delete: return Attributes["DeleteRule"];
+				case Popup: return Attributes["PopupRule"];
+				default: return Attributes["Rule"];
+			}
+		}
+
+		string Button(string text, string command)
+		{
+			return "<input type=\"button\" value=\"" + text + "\" onclick=\"" + Page.ClientScript.GetPostBackEventReference(this, command) + "\" />";
 		}
 
 		protected override void RenderContents(HtmlTextWriter writer)
@@ -311,7 +368,21 @@ namespace Welririx.UI.Web.Controls
 				}
 				writer.Write("</tr>");
 			}
+			if (State.CanAdd && Attributes["AddRule"] != null)
+			{
+				writer.Write("<tr><td>+</td>");
+				foreach (GridColumn column in State.Columns)
+				{
+					object value;
+					State.EditorValues.TryGetValue(column.ID, out value);
+					writer.Write("<td><input name=\"" + UniqueID + "$new$" + column.ID + "\" value=\"" + Page.Server.HtmlEncode(Converter.CastToString(value)) + "\" />"
+						+ (column.ID == Attributes["PopupColumn"] ? Button("...", Popup) : "") + "</td>");
+				}
+				writer.Write("<td>" + Button("Add", Add) + "</td></tr>");
+			}
 			writer.Write("</table>");
+			if (State.CanEdit && Attributes["UpdateRule"] != null) writer.Write(Button("Update", Update));
+			if (State.CanDelete && Attributes["DeleteRule"] != null) writer.Write(Button("Delete", Delete));
 		}
 	}
 }

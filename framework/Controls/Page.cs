@@ -129,6 +129,7 @@ namespace Welririx.UI.Web.Controls
 		static string RuleOf(Control source, string argument)
 		{
 			if (source is NavigationBar || source is Label) return argument;
+			if (source is Grid) return ((Grid)source).RuleOf(argument);
 			WebControl web = source as WebControl;
 			EditBox edit = source as EditBox;
 			if (edit != null && argument != "popup") return edit.OnTextChangedRule ?? edit.Attributes["OnChangeRule"] ?? edit.Attributes["Rule"];

@@ -464,6 +464,7 @@ namespace Welririx.UI.Web
 
 		public Result SetControlValue(string controlId, object value)
 		{
+			if (controlId.IndexOf('!') > 0) return SetControlValueContaining(controlId, value);
 			string key = GetDecoratedName(controlId) ?? controlId;
 			m_Record.Controls[key] = value;
 			m_Record.SetControls.Add(key);

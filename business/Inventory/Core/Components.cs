@@ -98,19 +98,19 @@ namespace Welririx.Inventory
 		const string Buckets = " FROM INVENTORY.PRTSTK S JOIN INVENTORY.PRTLOC L ON L.STKLOCKEY = S.STKLOCKEY";
 		const string OfPartInArea = " WHERE S.PRTKEY = @PRTKEY AND S.STKAREAKEY = @STKAREAKEY AND S.DELETED = 0";
 
-		/// <summary>The part's buckets in the area, primary location first: StkKey, StockLocation, OnHandQty, AvailableQty, LotNo, SerNo.</summary>
+		/// <summary>The part's buckets in the area, primary location first: StkKey, StockLocation, OnHandQty, AvailableQty, LotNo, SerNo, UnitCost.</summary>
 		public DataTable GetStockInformation(int partKey, int stockAreaKey)
 		{
 			return Table("SELECT S.STKKEY AS StkKey, L.STKLOC AS StockLocation, S.QTYONHAND AS OnHandQty, S.QTYONHAND - S.QTYRSV AS AvailableQty,"
-				+ " MAX(LOT.LOTNO) AS LotNo, MAX(LOT.SERNO) AS SerNo" + Buckets
+				+ " MAX(LOT.LOTNO) AS LotNo, MAX(LOT.SERNO) AS SerNo, S.AVGCOST AS UnitCost" + Buckets
 				+ " LEFT JOIN INVENTORY.PRTLTSK SL ON SL.STKKEY = S.STKKEY LEFT JOIN INVENTORY.PRTLOT LOT ON LOT.STKLOTKEY = SL.STKLOTKEY" + OfPartInArea
-				+ " GROUP BY S.STKKEY, L.STKLOC, S.QTYONHAND, S.QTYRSV, S.PRIMARYLOC ORDER BY S.PRIMARYLOC DESC, L.STKLOC", partKey, stockAreaKey, 0);
+				+ " GROUP BY S.STKKEY, L.STKLOC, S.QTYONHAND, S.QTYRSV, S.AVGCOST, S.PRIMARYLOC ORDER BY S.PRIMARYLOC DESC, L.STKLOC", partKey, stockAreaKey, 0);
 		}
 
-		/// <summary>The part's primary location in the area with the quantity: StockLocation, StkKey, QtySpecified, UnitCost.</summary>
+		/// <summary>The part's primary location in the area with the quantity: StkKey (the grid's row key), StockLocation, QtySpecified, UnitCost.</summary>
 		public DataTable GetPrimaryLocation(int partKey, int stockAreaKey, double quantity)
 		{
-			return Table("SELECT L.STKLOC AS StockLocation, S.STKKEY AS StkKey, @QTY AS QtySpecified, S.AVGCOST AS UnitCost" + Buckets + OfPartInArea
+			return Table("SELECT S.STKKEY AS StkKey, L.STKLOC AS StockLocation, @QTY AS QtySpecified, S.AVGCOST AS UnitCost" + Buckets + OfPartInArea
 				+ " AND S.PRIMARYLOC = 'Y'", partKey, stockAreaKey, quantity);
 		}
 

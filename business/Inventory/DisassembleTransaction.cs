@@ -1,0 +1,98 @@
+using System;
+using System.Collections;
+using System.Data;
+using Welririx.Core;
+using Welririx.Core.Business;
+
+namespace Welririx.Inventory
+{
+	/// <summary>
+	/// Disassembly of Quantity kits (DIS) from StockInformation (the kit's bucket, loaded by the caller) into the kit's parts (PRTSUB):
+	/// a DIS row for the kits, and a DIS row for each part bucket received into (REFTRNNO = the kits' transaction).
+	/// </summary>
+	public class DisassembleTransaction : InventoryTransaction, IDisassembleTransaction
+	{
+		/// <summary>Serial numbers and lots of the kit and its parts, by part number (rows as TrackedParts).</summary>
+		Hashtable TrackedKitParts { get { return Get<Hashtable>(); } set { Set(value); } }
+
+		public Result SetDisassembleTrackedParts(Hashtable trackedParts)
+		{
+			TrackedKitParts = trackedParts;
+			return Result.Success;
+		}
+
+		/// <summary>
+		/// Takes Quantity kits from the kit's bucket and receives each part into the buckets chosen (kitStockInformation: part number -> rows StkKey,
+		/// QtySpecified, UnitCost) at the unit cost given. 999 when the part is not a kit, 998 for a quantity not above zero, 67893 when no kit is available,
+		/// 67891 when fewer kits are available than Quantity or a part has no location, 1078999 when the quantities of a part are not those required
+		/// (kitPartQuantities).
+		/// </summary>
+		public Result AddDisassemble(Hashtable kitStockInformation, Hashtable kitPartQuantities)
+		{
+			IStockInformation kit = StockInformation;
+			Result result = kit.LoadByKey();
+			if (!result.IsSuccess || kit.StockInformationKey <= 1)
+			{
+				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
+			}
+			IKitPartCollection parts = kit.Part.KitParts;
+			if (parts.Count == 0)
+			{
+				return new Result(999, ResultSeverity.Error, "This part is not a kit.");
+			}
+			if (Quantity <= 0)
+			{
+				return new Result(998, ResultSeverity.Error, "The quantity to disassemble must be greater than zero.");
+			}
+			if (kit.QuantityAvailable <= 0)
+			{
+				return new Result(67893, ResultSeverity.Error, "No kits are available.");
+			}
+			if (kit.QuantityAvailable < Quantity)
+			{
+				return new Result(67891, ResultSeverity.Error, "Only " + kit.QuantityAvailable + " kits are available.");
+			}
+			foreach (IKitPart part in parts)
+			{
+				DataTable rows = kitStockInformation[part.Kit.PartNumber] as DataTable;
+				if (rows == null || rows.Rows.Count == 0)
+				{
+					return new Result(67891, ResultSeverity.Error, "Kit part " + part.Kit.PartNumber + " has no location to receive it.");
+				}
+				double specified = 0;
+				foreach (DataRow row in rows.Rows)
+				{
+					specified += Converter.CastToDouble(row["QtySpecified"]);
+				}
+				if (specified != Quantity * part.Quantity || specified != Converter.CastToDouble(kitPartQuantities[part.Kit.PartNumber]))
+				{
+					return new Result(1078999, ResultSeverity.Error, "The quantities given of kit part " + part.Kit.PartNumber + " are not the quantity required.");
+				}
+			}
+
+			result = BeginTransaction("AddDisassemble");
+			TransType = "DIS";
+			Part = kit.Part;
+			StockArea = kit.StockArea;
+			UnitCost = kit.AverageCost;
+			Stamp();
+			result += Add();
+			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", Quantity, kit.StockInformationKey);
+			foreach (IKitPart part in parts)
+			{
+				foreach (DataRow row in ((DataTable)kitStockInformation[part.Kit.PartNumber]).Rows)
+				{
+					double quantity = Converter.CastToDouble(row["QtySpecified"]);
+					if (quantity == 0)
+					{
+						continue;
+					}
+					int stockInformationKey = Converter.CastToInt(row["StkKey"]);
+					result += AssembleTransaction.Receive(stockInformationKey, quantity, (decimal)Converter.CastToDouble(row["UnitCost"]));
+					result += AssembleTransaction.AddPartRow(TransType, part.Kit.PartKey, stockInformationKey, quantity, TransactionNumber);
+				}
+			}
+			return result + (result.IsSuccess ? CommitTransaction("AddDisassemble") : RollBackTransaction("AddDisassemble"));
+		}
+	}
+}

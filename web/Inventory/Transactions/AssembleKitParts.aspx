@@ -1,0 +1,22 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="Welririx.Inventory.Transactions.AssembleKitParts" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title>Assemble Kit Parts</title></head>
+<body>
+<form id="form1" runat="server">
+	<wx:NavigationBar id="NavigationBar1" runat="server" />
+	<wx:Splitter id="Splitter1" runat="server">
+		<wx:GroupBox id="gbTree" runat="server" Title="Kit parts">
+			<wx:Tree id="trKitParts" runat="server" Rule="OnClickNodeRule" />
+		</wx:GroupBox>
+		<wx:GroupBox id="gbStockInfoPanel" runat="server" Title="Stock information">
+			<wx:UserControlContainer id="UserControlContainer1" runat="server" />
+		</wx:GroupBox>
+	</wx:Splitter>
+	<p>
+		<wx:Button id="btnBack" runat="server" Text="Back" Rule="GetPreviousPage" />
+		<wx:Button id="button1" runat="server" Text="Finish" Rule="PreSaveAssembleTran" />
+	</p>
+</form>
+</body>
+</html>
