@@ -175,6 +175,7 @@ namespace Welririx.UI.Web.Controls
 				if (row != null) row.Delete();
 			}
 			Data.Table.AcceptChanges();
+			SelectedRows.RemoveAll(r => r.DataRow.RowState == DataRowState.Detached);
 			UpdatedRows.Clear();
 			AddedRows.Clear();
 			DeletedKeys.Clear();
