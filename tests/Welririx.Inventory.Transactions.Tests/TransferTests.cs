@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.Inventory.Transactions.Tests
+{
+	/// <summary>The transfer job from the menu: TransactionsApplet "TFR" over the real web/ views, one AppletHost per request.</summary>
+	public class TransferTests : MenuTests
+	{
+		/// <summary>Opens the transfer page from the menu's link and saves it with these values, as the Save button posts them.</summary>
+		ViewResult Save(out string transfer, string quantity, string destinationLocation)
+		{
+			transfer = Open("TFR");
+			return Request().Run(transfer, "PreSaveTransfer", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
+				{ "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebDestStockArea", "MAIN" }, { "ebDestLocationName", destinationLocation },
+				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebDate", "" } }, "btnSave");
+		}
+
+		[Fact]
+		public void TransferMovesTheQuantityToTheDestinationAtTheSourceCost()
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 2, 2, 3, 0);");
+			string transfer;
+			ViewResult saved = Save(out transfer, "4", "B1");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("6.0 4.0 2.5", Scalar("SELECT S.QTYONHAND || ' ' || D.QTYONHAND || ' ' || D.AVGCOST FROM INVENTORY.PRTSTK S, INVENTORY.PRTSTK D WHERE S.STKKEY = 2 AND D.STKKEY = 4"));
+			Assert.Equal("TFR 4.0 2 4 2 3 2.5", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || DSTSTKKEY || ' ' || STKLOCKEY || ' ' || STKLOCKEY1 || ' ' || UNITCST"
+				+ " FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			AssertShown(transfer, "PostAddTransaction.aspx");
+		}
+
+		[Fact]
+		public void TooLittleStockPromptsWithTheQuantityAvailableThenTransfersIt()
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 2, 2, 3, 0);");
+			string transfer;
+			ViewResult saved = Save(out transfer, "20", "B1");
+			Assert.Equal("~/Inventory/Transactions/QtyNotEnoughTransfer.aspx", saved.View.Url);
+			AssertShown(transfer, "QtyNotEnoughTransfer.aspx");
+
+			ViewResult transferred = Request().Run(transfer, "TransferAvailable", new Dictionary<string, object>(), "tbTransferAvailable");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", transferred.View.Url);
+			Assert.Equal("0.0 10.0", Scalar("SELECT S.QTYONHAND || ' ' || D.QTYONHAND FROM INVENTORY.PRTSTK S, INVENTORY.PRTSTK D WHERE S.STKKEY = 2 AND D.STKKEY = 4"));
+		}
+
+		[Fact]
+		public void DestinationWhereThePartIsNotStockedIsRefused()
+		{
+			string transfer;
+			ViewResult saved = Save(out transfer, "4", "B1");
+			CmdSetValidationMsg shown = saved.Commands.OfType<CmdSetValidationMsg>().Single();
+			Assert.Equal("ebPartNumber", shown.ControlId);
+			Assert.Equal("This Part is not stored in this location", shown.Message);
+			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+		}
+	}
+}
