@@ -19,14 +19,30 @@ namespace Welririx.Inventory
 		[Column("REQLNKEY")] public ILineItemSingle RequisitionLineItem { get { return Nav<ILineItemSingle>(); } set { Set(value); } }
 
 		/// <summary>
-		/// Moves Quantity from StockInformation to DestinationStockedPart (each loaded by its key, or by its area, location and part):
+		/// Moves Quantity from StockInformation to DestinationStockedPart (each loaded by the key the caller set, else by its area, location and part):
 		/// the source's parts on hand go down, the destination's up, its average cost taking them at the source's average cost; a requisition
 		/// line set counts them as issued. Fails with 67890 when the part is not stocked at either end, 67891 when the source has fewer parts
-		/// available (quantityAvailable is then those), 67894 when it has none.
+		/// available (quantityAvailable is then those), 67894 when it has none; a bucket found by area, location and part is then let go, so that
+		/// the next try finds it from the values then given.
 		/// </summary>
 		public Result AddTransfer(ref double quantityAvailable)
 		{
 			IStockInformation stock = StockInformation, destination = DestinationStockedPart;
+			bool sourceChosen = stock.StockInformationKey > 1, destinationChosen = destination.StockInformationKey > 1;
+			Result result = Move(stock, destination, ref quantityAvailable);
+			if (!result.IsSuccess && !sourceChosen)
+			{
+				stock.StockInformationKey = 0;
+			}
+			if (!result.IsSuccess && !destinationChosen)
+			{
+				destination.StockInformationKey = 0;
+			}
+			return result;
+		}
+
+		Result Move(IStockInformation stock, IStockInformation destination, ref double quantityAvailable)
+		{
 			Result result = stock.Load();
 			if (result.IsNoDataFound)
 			{
