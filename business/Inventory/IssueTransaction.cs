@@ -27,9 +27,11 @@ namespace Welririx.Inventory
 		[Column("RSVTRNNO")] public IPartReserveTransaction ReservedTransactionNumber { get { return Nav<IPartReserveTransaction>(); } set { Set(value); } }
 		[Column("RECTRNNO")] public IReceiptTransaction ReceiptTransactionNumber { get { return Nav<IReceiptTransaction>(); } set { Set(value); } }
 
+		/// <summary>Quantity issued net of returns (none for the rows of other types, so searches over it find issues only).</summary>
+		[Column("CASE WHEN {0}.TRNTYPE IN ('ISS', 'DIR') THEN {0}.TRNQTY - {0}.QTYRET ELSE 0 END")]
 		public double ActualIssueQuantity
 		{
-			get { return Quantity - QuantityReturned; }
+			get { return TransType == "ISS" || TransType == "DIR" ? Quantity - QuantityReturned : 0; }
 		}
 
 		/// <summary>
@@ -190,5 +192,14 @@ namespace Welririx.Inventory
 			}
 			return result;
 		}
+	}
+
+	/// <summary>Transactions of PRTTRNV as issues, filtered by stock bucket and work order, group project or service request (or by where terms).</summary>
+	public class IssueTransactionCollection : ComponentCollection<IssueTransaction>, IIssueTransactionCollection
+	{
+		public int StockInformation { get; set; }
+		public int WorkOrder { get; set; }
+		public int GroupProject { get; set; }
+		public int ServiceRequestNumber { get; set; }
 	}
 }

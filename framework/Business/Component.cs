@@ -287,11 +287,11 @@ namespace Welririx.Core.Business
 			}
 			m_Values[map.Key.Name] = Math.Max(Converter.CastToInt(data.Tables[0].Rows[0][0]) + 1, 2);
 			DBParameterCollection parameters = new DBParameterCollection();
-			foreach (PropertyMap property in map.Properties)
+			foreach (PropertyMap property in map.Properties.Where(p => !p.IsExpression))
 			{
 				parameters.Add(new DBParameter("@p" + parameters.Count, ColumnValue(property)));
 			}
-			string sql = "INSERT INTO INVENTORY." + map.Table + " (" + string.Join(", ", map.Properties.Select(p => p.Column))
+			string sql = "INSERT INTO INVENTORY." + map.Table + " (" + string.Join(", ", map.Properties.Where(p => !p.IsExpression).Select(p => p.Column))
 				+ ") VALUES (" + string.Join(", ", parameters.Select(p => p.Name)) + ")";
 			return Provider.Execute(sql, parameters) + SaveCollections();
 		}
@@ -301,7 +301,7 @@ namespace Welririx.Core.Business
 			ComponentMap map = Map;
 			DBParameterCollection parameters = new DBParameterCollection();
 			StringBuilder set = new StringBuilder();
-			foreach (PropertyMap property in map.Properties.Where(p => p != map.Key))
+			foreach (PropertyMap property in map.Properties.Where(p => p != map.Key && !p.IsExpression))
 			{
 				set.Append(set.Length > 0 ? ", " : "").Append(property.Column + " = @p" + parameters.Count);
 				parameters.Add(new DBParameter("@p" + parameters.Count, ColumnValue(property)));
@@ -403,7 +403,7 @@ namespace Welririx.Core.Business
 			string where = wheres == null ? string.Empty : query.Condition(wheres, Concatinator.And);
 			string selected = columns != null && columns.Count > 0
 				? string.Join(", ", columns.Select(c => query.Column(null, c) + " AS \"" + c + "\""))
-				: string.Join(", ", query.Tables.Select(t => t + ".*").Concat(map.Properties.Select(p => query.Root + "." + p.Column + " AS " + p.Name)));
+				: string.Join(", ", query.Tables.Select(t => t + ".*").Concat(map.Properties.Select(p => query.Column(null, map.Entity + "." + p.Name) + " AS " + p.Name)));
 			DataSet data;
 			Result result = Provider.Query(query.Select(selected, where, distinct), query.Parameters, out data);
 			if (result.IsSuccess)

@@ -25,6 +25,7 @@ namespace Welririx.Core.Business
 	/// <summary>
 	/// Maps a property (also an explicit interface implementation, for a property named like its class) to a column;
 	/// on a component-typed property the column holds that component's key. ID marks the natural ID.
+	/// A column with {0} is a read-only expression over the row ({0} = its table), searched and shown but never written.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Property)]
 	public class ColumnAttribute : Attribute
@@ -43,6 +44,11 @@ namespace Welririx.Core.Business
 		public PropertyInfo Property;
 		public string Column;
 		public bool ID;
+
+		public bool IsExpression
+		{
+			get { return Column.Contains("{0}"); }
+		}
 
 		public string Name
 		{
@@ -171,7 +177,7 @@ namespace Welririx.Core.Business
 				}
 				if (i == parts.Length - 1 || (i == parts.Length - 2 && property.Target.Key.Name == parts[i + 1]))
 				{
-					return alias + "." + property.Column;
+					return property.IsExpression ? string.Format(property.Column, alias) : alias + "." + property.Column;
 				}
 				path += "." + parts[i];
 				ComponentMap target = property.Target;

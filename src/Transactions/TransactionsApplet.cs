@@ -184,7 +184,7 @@ namespace Welririx.Inventory.Transactions
                         if (bRun && ValidatePageControls())
                         {
                             result += ValidateChildApplets();
-                            if (result.IsSuccess && result.Severity == ResultSeverity.Warning)
+                            if (result.IsSuccess && result.Severity <= ResultSeverity.Warning)
                             {
                                 #region Location Check
 

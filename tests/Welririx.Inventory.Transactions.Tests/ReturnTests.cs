@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.Inventory.Transactions.Tests
+{
+	/// <summary>The return jobs from the menu: TransactionsApplet "RFI" (of an issue made on the issue page) and "RTV", over the real web/ views.</summary>
+	public class ReturnTests : MenuTests
+	{
+		/// <summary>Issues 5 of P-100 from MAIN/A1 to work order 5 on the issue page: transaction 2, with its material usage row.</summary>
+		public ReturnTests()
+		{
+			string issue = Open("ISS");
+			Assert.True(Request().Run(issue, "PreSaveIssue", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
+				{ "ebPartNumber", "P-100" }, { "ebQuantity", "5" }, { "ebWorkOrderNumber", "5" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
+				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebDate", "" } }, "btnSave").Result.IsSuccess);
+		}
+
+		/// <summary>Opens the return-from-issue page from the menu and saves a return of issue 2 to that location.</summary>
+		ViewResult ReturnFromIssue(out string rfi, string location, string quantity)
+		{
+			rfi = Open("RFI");
+			return Request().Run(rfi, "PreSaveReturnFromIssue", new Dictionary<string, object> { { "ebIssTransNumber", "2" }, { "ebStockArea", "MAIN" },
+				{ "ebLocationName", location }, { "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebDate", "" } }, "btnSave");
+		}
+
+		/// <summary>Opens the return-to-vendor page from the menu and saves a return of P-100 from MAIN/A1.</summary>
+		ViewResult ReturnToVendor(out string rtv, string quantity)
+		{
+			rtv = Open("RTV");
+			return Request().Run(rtv, "PreSaveReturnToVendor", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
+				{ "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebRMANumber", "RMA-7" }, { "ebReason", "Damaged" }, { "ebDate", "" } }, "btnSave");
+		}
+
+		[Fact]
+		public void ReturnFromIssuePutsThePartsBackAndLowersTheMaterialUsage()
+		{
+			string rfi;
+			ViewResult saved = ReturnFromIssue(out rfi, "A1", "2");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal(7.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			Assert.Equal(2.0, Scalar("SELECT QTYRET FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			Assert.Equal("RFI 2.0 2 2", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || FROMTRNNO || ' ' || STKKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 3"));
+			Assert.Equal(3.0, Scalar("SELECT QTYUSED FROM INVENTORY.MATCOST WHERE TRNNO = 2"));
+			AssertShown(rfi, "PostAddTransaction.aspx");
+		}
+
+		[Fact]
+		public void ReturningMoreThanTheIssueHasLeftPromptsWithWhatIsLeftThenReturnsIt()
+		{
+			string rfi;
+			ReturnFromIssue(out rfi, "A1", "2");
+			ViewResult saved = ReturnFromIssue(out rfi, "A1", "4");
+			Assert.Equal("~/Inventory/Transactions/QtyMoreForRFI.aspx", saved.View.Url);
+			Assert.Equal(7.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			AssertShown(rfi, "QtyMoreForRFI.aspx");
+
+			ViewResult returned = Request().Run(rfi, "ReturnOriginalIssueQty", new Dictionary<string, object>(), "tbReturnOriginalQty");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", returned.View.Url);
+			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			Assert.Equal(3.0, Scalar("SELECT TRNQTY FROM INVENTORY.PRTTRNV WHERE TRNNO = 4"));
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.MATCOST"));
+		}
+
+		[Fact]
+		public void ReturnToAnotherLocationThanTheIssuesIsRefused()
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3)");
+			string rfi;
+			ViewResult saved = ReturnFromIssue(out rfi, "B1", "2");
+			Assert.Equal("The stock area, location and part must be those of the issue returned.", saved.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNTYPE = 'RFI'"));
+		}
+
+		[Fact]
+		public void ReturnToVendorTakesThePartsFromStockWithItsRmaNumber()
+		{
+			string rtv;
+			ViewResult saved = ReturnToVendor(out rtv, "2");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal(3.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			Assert.Equal("RTV 2.0 RMA-7 Damaged", Scalar("SELECT TRNTYPE || ' ' || NUMRET || ' ' || RMANO || ' ' || REASON FROM INVENTORY.PRTTRNV WHERE TRNNO = 3"));
+			AssertShown(rtv, "PostAddTransaction.aspx");
+		}
+
+		[Theory]
+		[InlineData("50", 0, "QtyNotEnoughForReturn.aspx", 0.0)]
+		[InlineData("4", 3, "QtyAvailableForReturn.aspx", 1.0)]
+		public void ReturnToVendorOfMoreThanThereIsPromptsThenReturnsAll(string quantity, int reserved, string prompt, double left)
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET QTYRSV = " + reserved + " WHERE STKKEY = 2");
+			string rtv;
+			ViewResult saved = ReturnToVendor(out rtv, quantity);
+			Assert.Equal("~/Inventory/Transactions/" + prompt, saved.View.Url);
+			Assert.Equal(5.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			AssertShown(rtv, prompt);
+
+			ViewResult returned = Request().Run(rtv, "ReturnAll", new Dictionary<string, object>(), "tbReturnAll");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", returned.View.Url);
+			Assert.Equal(left, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+		}
+	}
+}
