@@ -153,7 +153,7 @@ namespace Welririx.Inventory.Transactions {
 					if(HaveStockAreaAccRight(oTrans.StockArea.StockAreaKey)) {
 						if(ValidatePageControls()) {	
 							result += ValidateChildApplets();
-							if(result.IsSuccess && result.Severity <= ResultSeverity.Information) { 
+							if(result.IsSuccess && result.Severity == ResultSeverity.Information) { 
 								bool bValidUI = true;
 								oTrans.UnitOfIssue.Code = oTrans.StockInformation.IssueUnitOfMeasure.Code;
 								if(oTrans.StockArea.LocationsRequired) { 

@@ -534,7 +534,7 @@ namespace Welririx.Inventory.Transactions
 						{
 							// see if validation passed by firing the child website applets validation event method
 							result += ValidateChildApplets();
-							if (result.IsSuccess && result.Severity == Welririx.Core.ResultSeverity.Success)
+							if (result.IsSuccess && result.Severity <= Welririx.Core.ResultSeverity.Warning)
 							{
 								#region Add Transfer Transaction
 								try

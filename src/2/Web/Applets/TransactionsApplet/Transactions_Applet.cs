@@ -43,7 +43,7 @@ namespace Welririx.Inventory.Transactions {
 
                         if (res.IsSuccess && ValidatePageControls()) {
                             res += ValidateChildApplets();
-                            if (res.IsSuccess && res.Severity == ResultSeverity.Success) {
+                            if (res.IsSuccess && res.Severity == ResultSeverity.Information) {
                                 try {
                                     if (GetStateValue("SV_DISASSEMBLETRACKEDPARTS") != null) {
                                         Hashtable trackParts = (Hashtable)GetStateValue("SV_DISASSEMBLETRACKEDPARTS");
