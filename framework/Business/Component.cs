@@ -409,29 +409,8 @@ namespace Welririx.Core.Business
 			if (result.IsSuccess)
 			{
 				rows = data.Tables[0];
-				// SQLite gives its integers as Int64; an int property's column is typed int, as the product's database gives it.
-				if (columns != null && columns.Any(c => PathType(map, c) == typeof(int)))
-				{
-					DataTable typed = rows.Clone();
-					foreach (DataColumn column in typed.Columns.Cast<DataColumn>().Where(c => PathType(map, c.ColumnName) == typeof(int))) column.DataType = typeof(int);
-					foreach (DataRow row in rows.Rows) typed.Rows.Add(row.ItemArray);
-					rows = typed;
-				}
 			}
 			return result;
-		}
-
-		/// <summary>The type of the property a path ("LineItemSingle.Requisition.RequisitionKey") ends at; null when it names none.</summary>
-		static Type PathType(ComponentMap map, string path)
-		{
-			PropertyMap property = null;
-			foreach (string name in path.Split('.').Skip(1))
-			{
-				property = map == null ? null : map.Find(name);
-				if (property == null) return null;
-				map = property.IsNavigation ? property.Target : null;
-			}
-			return property == null ? null : property.Property.PropertyType;
 		}
 	}
 

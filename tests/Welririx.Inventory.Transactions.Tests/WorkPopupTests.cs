@@ -31,7 +31,7 @@ namespace Welririx.Inventory.Transactions.Tests
 			string issue = Open("ISS");
 			string lookup = Request().Run(issue, "OnPopupWorkOrder", Fields("", "", ""), "ebWorkOrderNumber").AppletId;
 			GridState grid = (GridState)Request().Show(lookup).Controls["gdSearch"];
-			Assert.Equal(new[] { 5, 7 }, grid.Data.Cast<System.Data.DataRowView>().Select(r => (int)r[0]).OrderBy(w => w));
+			Assert.Equal(new[] { 5, 7 }, grid.Data.Cast<System.Data.DataRowView>().Select(r => System.Convert.ToInt32(r[0])).OrderBy(w => w));
 
 			Choose(lookup, "SelectRow", grid, 7);
 			Assert.Equal("7", Request().Show(issue).Controls["ebWorkOrderNumber"]);
@@ -49,7 +49,7 @@ namespace Welririx.Inventory.Transactions.Tests
 			string popup = Request().Run(issue, "OnRequisitionPopup", Fields("", "", ""), "ebRequisition").AppletId;
 			Request().Run(popup, "PerformSearch", new Dictionary<string, object> { { "ebPartNumber", "" }, { "ebWorkOrder", "" }, { "ebGroupProject", "" }, { "ebServiceRequest", "" } }, "btnSearch");
 			GridState grid = (GridState)Request().Show(popup).Controls["gdSearch"];
-			Assert.Equal(new[] { 1, 2 }, grid.Data.Cast<System.Data.DataRowView>().Select(r => (int)r["LineItemSingle.LineItem"]).OrderBy(l => l));
+			Assert.Equal(new[] { 1, 2 }, grid.Data.Cast<System.Data.DataRowView>().Select(r => System.Convert.ToInt32(r["LineItemSingle.LineItem"])).OrderBy(l => l));
 
 			ViewResult none = Choose(popup, "OnSelect", grid);
 			Assert.Equal("Select a row from the grid.", none.Commands.OfType<CmdShowMessageBox>().Single().Message);
