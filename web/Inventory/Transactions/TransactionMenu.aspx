@@ -21,7 +21,8 @@
 		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.TransactionsApplet&amp;arg=CAD">Average Cost Adjustment</a></li>
 		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.TransactionsApplet&amp;arg=ASS">Assemble</a></li>
 		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.TransactionsApplet&amp;arg=DIS">Disassemble</a></li>
-		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.TransactionsApplet&amp;arg=REV">Reverse</a></li>
+		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.TransactionsApplet&amp;arg=REVR">Reverse Receipt</a></li>
+		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.TransactionsApplet&amp;arg=REVA">Reverse Adjustment</a></li>
 		</ul>
 		<ul>
 		<li><a href="../../Open.ashx?applet=Welririx.Inventory.Transactions.TransactionLookupApplet">Transaction Lookup</a></li>
