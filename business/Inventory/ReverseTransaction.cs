@@ -24,9 +24,13 @@ namespace Welririx.Inventory
 			TransactionListing listing = new TransactionListing();
 			listing.TransactionNumber = transactionNumber;
 			Result result = listing.LoadByKey();
-			if (transactionNumber <= 1 || !result.IsSuccess || result.IsNoDataFound)
+			if (transactionNumber <= 1 || result.IsNoDataFound)
 			{
 				return new Result(70520, ResultSeverity.Error, "The transaction number does not exist.");
+			}
+			if (!result.IsSuccess)
+			{
+				return result;
 			}
 			InventoryTransaction original;
 			if (listing.TransactionType == "REC")
