@@ -1,3 +1,4 @@
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Inventory.MaterialsManagement;
@@ -55,6 +56,11 @@ namespace Welririx.Inventory
 			{
 				Quantity = stock.QuantityOnHand;
 			}
+			result = ReturnOnDelivery(Quantity, true);
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
 
 			TransType = "RTV";
 			Part = stock.Part;
@@ -64,6 +70,33 @@ namespace Welririx.Inventory
 			Stamp();
 			result += Add();
 			return result + Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", Quantity, stock.StockInformationKey);
+		}
+
+		/// <summary>
+		/// Counts parts returned on the purchase order delivery they came on (in its line's units of purchase), if any: 999 when that is more
+		/// than the delivery received and has not yet returned; reopen sets the delivery open (A) again, so the rest can be received.
+		/// </summary>
+		Result ReturnOnDelivery(double parts, bool reopen)
+		{
+			int delivery = PurchaseOrderDelivery.PurchaseOrderDeliveryKey;
+			if (delivery <= 1)
+			{
+				return Result.Success;
+			}
+			DataTable rows;
+			Result result = Read("SELECT D.QTYRECVD - D.QTYRET AS UNRETURNED, CASE WHEN L.QTYPERUOP > 0 THEN L.QTYPERUOP ELSE 1 END AS PERUOP FROM INVENTORY.PODLV D"
+				+ " LEFT JOIN INVENTORY.POLN L ON L.POLNKEY = D.POLNKEY WHERE D.PODLVKEY = @p0", out rows, delivery);
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+			double returned = parts / Converter.CastToDouble(rows.Rows[0]["PERUOP"]);
+			if (returned > Converter.CastToDouble(rows.Rows[0]["UNRETURNED"]))
+			{
+				return new Result(999, ResultSeverity.Error, "The quantity returned exceeds the quantity delivered on the purchase order.");
+			}
+			return result + Execute("UPDATE INVENTORY.PODLV SET QTYRET = QTYRET + @p0, DLVSTATUS = CASE WHEN @p1 = 1 THEN 'A' ELSE DLVSTATUS END WHERE PODLVKEY = @p2",
+				returned, reopen ? 1 : 0, delivery);
 		}
 
 		/// <summary>The return of a direct shipment (RFD) is the direct shipment job's.</summary>

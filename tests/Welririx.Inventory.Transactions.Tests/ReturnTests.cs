@@ -26,12 +26,14 @@ namespace Welririx.Inventory.Transactions.Tests
 				{ "ebLocationName", location }, { "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebDate", "" } }, "btnSave");
 		}
 
-		/// <summary>Opens the return-to-vendor page from the menu and saves a return of P-100 from MAIN/A1.</summary>
-		ViewResult ReturnToVendor(out string rtv, string quantity)
+		/// <summary>Opens the return-to-vendor page from the menu and saves a return of P-100 from MAIN/A1 (against purchase order po, line 1, delivery 1).</summary>
+		ViewResult ReturnToVendor(out string rtv, string quantity, string po = "")
 		{
 			rtv = Open("RTV");
+			string line = po.Length > 0 ? "1" : "";
 			return Request().Run(rtv, "PreSaveReturnToVendor", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
-				{ "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebRMANumber", "RMA-7" }, { "ebReason", "Damaged" }, { "ebDate", "" } }, "btnSave");
+				{ "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebRMANumber", "RMA-7" }, { "ebReason", "Damaged" }, { "ebDate", "" },
+				{ "ebReopenPO", po }, { "ebPOLineItem", line }, { "ebPODelivery", line } }, "btnSave");
 		}
 
 		[Fact]
@@ -83,6 +85,20 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(3.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
 			Assert.Equal("RTV 2.0 RMA-7 Damaged", Scalar("SELECT TRNTYPE || ' ' || NUMRET || ' ' || RMANO || ' ' || REASON FROM INVENTORY.PRTTRNV WHERE TRNNO = 3"));
 			AssertShown(rtv, "PostAddTransaction.aspx");
+		}
+
+		[Theory]
+		[InlineData("2", "A 2.0", null)]
+		[InlineData("5", "L 0.0", "The quantity returned exceeds the quantity delivered on the purchase order.")]
+		public void ReturnToVendorAgainstAPurchaseOrderDeliveryCountsItThereAndReopensIt(string quantity, string delivery, string message)
+		{
+			TestDatabase.Sql("INSERT INTO PO (POKEY) VALUES (3); INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD) VALUES (2, 3, 1, 2, 1, 4);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, QTYRECVD, DLVSTATUS) VALUES (2, 3, 2, 1, 4, 4, 'L')");
+			string rtv;
+			ViewResult saved = ReturnToVendor(out rtv, quantity, "3");
+			Assert.Equal(delivery, Scalar("SELECT DLVSTATUS || ' ' || QTYRET FROM INVENTORY.PODLV WHERE PODLVKEY = 2"));
+			Assert.Equal(message, saved.Commands.OfType<CmdShowMessageBox>().Select(c => c.Message).SingleOrDefault());
+			Assert.Equal(message == null ? "3 2 2" : null, TestDatabase.Sql("SELECT POKEY || ' ' || POLNKEY || ' ' || PODLVKEY FROM INVENTORY.PRTTRNV WHERE TRNTYPE = 'RTV'").Rows.Cast<System.Data.DataRow>().Select(r => r[0]).SingleOrDefault());
 		}
 
 		[Theory]

@@ -11,6 +11,9 @@
 		<div><wx:EditBox id="ebPartNumber" runat="server" LabelText="Part number" LabelOffset="150" Required="true" HasPopupButton="true" Rule="OpenPartPopup" OnChangeRule="OnPartNumberTextChanged" Bind="ReturnToVendorTransaction.Part.PartNumber" /></div>
 		<div><wx:EditBox id="ebPartDescription" runat="server" LabelText="Description" LabelOffset="150" ReadOnly="true" /></div>
 		<div><wx:EditBox id="ebQuantity" runat="server" LabelText="Quantity" LabelOffset="150" Required="true" FormatType="Quantity" Bind="ReturnToVendorTransaction.Quantity" /></div>
+		<div><wx:EditBox id="ebReopenPO" runat="server" LabelText="Purchase order" LabelOffset="150" HasPopupButton="true" Rule="OnPurchaseOrderDeliveryPopup" Bind="ReturnToVendorTransaction.PurchaseOrder.PurchaseOrderKey" />
+			<wx:EditBox id="ebPOLineItem" runat="server" LabelText="Line item" LabelOffset="100" Bind="ReturnToVendorTransaction.PurchaseOrderItem.POLineNumber" />
+			<wx:EditBox id="ebPODelivery" runat="server" LabelText="Delivery" LabelOffset="100" Bind="ReturnToVendorTransaction.PurchaseOrderDelivery.DeliveryNumber" /></div>
 		<div><wx:EditBox id="ebRMANumber" runat="server" LabelText="RMA number" LabelOffset="150" Bind="ReturnToVendorTransaction.RMANumber" /></div>
 		<div><wx:EditBox id="ebReason" runat="server" LabelText="Reason" LabelOffset="150" Bind="ReturnToVendorTransaction.Reason" /></div>
 		<div><wx:EditBox id="ebTransactionLocation" runat="server" LabelText="Shipped from" LabelOffset="150" Bind="ReturnToVendorTransaction.TransactionLocation" /></div>
