@@ -129,13 +129,18 @@ namespace Welririx.Inventory
 			return result + (result.IsSuccess ? CommitTransaction("AddIssue") : RollBackTransaction("AddIssue"));
 		}
 
-		/// <summary>Records the issue half of a direct shipment (received and issued at once: no stock moves) for the receipt transaction.</summary>
+		/// <summary>
+		/// The issue half of a direct shipment (received and issued at once: no stock moves): the receipt's DIR row receiptTransactionNumber is
+		/// completed with the work order, group project or service request the parts went to, its quantity and unit cost now in parts, so the
+		/// shipment is one transaction that its returns (RFD) and material cost rows name.
+		/// </summary>
 		public Result AddDirectShipment(int receiptTransactionNumber)
 		{
+			TransactionNumber = receiptTransactionNumber;
 			TransType = "DIR";
 			Set(receiptTransactionNumber, "ReceiptTransactionNumber");
 			Stamp();
-			return Add();
+			return Update();
 		}
 
 		/// <summary>Names the serial numbers or lots of parts that issue transactionNumber took untracked: a lot row each (1254898 when more than those).</summary>

@@ -49,6 +49,24 @@ namespace Welririx.Inventory
 			{
 				return result;
 			}
+			Part = stock.Part;
+			StockArea = stock.StockArea;
+			return Receive("REC", stock);
+		}
+
+		/// <summary>
+		/// The receipt half of a direct shipment (DIR) of Quantity of Part to StockArea: received and issued at once, so no stock bucket changes;
+		/// the purchase order delivery counts it as a receipt does. The issue half (IssueTransaction.AddDirectShipment) completes this row.
+		/// </summary>
+		public Result AddDirectShipment()
+		{
+			return Receive("DIR", null);
+		}
+
+		/// <summary>The row of a receipt of type transType, and the stock bucket (if any) and purchase order delivery it raises; the checks of AddReceipt.</summary>
+		Result Receive(string transType, IStockInformation stock)
+		{
+			Result result = Result.Success;
 			if (Quantity <= 0)
 			{
 				return new Result(1078999, ResultSeverity.Error, "The quantity to receive must be greater than zero.");
@@ -71,15 +89,16 @@ namespace Welririx.Inventory
 			}
 
 			result = BeginTransaction("AddReceipt");
-			TransType = "REC";
-			Part = stock.Part;
-			StockArea = stock.StockArea;
+			TransType = transType;
 			NumberReceived = Quantity * QuantityPerUnitOfPurchase;
 			Stamp();
 			result += Add();
-			result += Execute("UPDATE INVENTORY.PRTSTK SET AVGCOST = CASE WHEN QTYONHAND + @p0 > 0 THEN ROUND((QTYONHAND * AVGCOST + @p1) / (QTYONHAND + @p0), 4)"
-				+ " ELSE AVGCOST END, QTYONHAND = QTYONHAND + @p0, LSTRECDCST = @p2, LSTRECDDT = @p3 WHERE STKKEY = @p4",
-				NumberReceived, UnitCost * (decimal)Quantity, UnitCost / (decimal)QuantityPerUnitOfPurchase, TransactionDateTime, stock.StockInformationKey);
+			if (stock != null)
+			{
+				result += Execute("UPDATE INVENTORY.PRTSTK SET AVGCOST = CASE WHEN QTYONHAND + @p0 > 0 THEN ROUND((QTYONHAND * AVGCOST + @p1) / (QTYONHAND + @p0), 4)"
+					+ " ELSE AVGCOST END, QTYONHAND = QTYONHAND + @p0, LSTRECDCST = @p2, LSTRECDDT = @p3 WHERE STKKEY = @p4",
+					NumberReceived, UnitCost * (decimal)Quantity, UnitCost / (decimal)QuantityPerUnitOfPurchase, TransactionDateTime, stock.StockInformationKey);
+			}
 			if (PurchaseOrderDelivery.PurchaseOrderDeliveryKey > 1)
 			{
 				result += Execute("UPDATE INVENTORY.PODLV SET QTYRECVD = QTYRECVD + @p0 WHERE PODLVKEY = @p1", Quantity, PurchaseOrderDelivery.PurchaseOrderDeliveryKey);
@@ -112,12 +131,6 @@ namespace Welririx.Inventory
 			Read("SELECT T.NUMRECVD - ISNULL((SELECT SUM(ABS(L.QTY)) FROM INVENTORY.PRTLTTN L WHERE L.TRNNO = T.TRNNO), 0) FROM INVENTORY.PRTTRNV T WHERE T.TRNNO = @p0",
 				out rows, transactionNumber);
 			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
-		}
-
-		/// <summary>The receipt half of a direct shipment: belongs to the direct shipment job.</summary>
-		public Result AddDirectShipment()
-		{
-			return new Result(1078999, ResultSeverity.Error, "Direct shipments are not received here.");
 		}
 
 		/// <summary>Tracking untracked stock belongs to the serial/lot job.</summary>
