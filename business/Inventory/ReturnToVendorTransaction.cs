@@ -99,10 +99,55 @@ namespace Welririx.Inventory
 				returned, reopen ? 1 : 0, delivery);
 		}
 
-		/// <summary>The return of a direct shipment (RFD) is the direct shipment job's.</summary>
+		/// <summary>
+		/// Returns Quantity of the direct shipment DirectShipmentTransactionNumber to its vendor (RFD): received and issued at once, it moved no
+		/// stock, so none moves back; the shipment counts the return (QTYRET) and so does the purchase order delivery it came on, reopened when
+		/// reopenPurchaseOrder (999 when that delivery received less). Unless issueQuantityDefined, more than the shipment has left fails 68000,
+		/// quantityAvailable then the quantity left.
+		/// </summary>
 		public Result AddReturnFromDirectShipment(ref double quantityAvailable, bool issueQuantityDefined, bool reopenPurchaseOrder)
 		{
-			return new Result(1078999, ResultSeverity.Error, "The return of a direct shipment is not available here.");
+			IssueTransaction shipment = (IssueTransaction)DirectShipmentTransactionNumber;
+			Result result = shipment.LoadByKey();
+			if (!result.IsSuccess || shipment.TransType != "DIR")
+			{
+				return result + new Result(1078999, ResultSeverity.Error, "Choose the direct shipment returned.");
+			}
+			if (Quantity <= 0)
+			{
+				return new Result(1078999, ResultSeverity.Error, "The quantity to return must be greater than zero.");
+			}
+			quantityAvailable = shipment.ActualIssueQuantity;
+			if (!issueQuantityDefined && Quantity > quantityAvailable)
+			{
+				return new Result(68000, ResultSeverity.Error, "Only " + quantityAvailable + " parts of the direct shipment are left to return.");
+			}
+			Quantity = System.Math.Min(Quantity, quantityAvailable);
+
+			ReceiptTransaction received = new ReceiptTransaction { TransactionNumber = shipment.TransactionNumber };
+			result = received.LoadByKey();
+			PurchaseOrder = received.PurchaseOrder;
+			PurchaseOrderItem = received.PurchaseOrderItem;
+			PurchaseOrderDelivery = received.PurchaseOrderDelivery;
+			result += ReturnOnDelivery(Quantity, reopenPurchaseOrder);
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+
+			TransType = "RFD";
+			Part = shipment.Part;
+			StockArea = shipment.StockArea;
+			UnitCost = shipment.UnitCost;
+			NumberReturned = Quantity;
+			Stamp();
+			result += Add();
+			return result + Execute("UPDATE INVENTORY.PRTTRNV SET QTYRET = QTYRET + @p0 WHERE TRNNO = @p1", Quantity, shipment.TransactionNumber);
 		}
+	}
+
+	/// <summary>Transactions of PRTTRNV as returns to vendor, matching a where-list.</summary>
+	public class ReturnToVendorTransactionCollection : ComponentCollection<ReturnToVendorTransaction>, IReturnToVendorTransactionCollection
+	{
 	}
 }

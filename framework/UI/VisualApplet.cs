@@ -400,11 +400,17 @@ namespace Welririx.UI.Web
 			return CloseModalView();
 		}
 
-		/// <summary>Default callback for popups: show the components' current values again.</summary>
+		/// <summary>Default callback for popups: the chosen row's first value into the control the popup was opened from (SourceID),
+		/// and the components' current values shown again.</summary>
 		public Result SystemPopupClosed(params object[] info)
 		{
 			PerformToWindow = true;
-			return info != null && info.Length > 0 && info[0] is Result ? (Result)info[0] : Result.Success;
+			if (info != null && info.Length > 0 && info[0] is Result) return (Result)info[0];
+			if (info != null && info.Length > 0 && info[0] != null && !(info[0] is bool) && !string.IsNullOrEmpty(VContext.SourceID))
+			{
+				return SetControlValue(VContext.SourceID, info[0]);
+			}
+			return Result.Success;
 		}
 		#endregion
 
@@ -441,9 +447,9 @@ namespace Welririx.UI.Web
 		public object GetControlValueContaining(string partialId)
 		{
 			object value;
-			string key = m_Record.Controls.Keys.FirstOrDefault(k => k.Contains(partialId));
+			string key = m_Record.Controls.Keys.FirstOrDefault(k => k.Contains(partialId) || partialId.EndsWith("_" + k));
 			if (key != null && m_Record.Controls.TryGetValue(key, out value)) return value;
-			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id.Contains(partialId));
+			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id.Contains(partialId) || partialId.EndsWith("_" + c.Id));
 			return markup == null ? null : ControlValue(FindControl(markup.Id));
 		}
 

@@ -20,6 +20,13 @@ namespace Welririx.Inventory.Transactions.Tests
 			AssertShown(dir, "PostAddTransaction.aspx");
 		}
 
+		/// <summary>Opens the return page from the menu and saves a return of the direct shipment with that quantity.</summary>
+		ViewResult Return(string rfd, string quantity)
+		{
+			return Request().Run(rfd, "PreSaveReturnFromDirectShipment", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", "P-100" },
+				{ "ebDirTransNumber", "2" }, { "ebQuantity", quantity }, { "cbReopenPO", false }, { "ebRMANumber", "RMA-9" }, { "ebDate", "" } }, "btnSave");
+		}
+
 		[Fact]
 		public void DirectShipmentIsReceivedAndIssuedToTheWorkOrderAtOnce()
 		{
@@ -27,6 +34,41 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
 			Assert.Equal(3.0, Scalar("SELECT QTYUSED FROM INVENTORY.MATCOST WHERE TRNNO = 2"));
+		}
+	
+		[Fact]
+		public void ReturnOfTheDirectShipmentChosenInItsLookupCountsOnIt()
+		{
+			string rfd = Open("RFD");
+			string lookup = Request().Run(rfd, "OpenDirectShipment", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", "P-100" },
+				{ "ebDirTransNumber", "" }, { "ebQuantity", "" } }, "ebDirTransNumber").AppletId;
+			Request().Run(lookup, "PerformSearch", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", "P-100" }, { "ebPartDescription", "" } }, "btnSearch");
+			GridState grid = (GridState)Request().Show(lookup).Controls["gdSearch"];
+			Assert.Equal(new[] { 2 }, grid.Data.Cast<System.Data.DataRowView>().Select(r => (int)r[0]));
+			grid.Post(new object[] { 2 }, new Dictionary<object, Dictionary<string, object>>());
+			Request().Run(lookup, "SelectRow", new Dictionary<string, object> { { "gdSearch", grid } }, "gdSearch");
+			Assert.Equal(2, Request().Show(rfd).Controls["ebDirTransNumber"]);
+
+			ViewResult saved = Return(rfd, "1");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("RFD 1.0 2 RMA-9", Scalar("SELECT TRNTYPE || ' ' || NUMRET || ' ' || DSTRNNO || ' ' || RMANO FROM INVENTORY.PRTTRNV WHERE TRNNO = 3"));
+			Assert.Equal(1.0, Scalar("SELECT QTYRET FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			AssertShown(rfd, "PostAddTransaction.aspx");
+		}
+
+		[Fact]
+		public void ReturningMoreThanWasShippedPromptsWithWhatIsLeftThenReturnsIt()
+		{
+			string rfd = Open("RFD");
+			ViewResult saved = Return(rfd, "5");
+			Assert.Equal("~/Inventory/Transactions/QtyMoreForRFD.aspx", saved.View.Url);
+			AssertShown(saved.AppletId, "QtyMoreForRFD.aspx");
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNTYPE = 'RFD'"));
+
+			ViewResult returned = Request().Run(saved.AppletId, "ReturnOriginalDirectShipment", new Dictionary<string, object>(), "tbReturnOriginalQty");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", returned.View.Url);
+			Assert.Equal(3.0, Scalar("SELECT QTYRET FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
 		}
 	}
 }
