@@ -491,7 +491,7 @@ namespace Welririx.Inventory.Transactions {
 								result += iMatColl.Load();
 
 								if (result.IsSuccess) {
-								   foreach (IMaterialCost matCost in iMatColl) {
+								   foreach (IMaterialInspectionCost matCost in iMatColl) {
 										numPartsCosted += matCost.QuantityUsed;
 									}
 							   }
