@@ -134,6 +134,7 @@ namespace Welririx.UI.Web.Controls
 			WebControl web = source as WebControl;
 			EditBox edit = source as EditBox;
 			if (edit != null && argument != "popup") return edit.OnTextChangedRule ?? edit.Attributes["OnChangeRule"] ?? edit.Attributes["Rule"];
+			if (edit != null) return edit.Attributes["Rule"];
 			return web == null ? null : web.Attributes["OnChangeRule"] ?? web.Attributes["Rule"];
 		}
 
