@@ -544,7 +544,7 @@ namespace Welririx.Inventory.Transactions
 				{
 					dsTranNbr = returnToVendorTransaction.DirectShipmentTransactionNumber.TransactionNumber;
 				}
-				if ( returnToVendorTransaction.Quantity > 1 )
+				if ( returnToVendorTransaction.Quantity > 0 )
 				{
 					quantity = returnToVendorTransaction.Quantity;
 				}
