@@ -44,7 +44,7 @@ namespace Welririx.Inventory.Transactions.Tests
 				{ "ebDirTransNumber", "" }, { "ebQuantity", "" } }, "ebDirTransNumber").AppletId;
 			Request().Run(lookup, "PerformSearch", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", "P-100" }, { "ebPartDescription", "" } }, "btnSearch");
 			GridState grid = (GridState)Request().Show(lookup).Controls["gdSearch"];
-			Assert.Equal(new[] { 2 }, grid.Data.Cast<System.Data.DataRowView>().Select(r => (int)r[0]));
+			Assert.Equal(new[] { 2 }, grid.Data.Cast<System.Data.DataRowView>().Select(r => System.Convert.ToInt32(r[0])));
 			grid.Post(new object[] { 2 }, new Dictionary<object, Dictionary<string, object>>());
 			Request().Run(lookup, "SelectRow", new Dictionary<string, object> { { "gdSearch", grid } }, "gdSearch");
 			Assert.Equal(2, Request().Show(rfd).Controls["ebDirTransNumber"]);
