@@ -56,13 +56,13 @@ namespace Welririx.Inventory
 		}
 
 		/// <summary>Runs sql with values as @p0, @p1, ...</summary>
-		protected static Result Execute(string sql, params object[] values)
+		protected internal static Result Execute(string sql, params object[] values)
 		{
 			return DataProvider.Current.Execute(sql, Parameters(values));
 		}
 
 		/// <summary>Reads the rows of sql with values as @p0, @p1, ... (null when it gives no table).</summary>
-		protected static Result Read(string sql, out DataTable rows, params object[] values)
+		protected internal static Result Read(string sql, out DataTable rows, params object[] values)
 		{
 			DataSet data;
 			Result result = DataServices.ExecSQL(DataProvider.Current, sql, Parameters(values), out data);

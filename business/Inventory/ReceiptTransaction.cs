@@ -22,6 +22,8 @@ namespace Welririx.Inventory
 		[Column("POLNKEY")] public IPurchaseOrderLineItem PurchaseOrderItem { get { return Nav<IPurchaseOrderLineItem>(); } set { Set(value); } }
 		[Column("PODLVKEY")] public IPurchaseOrderDelivery PurchaseOrderDelivery { get { return Nav<IPurchaseOrderDelivery>(); } set { Set(value); } }
 		[Column("PACKSLIP")] public string PackSlipNumber { get { return Get<string>(); } set { Set(value); } }
+		/// <summary>Y once the receipt is linked to an invoice (InvoiceReceipt); set by the invoice, never by the receipt.</summary>
+		[Column("{0}.USEDONINV")] public string HasUsedOnInvoice { get { return Get<string>(); } set { Set(value); } }
 		[Column("CARRIER")] public string Carrier { get { return Get<string>(); } set { Set(value); } }
 		[Column("CONTAINER")] public string Container { get { return Get<string>(); } set { Set(value); } }
 		[Column("TRNLOC")] public string TransactionLocation { get { return Get<string>(); } set { Set(value); } }

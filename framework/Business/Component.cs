@@ -533,6 +533,13 @@ namespace Welririx.Core.Business
 			return Result.Success;
 		}
 
+		/// <summary>Takes a component out of the list (not from its table).</summary>
+		public Result Remove(IComponent component)
+		{
+			m_Items.Remove((T)component);
+			return Result.Success;
+		}
+
 		/// <summary>Saves the items: new ones (no key) are added.</summary>
 		public override Result Update()
 		{

@@ -189,18 +189,22 @@ namespace Welririx.UI.Web.Controls
 		public string Method { get; set; }
 		public string Title { get; set; }
 		public Control Content { get; private set; }
+		internal string Url { get; private set; }
 
 		public Result LoadContent(string ascxUrl)
 		{
+			Url = ascxUrl;
 			Controls.Remove(Content ?? new Control());
 			Content = ViewMarkup.Load(Page as Page, ascxUrl);
+			Content.ID = ID + "Content";
 			Controls.Add(Content);
 			return Result.Success;
 		}
 
 		protected override void Render(HtmlTextWriter writer)
 		{
-			writer.Write("<fieldset class=\"wx-tab\"><legend>" + System.Web.HttpUtility.HtmlEncode(Title ?? ID) + "</legend>");
+			string title = System.Web.HttpUtility.HtmlEncode(Title ?? ID);
+			writer.Write("<fieldset class=\"wx-tab\"><legend>" + (Method == null ? title : "<a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, string.Empty) + "\">" + title + "</a>") + "</legend>");
 			RenderChildren(writer);
 			writer.Write("</fieldset>");
 		}

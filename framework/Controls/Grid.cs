@@ -385,7 +385,7 @@ namespace Welririx.UI.Web.Controls
 			}
 			writer.Write("</table>");
 			if (State.CanEdit && Attributes["UpdateRule"] != null) writer.Write(Button("Update", Update));
-			if (State.CanDelete && Attributes["DeleteRule"] != null) writer.Write(Button("Delete", Delete));
+			if (State.CanDelete && (Attributes["DeleteRule"] != null || Attributes["Bind"] != null)) writer.Write(Button("Delete", Delete));
 		}
 	}
 }

@@ -69,8 +69,9 @@ namespace Welririx.UI.Web.Controls
 			if (main != null && view != null && view.Url.EndsWith(".ascx")) main.Controls.Add(LoadControl(view.Url));
 			foreach (KeyValuePair<string, string> swap in applet.Record.Swaps)
 			{
-				UserControlContainer container = FindControlDeep(swap.Key) as UserControlContainer;
-				if (container != null) container.Controls.Add(LoadControl(swap.Value));
+				Control container = FindControlDeep(swap.Key);
+				if (container is UserControlContainer) new CmdSwapView(swap.Key, swap.Value, LoadControl(swap.Value)).Apply((UserControlContainer)container);
+				if (container is TabPage) ((TabPage)container).LoadContent(swap.Value);
 			}
 		}
 
@@ -107,6 +108,7 @@ namespace Welririx.UI.Web.Controls
 			string target = Request.Form["__EVENTTARGET"];
 			string argument = Request.Form["__EVENTARGUMENT"];
 			if (target == "wx$msgbox") return Host.Answer(argument);
+			if (FindControl(target ?? string.Empty) is TabPage) return Host.ShowTab(m_AppletId, FindControl(target).ID);
 			Control source = string.IsNullOrEmpty(target) ? null : FindControl(target);
 			if (source == null && target != null && target.LastIndexOf('_') > 0) source = FindControl(target.Substring(0, target.LastIndexOf('_'))) as ListControl;
 			Dictionary<string, object> posted = new Dictionary<string, object>();
@@ -115,7 +117,7 @@ namespace Welririx.UI.Web.Controls
 				object stored;
 				IValueControl valued = control as IValueControl;
 				if (control is IButtonControl && Request.Form[control.UniqueID] != null) source = control;
-				if (valued == null) continue;
+				if (valued == null || control is TextBox && ((TextBox)control).ReadOnly) continue;
 				if (control is Grid || control is Tree)
 				{
 					if (applet.Record.Controls.TryGetValue(control.ID, out stored)) valued.ControlValue = stored;
@@ -184,8 +186,8 @@ namespace Welririx.UI.Web.Controls
 			ClientScript.GetPostBackEventReference(this, string.Empty);
 			string choices = buttons == CmdShowMessageBox.MessageBoxButton.Ok
 				? "<input type=\"button\" value=\"OK\" onclick=\"this.parentNode.style.display='none'\" />"
-				: "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "OK") + "\" onclick=\"" + string.Format(post, "Ok") + "\" /> "
-				+ "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" onclick=\"" + string.Format(post, "Cancel") + "\" />";
+				: "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "OK") + "\" onclick=\"" + string.Format(post, buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "Ok") + "\" /> "
+				+ "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" onclick=\"" + string.Format(post, buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" />";
 			m_MessageBox.Controls.Add(new Literal { Text = "<p>" + Server.HtmlEncode(message) + "</p>" + choices });
 		}
 

@@ -163,6 +163,15 @@ namespace Welririx.Search
 			return result + SetControlValue(grid.ID, grid);
 		}
 
+		/// <summary>Rule of a result grid that views its rows: opens the viewer applet the grid names (InfoViewer) on the chosen row's key.</summary>
+		public Result OpenRowViewer()
+		{
+			GridState grid = GetControlValue(GetGridName()) as GridState;
+			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id == GetGridName());
+			if (grid == null || grid.SelectedRows.Count == 0 || markup == null) return OpenMessageBox(LoadLocalString("SelectRow", "Select a row from the grid."));
+			return CallChildApplet(markup.Attributes["InfoViewer"], null, grid.SelectedKey);
+		}
+
 		/// <summary>Rule of the result grid: closes the lookup with the chosen rows (multi-select or custom search window: the grid state) or the chosen row's values.</summary>
 		public Result SelectRow()
 		{

@@ -122,12 +122,15 @@ namespace Welririx.UI.Web
 			if (view != null && applet.Record.LoadedViews.Add(view.Url))
 			{
 				result += applet.RunInitialLoad();
+				if (applet is InfoViewerApplet) result += RunTab(applet, null);
 			}
 			if (applet.PerformToWindow)
 			{
 				foreach (KeyValuePair<string, string> bind in applet.Binds())
 				{
-					if (!applet.Record.SetControls.Contains(bind.Key)) applet.Record.Controls[bind.Key] = applet.GetComponentProperty(bind.Value);
+					object value = applet.GetComponentProperty(bind.Value);
+					if (value is IComponentCollection) value = applet.BoundGrid(bind.Key, (IEnumerable)value);
+					if (!applet.Record.SetControls.Contains(bind.Key)) applet.Record.Controls[bind.Key] = value;
 				}
 			}
 			applet.Record.SetControls.Clear();
@@ -148,7 +151,7 @@ namespace Welririx.UI.Web
 			{
 				string bind;
 				object shown = value.Value;
-				if (binds.TryGetValue(value.Key, out bind))
+				if (binds.TryGetValue(value.Key, out bind) && !(value.Value is GridState))
 				{
 					IComponent component = applet.BoundComponent(ref bind);
 					if (component != null)
@@ -160,8 +163,40 @@ namespace Welririx.UI.Web
 				applet.Record.Controls[value.Key] = shown;
 			}
 			applet.VContext.SourceID = sourceId;
-			if (result.IsSuccess && rule != null) result += Invoke(applet, rule, null);
+			foreach (GridState deleted in posted == null || rule != null || !(applet is ChildVisualApplet) ? new GridState[0] : posted.Values.OfType<GridState>().Where(g => g.DeletedKeys.Count > 0).ToArray())
+			{
+				result += ((ChildVisualApplet)applet).RunBindDeletedGridRows(deleted);
+			}
+			if (result.IsSuccess && rule != null) result += Invoke(applet, rule, RowArguments(applet, rule, sourceId));
 			return Finish(result);
+		}
+
+		/// <summary>A rule with one parameter run by a grid row gets the row's cell of the column its parameter names (OpenSerialLotPartInfo(object StkKey));
+		/// a params rule gets the row's key (OnEditPartReceipts(params object[] key)).</summary>
+		static object[] RowArguments(VisualApplet applet, string rule, string sourceId)
+		{
+			GridState grid = sourceId == null ? null : applet.GetControlValue(sourceId) as GridState;
+			if (grid != null && grid.SelectedRows.Count > 0 && applet.GetType().GetMethods().Any(m => m.Name == rule && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(object[]))) return new[] { grid.SelectedKey };
+			MethodInfo method = grid == null || grid.SelectedRows.Count == 0 ? null : applet.GetType().GetMethods()
+				.FirstOrDefault(m => m.Name == rule && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType != typeof(object[]));
+			GridState.GridCell cell = method == null ? null : grid.SelectedRows[0].Cells[method.GetParameters()[0].Name];
+			return cell == null ? null : new[] { cell.Value };
+		}
+
+		/// <summary>Runs the Method of a tab page of the shown view with the tab's id (its TabPane as VContext.SourceID): the tab chosen, or the first when none is.</summary>
+		public ViewResult ShowTab(string appletId, string tabPageId)
+		{
+			VisualApplet applet = Load(appletId);
+			return Finish(applet == null ? Result.Error("Applet " + appletId + " is closed.") : RunTab(applet, tabPageId));
+		}
+
+		static Result RunTab(VisualApplet applet, string tabPageId)
+		{
+			MarkupControl pane = ViewMarkup.Parse(applet.TopEntry.Url).FirstOrDefault(c => c.Type == "TabPane" && c.Children.Any(t => t.Id == tabPageId || tabPageId == null && t.Attributes.ContainsKey("Method")));
+			MarkupControl tab = pane == null ? null : pane.Children.First(t => t.Id == tabPageId || tabPageId == null && t.Attributes.ContainsKey("Method"));
+			if (tab == null || !tab.Attributes.ContainsKey("Method")) return Result.Success;
+			applet.VContext.SourceID = pane.Id;
+			return Invoke(applet, tab.Attributes["Method"], new object[] { tab.Id });
 		}
 
 		/// <summary>Answers the pending message box ("Ok" or "Cancel"): runs its callback.</summary>

@@ -308,9 +308,36 @@ namespace Welririx.UI.Web
 			return Page.AddCommand(command);
 		}
 
-		/// <summary>Shows bound component values in controls of newly loaded content.</summary>
+		/// <summary>A grid bound to a collection: a row per item, a column per path of its Columns (after the entity; the first is the row's key), named by the path;
+		/// CanAdd/CanEdit/CanDelete as the markup sets them until the applet changes them.</summary>
+		internal GridState BoundGrid(string id, System.Collections.IEnumerable items)
+		{
+			MarkupControl control = new[] { TopEntry.Url }.Concat(m_Record.Swaps.Values).SelectMany(ViewMarkup.Parse).FirstOrDefault(c => c.Id == id);
+			string columns;
+			if (control == null || !control.Attributes.TryGetValue("Columns", out columns)) return null;
+			List<string> paths = columns.Split(',').Select(c => c.Trim()).ToList();
+			DataTable table = new DataTable();
+			foreach (IComponent item in items)
+			{
+				object[] values = paths.Select(p => item.GetProperty(p.Substring(p.IndexOf('.') + 1))).ToArray();
+				for (int i = table.Columns.Count; i < paths.Count; i++) table.Columns.Add(paths[i], values[i] == null ? typeof(string) : values[i].GetType());
+				table.Rows.Add(values);
+			}
+			for (int i = table.Columns.Count; i < paths.Count; i++) table.Columns.Add(paths[i], typeof(string));
+			GridState grid = GetControlValue(id) as GridState;
+			if (grid == null)
+			{
+				grid = new GridState(id) { CanAdd = control.Attributes.ContainsKey("CanAdd"), CanEdit = control.Attributes.ContainsKey("CanEdit"), CanDelete = control.Attributes.ContainsKey("CanDelete") };
+			}
+			grid.AddData(table);
+			return grid;
+		}
+
+		/// <summary>Shows bound component values in controls of newly loaded content; tab content stays part of the view on later requests.</summary>
 		public Result ToWindowObjects(Control content)
 		{
+			TabPage tab = content.Parent as TabPage;
+			if (tab != null && tab.Url != null) m_Record.Swaps[tab.ID] = tab.Url;
 			foreach (MarkupControl control in ViewMarkup.Controls(content))
 			{
 				string bind;
@@ -338,9 +365,14 @@ namespace Welririx.UI.Web
 			get { return m_Host.Children(m_Record.Id).Select(r => new VisualDelegate { AppletId = r.Id, Bind = r.Values.ContainsKey("wx:Bind") ? (string)r.Values["wx:Bind"] : null }).ToList(); }
 		}
 
+		/// <summary>Opens a viewer of the record key; the Bind of the control that opened it (VContext.SourceID) is the child's VisualDelegate.Bind.</summary>
 		public Result OpenApplet(string appletClass, int key)
 		{
-			return CallChildApplet(appletClass, null, key);
+			VisualApplet child;
+			string bind;
+			Result result = m_Host.Create(appletClass, m_Record.Id, null, new object[] { key }, out child);
+			if (child != null && VContext.SourceID != null && Binds().TryGetValue(VContext.SourceID, out bind)) child.SaveStateValue("wx:Bind", bind);
+			return result;
 		}
 
 		/// <summary>A lookup over the given rows; onClosed gets the chosen rows.</summary>
@@ -599,6 +631,12 @@ namespace Welririx.UI.Web
 			return InitView();
 		}
 
+		/// <summary>The rows deleted from a grid whose Delete runs no rule.</summary>
+		internal Result RunBindDeletedGridRows(GridState grid)
+		{
+			return BindDeletedGridRows(grid);
+		}
+
 		/// <summary>Deletes the components of the grid's deleted rows: each key is the PrimaryKey of a component of the grid's bind.</summary>
 		protected virtual Result BindDeletedGridRows(GridState grid)
 		{
@@ -627,10 +665,16 @@ namespace Welririx.UI.Web
 		{
 			IComponent component = CompList.GetByID(componentId);
 			if (component == null) return Result.Error("No component " + componentId + ".");
-			SaveStateValue("wx:InfoComponent", componentId);
+			SaveStateValue("InfoViewerComponentName", componentId);
 			component.Clear();
 			component.PrimaryKey = key;
 			return component.LoadByKey();
+		}
+
+		/// <summary>Shows another record: the key of the component registered by InitInfoViewer (run on bound child viewers by their parent's next/previous).</summary>
+		public Result LoadPrimaryKey(object key)
+		{
+			return InitInfoViewer(key, GetStateValue("InfoViewerComponentName") as string);
 		}
 
 		/// <summary>Loads an .ascx into the tab page tabPageId of the tab pane sourceId and runs InitialLoad(tabPageId).</summary>
@@ -647,6 +691,32 @@ namespace Welririx.UI.Web
 		protected virtual Result InitialLoad(string tabId)
 		{
 			return SetViewTabTitle(DefaultTitle ?? tabId);
+		}
+
+		/// <summary>Next button: the record of the viewed component's table with the next key.</summary>
+		public Result InfoNext()
+		{
+			return InfoNextButtonClicked(AdjacentKey(true), false);
+		}
+
+		/// <summary>Previous button: the record of the viewed component's table with the previous key.</summary>
+		public Result InfoPrevious()
+		{
+			return InfoPreviousButtonClicked(AdjacentKey(false), false);
+		}
+
+		/// <summary>The key after (before) the viewed record's in its table, keys above 1 only; "" when there is none.</summary>
+		object AdjacentKey(bool next)
+		{
+			Component component = CompList.GetByID(GetStateValue("InfoViewerComponentName") as string) as Component;
+			if (component == null) return string.Empty;
+			string key = component.Map.KeyColumn;
+			Welririx.Core.Data.DBParameterCollection parameters = new Welririx.Core.Data.DBParameterCollection();
+			parameters.Add(new Welririx.Core.Data.DBParameter("@key", component.PrimaryKey));
+			DataSet rows;
+			DataServices.ExecSQL(Welririx.Core.Data.DataProvider.Current, "SELECT " + (next ? "MIN(" : "MAX(") + key + ") FROM INVENTORY." + component.Map.Table
+				+ " WHERE " + key + (next ? " > " : " < ") + "@key AND " + key + " > 1", parameters, out rows);
+			return rows.Tables.Count == 0 || rows.Tables[0].Rows.Count == 0 ? string.Empty : Converter.CastToString(rows.Tables[0].Rows[0][0]);
 		}
 
 		/// <summary>Moves to the next record: remembers the key it was given.</summary>

@@ -126,7 +126,7 @@ namespace Welririx.Inventory.Transactions
 				colName = "UPPER(REVTRNNO)";
 			}
 			String docString = "(select distinct " + colName + " from INVENTORY.prttrnrev)";
-			opList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.TransactionNumber", ComparisonOperator.IN, new IDOpFreeForm(docString)));
+			opList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.TransactionNumber", ComparisonOperator.NotIn, new IDOpFreeForm(docString)));
 
 			return base.PerformSearch(opList, false);
 		}
