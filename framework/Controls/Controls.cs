@@ -234,8 +234,8 @@ namespace Welririx.UI.Web.Controls
 		protected override void RenderContents(HtmlTextWriter writer)
 		{
 			object[] parts = m_Labels.Select(l => (object)RenderText(l)).ToArray();
-			string text = string.Format(Template ?? string.Empty, parts);
-			writer.Write(AllowInternalLineBreak ? text : text.Replace(" ", "&nbsp;"));
+			string template = Template ?? string.Empty;
+			writer.Write(string.Format(AllowInternalLineBreak ? template : template.Replace(" ", "&nbsp;"), parts));
 		}
 
 		static string RenderText(Label label)

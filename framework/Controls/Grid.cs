@@ -22,7 +22,7 @@ namespace Welririx.UI.Web.Controls
 		public string ID { get; private set; }
 	}
 
-	/// <summary>A grid's rows, selection and edits; the key of a row is its first column.</summary>
+	/// <summary>A grid's rows, selection and edits; the key of a row is its gcKey column, else its first column.</summary>
 	[Serializable]
 	public class GridState
 	{
@@ -106,7 +106,12 @@ namespace Welririx.UI.Web.Controls
 
 		internal DataRow RowByKey(object key)
 		{
-			return Data == null || key == null ? null : Data.Table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && Converter.CastToString(r[0]) == Converter.CastToString(key));
+			return Data == null || key == null ? null : Data.Table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && Converter.CastToString(KeyOf(r)) == Converter.CastToString(key));
+		}
+
+		internal static object KeyOf(DataRow row)
+		{
+			return row.Table.Columns.Contains("gcKey") ? row["gcKey"] : row[0];
 		}
 
 		internal GridRow Row(object key)
@@ -115,9 +120,10 @@ namespace Welririx.UI.Web.Controls
 			return row == null ? null : new GridRow(row);
 		}
 
-		/// <summary>Posted selection and edits: keys of ticked rows, edited cells by row key and column.</summary>
-		internal void Post(IEnumerable<object> selectedKeys, IDictionary<object, Dictionary<string, object>> edits)
+		/// <summary>Posted selection and edits: keys of ticked rows, edited cells by row key and column; editorKey the row edited.</summary>
+		internal void Post(IEnumerable<object> selectedKeys, IDictionary<object, Dictionary<string, object>> edits, object editorKey = null)
 		{
+			EditorKey = editorKey;
 			SelectedRows.Clear();
 			UpdatedRows.Clear();
 			AddedRows.Clear();
@@ -238,7 +244,7 @@ namespace Welririx.UI.Web.Controls
 
 			internal DataRow DataRow { get; private set; }
 			internal Dictionary<string, object> Edits { get; set; }
-			internal object Key { get { return DataRow[0]; } }
+			internal object Key { get { return KeyOf(DataRow); } }
 
 			public GridCellCollection Cells
 			{
@@ -290,10 +296,12 @@ namespace Welririx.UI.Web.Controls
 
 	/// <summary>A data grid: rows with a selection box; clicking a row chooses it and runs the grid's Rule. With CanAdd a new row whose Add button
 	/// runs AddRule (AddedRows), with CanEdit the Update button runs UpdateRule (UpdatedRows), with CanDelete the Delete button runs DeleteRule
-	/// (DeletedKeys: the ticked rows); the "..." of the new row's PopupColumn runs PopupRule.</summary>
+	/// (DeletedKeys: the ticked rows); the "..." of the new row's PopupColumn runs PopupRule. With CanEdit and EditColumns only those cells
+	/// are inputs; with RowEditRule a changed cell runs it on its row, a cell of CellPopupRules ("gcColumn:Rule,...") has a "..." running
+	/// that rule on its row (the row is the state's EditorKey).</summary>
 	public class Grid : WebControl, IValueControl
 	{
-		const string Add = "wx:add", Update = "wx:update", Delete = "wx:delete", Popup = "wx:popup";
+		const string Add = "wx:add", Update = "wx:update", Delete = "wx:delete", Popup = "wx:popup", Edit = "wx:edit";
 
 		GridState m_State;
 
@@ -315,6 +323,7 @@ namespace Welririx.UI.Web.Controls
 		{
 			string command = clickedKey != null && clickedKey.StartsWith("wx:") ? clickedKey : null;
 			if (command != null) clickedKey = null;
+			string[] edited = (command ?? string.Empty).Split('$');
 			List<object> selected = (form[UniqueID + "$sel"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Cast<object>().ToList();
 			if (clickedKey != null) selected = new List<object> { clickedKey };
 			Dictionary<object, Dictionary<string, object>> edits = new Dictionary<object, Dictionary<string, object>>();
@@ -327,7 +336,7 @@ namespace Welririx.UI.Web.Controls
 				if (!edits.ContainsKey(parts[0])) edits[parts[0]] = new Dictionary<string, object>();
 				edits[parts[0]][parts[1]] = form[name];
 			}
-			State.Post(selected, edits);
+			State.Post(selected, edits, edited.Length > 1 ? edited[1] : null);
 			if (command == Delete) State.PostDeleted(selected);
 			string prefixNew = UniqueID + "$new$";
 			Dictionary<string, string> added = form.AllKeys.Where(k => k != null && k.StartsWith(prefixNew)).ToDictionary(k => k.Substring(prefixNew.Length), k => form[k]);
@@ -337,6 +346,12 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The rule a posted argument runs: the row command's rule, else Rule (a row clicked).</summary>
 		internal string RuleOf(string argument)
 		{
+			string[] parts = (argument ?? string.Empty).Split('$');
+			if (parts[0] == Edit) return Attributes["RowEditRule"];
+			if (parts[0] == Popup && parts.Length > 2)
+			{
+				return (Attributes["CellPopupRules"] ?? string.Empty).Split(',').Select(p => p.Split(':')).Where(p => p.Length == 2 && p[0].Trim() == parts[2]).Select(p => p[1].Trim()).FirstOrDefault();
+			}
 			switch (argument)
 			{
 				case Add: return Attributes["AddRule"];
@@ -361,13 +376,17 @@ namespace Welririx.UI.Web.Controls
 			HashSet<string> selected = new HashSet<string>(State.SelectedRows.Select(r => Converter.CastToString(r.Key)));
 			foreach (DataRowView row in State.ShownRows)
 			{
-				string key = Converter.CastToString(row[0]);
+				string key = Converter.CastToString(GridState.KeyOf(row.Row));
 				writer.Write("<tr><td><input type=\"checkbox\" name=\"" + UniqueID + "$sel\" value=\"" + Page.Server.HtmlEncode(key) + "\"" + (selected.Contains(key) ? " checked" : "") + " /></td>");
 				foreach (GridColumn column in State.Columns)
 				{
 					string text = Page.Server.HtmlEncode(Converter.CastToString(row[column.ID]));
-					writer.Write(State.CanEdit ? "<td><input name=\"" + UniqueID + "$cell$" + Page.Server.HtmlEncode(key) + "$" + column.ID + "\" value=\"" + text + "\" /></td>"
-						: "<td><a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, key) + "\">" + text + "</a></td>");
+					string cell = "$" + Page.Server.HtmlEncode(key) + "$" + column.ID;
+					bool editable = Attributes["EditColumns"] == null || Attributes["EditColumns"].Split(',').Any(c => c.Trim() == column.ID);
+					writer.Write(State.CanEdit && editable ? "<td><input name=\"" + UniqueID + "$cell" + cell + "\" value=\"" + text + "\""
+							+ (Attributes["RowEditRule"] == null ? "" : " onchange=\"" + Page.ClientScript.GetPostBackEventReference(this, Edit + "$" + key) + "\"") + " />"
+							+ (RuleOf(Popup + cell) == null ? "" : Button("...", Popup + cell)) + "</td>"
+						: State.CanEdit ? "<td>" + text + "</td>" : "<td><a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, key) + "\">" + text + "</a></td>");
 				}
 				writer.Write("</tr>");
 			}

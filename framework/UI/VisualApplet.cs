@@ -549,7 +549,7 @@ namespace Welririx.UI.Web
 			Control control;
 			if (Page.Host != null && Page.IsLive)
 			{
-				return Page.FindControlDeep(id);
+				return KeepGrid(Page.FindControlDeep(id));
 			}
 			if (m_Detached.TryGetValue(id, out control)) return control;
 			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id == id || id.EndsWith("_" + c.Id));
@@ -558,6 +558,17 @@ namespace Welririx.UI.Web
 			object value;
 			if (control is IValueControl && m_Record.Controls.TryGetValue(markup.Id, out value)) ((IValueControl)control).ControlValue = value;
 			m_Detached[id] = control;
+			return KeepGrid(control);
+		}
+
+		/// <summary>A grid found shows the applet's grid state, and the state it is given (AddData) lasts as the grid's control value.</summary>
+		Control KeepGrid(Control control)
+		{
+			Grid grid = control as Grid;
+			object kept;
+			if (grid == null) return control;
+			if (m_Record.Controls.TryGetValue(grid.ID, out kept) && kept is GridState) ((IValueControl)grid).ControlValue = kept;
+			else m_Record.Controls[grid.ID] = grid.State;
 			return control;
 		}
 

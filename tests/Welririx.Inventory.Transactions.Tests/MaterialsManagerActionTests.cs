@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.Inventory.Transactions.Tests
+{
+	/// <summary>The Materials Manager's actions on the chosen items of MAIN (P-100 10 at A1, P-200 4 at B1): a row each, one transaction a row.</summary>
+	public class MaterialsManagerActionTests : MenuTests
+	{
+		string m_Manager;
+
+		/// <summary>Searches MAIN in the Materials Manager, chooses the rows of these stock items and presses the action's button; shows its page.</summary>
+		string Action(string button, string grid = "gStockItems", params object[] keys)
+		{
+			m_Manager = m_Manager ?? Request().Open("Welririx.Inventory.MaterialsManagement.MaterialsManagerInfoviewerApplet").AppletId;
+			Request().Run(m_Manager, "Search", new Dictionary<string, object> { { "ebStockArea", "MAIN" } }, "btnSearch");
+			GridState items = (GridState)Request().Show(m_Manager).Controls[grid];
+			items.Post(keys, new Dictionary<object, Dictionary<string, object>>());
+			string applet = Request().Run(m_Manager, "OpenAction", new Dictionary<string, object> { { grid, items } }, button).AppletId;
+			Assert.True(Request().Show(applet).Result.IsSuccess);
+			return applet;
+		}
+
+		/// <summary>Types a value into a cell of a row (by its gcKey) and leaves the cell: the grid's row-edit rule runs.</summary>
+		ViewResult Edit(string applet, string grid, object key, string column, string value)
+		{
+			GridState state = (GridState)Request().Show(applet).Controls[grid];
+			state.Post(new object[0], new Dictionary<object, Dictionary<string, object>> { { key, new Dictionary<string, object> { { column, value } } } }, key);
+			return Request().Run(applet, "OnRowEdit", new Dictionary<string, object> { { grid, state } }, grid);
+		}
+
+		ViewResult Save(string applet, string rule, string workOrder = "5")
+		{
+			return Request().Run(applet, rule, new Dictionary<string, object> { { "ebWorkOrderNumber", workOrder }, { "ebGroupProjectNumber", "" },
+				{ "ebServiceNumber", "" }, { "ebDate", "" }, { "HTMLComments", "" } }, "btnSave");
+		}
+
+		[Fact]
+		public void BulkIssueMakesAnIssueOfEachItemAndListsThem()
+		{
+			string issue = Action("btnIssue", "gStockItems", 2L, 3L);
+			Edit(issue, "gIssue", 1, "gcIssueQty", "2");
+			Edit(issue, "gIssue", 2, "gcIssueQty", "1");
+			ViewResult saved = Save(issue, "MaterialsManagerPreSaveIssue");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
+			Assert.Equal(new object[] { "ISS 2.0 2 5", "ISS 1.0 3 5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || WONO FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+			ViewResult finished = Request().Show(issue);
+			Assert.True(finished.Result.IsSuccess, finished.Result.Description);
+
+			Request().Run(issue, "DefaultCloseRule", null, "btnClose");
+			GridState items = (GridState)Request().Show(m_Manager).Controls["gStockItems"];
+			Assert.Equal(new object[] { 8.0, 3.0 }, items.Data.Cast<System.Data.DataRowView>().Select(r => r["gcQtyOnHand"]));
+		}
+	}
+}
