@@ -37,6 +37,15 @@ namespace Welririx.Inventory.Transactions.Tests
 				{ "ebServiceNumber", "" }, { "ebDate", "" }, { "HTMLComments", "" } }, "btnSave");
 		}
 
+		/// <summary>FinishTransaction shows without an error box.</summary>
+		void AssertFinished(string applet)
+		{
+			ViewResult shown = Request().Show(applet);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", shown.View.Url);
+			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
+			Assert.Empty(shown.Commands);
+		}
+
 		[Fact]
 		public void BulkIssueMakesAnIssueOfEachItemAndListsThem()
 		{
@@ -47,12 +56,39 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
 			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
 			Assert.Equal(new object[] { "ISS 2.0 2 5", "ISS 1.0 3 5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || WONO FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
-			ViewResult finished = Request().Show(issue);
-			Assert.True(finished.Result.IsSuccess, finished.Result.Description);
+			AssertFinished(issue);
 
 			Request().Run(issue, "DefaultCloseRule", null, "btnClose");
 			GridState items = (GridState)Request().Show(m_Manager).Controls["gStockItems"];
 			Assert.Equal(new object[] { 8.0, 3.0 }, items.Data.Cast<System.Data.DataRowView>().Select(r => r["gcQtyOnHand"]));
+		}
+	
+		[Fact]
+		public void BulkReserveReservesEachItem()
+		{
+			string reserve = Action("btnReserve", "gStockItems", 2L, 3L);
+			Edit(reserve, "gReserve", 1, "gcReservedQty", "1");
+			Edit(reserve, "gReserve", 2, "gcReservedQty", "1");
+			ViewResult saved = Save(reserve, "MaterialsManagerSaveReserve");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
+			Assert.Equal(new object[] { "RES 1.0 2 5", "RES 1.0 3 5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || WONO FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+			Assert.Equal(2.0, Scalar("SELECT SUM(QTYRSV) FROM INVENTORY.PRTSTK"));
+			AssertFinished(reserve);
+		}
+
+		[Theory]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty", "20", "There is not enough quantity available.")]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty", "-1", "The quantity to issue may not be negative.")]
+		[InlineData("btnReserve", "gReserve", "gcReservedQty", "11", "There is not enough quantity available.")]
+		[InlineData("btnReserve", "gReserve", "gcReservedQty", "0", "The quantity to reserve must be at least 1.")]
+		public void ARowRefusedShowsWhyAtItsCellAndSavesNothing(string button, string grid, string column, string quantity, string message)
+		{
+			string applet = Action(button, "gStockItems", 2L);
+			CmdSetValidationMsg shown = Edit(applet, grid, 1, column, quantity).Commands.OfType<CmdSetValidationMsg>().Single();
+			Assert.Equal(grid + "!" + column, shown.ControlId);
+			Assert.Equal(message, shown.Message);
+			Save(applet, button == "btnIssue" ? "MaterialsManagerPreSaveIssue" : "MaterialsManagerSaveReserve");
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
 	}
 }

@@ -394,10 +394,10 @@ public Result InitView(List<int> stockItems, string stockAreaName, string Parent
 				// Validation to make sure that Inventory fill 
 				// request one box at a time.
 				if (!this.m_isFulfillment && !(
-					(reserveTrans.WorkOrder.WorkOrderNumber >1 && reserveTrans.GroupProject.GroupProjectKey ==1 && reserveTrans.ServiceRequestNumber.ServiceRequestNumber ==1) ||
-					(reserveTrans.WorkOrder.WorkOrderNumber ==1 && reserveTrans.GroupProject.GroupProjectKey >1 && reserveTrans.ServiceRequestNumber.ServiceRequestNumber ==1) ||
-					(reserveTrans.WorkOrder.WorkOrderNumber ==1 && reserveTrans.GroupProject.GroupProjectKey ==1 && reserveTrans.ServiceRequestNumber.ServiceRequestNumber >1) ||
-					(reserveTrans.WorkOrder.WorkOrderNumber ==1 && reserveTrans.GroupProject.GroupProjectKey ==1 && reserveTrans.ServiceRequestNumber.ServiceRequestNumber ==1)))
+					(reserveTrans.WorkOrder.WorkOrderNumber >1 && reserveTrans.GroupProject.GroupProjectKey <=1 && reserveTrans.ServiceRequestNumber.ServiceRequestNumber <=1) ||
+					(reserveTrans.WorkOrder.WorkOrderNumber <=1 && reserveTrans.GroupProject.GroupProjectKey >1 && reserveTrans.ServiceRequestNumber.ServiceRequestNumber <=1) ||
+					(reserveTrans.WorkOrder.WorkOrderNumber <=1 && reserveTrans.GroupProject.GroupProjectKey <=1 && reserveTrans.ServiceRequestNumber.ServiceRequestNumber >1) ||
+					(reserveTrans.WorkOrder.WorkOrderNumber <=1 && reserveTrans.GroupProject.GroupProjectKey <=1 && reserveTrans.ServiceRequestNumber.ServiceRequestNumber <=1)))
 				{
 					string fillRequestText = "FillOneBox"; 
 					this.LoadLocalString(ref fillRequestText, fillRequestText); 
