@@ -87,6 +87,11 @@ namespace Welririx.Inventory
 					: new Result(67893, ResultSeverity.Error, "No parts are available.");
 			}
 			ILineItemSingle line = RequisitionLineItem;
+			if (line.LineItemSingleKey > 1 && line.Requisition.RequisitionKey <= 1)
+			{
+				// a line given by its key alone (a requisition filled from the Materials Manager)
+				result += line.Load();
+			}
 			bool forRequisition = line.Requisition.RequisitionKey > 1 && line.LineItemSingleKey > 1;
 			if (forRequisition && line.QuantityIssued + Quantity > line.Quantity)
 			{

@@ -1,3 +1,4 @@
+using System;
 using Welririx.Core.Business;
 using Welririx.CRM;
 using Welririx.Resources;
@@ -32,6 +33,7 @@ namespace Welririx.Inventory.MaterialsManagement
 		[Column("STATUS")] public string Status { get { return Get<string>(); } set { Set(value); } }
 		[Column("VNDKEY")] public IVendor SuggestedVendor { get { return Nav<IVendor>(); } set { Set(value); } }
 		[Column("COMMENTS")] public string Comments { get { return Get<string>(); } set { Set(value); } }
+		[Column("DTNEEDED")] public DateTime NeedDate { get { return Get<DateTime>(); } set { Set(value); } }
 
 		RequisitionStatus ILineItemSingle.Status
 		{

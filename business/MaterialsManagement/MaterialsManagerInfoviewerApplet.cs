@@ -10,7 +10,8 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.Inventory.MaterialsManagement
 {
 	/// <summary>The Materials Manager of a stock area: lists the area's stock items; each action button (btn + action) opens
-	/// MaterialsManager + action + Applet on the chosen items, and the list is searched again when that applet closes.</summary>
+	/// MaterialsManager + action + Applet on the chosen items, and the list is searched again when that applet closes.
+	/// A second list holds the open requisition lines of the area; its buttons (btn + action + Lines) open the action to fill the chosen lines.</summary>
 	public class MaterialsManagerInfoviewerApplet : VisualApplet
 	{
 		const string StockGrid = "gStockItems";
@@ -26,6 +27,24 @@ namespace Welririx.Inventory.MaterialsManagement
 			new[] { "gcQtyReserved", "StockInformation.QuantityReserved" },
 			new[] { "gcUOS", "StockInformation.Part.StockUnitOfMeasure.Code" },
 		};
+
+		const string LineGrid = "gRequisitionLines";
+
+		/// <summary>Requisition line grid column and the LineItemSingle property it shows; the first (the line's key) keys the rows.</summary>
+		static readonly string[][] LineColumns =
+		{
+			new[] { "gcLineItemKey", "LineItemSingle.LineItemSingleKey" },
+			new[] { "gcRequisitionNum", "LineItemSingle.Requisition.RequisitionKey" },
+			new[] { "gcLineItem", "LineItemSingle.LineItem" },
+			new[] { "gcPartNum", "LineItemSingle.Part.PartNumber" },
+			new[] { "gcDescription", "LineItemSingle.Part.Description" },
+			new[] { "gcReqQty", "LineItemSingle.Quantity" },
+			new[] { "gcQtyIssued", "LineItemSingle.QuantityIssued" },
+			new[] { "gcNeedDate", "LineItemSingle.NeedDate" },
+		};
+
+		/// <summary>Requisition line states still to be filled.</summary>
+		static readonly string[] OpenLineStates = { "A", "O", "F", "T" };
 
 		protected override string PageUrl
 		{
@@ -70,7 +89,48 @@ namespace Welririx.Inventory.MaterialsManagement
 			rows.DefaultView.Sort = "gcPartNum, gcLocation";
 			GridState grid = new GridState(StockGrid);
 			result += grid.AddData(rows);
-			return result + SetControlValue(StockGrid, grid);
+			return result + SetControlValue(StockGrid, grid) + SearchRequisitionLines();
+		}
+
+		/// <summary>Lists the open requisition lines of the stock area searched, with the stock of the part at its primary location there.</summary>
+		Result SearchRequisitionLines()
+		{
+			DBOperativeCollection wheres = new DBOperativeCollection();
+			wheres.Add(new IDOperativeByCommonID("MaterialsManagement", "LineItemSingle.Requisition.RequestingStockArea.StockArea", ComparisonOperator.Equal, GetStateValue("StockArea")));
+			wheres.Add(new IDOperativeByCommonID("MaterialsManagement", "LineItemSingle.Status", ComparisonOperator.In, OpenLineStates));
+			DataTable rows;
+			Result result = Component.Search(typeof(LineItemSingle).FullName, wheres, false, LineColumns.Select(c => c[1]).ToList(), out rows);
+			if (result.HasFailed)
+			{
+				return result;
+			}
+			for (int i = 0; i < LineColumns.Length; i++)
+			{
+				rows.Columns[i].ColumnName = LineColumns[i][0];
+			}
+			rows.Columns.Add("gcQtyOnHand", typeof(double));
+			rows.Columns.Add("gcQtyAvail", typeof(double));
+			foreach (DataRow row in rows.Rows.Cast<DataRow>().ToList())
+			{
+				if (Converter.CastToDouble(row["gcQtyIssued"]) >= Converter.CastToDouble(row["gcReqQty"]))
+				{
+					rows.Rows.Remove(row);
+					continue;
+				}
+				StockInformation stock = new StockInformation();
+				wheres = new DBOperativeCollection();
+				wheres.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockArea", ComparisonOperator.Equal, GetStateValue("StockArea")));
+				wheres.Add(new IDOperativeByCommonID("Inventory", "StockInformation.Part.PartNumber", ComparisonOperator.Equal, row["gcPartNum"]));
+				wheres.Add(new IDOperativeByCommonID("Inventory", "StockInformation.PrimaryLocation", ComparisonOperator.Equal, "Y"));
+				wheres.Add(new IDOperativeByCommonID("Inventory", "StockInformation.IsDeleted", ComparisonOperator.Equal, 0));
+				result += stock.Load(wheres);
+				row["gcQtyOnHand"] = stock.QuantityOnHand;
+				row["gcQtyAvail"] = stock.QuantityAvailable;
+			}
+			rows.DefaultView.Sort = "gcRequisitionNum, gcLineItem";
+			GridState grid = new GridState(LineGrid);
+			result += grid.AddData(rows);
+			return result + SetControlValue(LineGrid, grid);
 		}
 
 		/// <summary>Rule of the action buttons: opens the action's Materials Manager applet over the chosen stock items
@@ -95,6 +155,19 @@ namespace Welririx.Inventory.MaterialsManagement
 			}
 			List<int> stockItems = grid.SelectedRows.Select(r => Converter.CastToInt(r.Cells["gcKey"].Value)).ToList();
 			return CallChildApplet(moniker, null, stockItems, stockArea, VContext.InstanceId);
+		}
+
+		/// <summary>Rule of the requisition line buttons (btn + action + Lines): opens the action's Materials Manager applet to fill the chosen lines.</summary>
+		public Result OpenFulfillment()
+		{
+			string action = VContext.SourceID.Substring("btn".Length, VContext.SourceID.Length - "btnLines".Length);
+			GridState grid = GetControlValue(LineGrid) as GridState;
+			if (grid == null || grid.SelectedRows.Count == 0)
+			{
+				return OpenMessageBox(LoadLocalString("SelectRequisitionLines"));
+			}
+			return CallChildApplet("Welririx.Inventory.Transactions.MaterialsManager" + action + "Applet", null, grid.SelectedRows,
+				Converter.CastToString(GetStateValue("StockArea")), true, VContext.InstanceId);
 		}
 	}
 }

@@ -11,14 +11,14 @@ namespace Welririx.Inventory.Transactions.Tests
 	{
 		string m_Manager;
 
-		/// <summary>Searches MAIN in the Materials Manager, chooses the rows of these stock items and presses the action's button; shows its page.</summary>
+		/// <summary>Searches MAIN in the Materials Manager, chooses these rows of its stock items or requisition lines and presses the action's button; shows its page.</summary>
 		string Action(string button, string grid = "gStockItems", params object[] keys)
 		{
 			m_Manager = m_Manager ?? Request().Open("Welririx.Inventory.MaterialsManagement.MaterialsManagerInfoviewerApplet").AppletId;
 			Request().Run(m_Manager, "Search", new Dictionary<string, object> { { "ebStockArea", "MAIN" } }, "btnSearch");
 			GridState items = (GridState)Request().Show(m_Manager).Controls[grid];
 			items.Post(keys, new Dictionary<object, Dictionary<string, object>>());
-			string applet = Request().Run(m_Manager, "OpenAction", new Dictionary<string, object> { { grid, items } }, button).AppletId;
+			string applet = Request().Run(m_Manager, grid == "gStockItems" ? "OpenAction" : "OpenFulfillment", new Dictionary<string, object> { { grid, items } }, button).AppletId;
 			Assert.True(Request().Show(applet).Result.IsSuccess);
 			return applet;
 		}
@@ -89,6 +89,21 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(message, shown.Message);
 			Save(applet, button == "btnIssue" ? "MaterialsManagerPreSaveIssue" : "MaterialsManagerSaveReserve");
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+		}
+	
+		[Fact]
+		public void FulfillingARequisitionLineByIssueCountsTheIssueOnTheLine()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y' WHERE STKKEY = 2; INSERT INTO REQ (REQKEY, STKAREAKEY) VALUES (2, 2);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, STATUS) VALUES (2, 2, 1, 2, 4, 'A'), (3, 2, 2, 3, 1, 'I');");
+			string issue = Action("btnIssueLines", "gRequisitionLines", 2);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/IssueFulfillment.aspx", Request().Show(issue).View.Url);
+			Edit(issue, "gIssue", 2, "gcIssueQty", "3");
+			ViewResult saved = Save(issue, "MaterialsManagerPreSaveIssue", "");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal(3.0, Scalar("SELECT QTYISS FROM INVENTORY.REQLN WHERE REQLNKEY = 2"));
+			Assert.Equal("ISS 3.0 2 2", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || REQLNKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			AssertFinished(issue);
 		}
 	}
 }

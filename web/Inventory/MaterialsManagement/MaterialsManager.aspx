@@ -21,6 +21,12 @@
 		<wx:Button id="btnAdjust" runat="server" Text="Adjust" Rule="OpenAction" />
 		<wx:Button id="btnPOReceipt" runat="server" Text="PO Receipt" Rule="OpenAction" />
 	</p>
+	<wx:Grid id="gRequisitionLines" runat="server" Title="Open requisition lines" />
+	<p>
+		<wx:Button id="btnIssueLines" runat="server" Text="Issue" Rule="OpenFulfillment" />
+		<wx:Button id="btnReserveLines" runat="server" Text="Reserve" Rule="OpenFulfillment" />
+		<wx:Button id="btnTransferLines" runat="server" Text="Transfer" Rule="OpenFulfillment" />
+	</p>
 </form>
 </body>
 </html>
