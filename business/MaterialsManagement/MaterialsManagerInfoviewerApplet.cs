@@ -11,7 +11,8 @@ namespace Welririx.Inventory.MaterialsManagement
 {
 	/// <summary>The Materials Manager of a stock area: lists the area's stock items; each action button (btn + action) opens
 	/// MaterialsManager + action + Applet on the chosen items, and the list is searched again when that applet closes.
-	/// A second list holds the open requisition lines of the area; its buttons (btn + action + Lines) open the action to fill the chosen lines.</summary>
+	/// A second list holds the open requisition lines the area can fill (their part stocked at a primary location of it); its buttons
+	/// (btn + action + Lines) open the action to fill the chosen lines.</summary>
 	public class MaterialsManagerInfoviewerApplet : VisualApplet
 	{
 		const string StockGrid = "gStockItems";
@@ -92,11 +93,10 @@ namespace Welririx.Inventory.MaterialsManagement
 			return result + SetControlValue(StockGrid, grid) + SearchRequisitionLines();
 		}
 
-		/// <summary>Lists the open requisition lines of the stock area searched, with the stock of the part at its primary location there.</summary>
+		/// <summary>Lists the open requisition lines whose part the stock area searched stocks, with the stock of its primary location there.</summary>
 		Result SearchRequisitionLines()
 		{
 			DBOperativeCollection wheres = new DBOperativeCollection();
-			wheres.Add(new IDOperativeByCommonID("MaterialsManagement", "LineItemSingle.Requisition.RequestingStockArea.StockArea", ComparisonOperator.Equal, GetStateValue("StockArea")));
 			wheres.Add(new IDOperativeByCommonID("MaterialsManagement", "LineItemSingle.Status", ComparisonOperator.In, OpenLineStates));
 			DataTable rows;
 			Result result = Component.Search(typeof(LineItemSingle).FullName, wheres, false, LineColumns.Select(c => c[1]).ToList(), out rows);
@@ -124,6 +124,11 @@ namespace Welririx.Inventory.MaterialsManagement
 				wheres.Add(new IDOperativeByCommonID("Inventory", "StockInformation.PrimaryLocation", ComparisonOperator.Equal, "Y"));
 				wheres.Add(new IDOperativeByCommonID("Inventory", "StockInformation.IsDeleted", ComparisonOperator.Equal, 0));
 				result += stock.Load(wheres);
+				if (stock.IsNoDataFound)
+				{
+					rows.Rows.Remove(row);
+					continue;
+				}
 				row["gcQtyOnHand"] = stock.QuantityOnHand;
 				row["gcQtyAvail"] = stock.QuantityAvailable;
 			}

@@ -189,6 +189,15 @@ namespace Welririx.UI.Web.Controls
 			return Result.Success;
 		}
 
+		/// <summary>The cell of the row edited (EditorKey), else of the new row.</summary>
+		internal object EditorCell(string column)
+		{
+			object value;
+			DataRow row = RowByKey(EditorKey);
+			if (row != null) return row[column] is DBNull ? null : row[column];
+			return EditorValues.TryGetValue(column, out value) ? value : null;
+		}
+
 		/// <summary>Sets a cell of a row (by key) or of the editor row (EditorRecord).</summary>
 		public Result SetCellValue(object rowKey, GridColumn column, object value)
 		{
@@ -341,6 +350,13 @@ namespace Welririx.UI.Web.Controls
 			string prefixNew = UniqueID + "$new$";
 			Dictionary<string, string> added = form.AllKeys.Where(k => k != null && k.StartsWith(prefixNew)).ToDictionary(k => k.Substring(prefixNew.Length), k => form[k]);
 			if (added.Count > 0) State.PostNew(added, command == Add);
+		}
+
+		/// <summary>The source a posted argument names: "grid!column" for a cell's popup, else the grid.</summary>
+		internal string SourceOf(string argument)
+		{
+			string[] parts = (argument ?? string.Empty).Split('$');
+			return parts[0] == Popup && parts.Length > 2 ? ID + "!" + parts[2] : ID;
 		}
 
 		/// <summary>The rule a posted argument runs: the row command's rule, else Rule (a row clicked).</summary>

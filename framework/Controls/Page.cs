@@ -126,7 +126,7 @@ namespace Welririx.UI.Web.Controls
 				}
 				posted[control.ID] = valued.ControlValue;
 			}
-			return Host.Run(m_AppletId, source == null ? null : RuleOf(source, argument), posted, source == null ? null : source.ID);
+			return Host.Run(m_AppletId, source == null ? null : RuleOf(source, argument), posted, source == null ? null : source is Grid ? ((Grid)source).SourceOf(argument) : source.ID);
 		}
 
 		static string RuleOf(Control source, string argument)

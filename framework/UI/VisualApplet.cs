@@ -476,9 +476,16 @@ namespace Welririx.UI.Web
 			return (T)GetControlValue(controlId);
 		}
 
+		/// <summary>The value of the control whose id contains partialId; "grid!column" the cell of the grid's edited row.</summary>
 		public object GetControlValueContaining(string partialId)
 		{
 			object value;
+			string[] parts = partialId.Split('!');
+			if (parts.Length == 2)
+			{
+				GridState grid = GetControlValueContaining(parts[0]) as GridState;
+				return grid == null ? null : grid.EditorCell(parts[1]);
+			}
 			string key = m_Record.Controls.Keys.FirstOrDefault(k => k.Contains(partialId) || partialId.EndsWith("_" + k));
 			if (key != null && m_Record.Controls.TryGetValue(key, out value)) return value;
 			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id.Contains(partialId) || partialId.EndsWith("_" + c.Id));

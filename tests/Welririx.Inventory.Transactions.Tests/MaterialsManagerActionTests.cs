@@ -23,18 +23,26 @@ namespace Welririx.Inventory.Transactions.Tests
 			return applet;
 		}
 
-		/// <summary>Types a value into a cell of a row (by its gcKey) and leaves the cell: the grid's row-edit rule runs.</summary>
-		ViewResult Edit(string applet, string grid, object key, string column, string value)
+		/// <summary>The header's fields as the page posts them (the transfer's destination MAIN).</summary>
+		static Dictionary<string, object> Header(string workOrder = "5")
+		{
+			return new Dictionary<string, object> { { "ebWorkOrderNumber", workOrder }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
+				{ "ebDestinationStockArea", "MAIN" }, { "ebDate", "" }, { "HTMLComments", "" } };
+		}
+
+		/// <summary>Types values into cells of a row (by its gcKey; "gcX=value;...") and leaves them: the grid's row-edit rule runs.</summary>
+		ViewResult Edit(string applet, string grid, object key, string cells)
 		{
 			GridState state = (GridState)Request().Show(applet).Controls[grid];
-			state.Post(new object[0], new Dictionary<object, Dictionary<string, object>> { { key, new Dictionary<string, object> { { column, value } } } }, key);
-			return Request().Run(applet, "OnRowEdit", new Dictionary<string, object> { { grid, state } }, grid);
+			state.Post(new object[0], new Dictionary<object, Dictionary<string, object>> { { key, cells.Split(';').ToDictionary(c => c.Split('=')[0], c => (object)c.Split('=')[1]) } }, key);
+			Dictionary<string, object> posted = Header();
+			posted[grid] = state;
+			return Request().Run(applet, "OnRowEdit", posted, grid);
 		}
 
 		ViewResult Save(string applet, string rule, string workOrder = "5")
 		{
-			return Request().Run(applet, rule, new Dictionary<string, object> { { "ebWorkOrderNumber", workOrder }, { "ebGroupProjectNumber", "" },
-				{ "ebServiceNumber", "" }, { "ebDate", "" }, { "HTMLComments", "" } }, "btnSave");
+			return Request().Run(applet, rule, Header(workOrder), "btnSave");
 		}
 
 		/// <summary>FinishTransaction shows without an error box.</summary>
@@ -50,8 +58,8 @@ namespace Welririx.Inventory.Transactions.Tests
 		public void BulkIssueMakesAnIssueOfEachItemAndListsThem()
 		{
 			string issue = Action("btnIssue", "gStockItems", 2L, 3L);
-			Edit(issue, "gIssue", 1, "gcIssueQty", "2");
-			Edit(issue, "gIssue", 2, "gcIssueQty", "1");
+			Edit(issue, "gIssue", 1, "gcIssueQty=2");
+			Edit(issue, "gIssue", 2, "gcIssueQty=1");
 			ViewResult saved = Save(issue, "MaterialsManagerPreSaveIssue");
 			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
 			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
@@ -63,12 +71,28 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(new object[] { 8.0, 3.0 }, items.Data.Cast<System.Data.DataRowView>().Select(r => r["gcQtyOnHand"]));
 		}
 	
+		static readonly Dictionary<string, string> Saves = new Dictionary<string, string> { { "btnIssue", "MaterialsManagerPreSaveIssue" },
+			{ "btnReserve", "MaterialsManagerSaveReserve" }, { "btnTransfer", "MaterialsManagerPreSaveTransfer" } };
+
+		[Fact]
+		public void BulkTransferMovesEachItemToItsDestinationLocation()
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
+			string transfer = Action("btnTransfer", "gStockItems", 2L);
+			Edit(transfer, "gTransfer", 1, "gcTransferQty=3;gcDestLocation=B1");
+			ViewResult saved = Save(transfer, "MaterialsManagerPreSaveTransfer");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
+			Assert.Equal("7.0 3.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY IN (2, 4) ORDER BY STKKEY)"));
+			Assert.Equal("TFR 3.0 2 4", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || DSTSTKKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			AssertFinished(transfer);
+		}
+
 		[Fact]
 		public void BulkReserveReservesEachItem()
 		{
 			string reserve = Action("btnReserve", "gStockItems", 2L, 3L);
-			Edit(reserve, "gReserve", 1, "gcReservedQty", "1");
-			Edit(reserve, "gReserve", 2, "gcReservedQty", "1");
+			Edit(reserve, "gReserve", 1, "gcReservedQty=1");
+			Edit(reserve, "gReserve", 2, "gcReservedQty=1");
 			ViewResult saved = Save(reserve, "MaterialsManagerSaveReserve");
 			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
 			Assert.Equal(new object[] { "RES 1.0 2 5", "RES 1.0 3 5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || WONO FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
@@ -77,17 +101,20 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Theory]
-		[InlineData("btnIssue", "gIssue", "gcIssueQty", "20", "There is not enough quantity available.")]
-		[InlineData("btnIssue", "gIssue", "gcIssueQty", "-1", "The quantity to issue may not be negative.")]
-		[InlineData("btnReserve", "gReserve", "gcReservedQty", "11", "There is not enough quantity available.")]
-		[InlineData("btnReserve", "gReserve", "gcReservedQty", "0", "The quantity to reserve must be at least 1.")]
-		public void ARowRefusedShowsWhyAtItsCellAndSavesNothing(string button, string grid, string column, string quantity, string message)
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=20", "gcIssueQty", "There is not enough quantity available.")]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=-1", "gcIssueQty", "The quantity to issue may not be negative.")]
+		[InlineData("btnReserve", "gReserve", "gcReservedQty=11", "gcReservedQty", "There is not enough quantity available.")]
+		[InlineData("btnReserve", "gReserve", "gcReservedQty=0", "gcReservedQty", "The quantity to reserve must be at least 1.")]
+		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=11;gcDestLocation=B1", "gcTransferQty", "The quantity to transfer is more than the quantity available.")]
+		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=3;gcDestLocation=C9", "gcDestLocation", "The part is not stocked at this location of the destination stock area.")]
+		public void ARowRefusedShowsWhyAtItsCellAndSavesNothing(string button, string grid, string cells, string column, string message)
 		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
 			string applet = Action(button, "gStockItems", 2L);
-			CmdSetValidationMsg shown = Edit(applet, grid, 1, column, quantity).Commands.OfType<CmdSetValidationMsg>().Single();
+			CmdSetValidationMsg shown = Edit(applet, grid, 1, cells).Commands.OfType<CmdSetValidationMsg>().Single();
 			Assert.Equal(grid + "!" + column, shown.ControlId);
 			Assert.Equal(message, shown.Message);
-			Save(applet, button == "btnIssue" ? "MaterialsManagerPreSaveIssue" : "MaterialsManagerSaveReserve");
+			Save(applet, Saves[button]);
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
 	
@@ -98,7 +125,7 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, STATUS) VALUES (2, 2, 1, 2, 4, 'A'), (3, 2, 2, 3, 1, 'I');");
 			string issue = Action("btnIssueLines", "gRequisitionLines", 2);
 			Assert.Equal("~/Inventory/Transactions/MaterialsManager/IssueFulfillment.aspx", Request().Show(issue).View.Url);
-			Edit(issue, "gIssue", 2, "gcIssueQty", "3");
+			Edit(issue, "gIssue", 2, "gcIssueQty=3");
 			ViewResult saved = Save(issue, "MaterialsManagerPreSaveIssue", "");
 			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
 			Assert.Equal(3.0, Scalar("SELECT QTYISS FROM INVENTORY.REQLN WHERE REQLNKEY = 2"));
