@@ -168,13 +168,7 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Writes the posted edits into the data.</summary>
 		public Result AcceptEdits()
 		{
-			foreach (GridRow row in UpdatedRows)
-			{
-				foreach (KeyValuePair<string, object> edit in row.Edits)
-				{
-					row.DataRow[edit.Key] = edit.Value == null ? DBNull.Value : Convert.ChangeType(edit.Value, row.DataRow.Table.Columns[edit.Key].DataType);
-				}
-			}
+			WriteEdits();
 			foreach (object key in DeletedKeys)
 			{
 				DataRow row = RowByKey(key);
@@ -213,9 +207,22 @@ namespace Welririx.UI.Web.Controls
 			return Result.Success;
 		}
 
+		void WriteEdits()
+		{
+			foreach (GridRow row in UpdatedRows)
+			{
+				foreach (KeyValuePair<string, object> edit in row.Edits)
+				{
+					row.DataRow[edit.Key] = edit.Value == null ? DBNull.Value : Convert.ChangeType(edit.Value, row.DataRow.Table.Columns[edit.Key].DataType);
+				}
+			}
+		}
+
+		/// <summary>Shows the data through the filter, the posted edits written into it.</summary>
 		public Result SynchronizeDataView(string filter)
 		{
 			if (Data == null) return Result.NoDataFound;
+			WriteEdits();
 			Data.RowFilter = filter;
 			Rebind = true;
 			return Result.Success;

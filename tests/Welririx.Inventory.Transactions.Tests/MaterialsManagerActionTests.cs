@@ -88,6 +88,20 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
+		public void BulkAdjustSetsTheQuantityOnHandAddingPartsAtTheCostChosen()
+		{
+			string adjust = Action("btnAdjust", "gStockItems", 3L);
+			Edit(adjust, "gAdjust", 1, "gcQtyOnHand=5");
+			Dictionary<string, object> header = Header();
+			header["ddbUnitCost"] = "AVC";
+			ViewResult saved = Request().Run(adjust, "MaterialsManagerPreSaveAdjust", header, "btnSave");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
+			Assert.Equal(5.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 3"));
+			Assert.Equal("ADJ 5.0 1.0 1", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || ADJQTY || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			AssertFinished(adjust);
+		}
+
+		[Fact]
 		public void BulkReserveReservesEachItem()
 		{
 			string reserve = Action("btnReserve", "gStockItems", 2L, 3L);
