@@ -86,7 +86,7 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>Text shown with the EditBox formats; a set InfoViewer makes it a link running that applet method.</summary>
+	/// <summary>Text shown with the EditBox formats; a set InfoViewer makes it a link running that applet method (its text posted with it).</summary>
 	public class Label : System.Web.UI.WebControls.Label
 	{
 		public EditBox.TextFormats FormatType { get; set; }
@@ -99,7 +99,7 @@ namespace Welririx.UI.Web.Controls
 				base.Render(writer);
 				return;
 			}
-			writer.Write("<a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, InfoViewer) + "\">" + Page.Server.HtmlEncode(Text) + "</a>");
+			writer.Write("<a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, InfoViewer + "$" + Text) + "\">" + Page.Server.HtmlEncode(Text) + "</a>");
 		}
 	}
 
@@ -228,7 +228,14 @@ namespace Welririx.UI.Web.Controls
 		protected override void AddedControl(Control control, int index)
 		{
 			base.AddedControl(control, index);
-			if (control is Label) m_Labels.Add((Label)control);
+			if (control is Label && !m_Labels.Contains(control)) m_Labels.Add((Label)control);
+		}
+
+		/// <summary>Labels given through Labels join the page, so their links render and post.</summary>
+		protected override void OnPreRender(EventArgs e)
+		{
+			foreach (Label label in m_Labels.Where(l => l.Parent == null).ToList()) Controls.Add(label);
+			base.OnPreRender(e);
 		}
 
 		protected override void RenderContents(HtmlTextWriter writer)
