@@ -45,6 +45,93 @@ namespace Welririx.Inventory
 			}
 		}
 
+		/// <summary>Parts on hand in the bucket that have no lot (serial) row.</summary>
+		protected static double UntrackedParts(int stockInformationKey)
+		{
+			DataTable rows;
+			Read("SELECT S.QTYONHAND - ISNULL((SELECT SUM(SL.QTY) FROM INVENTORY.PRTLTSK SL WHERE SL.STKKEY = S.STKKEY), 0) FROM INVENTORY.PRTSTK S WHERE S.STKKEY = @p0",
+				out rows, stockInformationKey);
+			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
+		}
+
+		/// <summary>Parts in tracked rows: one per serial number, the quantity of each lot (rows left blank count none).</summary>
+		protected static double TrackedCount(IPartCatalog part, object[,] trackedParts)
+		{
+			double count = 0;
+			for (int i = 0; i < trackedParts.GetLength(0); i++)
+			{
+				if (Converter.CastToString(trackedParts[i, 0]).Length > 0)
+				{
+					count += part.IsSerialized ? 1 : Converter.CastToDouble(trackedParts[i, 1]);
+				}
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// Moves each tracked row's parts (rows as TransactionsApplet.GetTrackedInfo and the tracking popups build them) in the bucket's lots
+		/// (PRTLTSK) by stockChange: -1 out (1254995 when the bucket does not hold it), +1 in (the serial number or lot found or created; 1254999 when
+		/// a serial number is in stock already), 0 none (parts that left untracked are named); and records it as a lot row (PRTLTTN) of
+		/// transactionNumber with its quantity times sign (none without a transaction).
+		/// </summary>
+		protected static Result TrackLots(IStockInformation stock, object[,] trackedParts, int transactionNumber, int stockChange, int sign)
+		{
+			bool serialized = stock.Part.IsSerialized, lotTracked = stock.Part.IsTrackedByLotNumber;
+			Result result = Result.Success;
+			for (int i = 0; i < trackedParts.GetLength(0) && result.IsSuccess; i++)
+			{
+				string serial = serialized ? Converter.CastToString(trackedParts[i, 0]) : string.Empty;
+				string lot = lotTracked ? Converter.CastToString(trackedParts[i, serialized ? 1 : 0]) : string.Empty;
+				if (serial.Length + lot.Length == 0)
+				{
+					continue;
+				}
+				double quantity = serialized ? 1 : Converter.CastToDouble(trackedParts[i, 1]);
+				object expiry = trackedParts[i, serialized && !lotTracked ? 1 : 2];
+				if (expiry is DateTime && (DateTime)expiry <= NullDefault.DateTimeDefault)
+				{
+					expiry = null;
+				}
+				DataTable rows;
+				result += Read("SELECT LOT.STKLOTKEY, SL.LTSKKEY, ISNULL(SL.QTY, 0) AS QTY, ISNULL((SELECT SUM(A.QTY) FROM INVENTORY.PRTLTSK A WHERE A.STKLOTKEY = LOT.STKLOTKEY), 0) AS INSTOCK"
+					+ " FROM INVENTORY.PRTLOT LOT LEFT JOIN INVENTORY.PRTLTSK SL ON SL.STKLOTKEY = LOT.STKLOTKEY AND SL.STKKEY = @p0"
+					+ " WHERE LOT.PRTKEY = @p1 AND ISNULL(LOT.SERNO, '') = @p2 AND ISNULL(LOT.LOTNO, '') = @p3 ORDER BY SL.QTY DESC",
+					out rows, stock.StockInformationKey, stock.Part.PartKey, serial, lot);
+				bool found = rows != null && rows.Rows.Count > 0;
+				object lotKey = found ? rows.Rows[0]["STKLOTKEY"] : null, stockLotKey = found ? rows.Rows[0]["LTSKKEY"] : null;
+				if (stockChange < 0 && (!found || Converter.CastToDouble(rows.Rows[0]["QTY"]) < quantity))
+				{
+					return new Result(1254995, ResultSeverity.Error, "Serial number or lot " + (serial + " " + lot).Trim() + " is not in stock at this location.");
+				}
+				if (stockChange > 0 && found && serialized && Converter.CastToDouble(rows.Rows[0]["INSTOCK"]) > 0)
+				{
+					return new Result(1254999, ResultSeverity.Error, "Serial number " + serial + " is active.");
+				}
+				if (!found)
+				{
+					result += Execute("INSERT INTO INVENTORY.PRTLOT (STKLOTKEY, PRTKEY, SERNO, LOTNO, EXPDATE) SELECT ISNULL(MAX(STKLOTKEY), 1) + 1, @p0, @p1, @p2, @p3"
+						+ " FROM INVENTORY.PRTLOT", stock.Part.PartKey, serial.Length > 0 ? serial : null, lot.Length > 0 ? lot : null, expiry);
+					result += Read("SELECT MAX(STKLOTKEY) AS STKLOTKEY FROM INVENTORY.PRTLOT", out rows);
+					lotKey = rows.Rows[0]["STKLOTKEY"];
+				}
+				if (stockChange != 0 && stockLotKey != null && stockLotKey != DBNull.Value)
+				{
+					result += Execute("UPDATE INVENTORY.PRTLTSK SET QTY = QTY + @p0 WHERE LTSKKEY = @p1", stockChange * quantity, stockLotKey);
+				}
+				else if (stockChange > 0)
+				{
+					result += Execute("INSERT INTO INVENTORY.PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) SELECT ISNULL(MAX(LTSKKEY), 1) + 1, @p0, @p1, @p2 FROM INVENTORY.PRTLTSK",
+						stock.StockInformationKey, lotKey, quantity);
+				}
+				if (transactionNumber > 1)
+				{
+					result += Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT ISNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, @p2, @p3"
+						+ " FROM INVENTORY.PRTLTTN", transactionNumber, stock.StockInformationKey, lotKey, sign * quantity);
+				}
+			}
+			return result;
+		}
+
 		static DBParameterCollection Parameters(object[] values)
 		{
 			DBParameterCollection parameters = new DBParameterCollection();

@@ -124,7 +124,7 @@ namespace Welririx.Inventory
 			}
 			if (TrackedParts != null && result.IsSuccess)
 			{
-				result += TrackLots(stock, TrackedParts, TransactionNumber, true);
+				result += TrackLots(stock, TrackedParts, TransactionNumber, -1, -1);
 			}
 			return result + (result.IsSuccess ? CommitTransaction("AddIssue") : RollBackTransaction("AddIssue"));
 		}
@@ -147,7 +147,7 @@ namespace Welririx.Inventory
 			{
 				return new Result(1254898, ResultSeverity.Error, "More tracked parts were given than the issue has untracked parts.");
 			}
-			return result.IsSuccess ? TrackLots(stock, trackedParts, transactionNumber, false) : result;
+			return result.IsSuccess ? TrackLots(stock, trackedParts, transactionNumber, 0, -1) : result;
 		}
 
 		/// <summary>Parts issued by transactionNumber (net of returns) that have no lot row.</summary>
@@ -158,65 +158,6 @@ namespace Welririx.Inventory
 				+ " + ISNULL((SELECT SUM(L.QTY) FROM INVENTORY.PRTLTTN L WHERE L.TRNNO = T.TRNNO), 0) FROM INVENTORY.PRTTRNV T"
 				+ " JOIN INVENTORY.PRTSTK S ON S.STKKEY = T.STKKEY WHERE T.TRNNO = @p0", out rows, transactionNumber);
 			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
-		}
-
-		/// <summary>Parts on hand in the bucket that have no lot (serial) row.</summary>
-		static double UntrackedParts(int stockInformationKey)
-		{
-			DataTable rows;
-			Read("SELECT S.QTYONHAND - ISNULL((SELECT SUM(SL.QTY) FROM INVENTORY.PRTLTSK SL WHERE SL.STKKEY = S.STKKEY), 0) FROM INVENTORY.PRTSTK S WHERE S.STKKEY = @p0",
-				out rows, stockInformationKey);
-			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
-		}
-
-		/// <summary>Parts in tracked rows: one per serial number, the quantity of each lot.</summary>
-		static double TrackedCount(IPartCatalog part, object[,] trackedParts)
-		{
-			double count = 0;
-			for (int i = 0; i < trackedParts.GetLength(0); i++)
-			{
-				count += part.IsSerialized ? 1 : Converter.CastToDouble(trackedParts[i, 1]);
-			}
-			return count;
-		}
-
-		/// <summary>
-		/// A lot row (PRTLTTN, quantity negative) of transactionNumber for each tracked row: fromStock takes it from the bucket's lots (PRTLTSK;
-		/// 1254995 when the bucket does not hold it), else the serial number or lot is found or created for parts that were never tracked.
-		/// </summary>
-		static Result TrackLots(IStockInformation stock, object[,] trackedParts, int transactionNumber, bool fromStock)
-		{
-			bool serialized = stock.Part.IsSerialized, lotTracked = stock.Part.IsTrackedByLotNumber;
-			Result result = Result.Success;
-			for (int i = 0; i < trackedParts.GetLength(0) && result.IsSuccess; i++)
-			{
-				string serial = serialized ? Converter.CastToString(trackedParts[i, 0]) : string.Empty;
-				string lot = lotTracked ? Converter.CastToString(trackedParts[i, serialized ? 1 : 0]) : string.Empty;
-				double quantity = serialized ? 1 : Converter.CastToDouble(trackedParts[i, 1]);
-				object expiry = trackedParts[i, serialized && !lotTracked ? 1 : 2];
-				DataTable rows;
-				result += Read("SELECT LOT.STKLOTKEY, SL.LTSKKEY, ISNULL(SL.QTY, 0) AS QTY FROM INVENTORY.PRTLOT LOT LEFT JOIN INVENTORY.PRTLTSK SL"
-					+ " ON SL.STKLOTKEY = LOT.STKLOTKEY AND SL.STKKEY = @p0 WHERE LOT.PRTKEY = @p1 AND ISNULL(LOT.SERNO, '') = @p2 AND ISNULL(LOT.LOTNO, '') = @p3"
-					+ " ORDER BY SL.QTY DESC", out rows, stock.StockInformationKey, stock.Part.PartKey, serial, lot);
-				bool found = rows != null && rows.Rows.Count > 0;
-				if (fromStock)
-				{
-					if (!found || Converter.CastToDouble(rows.Rows[0]["QTY"]) < quantity)
-					{
-						return new Result(1254995, ResultSeverity.Error, "Serial number or lot " + (serial + " " + lot).Trim() + " is not in stock at this location.");
-					}
-					result += Execute("UPDATE INVENTORY.PRTLTSK SET QTY = QTY - @p0 WHERE LTSKKEY = @p1", quantity, rows.Rows[0]["LTSKKEY"]);
-				}
-				else if (!found)
-				{
-					result += Execute("INSERT INTO INVENTORY.PRTLOT (STKLOTKEY, PRTKEY, SERNO, LOTNO, EXPDATE) SELECT ISNULL(MAX(STKLOTKEY), 1) + 1, @p0, @p1, @p2, @p3"
-						+ " FROM INVENTORY.PRTLOT", stock.Part.PartKey, serial.Length > 0 ? serial : null, lot.Length > 0 ? lot : null, expiry);
-					result += Read("SELECT MAX(STKLOTKEY) AS STKLOTKEY FROM INVENTORY.PRTLOT", out rows);
-				}
-				result += Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT ISNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, @p2, @p3"
-					+ " FROM INVENTORY.PRTLTTN", transactionNumber, stock.StockInformationKey, rows.Rows[0]["STKLOTKEY"], -quantity);
-			}
-			return result;
 		}
 	}
 

@@ -69,6 +69,15 @@ namespace Welririx.Inventory
 			{
 				result += Manufacturer.Load();
 			}
+			bool tracked = stock.Part.IsSerialized || stock.Part.IsTrackedByLotNumber;
+			if (tracked && TrackedParts == null)
+			{
+				return new Result(1254994, ResultSeverity.Error, "Give the serial numbers or lots of the parts received.");
+			}
+			if (tracked && TrackedCount(stock.Part, TrackedParts) != Quantity * QuantityPerUnitOfPurchase)
+			{
+				return new Result(1254996, ResultSeverity.Error, "The tracked parts given are not the quantity received.");
+			}
 
 			result = BeginTransaction("AddReceipt");
 			TransType = "REC";
@@ -83,6 +92,10 @@ namespace Welririx.Inventory
 			if (PurchaseOrderDelivery.PurchaseOrderDeliveryKey > 1)
 			{
 				result += Execute("UPDATE INVENTORY.PODLV SET QTYRECVD = QTYRECVD + @p0 WHERE PODLVKEY = @p1", Quantity, PurchaseOrderDelivery.PurchaseOrderDeliveryKey);
+			}
+			if (tracked && result.IsSuccess)
+			{
+				result += TrackLots(stock, TrackedParts, TransactionNumber, 1, 1);
 			}
 			return result + (result.IsSuccess ? CommitTransaction("AddReceipt") : RollBackTransaction("AddReceipt"));
 		}
@@ -99,10 +112,7 @@ namespace Welririx.Inventory
 		/// <summary>Parts on hand in the bucket that have no lot (serial) row.</summary>
 		public double GetTotalUntrackedParts(int stockInformationKey)
 		{
-			DataTable rows;
-			Read("SELECT S.QTYONHAND - ISNULL((SELECT SUM(SL.QTY) FROM INVENTORY.PRTLTSK SL WHERE SL.STKKEY = S.STKKEY), 0) FROM INVENTORY.PRTSTK S WHERE S.STKKEY = @p0",
-				out rows, stockInformationKey);
-			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
+			return UntrackedParts(stockInformationKey);
 		}
 
 		/// <summary>Parts received by direct shipment transactionNumber that have no lot row.</summary>
@@ -120,10 +130,16 @@ namespace Welririx.Inventory
 			return new Result(1078999, ResultSeverity.Error, "Direct shipments are not received here.");
 		}
 
-		/// <summary>Tracking untracked stock belongs to the serial/lot job.</summary>
+		/// <summary>Names the serial numbers or lots of parts on hand in the bucket that have none: a lot row each (1254898 when more than those).</summary>
 		public Result ConvertToTrackedParts(int stockInformationKey, object[,] trackedParts)
 		{
-			return new Result(1078999, ResultSeverity.Error, "Tracked parts are not received here.");
+			StockInformation stock = new StockInformation { StockInformationKey = stockInformationKey };
+			Result result = stock.LoadByKey();
+			if (result.IsSuccess && TrackedCount(stock.Part, trackedParts) > UntrackedParts(stockInformationKey))
+			{
+				return new Result(1254898, ResultSeverity.Error, "More tracked parts were given than the bucket has untracked parts.");
+			}
+			return result.IsSuccess ? TrackLots(stock, trackedParts, 1, 1, 1) : result;
 		}
 
 		/// <summary>Tracking a direct shipment's parts belongs to the serial/lot job.</summary>

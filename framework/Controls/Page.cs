@@ -72,6 +72,15 @@ namespace Welririx.UI.Web.Controls
 				UserControlContainer container = FindControlDeep(swap.Key) as UserControlContainer;
 				if (container != null) container.Controls.Add(LoadControl(swap.Value));
 			}
+			List<KeyValuePair<string, Control>> added;
+			if (view != null && applet.Record.Added.TryGetValue(view.Url, out added))
+			{
+				foreach (KeyValuePair<string, Control> control in added)
+				{
+					Control container = FindControlDeep(control.Key);
+					if (container != null) container.Controls.Add(Copy(control.Value));
+				}
+			}
 		}
 
 		protected override void OnLoad(EventArgs e)
@@ -135,6 +144,40 @@ namespace Welririx.UI.Web.Controls
 			EditBox edit = source as EditBox;
 			if (edit != null && argument != "popup") return edit.OnTextChangedRule ?? edit.Attributes["OnChangeRule"] ?? edit.Attributes["Rule"];
 			return web == null ? null : web.Attributes["OnChangeRule"] ?? web.Attributes["Rule"];
+		}
+
+		/// <summary>A new control of the original's type with its id, attributes, style and the settable properties of its classes below Control.</summary>
+		static Control Copy(Control original)
+		{
+			Control copy = (Control)Activator.CreateInstance(original.GetType());
+			copy.ID = original.ID;
+			for (Type type = original.GetType(); type != typeof(Control); type = type.BaseType)
+			{
+				foreach (System.Reflection.PropertyInfo property in type.GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly)
+					.Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0))
+				{
+					try
+					{
+						property.SetValue(copy, property.GetValue(original));
+					}
+					catch (Exception)
+					{
+						// a property the copy can't take keeps its default
+					}
+				}
+			}
+			WebControl web = original as WebControl;
+			if (web != null)
+			{
+				foreach (string key in web.Attributes.Keys) ((WebControl)copy).Attributes[key] = web.Attributes[key];
+				foreach (string key in web.Style.Keys) ((WebControl)copy).Style[key] = web.Style[key];
+			}
+			return copy;
+		}
+
+		internal IEnumerable<Control> AllControls()
+		{
+			return All(this);
 		}
 
 		static IEnumerable<Control> All(Control root)

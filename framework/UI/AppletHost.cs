@@ -62,6 +62,8 @@ namespace Welririx.UI.Web
 		internal readonly HashSet<string> SetControls = new HashSet<string>();
 		internal readonly Dictionary<string, string> Swaps = new Dictionary<string, string>();
 		internal readonly HashSet<string> LoadedViews = new HashSet<string>();
+		/// <summary>Controls the applet added to a view's containers when it was first shown (container id, control), by view url: made again on each request.</summary>
+		internal readonly Dictionary<string, List<KeyValuePair<string, System.Web.UI.Control>>> Added = new Dictionary<string, List<KeyValuePair<string, System.Web.UI.Control>>>();
 	}
 
 	/// <summary>Runs applets for a session without needing a web server: open by moniker, show a view, run a rule.</summary>
@@ -121,7 +123,13 @@ namespace Welririx.UI.Web
 			ViewEntry view = applet.TopEntry;
 			if (view != null && applet.Record.LoadedViews.Add(view.Url))
 			{
+				List<System.Web.UI.Control> before = Page != null && Page.IsLive ? Page.AllControls().ToList() : null;
 				result += applet.RunInitialLoad();
+				if (before != null)
+				{
+					applet.Record.Added[view.Url] = Page.AllControls().Where(c => c.ID != null && c.Parent != null && c.Parent.ID != null && before.Contains(c.Parent) && !before.Contains(c))
+						.Select(c => new KeyValuePair<string, System.Web.UI.Control>(c.Parent.ID, c)).ToList();
+				}
 			}
 			if (applet.PerformToWindow)
 			{

@@ -511,7 +511,7 @@ namespace Welririx.UI.Web
 			Control control;
 			if (Page.Host != null && Page.IsLive)
 			{
-				return Page.FindControlDeep(id);
+				return KeepGrid(Page.FindControlDeep(id));
 			}
 			if (m_Detached.TryGetValue(id, out control)) return control;
 			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id == id || id.EndsWith("_" + c.Id));
@@ -520,6 +520,14 @@ namespace Welririx.UI.Web
 			object value;
 			if (control is IValueControl && m_Record.Controls.TryGetValue(markup.Id, out value)) ((IValueControl)control).ControlValue = value;
 			m_Detached[id] = control;
+			return KeepGrid(control);
+		}
+
+		/// <summary>A grid found keeps its state (the rows the applet gives it) in the control values, as a grid posted does.</summary>
+		Control KeepGrid(Control control)
+		{
+			Grid grid = control as Grid;
+			if (grid != null && !m_Record.Controls.ContainsKey(grid.ID)) m_Record.Controls[grid.ID] = grid.State;
 			return control;
 		}
 
