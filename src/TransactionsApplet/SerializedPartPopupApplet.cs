@@ -170,7 +170,7 @@ namespace Welririx.Inventory.Transactions
 			{
 				foreach (DataRow dr in dsVal.Tables[0].Rows)
 				{
-					dtSerial.Rows.Add(new object[] { dr["STKLOTKEY"], dr["SERNO"], dr["EXPDATE"] == DBNull.Value ? NullDefault.DateTimeDefault : Convert.ToDateTime(dr["EXPDATE"]) });
+					dtSerial.Rows.Add(new object[] { dr["STKLOTKEY"], dr["SERNO"], dr["EXPDATE"] == DBNull.Value ? (object)DBNull.Value : Convert.ToDateTime(dr["EXPDATE"]) });
 				}
 			}
 			GridState gsState = (GridState)GetControlValue("gdSearch");
