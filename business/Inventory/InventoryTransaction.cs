@@ -69,6 +69,24 @@ namespace Welririx.Inventory
 		}
 
 		/// <summary>
+		/// For a serialized or lot-tracked part: 1254994 when TrackedParts are not given and more parts move than the untracked ones that may,
+		/// 1254996 when they are not as many as the parts moved.
+		/// </summary>
+		protected Result CheckTrackedParts(IStockInformation stock, double parts, double untracked)
+		{
+			if (!stock.Part.IsSerialized && !stock.Part.IsTrackedByLotNumber)
+			{
+				return Result.Success;
+			}
+			if (TrackedParts == null)
+			{
+				return parts > untracked ? new Result(1254994, ResultSeverity.Error, "Give the serial numbers or lots of the parts.") : Result.Success;
+			}
+			return TrackedCount(stock.Part, TrackedParts) != parts ? new Result(1254996, ResultSeverity.Error, "The tracked parts given are not the quantity of the transaction.")
+				: Result.Success;
+		}
+
+		/// <summary>
 		/// Moves each tracked row's parts (rows as TransactionsApplet.GetTrackedInfo and the tracking popups build them) in the bucket's lots
 		/// (PRTLTSK) by stockChange: -1 out (1254995 when the bucket does not hold it), +1 in (the serial number or lot found or created; 1254999 when
 		/// a serial number is in stock already), 0 none (parts that left untracked are named); and records it as a lot row (PRTLTTN) of

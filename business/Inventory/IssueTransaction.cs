@@ -92,14 +92,10 @@ namespace Welririx.Inventory
 			{
 				return new Result(67898, ResultSeverity.Error, (line.Quantity - line.QuantityIssued).ToString());
 			}
-			bool tracked = stock.Part.IsSerialized || stock.Part.IsTrackedByLotNumber;
-			if (tracked && TrackedParts == null && parts > UntrackedParts(stock.StockInformationKey))
+			result = CheckTrackedParts(stock, parts, UntrackedParts(stock.StockInformationKey));
+			if (!result.IsSuccess)
 			{
-				return new Result(1254994, ResultSeverity.Error, "Choose the serial numbers or lots of the parts issued.");
-			}
-			if (TrackedParts != null && TrackedCount(stock.Part, TrackedParts) != parts)
-			{
-				return new Result(1254996, ResultSeverity.Error, "The tracked parts chosen are not the quantity issued.");
+				return result;
 			}
 
 			result = BeginTransaction("AddIssue");

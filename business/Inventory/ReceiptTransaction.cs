@@ -69,14 +69,10 @@ namespace Welririx.Inventory
 			{
 				result += Manufacturer.Load();
 			}
-			bool tracked = stock.Part.IsSerialized || stock.Part.IsTrackedByLotNumber;
-			if (tracked && TrackedParts == null)
+			result = CheckTrackedParts(stock, Quantity * QuantityPerUnitOfPurchase, 0);
+			if (!result.IsSuccess)
 			{
-				return new Result(1254994, ResultSeverity.Error, "Give the serial numbers or lots of the parts received.");
-			}
-			if (tracked && TrackedCount(stock.Part, TrackedParts) != Quantity * QuantityPerUnitOfPurchase)
-			{
-				return new Result(1254996, ResultSeverity.Error, "The tracked parts given are not the quantity received.");
+				return result;
 			}
 
 			result = BeginTransaction("AddReceipt");
@@ -93,7 +89,7 @@ namespace Welririx.Inventory
 			{
 				result += Execute("UPDATE INVENTORY.PODLV SET QTYRECVD = QTYRECVD + @p0 WHERE PODLVKEY = @p1", Quantity, PurchaseOrderDelivery.PurchaseOrderDeliveryKey);
 			}
-			if (tracked && result.IsSuccess)
+			if (TrackedParts != null && result.IsSuccess)
 			{
 				result += TrackLots(stock, TrackedParts, TransactionNumber, 1, 1);
 			}

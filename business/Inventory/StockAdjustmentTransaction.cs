@@ -54,6 +54,12 @@ namespace Welririx.Inventory
 			{
 				return new Result(67997, ResultSeverity.Error, "Give the unit cost of the parts added.");
 			}
+			int sign = AdjustmentQuantity > 0 ? 1 : -1;
+			result = CheckTrackedParts(stock, sign * AdjustmentQuantity, sign > 0 ? 0 : UntrackedParts(stock.StockInformationKey));
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
 			double held = Math.Max(stock.QuantityOnHand, 0);
 			if (AdjustmentQuantity < 0)
 			{
@@ -68,6 +74,10 @@ namespace Welririx.Inventory
 			Stamp();
 			result += Add();
 			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = @p0, AVGCOST = @p1 WHERE STKKEY = @p2", Quantity, average, stock.StockInformationKey);
+			if (TrackedParts != null && result.IsSuccess)
+			{
+				result += TrackLots(stock, TrackedParts, TransactionNumber, sign, sign);
+			}
 			return result + (result.IsSuccess ? CommitTransaction("AddAdjustment") : RollBackTransaction("AddAdjustment"));
 		}
 

@@ -68,6 +68,11 @@ namespace Welririx.Inventory
 				return quantityAvailable > 0 ? new Result(67891, ResultSeverity.Error, "Only " + quantityAvailable + " parts are available.")
 					: new Result(67894, ResultSeverity.Error, "No parts are available.");
 			}
+			result = CheckTrackedParts(stock, parts, UntrackedParts(stock.StockInformationKey));
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
 			ILineItemSingle line = RequisitionLineItem;
 
 			result = BeginTransaction("AddTransfer");
@@ -87,6 +92,11 @@ namespace Welririx.Inventory
 			{
 				result += Execute("UPDATE INVENTORY.REQLN SET STATUS = CASE WHEN QTYISS + @p0 >= QTY THEN 'I' ELSE STATUS END, QTYISS = QTYISS + @p0 WHERE REQLNKEY = @p1",
 					Quantity, line.LineItemSingleKey);
+			}
+			if (TrackedParts != null && result.IsSuccess)
+			{
+				result += TrackLots(stock, TrackedParts, TransactionNumber, -1, -1);
+				result += TrackLots(destination, TrackedParts, TransactionNumber, 1, 1);
 			}
 			return result + (result.IsSuccess ? CommitTransaction("AddTransfer") : RollBackTransaction("AddTransfer"));
 		}

@@ -16,12 +16,14 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 4, 2, 2), (5, 5, 2, 2);");
 		}
 
-		/// <summary>Saves a transaction page of the type for part and quantity at MAIN/A1 (as its Save button posts); returns the popup it opens.</summary>
+		/// <summary>Saves a transaction page of the type for part and quantity (on hand, for ADJ) at MAIN/A1, to MAIN/B1 (TFR), as its Save button posts;
+		/// returns the popup it opens.</summary>
 		ViewResult Save(string type, string rule, string part, string quantity)
 		{
 			string applet = Open(type);
 			return Request().Run(applet, rule, new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", part },
-				{ "ebQuantity", quantity }, { "ebUnitCost", "2.00" }, { "ebWorkOrderNumber", "" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
+				{ "ebQuantity", quantity }, { "ebQtyOnHand", quantity }, { "ebAdjustmentQty", "" }, { "ebReason", "" },
+				{ "ebDestStockArea", "MAIN" }, { "ebDestLocationName", "B1" }, { "ebUnitCost", "2.00" }, { "ebWorkOrderNumber", "" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
 				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebVendor", "" }, { "ebVendorCatalog", "" }, { "ebPurchaseOrder", "" }, { "ebPOLineItem", "" },
 				{ "ebPODelivery", "" }, { "ebPackingSlipNumber", "" }, { "ebDate", "" } }, "btnSave");
 		}
@@ -93,6 +95,28 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", issued.View.Url);
 			Assert.Equal(3.0, Scalar("SELECT S.QTY FROM INVENTORY.PRTLTSK S JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = S.STKLOTKEY WHERE L.LOTNO = 'L100' AND S.STKKEY = 5"));
 			Assert.Equal(3.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 5"));
+		}
+
+		[Fact]
+		public void TransferMovesTheSerialNumberChosenToTheDestination()
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 4, 2, 3); UPDATE PRTSTK SET QTYONHAND = 1 WHERE STKKEY = 4;"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (2, 4, 'A1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 2, 1);");
+			ViewResult popup = Save("TFR", "PreSaveTransfer", "S-1", "1");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Choose(popup.AppletId, "A1").View.Url);
+			Assert.Equal("4 0.0 6 1.0", Scalar("SELECT GROUP_CONCAT(STKKEY || ' ' || QTY, ' ') FROM INVENTORY.PRTLTSK WHERE STKLOTKEY = 2"));
+			Assert.Equal(1.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 6"));
+		}
+
+		[Fact]
+		public void NegativeAdjustmentTakesFromTheLotChosen()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET QTYONHAND = 5 WHERE STKKEY = 5;"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, LOTNO) VALUES (2, 5, 'L100'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 5, 2, 5);");
+			ViewResult popup = Save("ADJ", "PreSaveAdjustment", "L-1", "1");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Choose(popup.AppletId, "L100=4").View.Url);
+			Assert.Equal(1.0, Scalar("SELECT QTY FROM INVENTORY.PRTLTSK WHERE LTSKKEY = 2"));
+			Assert.Equal(1.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 5"));
 		}
 
 		[Fact]
