@@ -90,9 +90,9 @@ namespace Welririx.Inventory
 		/// Moves each tracked row's parts (rows as TransactionsApplet.GetTrackedInfo and the tracking popups build them) in the bucket's lots
 		/// (PRTLTSK) by stockChange: -1 out (1254995 when the bucket does not hold it), +1 in (the serial number or lot found or created; 1254999 when
 		/// a serial number is in stock already), 0 none (parts that left untracked are named); and records it as a lot row (PRTLTTN) of
-		/// transactionNumber with its quantity times sign (none without a transaction).
+		/// transactionNumber with its quantity times sign (none without a transaction); the lot rows of returnedTransaction count it as returned.
 		/// </summary>
-		protected static Result TrackLots(IStockInformation stock, object[,] trackedParts, int transactionNumber, int stockChange, int sign)
+		protected static Result TrackLots(IStockInformation stock, object[,] trackedParts, int transactionNumber, int stockChange, int sign, int returnedTransaction = 0)
 		{
 			bool serialized = stock.Part.IsSerialized, lotTracked = stock.Part.IsTrackedByLotNumber;
 			Result result = Result.Success;
@@ -145,6 +145,10 @@ namespace Welririx.Inventory
 				{
 					result += Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT ISNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, @p2, @p3"
 						+ " FROM INVENTORY.PRTLTTN", transactionNumber, stock.StockInformationKey, lotKey, sign * quantity);
+				}
+				if (returnedTransaction > 1)
+				{
+					result += Execute("UPDATE INVENTORY.PRTLTTN SET QTYRETURN = ISNULL(QTYRETURN, 0) + @p0 WHERE TRNNO = @p1 AND STKLOTKEY = @p2", quantity, returnedTransaction, lotKey);
 				}
 			}
 			return result;

@@ -151,7 +151,7 @@ namespace Welririx.Inventory
 		{
 			DataTable rows;
 			Read("SELECT (T.TRNQTY - T.QTYRET) * (CASE WHEN S.QTYPERUOI > 0 THEN S.QTYPERUOI ELSE 1 END)"
-				+ " + ISNULL((SELECT SUM(L.QTY) FROM INVENTORY.PRTLTTN L WHERE L.TRNNO = T.TRNNO), 0) FROM INVENTORY.PRTTRNV T"
+				+ " + ISNULL((SELECT SUM(L.QTY + ISNULL(L.QTYRETURN, 0)) FROM INVENTORY.PRTLTTN L WHERE L.TRNNO = T.TRNNO), 0) FROM INVENTORY.PRTTRNV T"
 				+ " JOIN INVENTORY.PRTSTK S ON S.STKKEY = T.STKKEY WHERE T.TRNNO = @p0", out rows, transactionNumber);
 			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
 		}

@@ -17,7 +17,8 @@ namespace Welririx.Inventory
 
 		/// <summary>
 		/// Returns Quantity of issue FromTransactionNumber to StockInformation (loaded by the caller, in the caller's database transaction).
-		/// Fails with 68000 when the issue has less left (issued, net of returns); originalQuantity is then what it has left.
+		/// Fails with 68000 when the issue has less left (issued, net of returns); originalQuantity is then what it has left. The serial numbers or
+		/// lots returned (TrackedParts) go back to the bucket's lots and count as returned on the issue's lot rows.
 		/// </summary>
 		public Result AddReturnFromIssue(ref double originalQuantity)
 		{
@@ -42,6 +43,13 @@ namespace Welririx.Inventory
 				return new Result(68000, ResultSeverity.Error, "Only " + originalQuantity + " of the issue are left to return.");
 			}
 
+			double parts = Quantity * (stock.QuantityPerUOI > 0 ? stock.QuantityPerUOI : 1);
+			result = CheckTrackedParts(stock, parts, issue.GetUntrackedPartsForIssue(issue.TransactionNumber));
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+
 			TransType = "RFI";
 			Part = stock.Part;
 			StockArea = stock.StockArea;
@@ -49,8 +57,11 @@ namespace Welririx.Inventory
 			UnitCost = issue.UnitCost;
 			Stamp();
 			result += Add();
-			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND + @p0 WHERE STKKEY = @p1",
-				Quantity * (stock.QuantityPerUOI > 0 ? stock.QuantityPerUOI : 1), stock.StockInformationKey);
+			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND + @p0 WHERE STKKEY = @p1", parts, stock.StockInformationKey);
+			if (TrackedParts != null && result.IsSuccess)
+			{
+				result += TrackLots(stock, TrackedParts, TransactionNumber, 1, 1, issue.TransactionNumber);
+			}
 			return result + Execute("UPDATE INVENTORY.PRTTRNV SET QTYRET = QTYRET + @p0 WHERE TRNNO = @p1", Quantity, issue.TransactionNumber);
 		}
 	}

@@ -56,6 +56,12 @@ namespace Welririx.Inventory
 				Quantity = stock.QuantityOnHand;
 			}
 
+			result = CheckTrackedParts(stock, Quantity, UntrackedParts(stock.StockInformationKey));
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+
 			TransType = "RTV";
 			Part = stock.Part;
 			StockArea = stock.StockArea;
@@ -63,7 +69,12 @@ namespace Welririx.Inventory
 			NumberReturned = Quantity;
 			Stamp();
 			result += Add();
-			return result + Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", Quantity, stock.StockInformationKey);
+			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", Quantity, stock.StockInformationKey);
+			if (TrackedParts != null && result.IsSuccess)
+			{
+				result += TrackLots(stock, TrackedParts, TransactionNumber, -1, -1);
+			}
+			return result;
 		}
 
 		/// <summary>The return of a direct shipment (RFD) is the direct shipment job's.</summary>

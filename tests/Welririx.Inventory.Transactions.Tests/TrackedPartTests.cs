@@ -16,16 +16,15 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 4, 2, 2), (5, 5, 2, 2);");
 		}
 
-		/// <summary>Saves a transaction page of the type for part and quantity (on hand, for ADJ) at MAIN/A1, to MAIN/B1 (TFR), as its Save button posts;
+		/// <summary>Saves a transaction page of the type for part and quantity (on hand, for ADJ) at MAIN/A1, to MAIN/B1 (TFR), of issue 2 (RFI), as its Save button posts;
 		/// returns the popup it opens.</summary>
 		ViewResult Save(string type, string rule, string part, string quantity)
 		{
 			string applet = Open(type);
 			return Request().Run(applet, rule, new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", part },
 				{ "ebQuantity", quantity }, { "ebQtyOnHand", quantity }, { "ebAdjustmentQty", "" }, { "ebReason", "" },
-				{ "ebDestStockArea", "MAIN" }, { "ebDestLocationName", "B1" }, { "ebUnitCost", "2.00" }, { "ebWorkOrderNumber", "" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
-				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebVendor", "" }, { "ebVendorCatalog", "" }, { "ebPurchaseOrder", "" }, { "ebPOLineItem", "" },
-				{ "ebPODelivery", "" }, { "ebPackingSlipNumber", "" }, { "ebDate", "" } }, "btnSave");
+				{ "ebDestStockArea", "MAIN" }, { "ebDestLocationName", "B1" }, { "ebIssTransNumber", "2" }, { "ebRMANumber", "" }, { "ebUnitCost", "2.00" }, { "ebWorkOrderNumber", "" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
+				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebVendor", "" }, { "ebVendorCatalog", "" }, { "ebPackingSlipNumber", "" }, { "ebDate", "" } }, "btnSave");
 		}
 
 		/// <summary>The receipt popup's boxes as its page posts them: "a|b|..." per row, blank expiry dates.</summary>
@@ -117,6 +116,29 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Choose(popup.AppletId, "L100=4").View.Url);
 			Assert.Equal(1.0, Scalar("SELECT QTY FROM INVENTORY.PRTLTSK WHERE LTSKKEY = 2"));
 			Assert.Equal(1.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 5"));
+		}
+
+		[Fact]
+		public void ReturnFromIssuePutsTheSerialNumberChosenBackInStock()
+		{
+			TestDatabase.Sql("INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, TRNQTY) VALUES (2, 'ISS', 4, 2, 4, 1);"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (2, 4, 'A1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 2, 0);"
+				+ "INSERT INTO PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) VALUES (2, 2, 4, 2, -1);");
+			ViewResult popup = Save("RFI", "PreSaveReturnFromIssue", "S-1", "1");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Choose(popup.AppletId, "A1").View.Url);
+			Assert.Equal(1.0, Scalar("SELECT QTY FROM INVENTORY.PRTLTSK WHERE LTSKKEY = 2"));
+			Assert.Equal(1.0, Scalar("SELECT QTYRETURN FROM INVENTORY.PRTLTTN WHERE LTTNKEY = 2"));
+		}
+
+		[Fact]
+		public void ReturnToVendorTakesTheSerialNumberChosen()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET QTYONHAND = 1 WHERE STKKEY = 4;"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (2, 4, 'A1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 2, 1);");
+			ViewResult popup = Save("RTV", "PreSaveReturnToVendor", "S-1", "1");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Choose(popup.AppletId, "A1").View.Url);
+			Assert.Equal(0.0, Scalar("SELECT QTY FROM INVENTORY.PRTLTSK WHERE LTSKKEY = 2"));
+			Assert.Equal("RTV -1.0", Scalar("SELECT V.TRNTYPE || ' ' || T.QTY FROM INVENTORY.PRTLTTN T JOIN INVENTORY.PRTTRNV V ON V.TRNNO = T.TRNNO"));
 		}
 
 		[Fact]
