@@ -224,7 +224,7 @@ namespace Welririx.Inventory.Transactions
 						qry = "SELECT LOT.SERNO, LOT.LOTNO, LOT.EXPDATE";
 						qry += " FROM INVENTORY.PRTLTSK STKLOT, INVENTORY.PRTLOT LOT";
 						qry += " WHERE STKLOT.STKLOTKEY = LOT.STKLOTKEY";
-						qry += " AND STKLOT.STKKEY = "+m_StockInfoKey;
+						qry += " AND STKLOT.STKKEY = "+m_StockInfoKey+" AND STKLOT.QTY > 0";
 						qry += " AND LOT.SERNO IS NOT NULL AND LOT.LOTNO IS NOT NULL";
 
 						string sSerialNo = Converter.CastToString(GetControlValue("ebSerialNumber"));
