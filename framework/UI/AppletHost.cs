@@ -137,6 +137,10 @@ namespace Welririx.UI.Web
 				{
 					if (!applet.Record.SetControls.Contains(bind.Key)) applet.Record.Controls[bind.Key] = applet.GetComponentProperty(bind.Value);
 				}
+				foreach (MarkupControl grid in applet.ViewControls().Where(c => c.Type == "Grid" && c.Attributes.ContainsKey("Bind") && c.Attributes.ContainsKey("Columns")))
+				{
+					applet.Record.Controls[grid.Id] = applet.CollectionRows(grid.Id, grid.Attributes["Bind"], grid.Attributes["Columns"]);
+				}
 			}
 			applet.Record.SetControls.Clear();
 			ViewResult shown = Finish(result);

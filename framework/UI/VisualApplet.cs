@@ -182,6 +182,23 @@ namespace Welririx.UI.Web
 			return component == null ? null : component.GetProperty(bind);
 		}
 
+		/// <summary>A grid of the items of the CompList collection named by bind: a column for each path of columns ("LotTransaction.Lot.SerialNumber":
+		/// the item's property after the first segment), the first keying the rows.</summary>
+		internal GridState CollectionRows(string gridId, string bind, string columns)
+		{
+			GridState grid = new GridState(gridId);
+			System.Collections.IEnumerable items = CompList.GetByID(bind) as System.Collections.IEnumerable;
+			DataTable rows = new DataTable();
+			string[] paths = columns.Split(',').Select(c => c.Trim()).ToArray();
+			foreach (string path in paths) rows.Columns.Add(path);
+			foreach (IComponent item in items == null ? Enumerable.Empty<IComponent>() : items.Cast<IComponent>())
+			{
+				rows.Rows.Add(paths.Select(p => (object)EditBox.Format(item.GetProperty(p.Substring(p.IndexOf('.') + 1)), EditBox.TextFormats.None, 0)).ToArray());
+			}
+			grid.AddData(rows);
+			return grid;
+		}
+
 		/// <summary>The CompList component named by a bind's first segment; bind becomes the rest of the path.</summary>
 		internal IComponent BoundComponent(ref string bind)
 		{

@@ -133,6 +133,8 @@ namespace Welririx.Inventory
 		[Column("STKLOTKEY")] public int StockLotKey { get { return Get<int>(); } set { Set(value); } }
 		[Column("SERNO")] public string SerialNumber { get { return Get<string>(); } set { Set(value); } }
 		[Column("PRTKEY")] public IPartCatalog Part { get { return Nav<IPartCatalog>(); } set { Set(value); } }
+		[Column("LOTNO")] public string LotNumber { get { return Get<string>(); } set { Set(value); } }
+		[Column("EXPDATE")] public DateTime ExpirationDate { get { return Get<DateTime>(); } set { Set(value); } }
 
 		/// <summary>1254999 when the part already has this serial number in stock; 1254998 when another part has it.</summary>
 		public Result ValidateSerialNumber()
@@ -168,6 +170,8 @@ namespace Welririx.Inventory
 		[Column("LTTNKEY")] public int LotTransactionKey { get { return Get<int>(); } set { Set(value); } }
 		[Column("STKKEY")] public IStockInformation StockInformation { get { return Nav<IStockInformation>(); } set { Set(value); } }
 		[Column("TRNNO")] public int TransactionNumber { get { return Get<int>(); } set { Set(value); } }
+		[Column("STKLOTKEY")] public IPartLotInfo Lot { get { return Nav<IPartLotInfo>(); } set { Set(value); } }
+		[Column("QTY")] public double Quantity { get { return Get<double>(); } set { Set(value); } }
 	}
 
 	public class LotTransactionCollection : ComponentCollection<LotTransaction>, ILotTransactionCollection
