@@ -146,7 +146,7 @@ namespace Welririx.UI.Web.Controls
 			return web == null ? null : web.Attributes["OnChangeRule"] ?? web.Attributes["Rule"];
 		}
 
-		/// <summary>A new control of the original's type with its id, attributes, style and the settable properties of its classes below Control.</summary>
+		/// <summary>A new control of the original's type with its id, attributes, style, the settable properties of its classes below Control and copies of its children.</summary>
 		static Control Copy(Control original)
 		{
 			Control copy = (Control)Activator.CreateInstance(original.GetType());
@@ -172,6 +172,7 @@ namespace Welririx.UI.Web.Controls
 				foreach (string key in web.Attributes.Keys) ((WebControl)copy).Attributes[key] = web.Attributes[key];
 				foreach (string key in web.Style.Keys) ((WebControl)copy).Style[key] = web.Style[key];
 			}
+			foreach (Control child in original.Controls) copy.Controls.Add(Copy(child));
 			return copy;
 		}
 
