@@ -33,7 +33,8 @@ namespace Welririx.Inventory
 		/// <summary>
 		/// Takes from each part bucket the quantity chosen (kitStockInformation: part number -> rows StkKey, AvailableQty) and receives Quantity kits
 		/// at the cost of the parts taken. 999 when the part is not a kit, 998 for a quantity not above zero, 1078999 when the quantities chosen of a part
-		/// are not Quantity x its quantity per kit (kitPartQuantities), 997 when a bucket has fewer parts on hand than chosen.
+		/// are not Quantity x its quantity per kit (kitPartQuantities), 997 when a bucket has fewer parts on hand than chosen. A tracked kit's serial numbers or
+		/// lots (1254994 without them) go into its bucket's lots; those chosen of a tracked part leave the first bucket of the part (1254996 when not as many).
 		/// </summary>
 		public Result AddAssemble(Hashtable kitStockInformation, Hashtable kitPartQuantities)
 		{
@@ -51,6 +52,12 @@ namespace Welririx.Inventory
 			if (Quantity <= 0)
 			{
 				return new Result(998, ResultSeverity.Error, "The quantity to assemble must be greater than zero.");
+			}
+			Hashtable tracked = TrackedKitParts ?? new Hashtable();
+			result = CheckTrackedParts(kit.Part, tracked[kit.Part.PartNumber] as object[,], Quantity, 0);
+			if (!result.IsSuccess)
+			{
+				return result;
 			}
 			decimal cost = 0;
 			foreach (IKitPart part in parts)
@@ -73,6 +80,11 @@ namespace Welririx.Inventory
 				{
 					return new Result(1078999, ResultSeverity.Error, "The quantities chosen of kit part " + part.Kit.PartNumber + " are not the quantity required.");
 				}
+				result = CheckTrackedParts(part.Kit, tracked[part.Kit.PartNumber] as object[,], chosen, chosen);
+				if (!result.IsSuccess)
+				{
+					return result;
+				}
 			}
 
 			result = BeginTransaction("AddAssemble");
@@ -83,6 +95,10 @@ namespace Welririx.Inventory
 			Stamp();
 			result += Add();
 			result += Receive(kit.StockInformationKey, Quantity, UnitCost);
+			if (tracked[kit.Part.PartNumber] != null && result.IsSuccess)
+			{
+				result += TrackLots(kit, (object[,])tracked[kit.Part.PartNumber], TransactionNumber, 1, 1);
+			}
 			foreach (IKitPart part in parts)
 			{
 				foreach (DataRow row in ((DataTable)kitStockInformation[part.Kit.PartNumber]).Rows)
@@ -95,8 +111,20 @@ namespace Welririx.Inventory
 					result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", quantity, Converter.CastToInt(row["StkKey"]));
 					result += AddPartRow(TransType, part.Kit.PartKey, Converter.CastToInt(row["StkKey"]), quantity, TransactionNumber);
 				}
+				if (tracked[part.Kit.PartNumber] != null && result.IsSuccess)
+				{
+					result += TrackLots(FirstBucket(kitStockInformation, part), (object[,])tracked[part.Kit.PartNumber], TransactionNumber, -1, -1);
+				}
 			}
 			return result + (result.IsSuccess ? CommitTransaction("AddAssemble") : RollBackTransaction("AddAssemble"));
+		}
+
+		/// <summary>The first bucket given for a kit part (the one its tracking popup showed), loaded.</summary>
+		internal static IStockInformation FirstBucket(Hashtable kitStockInformation, IKitPart part)
+		{
+			StockInformation bucket = new StockInformation { StockInformationKey = Converter.CastToInt(((DataTable)kitStockInformation[part.Kit.PartNumber]).Rows[0]["StkKey"]) };
+			bucket.LoadByKey();
+			return bucket;
 		}
 
 		/// <summary>Adds quantity to a bucket at unitCost: its average cost becomes that of the parts on hand and those added.</summary>

@@ -25,7 +25,8 @@ namespace Welririx.Inventory
 		/// Takes Quantity kits from the kit's bucket and receives each part into the buckets chosen (kitStockInformation: part number -> rows StkKey,
 		/// QtySpecified, UnitCost) at the unit cost given. 999 when the part is not a kit, 998 for a quantity not above zero, 67893 when no kit is available,
 		/// 67891 when fewer kits are available than Quantity or a part has no location, 1078999 when the quantities of a part are not those required
-		/// (kitPartQuantities).
+		/// (kitPartQuantities). A tracked kit's serial numbers or lots chosen leave its bucket's lots (1254994 without them, beyond the untracked kits);
+		/// those entered for a tracked part go into the first bucket given for it (1254996 when not as many).
 		/// </summary>
 		public Result AddDisassemble(Hashtable kitStockInformation, Hashtable kitPartQuantities)
 		{
@@ -52,6 +53,12 @@ namespace Welririx.Inventory
 			{
 				return new Result(67891, ResultSeverity.Error, "Only " + kit.QuantityAvailable + " kits are available.");
 			}
+			Hashtable tracked = TrackedKitParts ?? new Hashtable();
+			result = CheckTrackedParts(kit.Part, tracked[kit.Part.PartNumber] as object[,], Quantity, UntrackedParts(kit.StockInformationKey));
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
 			foreach (IKitPart part in parts)
 			{
 				DataTable rows = kitStockInformation[part.Kit.PartNumber] as DataTable;
@@ -68,6 +75,11 @@ namespace Welririx.Inventory
 				{
 					return new Result(1078999, ResultSeverity.Error, "The quantities given of kit part " + part.Kit.PartNumber + " are not the quantity required.");
 				}
+				result = CheckTrackedParts(part.Kit, tracked[part.Kit.PartNumber] as object[,], specified, specified);
+				if (!result.IsSuccess)
+				{
+					return result;
+				}
 			}
 
 			result = BeginTransaction("AddDisassemble");
@@ -78,6 +90,10 @@ namespace Welririx.Inventory
 			Stamp();
 			result += Add();
 			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", Quantity, kit.StockInformationKey);
+			if (tracked[kit.Part.PartNumber] != null && result.IsSuccess)
+			{
+				result += TrackLots(kit, (object[,])tracked[kit.Part.PartNumber], TransactionNumber, -1, -1);
+			}
 			foreach (IKitPart part in parts)
 			{
 				foreach (DataRow row in ((DataTable)kitStockInformation[part.Kit.PartNumber]).Rows)
@@ -90,6 +106,10 @@ namespace Welririx.Inventory
 					int stockInformationKey = Converter.CastToInt(row["StkKey"]);
 					result += AssembleTransaction.Receive(stockInformationKey, quantity, (decimal)Converter.CastToDouble(row["UnitCost"]));
 					result += AssembleTransaction.AddPartRow(TransType, part.Kit.PartKey, stockInformationKey, quantity, TransactionNumber);
+				}
+				if (tracked[part.Kit.PartNumber] != null && result.IsSuccess)
+				{
+					result += TrackLots(AssembleTransaction.FirstBucket(kitStockInformation, part), (object[,])tracked[part.Kit.PartNumber], TransactionNumber, 1, 1);
 				}
 			}
 			return result + (result.IsSuccess ? CommitTransaction("AddDisassemble") : RollBackTransaction("AddDisassemble"));

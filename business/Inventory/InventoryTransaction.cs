@@ -69,20 +69,20 @@ namespace Welririx.Inventory
 		}
 
 		/// <summary>
-		/// For a serialized or lot-tracked part: 1254994 when TrackedParts are not given and more parts move than the untracked ones that may,
+		/// For a serialized or lot-tracked part: 1254994 when trackedParts are not given and more parts move than the untracked ones that may,
 		/// 1254996 when they are not as many as the parts moved.
 		/// </summary>
-		protected Result CheckTrackedParts(IStockInformation stock, double parts, double untracked)
+		protected static Result CheckTrackedParts(IPartCatalog part, object[,] trackedParts, double parts, double untracked)
 		{
-			if (!stock.Part.IsSerialized && !stock.Part.IsTrackedByLotNumber)
+			if (!part.IsSerialized && !part.IsTrackedByLotNumber)
 			{
 				return Result.Success;
 			}
-			if (TrackedParts == null)
+			if (trackedParts == null)
 			{
 				return parts > untracked ? new Result(1254994, ResultSeverity.Error, "Give the serial numbers or lots of the parts.") : Result.Success;
 			}
-			return TrackedCount(stock.Part, TrackedParts) != parts ? new Result(1254996, ResultSeverity.Error, "The tracked parts given are not the quantity of the transaction.")
+			return TrackedCount(part, trackedParts) != parts ? new Result(1254996, ResultSeverity.Error, "The tracked parts given are not the quantity of the transaction.")
 				: Result.Success;
 		}
 

@@ -92,7 +92,7 @@ namespace Welririx.Inventory
 			{
 				return new Result(67898, ResultSeverity.Error, (line.Quantity - line.QuantityIssued).ToString());
 			}
-			result = CheckTrackedParts(stock, parts, UntrackedParts(stock.StockInformationKey));
+			result = CheckTrackedParts(stock.Part, TrackedParts, parts, UntrackedParts(stock.StockInformationKey));
 			if (!result.IsSuccess)
 			{
 				return result;

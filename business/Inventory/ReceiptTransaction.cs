@@ -69,7 +69,7 @@ namespace Welririx.Inventory
 			{
 				result += Manufacturer.Load();
 			}
-			result = CheckTrackedParts(stock, Quantity * QuantityPerUnitOfPurchase, 0);
+			result = CheckTrackedParts(stock.Part, TrackedParts, Quantity * QuantityPerUnitOfPurchase, 0);
 			if (!result.IsSuccess)
 			{
 				return result;

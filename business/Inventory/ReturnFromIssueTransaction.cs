@@ -44,7 +44,7 @@ namespace Welririx.Inventory
 			}
 
 			double parts = Quantity * (stock.QuantityPerUOI > 0 ? stock.QuantityPerUOI : 1);
-			result = CheckTrackedParts(stock, parts, issue.GetUntrackedPartsForIssue(issue.TransactionNumber));
+			result = CheckTrackedParts(stock.Part, TrackedParts, parts, issue.GetUntrackedPartsForIssue(issue.TransactionNumber));
 			if (!result.IsSuccess)
 			{
 				return result;

@@ -56,7 +56,7 @@ namespace Welririx.Inventory
 				Quantity = stock.QuantityOnHand;
 			}
 
-			result = CheckTrackedParts(stock, Quantity, UntrackedParts(stock.StockInformationKey));
+			result = CheckTrackedParts(stock.Part, TrackedParts, Quantity, UntrackedParts(stock.StockInformationKey));
 			if (!result.IsSuccess)
 			{
 				return result;

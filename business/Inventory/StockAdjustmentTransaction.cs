@@ -55,7 +55,7 @@ namespace Welririx.Inventory
 				return new Result(67997, ResultSeverity.Error, "Give the unit cost of the parts added.");
 			}
 			int sign = AdjustmentQuantity > 0 ? 1 : -1;
-			result = CheckTrackedParts(stock, sign * AdjustmentQuantity, sign > 0 ? 0 : UntrackedParts(stock.StockInformationKey));
+			result = CheckTrackedParts(stock.Part, TrackedParts, sign * AdjustmentQuantity, sign > 0 ? 0 : UntrackedParts(stock.StockInformationKey));
 			if (!result.IsSuccess)
 			{
 				return result;

@@ -68,7 +68,7 @@ namespace Welririx.Inventory
 				return quantityAvailable > 0 ? new Result(67891, ResultSeverity.Error, "Only " + quantityAvailable + " parts are available.")
 					: new Result(67894, ResultSeverity.Error, "No parts are available.");
 			}
-			result = CheckTrackedParts(stock, parts, UntrackedParts(stock.StockInformationKey));
+			result = CheckTrackedParts(stock.Part, TrackedParts, parts, UntrackedParts(stock.StockInformationKey));
 			if (!result.IsSuccess)
 			{
 				return result;

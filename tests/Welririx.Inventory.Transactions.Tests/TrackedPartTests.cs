@@ -142,6 +142,22 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
+		public void AssembledKitGetsTheSerialNumberEntered()
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, SERIALIZED) VALUES (6, 'K-1', 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 6, 2, 2);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 6, 2, 2);");
+			string kit = Open("ASS");
+			Request().Run(kit, "OpenNextPage", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "K-1" },
+				{ "ebQuantity", "1" }, { "ebDate", "" }, { "ebEmployee", "" } }, "btnNext");
+			Request().Show(kit);
+			ViewResult popup = Request().Run(kit, "PreSaveAssembleTran", new Dictionary<string, object>(), "button1");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Request().Run(popup.AppletId, "OnSave", Rows("Serial", "K1"), "btnSave").View.Url);
+			Assert.Equal("K1 1.0", Scalar("SELECT L.SERNO || ' ' || S.QTY FROM INVENTORY.PRTLTSK S JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = S.STKLOTKEY WHERE S.STKKEY = 6"));
+			Assert.Equal(8.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+		}
+
+		[Fact]
 		public void SerialNumberInStockIsRefusedOnReceipt()
 		{
 			TestDatabase.Sql("INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (2, 4, 'A1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 2, 1);");
