@@ -89,6 +89,11 @@ namespace Welririx.Inventory
 			{
 				result += Manufacturer.Load();
 			}
+			result = CheckTrackedParts(Part, TrackedParts, Quantity * QuantityPerUnitOfPurchase, 0);
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
 
 			result = BeginTransaction("AddReceipt");
 			TransType = transType;
@@ -105,6 +110,10 @@ namespace Welririx.Inventory
 			{
 				result += Execute("UPDATE INVENTORY.PODLV SET QTYRECVD = QTYRECVD + @p0 WHERE PODLVKEY = @p1", Quantity, PurchaseOrderDelivery.PurchaseOrderDeliveryKey);
 			}
+			if (TrackedParts != null && result.IsSuccess)
+			{
+				result += TrackLots(stock, TrackedParts, TransactionNumber, 1, 1);
+			}
 			return result + (result.IsSuccess ? CommitTransaction("AddReceipt") : RollBackTransaction("AddReceipt"));
 		}
 
@@ -120,10 +129,7 @@ namespace Welririx.Inventory
 		/// <summary>Parts on hand in the bucket that have no lot (serial) row.</summary>
 		public double GetTotalUntrackedParts(int stockInformationKey)
 		{
-			DataTable rows;
-			Read("SELECT S.QTYONHAND - ISNULL((SELECT SUM(SL.QTY) FROM INVENTORY.PRTLTSK SL WHERE SL.STKKEY = S.STKKEY), 0) FROM INVENTORY.PRTSTK S WHERE S.STKKEY = @p0",
-				out rows, stockInformationKey);
-			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
+			return UntrackedParts(stockInformationKey);
 		}
 
 		/// <summary>Parts received by direct shipment transactionNumber that have no lot row.</summary>
@@ -135,10 +141,16 @@ namespace Welririx.Inventory
 			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
 		}
 
-		/// <summary>Tracking untracked stock belongs to the serial/lot job.</summary>
+		/// <summary>Names the serial numbers or lots of parts on hand in the bucket that have none: a lot row each (1254898 when more than those).</summary>
 		public Result ConvertToTrackedParts(int stockInformationKey, object[,] trackedParts)
 		{
-			return new Result(1078999, ResultSeverity.Error, "Tracked parts are not received here.");
+			StockInformation stock = new StockInformation { StockInformationKey = stockInformationKey };
+			Result result = stock.LoadByKey();
+			if (result.IsSuccess && TrackedCount(stock.Part, trackedParts) > UntrackedParts(stockInformationKey))
+			{
+				return new Result(1254898, ResultSeverity.Error, "More tracked parts were given than the bucket has untracked parts.");
+			}
+			return result.IsSuccess ? TrackLots(stock, trackedParts, 1, 1, 1) : result;
 		}
 
 		/// <summary>Tracking a direct shipment's parts belongs to the serial/lot job.</summary>

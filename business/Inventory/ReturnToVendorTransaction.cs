@@ -62,6 +62,12 @@ namespace Welririx.Inventory
 				return result;
 			}
 
+			result = CheckTrackedParts(stock.Part, TrackedParts, Quantity, UntrackedParts(stock.StockInformationKey));
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+
 			TransType = "RTV";
 			Part = stock.Part;
 			StockArea = stock.StockArea;
@@ -69,7 +75,12 @@ namespace Welririx.Inventory
 			NumberReturned = Quantity;
 			Stamp();
 			result += Add();
-			return result + Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", Quantity, stock.StockInformationKey);
+			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", Quantity, stock.StockInformationKey);
+			if (TrackedParts != null && result.IsSuccess)
+			{
+				result += TrackLots(stock, TrackedParts, TransactionNumber, -1, -1);
+			}
+			return result;
 		}
 
 		/// <summary>
