@@ -71,12 +71,10 @@ namespace Welririx.Inventory.IDClasses { }
 namespace Welririx.Inventory.Interfaces { }
 namespace Welririx.Inventory.ItemMove { }
 namespace Welririx.Inventory.OptimizingResults { }
-namespace Welririx.Inventory.PartCatalogApplet { }
 namespace Welririx.Inventory.PartsManagement { }
 namespace Welririx.Inventory.PhysicalInventory { }
 namespace Welririx.Inventory.SearchGuide { }
 namespace Welririx.Inventory.Setup { }
-namespace Welririx.Inventory.StockAreaSetupApplet { }
 namespace Welririx.Inventory.Stores { }
 namespace Welririx.Inventory.TransactionAccessor { }
 namespace Welririx.Inventory.Transactions.Interface { }

@@ -189,9 +189,11 @@ namespace Welririx.UI.Web.Controls
 		public string Method { get; set; }
 		public string Title { get; set; }
 		public Control Content { get; private set; }
+		internal string Url { get; private set; }
 
 		public Result LoadContent(string ascxUrl)
 		{
+			Url = ascxUrl;
 			Controls.Remove(Content ?? new Control());
 			Content = ViewMarkup.Load(Page as Page, ascxUrl);
 			Controls.Add(Content);

@@ -48,6 +48,11 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
+	/// <summary>A user control built from markup without a page: like the loaded control, a naming container that FindControl searches.</summary>
+	internal class MarkupRoot : Control, INamingContainer
+	{
+	}
+
 	/// <summary>Reads the wx: controls of .aspx/.ascx files (binds, rules and types of a view without a page), and the asp:ListItem items of list controls.</summary>
 	internal static class ViewMarkup
 	{
@@ -103,7 +108,7 @@ namespace Welririx.UI.Web.Controls
 		internal static Control Load(Page page, string url)
 		{
 			if (page != null && page.IsLive) return page.LoadControl(url);
-			Control root = new Control();
+			Control root = new MarkupRoot();
 			foreach (MarkupControl control in Roots(url))
 			{
 				root.Controls.Add(control.Create());

@@ -69,8 +69,9 @@ namespace Welririx.UI.Web.Controls
 			if (main != null && view != null && view.Url.EndsWith(".ascx")) main.Controls.Add(LoadControl(view.Url));
 			foreach (KeyValuePair<string, string> swap in applet.Record.Swaps)
 			{
-				UserControlContainer container = FindControlDeep(swap.Key) as UserControlContainer;
-				if (container != null) container.Controls.Add(LoadControl(swap.Value));
+				Control container = FindControlDeep(swap.Key);
+				if (container is UserControlContainer) container.Controls.Add(LoadControl(swap.Value));
+				if (container is TabPage) ((TabPage)container).LoadContent(swap.Value);
 			}
 		}
 

@@ -308,9 +308,11 @@ namespace Welririx.UI.Web
 			return Page.AddCommand(command);
 		}
 
-		/// <summary>Shows bound component values in controls of newly loaded content.</summary>
+		/// <summary>Shows bound component values in controls of newly loaded content; tab content stays part of the view on later requests.</summary>
 		public Result ToWindowObjects(Control content)
 		{
+			TabPage tab = content.Parent as TabPage;
+			if (tab != null && tab.Url != null) m_Record.Swaps[tab.ID] = tab.Url;
 			foreach (MarkupControl control in ViewMarkup.Controls(content))
 			{
 				string bind;
@@ -338,9 +340,14 @@ namespace Welririx.UI.Web
 			get { return m_Host.Children(m_Record.Id).Select(r => new VisualDelegate { AppletId = r.Id, Bind = r.Values.ContainsKey("wx:Bind") ? (string)r.Values["wx:Bind"] : null }).ToList(); }
 		}
 
+		/// <summary>Opens a viewer of the record key; the Bind of the control that opened it (VContext.SourceID) is the child's VisualDelegate.Bind.</summary>
 		public Result OpenApplet(string appletClass, int key)
 		{
-			return CallChildApplet(appletClass, null, key);
+			VisualApplet child;
+			string bind;
+			Result result = m_Host.Create(appletClass, m_Record.Id, null, new object[] { key }, out child);
+			if (child != null && VContext.SourceID != null && Binds().TryGetValue(VContext.SourceID, out bind)) child.SaveStateValue("wx:Bind", bind);
+			return result;
 		}
 
 		/// <summary>A lookup over the given rows; onClosed gets the chosen rows.</summary>
@@ -627,10 +634,16 @@ namespace Welririx.UI.Web
 		{
 			IComponent component = CompList.GetByID(componentId);
 			if (component == null) return Result.Error("No component " + componentId + ".");
-			SaveStateValue("wx:InfoComponent", componentId);
+			SaveStateValue("InfoViewerComponentName", componentId);
 			component.Clear();
 			component.PrimaryKey = key;
 			return component.LoadByKey();
+		}
+
+		/// <summary>Shows another record: the key of the component registered by InitInfoViewer (run on bound child viewers by their parent's next/previous).</summary>
+		public Result LoadPrimaryKey(object key)
+		{
+			return InitInfoViewer(key, GetStateValue("InfoViewerComponentName") as string);
 		}
 
 		/// <summary>Loads an .ascx into the tab page tabPageId of the tab pane sourceId and runs InitialLoad(tabPageId).</summary>

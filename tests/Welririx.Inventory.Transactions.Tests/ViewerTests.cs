@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.Inventory.Transactions.Tests
+{
+	/// <summary>The transaction viewer opened from the link of the saved transaction (PostAddTransaction), one AppletHost per request.</summary>
+	public class ViewerTests : MenuTests
+	{
+		/// <summary>Saves an issue of 3 P-100 to work order 5 from the menu and opens its viewer from the finish page's link; returns the viewer's id.</summary>
+		string OpenIssueViewer()
+		{
+			string issue = Open("ISS");
+			Request().Run(issue, "PreSaveIssue", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
+				{ "ebPartNumber", "P-100" }, { "ebQuantity", "3" }, { "ebWorkOrderNumber", "5" }, { "ebGroupProjectNumber", "" },
+				{ "ebServiceNumber", "" }, { "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebDate", "" } }, "btnSave");
+			ViewResult viewer = Request().Run(issue, "OpenInfoviewer", new Dictionary<string, object>(), "lblFinishNumber");
+			Assert.Equal("~/Inventory/Transactions/CommonViewer.aspx", viewer.View.Url);
+			return viewer.AppletId;
+		}
+
+		[Fact]
+		public void IssueViewerShowsTheIssueInItsHeaderAndTabs()
+		{
+			string viewer = OpenIssueViewer();
+			ViewResult shown = Request().Show(viewer);
+			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
+			Assert.Equal("P-100 3 5 2.5", string.Join(" ", new[] { "ebPartNumber", "ebQuantity", "ebWorkOrderNumber", "ebTotalCost" }.Select(id => shown.Controls[id].ToString())));
+			Assert.True(shown.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Single(c => c.CommandVisible).CommandId == "ISS");
+		}
+
+		[Fact]
+		public void UpdateKeepsTheCommentsAndThePartLinkShowsThePart()
+		{
+			string viewer = OpenIssueViewer();
+			Request().Show(viewer);
+			ViewResult updated = Request().Run(viewer, "UpdateTransaction", new Dictionary<string, object> { { "HTMLComments", "Left at the gate" } }, "btnUpdate");
+			Assert.True(updated.Result.IsSuccess, updated.Result.Description);
+			Assert.Equal("Left at the gate", Scalar("SELECT COMMENTS FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+
+			ViewResult part = Request().Run(viewer, "OnPartInfoViewer", new Dictionary<string, object>(), "lblPartNumber");
+			Assert.Equal("~/Inventory/PartCatalogApplet/CatalogInfoViewerApplet.aspx", part.View.Url);
+			Assert.Equal("P-100", Request().Show(part.AppletId).Controls["ebPartNumber"]);
+		}
+	}
+}

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" AutoEventWireup="false" %>
+<wx:Grid id="gdLotTracked" runat="server" Title="Lots" />
