@@ -116,7 +116,7 @@ namespace Welririx.UI.Web.Controls
 				object stored;
 				IValueControl valued = control as IValueControl;
 				if (control is IButtonControl && Request.Form[control.UniqueID] != null) source = control;
-				if (valued == null) continue;
+				if (valued == null || control is TextBox && ((TextBox)control).ReadOnly) continue;
 				if (control is Grid || control is Tree)
 				{
 					if (applet.Record.Controls.TryGetValue(control.ID, out stored)) valued.ControlValue = stored;
