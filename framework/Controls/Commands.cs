@@ -141,8 +141,10 @@ namespace Welririx.UI.Web.Controls
 		public string AscxUrl { get; private set; }
 		public Control Content { get; private set; }
 
+		/// <summary>The content gets an id of its container's, the same on every request, so its controls post back under the names they were shown with.</summary>
 		internal void Apply(UserControlContainer container)
 		{
+			Content.ID = container.ID + "Content";
 			container.Controls.Clear();
 			container.Controls.Add(Content);
 		}

@@ -196,6 +196,7 @@ namespace Welririx.UI.Web.Controls
 			Url = ascxUrl;
 			Controls.Remove(Content ?? new Control());
 			Content = ViewMarkup.Load(Page as Page, ascxUrl);
+			Content.ID = ID + "Content";
 			Controls.Add(Content);
 			return Result.Success;
 		}

@@ -70,7 +70,7 @@ namespace Welririx.UI.Web.Controls
 			foreach (KeyValuePair<string, string> swap in applet.Record.Swaps)
 			{
 				Control container = FindControlDeep(swap.Key);
-				if (container is UserControlContainer) container.Controls.Add(LoadControl(swap.Value));
+				if (container is UserControlContainer) new CmdSwapView(swap.Key, swap.Value, LoadControl(swap.Value)).Apply((UserControlContainer)container);
 				if (container is TabPage) ((TabPage)container).LoadContent(swap.Value);
 			}
 		}

@@ -662,6 +662,32 @@ namespace Welririx.UI.Web
 			return SetViewTabTitle(DefaultTitle ?? tabId);
 		}
 
+		/// <summary>Next button: the record of the viewed component's table with the next key.</summary>
+		public Result InfoNext()
+		{
+			return InfoNextButtonClicked(AdjacentKey(true), false);
+		}
+
+		/// <summary>Previous button: the record of the viewed component's table with the previous key.</summary>
+		public Result InfoPrevious()
+		{
+			return InfoPreviousButtonClicked(AdjacentKey(false), false);
+		}
+
+		/// <summary>The key after (before) the viewed record's in its table, keys above 1 only; "" when there is none.</summary>
+		object AdjacentKey(bool next)
+		{
+			Component component = CompList.GetByID(GetStateValue("InfoViewerComponentName") as string) as Component;
+			if (component == null) return string.Empty;
+			string key = component.Map.KeyColumn;
+			Welririx.Core.Data.DBParameterCollection parameters = new Welririx.Core.Data.DBParameterCollection();
+			parameters.Add(new Welririx.Core.Data.DBParameter("@key", component.PrimaryKey));
+			DataSet rows;
+			DataServices.ExecSQL(Welririx.Core.Data.DataProvider.Current, "SELECT " + (next ? "MIN(" : "MAX(") + key + ") FROM INVENTORY." + component.Map.Table
+				+ " WHERE " + key + (next ? " > " : " < ") + "@key AND " + key + " > 1", parameters, out rows);
+			return rows.Tables.Count == 0 || rows.Tables[0].Rows.Count == 0 ? string.Empty : Converter.CastToString(rows.Tables[0].Rows[0][0]);
+		}
+
 		/// <summary>Moves to the next record: remembers the key it was given.</summary>
 		public virtual Result InfoNextButtonClicked(object val, bool windowClosed)
 		{

@@ -23,6 +23,8 @@
 		<wx:Label id="REV" runat="server" Text="Reverse transaction report" />
 	</wx:GroupBox>
 	<p>
+		<wx:Button id="btnPrevious" runat="server" Text="Previous" Rule="InfoPrevious" />
+		<wx:Button id="btnNext" runat="server" Text="Next" Rule="InfoNext" />
 		<wx:Button id="btnUpdate" runat="server" Text="Update" Rule="UpdateTransaction" />
 	</p>
 </form>
