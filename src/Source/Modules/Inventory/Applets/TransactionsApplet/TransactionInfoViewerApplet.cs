@@ -427,7 +427,7 @@ namespace Welririx.Inventory.Transactions
 			if (ValidatePageControls())
 			{
 				result = this.ValidateChildApplets();
-				if (result.IsSuccess && result.Severity <= ResultSeverity.Information)
+				if (result.IsSuccess && result.Severity == ResultSeverity.Information)
 				{
 					string controlKey = GetStateValue("PageBind").ToString();
 					IComponent comp = CompList.GetByID(controlKey);
