@@ -3,8 +3,8 @@
 	<wx:EditBox id="ebUnitOfIssue" runat="server" LabelText="Unit of issue" LabelOffset="100" ReadOnly="true" Bind="IssueTransaction.UnitOfIssue.Code" /></div>
 <div><wx:EditBox id="ebPartsIssued" runat="server" LabelText="Parts issued" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="IssueTransaction.ActualIssueQuantity" /></div>
 <div><wx:EditBox id="ebTotalCost" runat="server" LabelText="Unit cost" LabelOffset="150" ReadOnly="true" DecimalPlaces="2" Bind="IssueTransaction.UnitCost" /></div>
-<div><wx:Label id="lblResTransNumber" runat="server" Text="Reservation" InfoViewer="OnReserveTransactionInfoViewer" BindX="IssueTransaction.ReservedTransactionNumber.TransactionNumber" />
-	<wx:EditBox id="ebResTransNumber" runat="server" ReadOnly="true" BindX="IssueTransaction.ReservedTransactionNumber.TransactionNumber" /></div>
+<div><wx:Label id="lblResTransNumber" runat="server" Text="Reservation" InfoViewer="OnReserveTransactionInfoViewer" Bind="IssueTransaction.ReservedTransactionNumber.TransactionNumber" />
+	<wx:EditBox id="ebResTransNumber" runat="server" ReadOnly="true" Bind="IssueTransaction.ReservedTransactionNumber.TransactionNumber" /></div>
 <div><wx:EditBox id="ebTransactionLocation" runat="server" LabelText="Delivered to" LabelOffset="150" ReadOnly="true" Bind="IssueTransaction.TransactionLocation" /></div>
 <div><wx:EditBox id="ebDate" runat="server" LabelText="Date" LabelOffset="150" ReadOnly="true" FormatType="Date" Bind="IssueTransaction.TransactionDateTime" /></div>
 <div><wx:EditBox id="ebEmployee" runat="server" LabelText="Issued by (employee)" LabelOffset="150" ReadOnly="true" Bind="IssueTransaction.TransactionBy.EmployeeID" /></div>
