@@ -160,8 +160,18 @@ namespace Welririx.UI.Web
 				applet.Record.Controls[value.Key] = shown;
 			}
 			applet.VContext.SourceID = sourceId;
-			if (result.IsSuccess && rule != null) result += Invoke(applet, rule, null);
+			if (result.IsSuccess && rule != null) result += Invoke(applet, rule, RowArguments(applet, rule, sourceId));
 			return Finish(result);
+		}
+
+		/// <summary>A rule with one parameter run by a grid row gets the row's cell of the column its parameter names (OpenSerialLotPartInfo(object StkKey)).</summary>
+		static object[] RowArguments(VisualApplet applet, string rule, string sourceId)
+		{
+			GridState grid = sourceId == null ? null : applet.GetControlValue(sourceId) as GridState;
+			MethodInfo method = grid == null || grid.SelectedRows.Count == 0 ? null : applet.GetType().GetMethods()
+				.FirstOrDefault(m => m.Name == rule && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType != typeof(object[]));
+			GridState.GridCell cell = method == null ? null : grid.SelectedRows[0].Cells[method.GetParameters()[0].Name];
+			return cell == null ? null : new[] { cell.Value };
 		}
 
 		/// <summary>Answers the pending message box ("Ok" or "Cancel"): runs its callback.</summary>

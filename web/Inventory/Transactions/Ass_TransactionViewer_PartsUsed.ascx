@@ -1,0 +1,2 @@
+<%@ Control Language="C#" AutoEventWireup="false" %>
+<wx:Grid id="gdStockInformation" runat="server" Title="Parts used" Rule="OpenSerialLotPartInfo" />

@@ -1,0 +1,10 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="Welririx.Inventory.Transactions.Dir_TransactionViewer" %>
+<wx:GroupBox id="GroupBox1" runat="server" Title="Direct shipment">
+	<div><wx:EditBox id="ebTransactionNo" runat="server" LabelText="Transaction" LabelOffset="150" ReadOnly="true" Bind="IssueTransaction.TransactionNumber" /></div>
+	<div><wx:Label id="lblPartNumber" runat="server" Text="Part number" InfoViewer="OnPartInfoViewer" Bind="IssueTransaction.StockInformation.Part.PartKey" />
+	<wx:EditBox id="ebPartNumber" runat="server" ReadOnly="true" Bind="IssueTransaction.StockInformation.Part.PartNumber" /></div>
+	<div><wx:EditBox id="ebPartDescription" runat="server" LabelText="Description" LabelOffset="150" ReadOnly="true" Bind="IssueTransaction.StockInformation.Part.Description" /></div>
+	<div><wx:Label id="lblStockArea" runat="server" Text="Stock area" InfoViewer="OnStockAreaInfoViewer" Bind="IssueTransaction.StockArea.StockAreaKey" />
+	<wx:EditBox id="ebStockArea" runat="server" ReadOnly="true" Bind="IssueTransaction.StockArea.StockArea" /></div>
+</wx:GroupBox>
+<wx:TabPane id="tpTRInfoViewer" runat="server"><wx:TabPage id="tpInformation" runat="server" Title="Information" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_Information" /><wx:TabPage id="tpAssociatedInformation" runat="server" Title="Associated information" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_AssociatedInformation" /><wx:TabPage id="tpComments" runat="server" Title="Comments" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_Comments" /><wx:TabPage id="tpSerialized" runat="server" Title="Serialized" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_Serialized" /><wx:TabPage id="tpLotTracked" runat="server" Title="Lot tracked" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_LotTracked" /></wx:TabPane>

@@ -1,0 +1,11 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="Welririx.Inventory.Transactions.Rec_TransactionViewer" %>
+<wx:GroupBox id="GroupBox1" runat="server" Title="Receipt">
+	<div><wx:EditBox id="ebTransactionNo" runat="server" LabelText="Transaction" LabelOffset="150" ReadOnly="true" Bind="ReceiptTransaction.TransactionNumber" /></div>
+	<div><wx:Label id="lblPartNumber" runat="server" Text="Part number" InfoViewer="OnPartInfoViewer" Bind="ReceiptTransaction.StockInformation.Part.PartKey" />
+	<wx:EditBox id="ebPartNumber" runat="server" ReadOnly="true" Bind="ReceiptTransaction.StockInformation.Part.PartNumber" /></div>
+	<div><wx:EditBox id="ebPartDescription" runat="server" LabelText="Description" LabelOffset="150" ReadOnly="true" Bind="ReceiptTransaction.StockInformation.Part.Description" /></div>
+	<div><wx:Label id="lblStockArea" runat="server" Text="Stock area" InfoViewer="OnStockAreaInfoViewer" Bind="ReceiptTransaction.StockArea.StockAreaKey" />
+	<wx:EditBox id="ebStockArea" runat="server" ReadOnly="true" Bind="ReceiptTransaction.StockArea.StockArea" /></div>
+	<div><wx:EditBox id="ebLocationName" runat="server" LabelText="Location" LabelOffset="150" ReadOnly="true" Bind="ReceiptTransaction.StockInformation.StockLocation.LocationName" /></div>
+</wx:GroupBox>
+<wx:TabPane id="tpTRInfoViewer" runat="server"><wx:TabPage id="tpAssociatedInformation" runat="server" Title="Associated information" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_AssociatedInformation" /><wx:TabPage id="tpVendorInfo" runat="server" Title="Vendor information" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_VendorInformation" /><wx:TabPage id="tpComments" runat="server" Title="Comments" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_Comments" /><wx:TabPage id="tpSerialized" runat="server" Title="Serialized" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_Serialized" /><wx:TabPage id="tpLotTracked" runat="server" Title="Lot tracked" Moniker="Welririx.Inventory.Transactions.TransactionInfoViewerApplet" Method="SwapTab_LotTracked" /></wx:TabPane>
