@@ -518,7 +518,12 @@ namespace Welririx.UI.Web
 			Control control;
 			if (Page.Host != null && Page.IsLive)
 			{
-				return Page.FindControlDeep(id);
+				control = Page.FindControlDeep(id);
+				// A grid filled through the page's control keeps its rows with the applet, as one filled through its value does.
+				object stored;
+				if (control is Grid && m_Record.Controls.TryGetValue(control.ID, out stored) && stored is GridState) ((IValueControl)control).ControlValue = stored;
+				else if (control is Grid) m_Record.Controls[control.ID] = ((Grid)control).State;
+				return control;
 			}
 			if (m_Detached.TryGetValue(id, out control)) return control;
 			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id == id || id.EndsWith("_" + c.Id));
