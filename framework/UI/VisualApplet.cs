@@ -305,7 +305,7 @@ namespace Welririx.UI.Web
 			command = new CmdSwapView(containerId, Resolve(ascxUrl), ViewMarkup.Load(Page, Resolve(ascxUrl)));
 			UserControlContainer container = FindControl(containerId) as UserControlContainer;
 			if (container != null) command.Apply(container);
-			return Page.AddCommand(command);
+			return ToWindowObjects(command.Content) + Page.AddCommand(command);
 		}
 
 		/// <summary>Shows bound component values in controls of newly loaded content; tab content stays part of the view on later requests.</summary>
@@ -316,9 +316,11 @@ namespace Welririx.UI.Web
 			foreach (MarkupControl control in ViewMarkup.Controls(content))
 			{
 				string bind;
-				if (control.Id != null && control.Attributes.TryGetValue("Bind", out bind) && !m_Record.Controls.ContainsKey(control.Id))
+				if (control.Id != null && control.Attributes.TryGetValue("Bind", out bind))
 				{
-					m_Record.Controls[control.Id] = GetComponentProperty(bind);
+					object value = m_Record.Controls[control.Id] = GetComponentProperty(bind);
+					IValueControl shown = (m_Detached.ContainsKey(control.Id) ? m_Detached[control.Id] : content.FindControl(control.Id)) as IValueControl;
+					if (shown != null) shown.ControlValue = value;
 				}
 			}
 			return Result.Success;
