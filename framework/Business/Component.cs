@@ -303,6 +303,10 @@ namespace Welririx.Core.Business
 			StringBuilder set = new StringBuilder();
 			foreach (PropertyMap property in map.Properties.Where(p => p != map.Key && !p.IsExpression))
 			{
+				// A record pointed at by its ID fields (a requisition and line number typed in) is saved under the key they name.
+				object value;
+				m_Values.TryGetValue(property.Name, out value);
+				if (property.IsNavigation && value is Component && Converter.CastToInt(((Component)value).PrimaryKey) <= 1) ((Component)value).LoadByID();
 				set.Append(set.Length > 0 ? ", " : "").Append(property.Column + " = @p" + parameters.Count);
 				parameters.Add(new DBParameter("@p" + parameters.Count, ColumnValue(property)));
 			}
