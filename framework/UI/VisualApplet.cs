@@ -301,11 +301,28 @@ namespace Welririx.UI.Web
 		/// <summary>Loads a user control into the UserControlContainer containerId; command.Content is the loaded control.</summary>
 		public Result SwapView(string containerId, string ascxUrl, out CmdSwapView command)
 		{
+			string shown;
+			if (m_Record.Swaps.TryGetValue(containerId, out shown) && shown != Resolve(ascxUrl)) ForgetView(shown);
 			m_Record.Swaps[containerId] = Resolve(ascxUrl);
 			command = new CmdSwapView(containerId, Resolve(ascxUrl), ViewMarkup.Load(Page, Resolve(ascxUrl)));
 			UserControlContainer container = FindControl(containerId) as UserControlContainer;
 			if (container != null) command.Apply(container);
 			return ToWindowObjects(command.Content) + Page.AddCommand(command);
+		}
+
+		/// <summary>Forgets a view being replaced: the values of its controls, and the contents loaded into its tabs with theirs.</summary>
+		void ForgetView(string url)
+		{
+			foreach (MarkupControl control in ViewMarkup.Parse(url).Where(c => c.Id != null))
+			{
+				string tab;
+				if (control.Type == "TabPage" && m_Record.Swaps.TryGetValue(control.Id, out tab))
+				{
+					m_Record.Swaps.Remove(control.Id);
+					ForgetView(tab);
+				}
+				m_Record.Controls.Remove(control.Id);
+			}
 		}
 
 		/// <summary>Shows bound component values in controls of newly loaded content; tab content stays part of the view on later requests.</summary>
@@ -316,7 +333,7 @@ namespace Welririx.UI.Web
 			foreach (MarkupControl control in ViewMarkup.Controls(content))
 			{
 				string bind;
-				if (control.Id != null && control.Attributes.TryGetValue("Bind", out bind))
+				if (control.Id != null && control.Attributes.TryGetValue("Bind", out bind) && !m_Record.SetControls.Contains(control.Id))
 				{
 					object value = m_Record.Controls[control.Id] = GetComponentProperty(bind);
 					IValueControl shown = (m_Detached.ContainsKey(control.Id) ? m_Detached[control.Id] : content.FindControl(control.Id)) as IValueControl;
