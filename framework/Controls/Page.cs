@@ -193,6 +193,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void OnPreRender(EventArgs e)
 		{
 			base.OnPreRender(e);
+			if (string.IsNullOrEmpty(HeaderTitle)) HeaderTitle = Title;
 			Title = HeaderTitle;
 			if (m_Shown == null) return;
 			foreach (Control control in All(this).Where(c => c.ID != null && c is IValueControl).ToList())
