@@ -1,3 +1,4 @@
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Inventory.MaterialsManagement;
@@ -55,6 +56,11 @@ namespace Welririx.Inventory
 			{
 				Quantity = stock.QuantityOnHand;
 			}
+			result = ReturnOnDelivery(Quantity, true);
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
 
 			TransType = "RTV";
 			Part = stock.Part;
@@ -66,10 +72,82 @@ namespace Welririx.Inventory
 			return result + Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", Quantity, stock.StockInformationKey);
 		}
 
-		/// <summary>The return of a direct shipment (RFD) is the direct shipment job's.</summary>
+		/// <summary>
+		/// Counts parts returned on the purchase order delivery they came on (in its line's units of purchase), if any: 999 when that is more
+		/// than the delivery received and has not yet returned; reopen sets the delivery open (A) again, so the rest can be received.
+		/// </summary>
+		Result ReturnOnDelivery(double parts, bool reopen)
+		{
+			int delivery = PurchaseOrderDelivery.PurchaseOrderDeliveryKey;
+			if (delivery <= 1)
+			{
+				return Result.Success;
+			}
+			DataTable rows;
+			Result result = Read("SELECT D.QTYRECVD - D.QTYRET AS UNRETURNED, CASE WHEN L.QTYPERUOP > 0 THEN L.QTYPERUOP ELSE 1 END AS PERUOP FROM INVENTORY.PODLV D"
+				+ " LEFT JOIN INVENTORY.POLN L ON L.POLNKEY = D.POLNKEY WHERE D.PODLVKEY = @p0", out rows, delivery);
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+			double returned = parts / Converter.CastToDouble(rows.Rows[0]["PERUOP"]);
+			if (returned > Converter.CastToDouble(rows.Rows[0]["UNRETURNED"]))
+			{
+				return new Result(999, ResultSeverity.Error, "The quantity returned exceeds the quantity delivered on the purchase order.");
+			}
+			return result + Execute("UPDATE INVENTORY.PODLV SET QTYRET = QTYRET + @p0, DLVSTATUS = CASE WHEN @p1 = 1 THEN 'A' ELSE DLVSTATUS END WHERE PODLVKEY = @p2",
+				returned, reopen ? 1 : 0, delivery);
+		}
+
+		/// <summary>
+		/// Returns Quantity of the direct shipment DirectShipmentTransactionNumber to its vendor (RFD): received and issued at once, it moved no
+		/// stock, so none moves back; the shipment counts the return (QTYRET) and so does the purchase order delivery it came on, reopened when
+		/// reopenPurchaseOrder (999 when that delivery received less). Unless issueQuantityDefined, more than the shipment has left fails 68000,
+		/// quantityAvailable then the quantity left.
+		/// </summary>
 		public Result AddReturnFromDirectShipment(ref double quantityAvailable, bool issueQuantityDefined, bool reopenPurchaseOrder)
 		{
-			return new Result(1078999, ResultSeverity.Error, "The return of a direct shipment is not available here.");
+			IssueTransaction shipment = (IssueTransaction)DirectShipmentTransactionNumber;
+			Result result = shipment.LoadByKey();
+			if (!result.IsSuccess || shipment.TransType != "DIR")
+			{
+				return result + new Result(1078999, ResultSeverity.Error, "Choose the direct shipment returned.");
+			}
+			if (Quantity <= 0)
+			{
+				return new Result(1078999, ResultSeverity.Error, "The quantity to return must be greater than zero.");
+			}
+			quantityAvailable = shipment.ActualIssueQuantity;
+			if (!issueQuantityDefined && Quantity > quantityAvailable)
+			{
+				return new Result(68000, ResultSeverity.Error, "Only " + quantityAvailable + " parts of the direct shipment are left to return.");
+			}
+			Quantity = System.Math.Min(Quantity, quantityAvailable);
+
+			ReceiptTransaction received = new ReceiptTransaction { TransactionNumber = shipment.TransactionNumber };
+			result = received.LoadByKey();
+			PurchaseOrder = received.PurchaseOrder;
+			PurchaseOrderItem = received.PurchaseOrderItem;
+			PurchaseOrderDelivery = received.PurchaseOrderDelivery;
+			result += ReturnOnDelivery(Quantity, reopenPurchaseOrder);
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
+
+			TransType = "RFD";
+			Part = shipment.Part;
+			StockArea = shipment.StockArea;
+			UnitCost = shipment.UnitCost;
+			NumberReturned = Quantity;
+			Stamp();
+			result += Add();
+			return result + Execute("UPDATE INVENTORY.PRTTRNV SET QTYRET = QTYRET + @p0 WHERE TRNNO = @p1", Quantity, shipment.TransactionNumber);
 		}
+	}
+
+	/// <summary>Transactions of PRTTRNV as returns to vendor, matching a where-list.</summary>
+	public class ReturnToVendorTransactionCollection : ComponentCollection<ReturnToVendorTransaction>, IReturnToVendorTransactionCollection
+	{
 	}
 }

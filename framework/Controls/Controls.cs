@@ -203,7 +203,8 @@ namespace Welririx.UI.Web.Controls
 
 		protected override void Render(HtmlTextWriter writer)
 		{
-			writer.Write("<fieldset class=\"wx-tab\"><legend>" + System.Web.HttpUtility.HtmlEncode(Title ?? ID) + "</legend>");
+			string title = System.Web.HttpUtility.HtmlEncode(Title ?? ID);
+			writer.Write("<fieldset class=\"wx-tab\"><legend>" + (Method == null ? title : "<a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, string.Empty) + "\">" + title + "</a>") + "</legend>");
 			RenderChildren(writer);
 			writer.Write("</fieldset>");
 		}

@@ -108,6 +108,7 @@ namespace Welririx.UI.Web.Controls
 			string target = Request.Form["__EVENTTARGET"];
 			string argument = Request.Form["__EVENTARGUMENT"];
 			if (target == "wx$msgbox") return Host.Answer(argument);
+			if (FindControl(target ?? string.Empty) is TabPage) return Host.ShowTab(m_AppletId, FindControl(target).ID);
 			Control source = string.IsNullOrEmpty(target) ? null : FindControl(target);
 			if (source == null && target != null && target.LastIndexOf('_') > 0) source = FindControl(target.Substring(0, target.LastIndexOf('_'))) as ListControl;
 			Dictionary<string, object> posted = new Dictionary<string, object>();
@@ -135,6 +136,7 @@ namespace Welririx.UI.Web.Controls
 			WebControl web = source as WebControl;
 			EditBox edit = source as EditBox;
 			if (edit != null && argument != "popup") return edit.OnTextChangedRule ?? edit.Attributes["OnChangeRule"] ?? edit.Attributes["Rule"];
+			if (edit != null) return edit.Attributes["Rule"];
 			return web == null ? null : web.Attributes["OnChangeRule"] ?? web.Attributes["Rule"];
 		}
 
@@ -185,8 +187,8 @@ namespace Welririx.UI.Web.Controls
 			ClientScript.GetPostBackEventReference(this, string.Empty);
 			string choices = buttons == CmdShowMessageBox.MessageBoxButton.Ok
 				? "<input type=\"button\" value=\"OK\" onclick=\"this.parentNode.style.display='none'\" />"
-				: "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "OK") + "\" onclick=\"" + string.Format(post, "Ok") + "\" /> "
-				+ "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" onclick=\"" + string.Format(post, "Cancel") + "\" />";
+				: "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "OK") + "\" onclick=\"" + string.Format(post, buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "Ok") + "\" /> "
+				+ "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" onclick=\"" + string.Format(post, buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" />";
 			m_MessageBox.Controls.Add(new Literal { Text = "<p>" + Server.HtmlEncode(message) + "</p>" + choices });
 		}
 

@@ -325,6 +325,31 @@ namespace Welririx.UI.Web
 			}
 		}
 
+		/// <summary>A grid bound to a collection: a row per item, a column per path of its Columns (after the entity; the first is the row's key), named by the path;
+		/// CanAdd/CanEdit/CanDelete as the markup sets them until the applet changes them.</summary>
+		internal GridState BoundGrid(string id, System.Collections.IEnumerable items)
+		{
+			MarkupControl control = new[] { TopEntry.Url }.Concat(m_Record.Swaps.Values).SelectMany(ViewMarkup.Parse).FirstOrDefault(c => c.Id == id);
+			string columns;
+			if (control == null || !control.Attributes.TryGetValue("Columns", out columns)) return null;
+			List<string> paths = columns.Split(',').Select(c => c.Trim()).ToList();
+			DataTable table = new DataTable();
+			foreach (IComponent item in items)
+			{
+				object[] values = paths.Select(p => item.GetProperty(p.Substring(p.IndexOf('.') + 1))).ToArray();
+				for (int i = table.Columns.Count; i < paths.Count; i++) table.Columns.Add(paths[i], values[i] == null ? typeof(string) : values[i].GetType());
+				table.Rows.Add(values);
+			}
+			for (int i = table.Columns.Count; i < paths.Count; i++) table.Columns.Add(paths[i], typeof(string));
+			GridState grid = GetControlValue(id) as GridState;
+			if (grid == null)
+			{
+				grid = new GridState(id) { CanAdd = control.Attributes.ContainsKey("CanAdd"), CanEdit = control.Attributes.ContainsKey("CanEdit"), CanDelete = control.Attributes.ContainsKey("CanDelete") };
+			}
+			grid.AddData(table);
+			return grid;
+		}
+
 		/// <summary>Shows bound component values in controls of newly loaded content; tab content stays part of the view on later requests.</summary>
 		public Result ToWindowObjects(Control content)
 		{
@@ -426,11 +451,17 @@ namespace Welririx.UI.Web
 			return CloseModalView();
 		}
 
-		/// <summary>Default callback for popups: show the components' current values again.</summary>
+		/// <summary>Default callback for popups: the chosen row's first value into the control the popup was opened from (SourceID),
+		/// and the components' current values shown again.</summary>
 		public Result SystemPopupClosed(params object[] info)
 		{
 			PerformToWindow = true;
-			return info != null && info.Length > 0 && info[0] is Result ? (Result)info[0] : Result.Success;
+			if (info != null && info.Length > 0 && info[0] is Result) return (Result)info[0];
+			if (info != null && info.Length > 0 && info[0] != null && !(info[0] is bool) && !string.IsNullOrEmpty(VContext.SourceID))
+			{
+				return SetControlValue(VContext.SourceID, info[0]);
+			}
+			return Result.Success;
 		}
 		#endregion
 
@@ -467,9 +498,9 @@ namespace Welririx.UI.Web
 		public object GetControlValueContaining(string partialId)
 		{
 			object value;
-			string key = m_Record.Controls.Keys.FirstOrDefault(k => k.Contains(partialId));
+			string key = m_Record.Controls.Keys.FirstOrDefault(k => k.Contains(partialId) || partialId.EndsWith("_" + k));
 			if (key != null && m_Record.Controls.TryGetValue(key, out value)) return value;
-			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id.Contains(partialId));
+			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id.Contains(partialId) || partialId.EndsWith("_" + c.Id));
 			return markup == null ? null : ControlValue(FindControl(markup.Id));
 		}
 
@@ -628,6 +659,12 @@ namespace Welririx.UI.Web
 		public virtual Result InitView(object key)
 		{
 			return InitView();
+		}
+
+		/// <summary>The rows deleted from a grid whose Delete runs no rule.</summary>
+		internal Result RunBindDeletedGridRows(GridState grid)
+		{
+			return BindDeletedGridRows(grid);
 		}
 
 		/// <summary>Deletes the components of the grid's deleted rows: each key is the PrimaryKey of a component of the grid's bind.</summary>
