@@ -495,9 +495,16 @@ namespace Welririx.UI.Web
 			return (T)GetControlValue(controlId);
 		}
 
+		/// <summary>The value of the control whose id contains partialId; "grid!column" the cell of the grid's edited row.</summary>
 		public object GetControlValueContaining(string partialId)
 		{
 			object value;
+			string[] parts = partialId.Split('!');
+			if (parts.Length == 2)
+			{
+				GridState grid = GetControlValueContaining(parts[0]) as GridState;
+				return grid == null ? null : grid.EditorCell(parts[1]);
+			}
 			string key = m_Record.Controls.Keys.FirstOrDefault(k => k.Contains(partialId) || partialId.EndsWith("_" + k));
 			if (key != null && m_Record.Controls.TryGetValue(key, out value)) return value;
 			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id.Contains(partialId) || partialId.EndsWith("_" + c.Id));
@@ -568,12 +575,7 @@ namespace Welririx.UI.Web
 			Control control;
 			if (Page.Host != null && Page.IsLive)
 			{
-				control = Page.FindControlDeep(id);
-				// A grid filled through the page's control keeps its rows with the applet, as one filled through its value does.
-				object stored;
-				if (control is Grid && m_Record.Controls.TryGetValue(control.ID, out stored) && stored is GridState) ((IValueControl)control).ControlValue = stored;
-				else if (control is Grid) m_Record.Controls[control.ID] = ((Grid)control).State;
-				return control;
+				return KeepGrid(Page.FindControlDeep(id));
 			}
 			if (m_Detached.TryGetValue(id, out control)) return control;
 			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id == id || id.EndsWith("_" + c.Id));
@@ -582,6 +584,17 @@ namespace Welririx.UI.Web
 			object value;
 			if (control is IValueControl && m_Record.Controls.TryGetValue(markup.Id, out value)) ((IValueControl)control).ControlValue = value;
 			m_Detached[id] = control;
+			return KeepGrid(control);
+		}
+
+		/// <summary>A grid found shows the applet's grid state, and the state it is given (AddData) lasts as the grid's control value.</summary>
+		Control KeepGrid(Control control)
+		{
+			Grid grid = control as Grid;
+			object kept;
+			if (grid == null) return control;
+			if (m_Record.Controls.TryGetValue(grid.ID, out kept) && kept is GridState) ((IValueControl)grid).ControlValue = kept;
+			else m_Record.Controls[grid.ID] = grid.State;
 			return control;
 		}
 

@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.Inventory.Transactions.Tests
+{
+	/// <summary>The Materials Manager's actions on the chosen items of MAIN (P-100 10 at A1, P-200 4 at B1): a row each, one transaction a row.</summary>
+	public class MaterialsManagerActionTests : MenuTests
+	{
+		string m_Manager;
+
+		/// <summary>Searches MAIN in the Materials Manager, chooses these rows of its stock items or requisition lines and presses the action's button; shows its page.</summary>
+		string Action(string button, string grid = "gStockItems", params object[] keys)
+		{
+			m_Manager = m_Manager ?? Request().Open("Welririx.Inventory.MaterialsManagement.MaterialsManagerInfoviewerApplet").AppletId;
+			Request().Run(m_Manager, "Search", new Dictionary<string, object> { { "ebStockArea", "MAIN" } }, "btnSearch");
+			GridState items = (GridState)Request().Show(m_Manager).Controls[grid];
+			items.Post(keys, new Dictionary<object, Dictionary<string, object>>());
+			string applet = Request().Run(m_Manager, grid == "gStockItems" ? "OpenAction" : "OpenFulfillment", new Dictionary<string, object> { { grid, items } }, button).AppletId;
+			Assert.True(Request().Show(applet).Result.IsSuccess);
+			return applet;
+		}
+
+		/// <summary>The header's fields as the page posts them (the transfer's destination MAIN).</summary>
+		static Dictionary<string, object> Header(string workOrder = "5")
+		{
+			return new Dictionary<string, object> { { "ebWorkOrderNumber", workOrder }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
+				{ "ebDestinationStockArea", "MAIN" }, { "ebDate", "" }, { "HTMLComments", "" } };
+		}
+
+		/// <summary>Types values into cells of a row (by its gcKey; "gcX=value;...") and leaves them: the grid's row-edit rule runs.</summary>
+		ViewResult Edit(string applet, string grid, object key, string cells)
+		{
+			GridState state = (GridState)Request().Show(applet).Controls[grid];
+			state.Post(new object[0], new Dictionary<object, Dictionary<string, object>> { { key, cells.Split(';').ToDictionary(c => c.Split('=')[0], c => (object)c.Split('=')[1]) } }, key);
+			Dictionary<string, object> posted = Header();
+			posted[grid] = state;
+			return Request().Run(applet, "OnRowEdit", posted, grid);
+		}
+
+		ViewResult Save(string applet, string rule, string workOrder = "5")
+		{
+			return Request().Run(applet, rule, Header(workOrder), "btnSave");
+		}
+
+		/// <summary>FinishTransaction shows without an error box.</summary>
+		void AssertFinished(string applet)
+		{
+			ViewResult shown = Request().Show(applet);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", shown.View.Url);
+			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
+			Assert.Empty(shown.Commands);
+		}
+
+		[Fact]
+		public void BulkIssueMakesAnIssueOfEachItemAndListsThem()
+		{
+			string issue = Action("btnIssue", "gStockItems", 2L, 3L);
+			Edit(issue, "gIssue", 1, "gcIssueQty=2");
+			Edit(issue, "gIssue", 2, "gcIssueQty=1");
+			ViewResult saved = Save(issue, "MaterialsManagerPreSaveIssue");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
+			Assert.Equal(new object[] { "ISS 2.0 2 5", "ISS 1.0 3 5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || WONO FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+			AssertFinished(issue);
+
+			Request().Run(issue, "DefaultCloseRule", null, "btnClose");
+			GridState items = (GridState)Request().Show(m_Manager).Controls["gStockItems"];
+			Assert.Equal(new object[] { 8.0, 3.0 }, items.Data.Cast<System.Data.DataRowView>().Select(r => r["gcQtyOnHand"]));
+		}
+	
+		static readonly Dictionary<string, string> Saves = new Dictionary<string, string> { { "btnIssue", "MaterialsManagerPreSaveIssue" },
+			{ "btnReserve", "MaterialsManagerSaveReserve" }, { "btnTransfer", "MaterialsManagerPreSaveTransfer" } };
+
+		[Fact]
+		public void BulkTransferMovesEachItemToItsDestinationLocation()
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
+			string transfer = Action("btnTransfer", "gStockItems", 2L);
+			Edit(transfer, "gTransfer", 1, "gcTransferQty=3;gcDestLocation=B1");
+			ViewResult saved = Save(transfer, "MaterialsManagerPreSaveTransfer");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
+			Assert.Equal("7.0 3.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY IN (2, 4) ORDER BY STKKEY)"));
+			Assert.Equal("TFR 3.0 2 4", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || DSTSTKKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			AssertFinished(transfer);
+		}
+
+		[Fact]
+		public void BulkAdjustSetsTheQuantityOnHandAddingPartsAtTheCostChosen()
+		{
+			string adjust = Action("btnAdjust", "gStockItems", 3L);
+			Edit(adjust, "gAdjust", 1, "gcQtyOnHand=5");
+			Dictionary<string, object> header = Header();
+			header["ddbUnitCost"] = "AVC";
+			ViewResult saved = Request().Run(adjust, "MaterialsManagerPreSaveAdjust", header, "btnSave");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
+			Assert.Equal(5.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 3"));
+			Assert.Equal("ADJ 5.0 1.0 1", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || ADJQTY || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			AssertFinished(adjust);
+		}
+
+		[Fact]
+		public void BulkReserveReservesEachItem()
+		{
+			string reserve = Action("btnReserve", "gStockItems", 2L, 3L);
+			Edit(reserve, "gReserve", 1, "gcReservedQty=1");
+			Edit(reserve, "gReserve", 2, "gcReservedQty=1");
+			ViewResult saved = Save(reserve, "MaterialsManagerSaveReserve");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", saved.View.Url);
+			Assert.Equal(new object[] { "RES 1.0 2 5", "RES 1.0 3 5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || WONO FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+			Assert.Equal(2.0, Scalar("SELECT SUM(QTYRSV) FROM INVENTORY.PRTSTK"));
+			AssertFinished(reserve);
+		}
+
+		[Theory]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=20", "gcIssueQty", "There is not enough quantity available.")]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=-1", "gcIssueQty", "The quantity to issue may not be negative.")]
+		[InlineData("btnReserve", "gReserve", "gcReservedQty=11", "gcReservedQty", "There is not enough quantity available.")]
+		[InlineData("btnReserve", "gReserve", "gcReservedQty=0", "gcReservedQty", "The quantity to reserve must be at least 1.")]
+		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=11;gcDestLocation=B1", "gcTransferQty", "The quantity to transfer is more than the quantity available.")]
+		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=3;gcDestLocation=C9", "gcDestLocation", "The part is not stocked at this location of the destination stock area.")]
+		public void ARowRefusedShowsWhyAtItsCellAndSavesNothing(string button, string grid, string cells, string column, string message)
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
+			string applet = Action(button, "gStockItems", 2L);
+			CmdSetValidationMsg shown = Edit(applet, grid, 1, cells).Commands.OfType<CmdSetValidationMsg>().Single();
+			Assert.Equal(grid + "!" + column, shown.ControlId);
+			Assert.Equal(message, shown.Message);
+			Save(applet, Saves[button]);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+		}
+	
+		[Fact]
+		public void FulfillingARequisitionLineByIssueCountsTheIssueOnTheLine()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y' WHERE STKKEY = 2; INSERT INTO REQ (REQKEY, STKAREAKEY) VALUES (2, 2);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, STATUS) VALUES (2, 2, 1, 2, 4, 'A'), (3, 2, 2, 3, 1, 'I');");
+			string issue = Action("btnIssueLines", "gRequisitionLines", 2);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/IssueFulfillment.aspx", Request().Show(issue).View.Url);
+			Edit(issue, "gIssue", 2, "gcIssueQty=3");
+			ViewResult saved = Save(issue, "MaterialsManagerPreSaveIssue", "");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal(3.0, Scalar("SELECT QTYISS FROM INVENTORY.REQLN WHERE REQLNKEY = 2"));
+			Assert.Equal("ISS 3.0 2 2", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || REQLNKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			AssertFinished(issue);
+		}
+	}
+}
