@@ -1,9 +1,9 @@
 <%@ Control Language="C#" AutoEventWireup="false" Inherits="Welririx.Inventory.Transactions.Dir_TransactionViewer" %>
 <wx:GroupBox id="GroupBox1" runat="server" Title="Direct shipment">
 	<div><wx:EditBox id="ebTransactionNo" runat="server" LabelText="Transaction" LabelOffset="150" ReadOnly="true" Bind="IssueTransaction.TransactionNumber" /></div>
-	<div><wx:Label id="lblPartNumber" runat="server" Text="Part number" InfoViewer="OnPartInfoViewer" Bind="IssueTransaction.StockInformation.Part.PartKey" />
-	<wx:EditBox id="ebPartNumber" runat="server" ReadOnly="true" Bind="IssueTransaction.StockInformation.Part.PartNumber" /></div>
-	<div><wx:EditBox id="ebPartDescription" runat="server" LabelText="Description" LabelOffset="150" ReadOnly="true" Bind="IssueTransaction.StockInformation.Part.Description" /></div>
+	<div><wx:Label id="lblPartNumber" runat="server" Text="Part number" InfoViewer="OnPartInfoViewer" Bind="IssueTransaction.Part.PartKey" />
+	<wx:EditBox id="ebPartNumber" runat="server" ReadOnly="true" Bind="IssueTransaction.Part.PartNumber" /></div>
+	<div><wx:EditBox id="ebPartDescription" runat="server" LabelText="Description" LabelOffset="150" ReadOnly="true" Bind="IssueTransaction.Part.Description" /></div>
 	<div><wx:Label id="lblStockArea" runat="server" Text="Stock area" InfoViewer="OnStockAreaInfoViewer" Bind="IssueTransaction.StockArea.StockAreaKey" />
 	<wx:EditBox id="ebStockArea" runat="server" ReadOnly="true" Bind="IssueTransaction.StockArea.StockArea" /></div>
 </wx:GroupBox>
