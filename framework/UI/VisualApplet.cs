@@ -301,11 +301,28 @@ namespace Welririx.UI.Web
 		/// <summary>Loads a user control into the UserControlContainer containerId; command.Content is the loaded control.</summary>
 		public Result SwapView(string containerId, string ascxUrl, out CmdSwapView command)
 		{
+			string shown;
+			if (m_Record.Swaps.TryGetValue(containerId, out shown) && shown != Resolve(ascxUrl)) ForgetView(shown);
 			m_Record.Swaps[containerId] = Resolve(ascxUrl);
 			command = new CmdSwapView(containerId, Resolve(ascxUrl), ViewMarkup.Load(Page, Resolve(ascxUrl)));
 			UserControlContainer container = FindControl(containerId) as UserControlContainer;
 			if (container != null) command.Apply(container);
-			return Page.AddCommand(command);
+			return ToWindowObjects(command.Content) + Page.AddCommand(command);
+		}
+
+		/// <summary>Forgets a view being replaced: the values of its controls, and the contents loaded into its tabs with theirs.</summary>
+		void ForgetView(string url)
+		{
+			foreach (MarkupControl control in ViewMarkup.Parse(url).Where(c => c.Id != null))
+			{
+				string tab;
+				if (control.Type == "TabPage" && m_Record.Swaps.TryGetValue(control.Id, out tab))
+				{
+					m_Record.Swaps.Remove(control.Id);
+					ForgetView(tab);
+				}
+				m_Record.Controls.Remove(control.Id);
+			}
 		}
 
 		/// <summary>A grid bound to a collection: a row per item, a column per path of its Columns (after the entity; the first is the row's key), named by the path;
@@ -341,9 +358,11 @@ namespace Welririx.UI.Web
 			foreach (MarkupControl control in ViewMarkup.Controls(content))
 			{
 				string bind;
-				if (control.Id != null && control.Attributes.TryGetValue("Bind", out bind) && !m_Record.Controls.ContainsKey(control.Id))
+				if (control.Id != null && control.Attributes.TryGetValue("Bind", out bind) && !m_Record.SetControls.Contains(control.Id))
 				{
-					m_Record.Controls[control.Id] = GetComponentProperty(bind);
+					object value = m_Record.Controls[control.Id] = GetComponentProperty(bind);
+					IValueControl shown = (m_Detached.ContainsKey(control.Id) ? m_Detached[control.Id] : content.FindControl(control.Id)) as IValueControl;
+					if (shown != null) shown.ControlValue = value;
 				}
 			}
 			return Result.Success;
