@@ -218,7 +218,8 @@ namespace Welririx.UI.Web
 			applet = null;
 			Type type = ServerApplication.FindType(moniker);
 			if (type == null || !typeof(VisualApplet).IsAssignableFrom(type)) return Result.Error("No applet class " + moniker + ".");
-			AppletRecord record = new AppletRecord { Id = Guid.NewGuid().ToString("N"), Moniker = moniker, ParentId = parentId, Callback = callback };
+			// An applet's id starts with its class: callers handed a parent's id read the class from it (id.Split(':')[0]).
+			AppletRecord record = new AppletRecord { Id = moniker + ":" + Guid.NewGuid().ToString("N"), Moniker = moniker, ParentId = parentId, Callback = callback };
 			m_Session[Prefix + record.Id] = record;
 			applet = Attach((VisualApplet)Activator.CreateInstance(type), record);
 			Result result = applet.RunSetDefaultValues();

@@ -417,12 +417,14 @@ namespace Welririx.UI.Web
 			return AppletHost.Invoke(parent, callback.Method, values);
 		}
 
-		/// <summary>Closes this applet and runs methodName on the parent applet parentAppletId (of class parentAppletClass).</summary>
+		/// <summary>Closes this applet and runs methodName on the parent applet parentAppletId (of class parentAppletClass);
+		/// with that parent not open, closing returns to the view below, as for any child.</summary>
 		public Result CloseModalView(string parentAppletId, string parentAppletClass, string methodName, params object[] args)
 		{
 			m_Host.Close(this);
 			VisualApplet parent = m_Host.Load(parentAppletId);
-			if (parent == null || parent.m_Record.Moniker != parentAppletClass) return Result.Error("Parent applet " + parentAppletClass + " is not open.");
+			if (parent == null) return Result.Success;
+			if (parent.m_Record.Moniker != parentAppletClass) return Result.Error("Parent applet " + parentAppletClass + " is not open.");
 			return AppletHost.Invoke(parent, methodName, args);
 		}
 
