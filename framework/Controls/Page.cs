@@ -88,7 +88,7 @@ namespace Welririx.UI.Web.Controls
 			}
 			if (view.AppletId != m_AppletId || !string.Equals(ResolveTarget(view), Request.AppRelativeCurrentExecutionFilePath, StringComparison.OrdinalIgnoreCase))
 			{
-				Response.Redirect(ResolveTarget(view) + "?aid=" + view.AppletId, false);
+				Response.Redirect(ResolveTarget(view) + "?aid=" + System.Web.HttpUtility.UrlEncode(view.AppletId), false);
 				return;
 			}
 			m_Shown = Host.Show(m_AppletId);

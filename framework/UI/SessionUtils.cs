@@ -36,7 +36,7 @@ namespace Welririx.UI.Web
 				context.Response.Write(context.Server.HtmlEncode(result.Result.Description));
 				return;
 			}
-			context.Response.Redirect(Welririx.UI.Web.Controls.Page.ResolveTarget(result.View) + "?aid=" + result.View.AppletId, false);
+			context.Response.Redirect(Welririx.UI.Web.Controls.Page.ResolveTarget(result.View) + "?aid=" + System.Web.HttpUtility.UrlEncode(result.View.AppletId), false);
 		}
 	}
 }
