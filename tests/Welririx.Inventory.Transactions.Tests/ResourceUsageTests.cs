@@ -63,6 +63,36 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("OnSaveReturnFromIssueForm", Request().Show(parent).Controls["callback"]);
 		}
 
+		[Theory]
+		[InlineData("MATCOST", "Welririx.WorkManagement.MaterialCost", "Welririx.WorkManagement.WorkOrderCostsAddApplet", "5", "", "")]
+		[InlineData("GPPRTCOST", "Welririx.WorkManagement.GroupProjectPartCost", "Welririx.WorkManagement.GroupProjectCostsAddApplet", "", "6", "")]
+		[InlineData("MATINSPCOST", "Welririx.CRM.MaterialInspectionCost", "Welririx.CRM.CRMCostsAddApplet", "", "", "7")]
+		public void DirectShipmentCostReturnsItsShipmentAndClosesBackToTheCostsPage(string table, string costMoniker, string parentMoniker, string workOrder, string groupProject, string serviceRequest)
+		{
+			TestDatabase.Sql("INSERT INTO SRVREQ (SRNO) VALUES (7)");
+			string dir = Open("DIR");
+			Assert.True(Request().Run(dir, "PreSaveDirectShipment", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", "P-100" },
+				{ "ebQuantity", "3" }, { "ebUnitCost", "4.00" }, { "ebWorkOrderNumber", workOrder }, { "ebGroupProjectNumber", groupProject }, { "ebServiceNumber", serviceRequest },
+				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebVendor", "" }, { "ebVendorCatalog", "" }, { "ebPurchaseOrder", "" },
+				{ "ebPOLineItem", "" }, { "ebPODelivery", "" }, { "ebPackingSlipNumber", "" }, { "ebDate", "" } }, "btnSave").Result.IsSuccess);
+			IComponent cost = (IComponent)ServerApplication.NewComponent(costMoniker, null);
+			cost.PrimaryKey = 2;
+			Assert.True(cost.LoadByKey().IsSuccess);
+			string parent;
+			string rfd = Call(parentMoniker, out parent, cost, CostsAddApplet.ParentId);
+			ViewResult shown = Request().Show(rfd);
+			Assert.Equal("ReturnFromDirectShipmentTransactionSetup.aspx 2 MAIN P-100", Shown(shown, "ebDirTransNumber", "ebStockArea", "ebPartNumber"));
+
+			Dictionary<string, object> posted = shown.Controls.ToDictionary(c => c.Key, c => c.Value);
+			posted["ebQuantity"] = "1";
+			ViewResult saved = Request().Run(rfd, "PreSaveReturnFromDirectShipment", posted, "btnSave");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("RFD 1.0 2", Scalar("SELECT TRNTYPE || ' ' || NUMRET || ' ' || DSTRNNO FROM INVENTORY.PRTTRNV WHERE TRNNO = 3"));
+			Assert.Equal(2.0, Scalar("SELECT QTYUSED FROM INVENTORY." + table + " WHERE DSTRNNO = 2"));
+			Assert.Equal(parent, saved.AppletId);
+			Assert.Equal("OnSaveReturnFromIssueForm", Request().Show(parent).Controls["callback"]);
+		}
+
 		/// <summary>Saves the issue page with these values besides those it shows.</summary>
 		ViewResult SaveIssue(string issue, ViewResult shown, string location, string part, string quantity)
 		{
