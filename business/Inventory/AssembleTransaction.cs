@@ -110,6 +110,7 @@ namespace Welririx.Inventory
 					}
 					result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", quantity, Converter.CastToInt(row["StkKey"]));
 					result += AddPartRow(TransType, part.Kit.PartKey, Converter.CastToInt(row["StkKey"]), quantity, TransactionNumber);
+					result += tracked[part.Kit.PartNumber] == null ? AddUntrackedLotRow(TransactionNumber, Converter.CastToInt(row["StkKey"]), -quantity) : Result.Success;
 				}
 				if (tracked[part.Kit.PartNumber] != null && result.IsSuccess)
 				{
@@ -140,6 +141,13 @@ namespace Welririx.Inventory
 			return Execute("INSERT INTO INVENTORY.PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, STKLOCKEY, TRNQTY, UNITCST, TRNDATE, EMPKEY, REFTRNNO)"
 				+ " SELECT (SELECT IFNULL(MAX(TRNNO), 1) + 1 FROM INVENTORY.PRTTRNV), @p0, @p1, S.STKAREAKEY, S.STKKEY, S.STKLOCKEY, @p2, S.AVGCOST, K.TRNDATE, K.EMPKEY, K.TRNNO"
 				+ " FROM INVENTORY.PRTSTK S, INVENTORY.PRTTRNV K WHERE S.STKKEY = @p3 AND K.TRNNO = @p4", transType, partKey, quantity, stockInformationKey, kitTransactionNumber);
+		}
+
+		/// <summary>The lot row (lot 1, none) of untracked parts of a bucket moved by kit transaction kitTransactionNumber: the parts its viewer lists.</summary>
+		internal static Result AddUntrackedLotRow(int kitTransactionNumber, int stockInformationKey, double quantity)
+		{
+			return Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT IFNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, 1, @p2 FROM INVENTORY.PRTLTTN",
+				kitTransactionNumber, stockInformationKey, quantity);
 		}
 	}
 }

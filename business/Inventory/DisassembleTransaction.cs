@@ -106,6 +106,7 @@ namespace Welririx.Inventory
 					int stockInformationKey = Converter.CastToInt(row["StkKey"]);
 					result += AssembleTransaction.Receive(stockInformationKey, quantity, (decimal)Converter.CastToDouble(row["UnitCost"]));
 					result += AssembleTransaction.AddPartRow(TransType, part.Kit.PartKey, stockInformationKey, quantity, TransactionNumber);
+					result += tracked[part.Kit.PartNumber] == null ? AssembleTransaction.AddUntrackedLotRow(TransactionNumber, stockInformationKey, quantity) : Result.Success;
 				}
 				if (tracked[part.Kit.PartNumber] != null && result.IsSuccess)
 				{

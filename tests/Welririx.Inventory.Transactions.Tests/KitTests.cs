@@ -53,6 +53,8 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", saved.View.Url);
 			Assert.Equal("6.0 2.0 2.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY IN (4, 2, 3) ORDER BY STKKEY)"));
 			Assert.Equal("ASS 4 2.0 6;ASS 2 4.0 2.5;ASS 3 2.0 1", Scalar("SELECT GROUP_CONCAT(TRNTYPE || ' ' || PRTKEY || ' ' || TRNQTY || ' ' || UNITCST, ';') FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+			// the parts used, as the assembly's viewer lists them
+			Assert.Equal("2 -4.0;3 -2.0", Scalar("SELECT GROUP_CONCAT(STKKEY || ' ' || QTY, ';') FROM INVENTORY.PRTLTTN WHERE TRNNO = 2"));
 			AssertShown(kit, "PostAddTransaction.aspx");
 		}
 
