@@ -176,8 +176,10 @@ namespace Welririx.UI.Web
 			return ServerApplication.NewComponent<T>();
 		}
 
+		/// <summary>The value a bind names: a property path after a CompList id, or the CompList component itself.</summary>
 		public object GetComponentProperty(string bind)
 		{
+			if (bind.IndexOf('.') < 0) return CompList.GetByID(bind);
 			IComponent component = BoundComponent(ref bind);
 			return component == null ? null : component.GetProperty(bind);
 		}
