@@ -11,6 +11,8 @@ namespace Welririx.Inventory
 	public class ReverseTransaction : InventoryTransaction, IReverseTransaction
 	{
 		[Column("REFTRNNO")] public ITransactionCore TransactionNumber_Reference { get { return Nav<ITransactionCore>(); } set { Set(value); } }
+		/// <summary>The transaction reversed, under the name the viewer's link reads (TransactionInfoViewerApplet.OnReverseTransactionInfoViewer).</summary>
+		public ITransactionCore ReverseTransactionNumber { get { return TransactionNumber_Reference; } }
 		[Column("REASON")] public string Reason { get { return Get<string>(); } set { Set(value); } }
 
 		/// <summary>
