@@ -10,11 +10,8 @@ namespace Welririx.Inventory
 	/// Assembly of Quantity kits (ASS) into StockInformation (the kit's bucket, loaded by the caller) from the kit's parts (PRTSUB):
 	/// an ASS row for the kits, and an ASS row for each part bucket consumed (REFTRNNO = the kits' transaction).
 	/// </summary>
-	public class AssembleTransaction : InventoryTransaction, IAssembleTransaction
+	public class AssembleTransaction : KitTransaction, IAssembleTransaction
 	{
-		/// <summary>Serial numbers and lots of the kit and its parts, by part number (rows as TrackedParts).</summary>
-		Hashtable TrackedKitParts { get { return Get<Hashtable>(); } set { Set(value); } }
-
 		public Result SetAssembleTrackedParts(Hashtable trackedParts)
 		{
 			TrackedKitParts = trackedParts;
@@ -39,19 +36,11 @@ namespace Welririx.Inventory
 		public Result AddAssemble(Hashtable kitStockInformation, Hashtable kitPartQuantities)
 		{
 			IStockInformation kit = StockInformation;
-			Result result = kit.LoadByKey();
-			if (!result.IsSuccess || kit.StockInformationKey <= 1)
+			IKitPartCollection parts;
+			Result result = LoadKit(out parts);
+			if (!result.IsSuccess)
 			{
-				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
-			}
-			IKitPartCollection parts = kit.Part.KitParts;
-			if (parts.Count == 0)
-			{
-				return new Result(999, ResultSeverity.Error, "This part is not a kit.");
-			}
-			if (Quantity <= 0)
-			{
-				return new Result(998, ResultSeverity.Error, "The quantity to assemble must be greater than zero.");
+				return result;
 			}
 			Hashtable tracked = TrackedKitParts ?? new Hashtable();
 			result = CheckTrackedParts(kit.Part, tracked[kit.Part.PartNumber] as object[,], Quantity, 0);
@@ -118,36 +107,6 @@ namespace Welririx.Inventory
 				}
 			}
 			return result + (result.IsSuccess ? CommitTransaction("AddAssemble") : RollBackTransaction("AddAssemble"));
-		}
-
-		/// <summary>The first bucket given for a kit part (the one its tracking popup showed), loaded.</summary>
-		internal static IStockInformation FirstBucket(Hashtable kitStockInformation, IKitPart part)
-		{
-			StockInformation bucket = new StockInformation { StockInformationKey = Converter.CastToInt(((DataTable)kitStockInformation[part.Kit.PartNumber]).Rows[0]["StkKey"]) };
-			bucket.LoadByKey();
-			return bucket;
-		}
-
-		/// <summary>Adds quantity to a bucket at unitCost: its average cost becomes that of the parts on hand and those added.</summary>
-		internal static Result Receive(int stockInformationKey, double quantity, decimal unitCost)
-		{
-			return Execute("UPDATE INVENTORY.PRTSTK SET AVGCOST = CASE WHEN QTYONHAND + @p0 > 0 AND QTYONHAND >= 0 THEN (QTYONHAND * AVGCOST + @p0 * @p1) / (QTYONHAND + @p0)"
-				+ " ELSE @p1 END, QTYONHAND = QTYONHAND + @p0 WHERE STKKEY = @p2", quantity, unitCost, stockInformationKey);
-		}
-
-		/// <summary>A transaction row of a kit part moved by kit transaction kitTransactionNumber, at the bucket's average cost.</summary>
-		internal static Result AddPartRow(string transType, int partKey, int stockInformationKey, double quantity, int kitTransactionNumber)
-		{
-			return Execute("INSERT INTO INVENTORY.PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, STKLOCKEY, TRNQTY, UNITCST, TRNDATE, EMPKEY, REFTRNNO)"
-				+ " SELECT (SELECT IFNULL(MAX(TRNNO), 1) + 1 FROM INVENTORY.PRTTRNV), @p0, @p1, S.STKAREAKEY, S.STKKEY, S.STKLOCKEY, @p2, S.AVGCOST, K.TRNDATE, K.EMPKEY, K.TRNNO"
-				+ " FROM INVENTORY.PRTSTK S, INVENTORY.PRTTRNV K WHERE S.STKKEY = @p3 AND K.TRNNO = @p4", transType, partKey, quantity, stockInformationKey, kitTransactionNumber);
-		}
-
-		/// <summary>The lot row (lot 1, none) of untracked parts of a bucket moved by kit transaction kitTransactionNumber: the parts its viewer lists.</summary>
-		internal static Result AddUntrackedLotRow(int kitTransactionNumber, int stockInformationKey, double quantity)
-		{
-			return Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT IFNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, 1, @p2 FROM INVENTORY.PRTLTTN",
-				kitTransactionNumber, stockInformationKey, quantity);
 		}
 	}
 }

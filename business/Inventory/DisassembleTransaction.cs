@@ -10,11 +10,8 @@ namespace Welririx.Inventory
 	/// Disassembly of Quantity kits (DIS) from StockInformation (the kit's bucket, loaded by the caller) into the kit's parts (PRTSUB):
 	/// a DIS row for the kits, and a DIS row for each part bucket received into (REFTRNNO = the kits' transaction).
 	/// </summary>
-	public class DisassembleTransaction : InventoryTransaction, IDisassembleTransaction
+	public class DisassembleTransaction : KitTransaction, IDisassembleTransaction
 	{
-		/// <summary>Serial numbers and lots of the kit and its parts, by part number (rows as TrackedParts).</summary>
-		Hashtable TrackedKitParts { get { return Get<Hashtable>(); } set { Set(value); } }
-
 		public Result SetDisassembleTrackedParts(Hashtable trackedParts)
 		{
 			TrackedKitParts = trackedParts;
@@ -31,19 +28,11 @@ namespace Welririx.Inventory
 		public Result AddDisassemble(Hashtable kitStockInformation, Hashtable kitPartQuantities)
 		{
 			IStockInformation kit = StockInformation;
-			Result result = kit.LoadByKey();
-			if (!result.IsSuccess || kit.StockInformationKey <= 1)
+			IKitPartCollection parts;
+			Result result = LoadKit(out parts);
+			if (!result.IsSuccess)
 			{
-				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
-			}
-			IKitPartCollection parts = kit.Part.KitParts;
-			if (parts.Count == 0)
-			{
-				return new Result(999, ResultSeverity.Error, "This part is not a kit.");
-			}
-			if (Quantity <= 0)
-			{
-				return new Result(998, ResultSeverity.Error, "The quantity to disassemble must be greater than zero.");
+				return result;
 			}
 			if (kit.QuantityAvailable <= 0)
 			{
@@ -104,13 +93,13 @@ namespace Welririx.Inventory
 						continue;
 					}
 					int stockInformationKey = Converter.CastToInt(row["StkKey"]);
-					result += AssembleTransaction.Receive(stockInformationKey, quantity, (decimal)Converter.CastToDouble(row["UnitCost"]));
-					result += AssembleTransaction.AddPartRow(TransType, part.Kit.PartKey, stockInformationKey, quantity, TransactionNumber);
-					result += tracked[part.Kit.PartNumber] == null ? AssembleTransaction.AddUntrackedLotRow(TransactionNumber, stockInformationKey, quantity) : Result.Success;
+					result += Receive(stockInformationKey, quantity, (decimal)Converter.CastToDouble(row["UnitCost"]));
+					result += AddPartRow(TransType, part.Kit.PartKey, stockInformationKey, quantity, TransactionNumber);
+					result += tracked[part.Kit.PartNumber] == null ? AddUntrackedLotRow(TransactionNumber, stockInformationKey, quantity) : Result.Success;
 				}
 				if (tracked[part.Kit.PartNumber] != null && result.IsSuccess)
 				{
-					result += TrackLots(AssembleTransaction.FirstBucket(kitStockInformation, part), (object[,])tracked[part.Kit.PartNumber], TransactionNumber, 1, 1);
+					result += TrackLots(FirstBucket(kitStockInformation, part), (object[,])tracked[part.Kit.PartNumber], TransactionNumber, 1, 1);
 				}
 			}
 			return result + (result.IsSuccess ? CommitTransaction("AddDisassemble") : RollBackTransaction("AddDisassemble"));
