@@ -71,6 +71,37 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(new object[] { 8.0, 3.0 }, items.Data.Cast<System.Data.DataRowView>().Select(r => r["gcQtyOnHand"]));
 		}
 	
+		[Fact]
+		public void BulkReceiptMakesAReceiptOfEachItem()
+		{
+			string receipt = Action("btnReceipt", "gStockItems", 2L, 3L);
+			Edit(receipt, "gReceipt", 1, "gcReceiptQty=2;gcUnitCost=3");
+			Edit(receipt, "gReceipt", 2, "gcReceiptQty=1;gcUnitCost=1.5");
+			ViewResult saved = Save(receipt, "MaterialsManagerPreSaveReceipt");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal(new object[] { "REC 2.0 2 3", "REC 1.0 3 1.5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+			Assert.Equal("12.0 5.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
+			AssertFinished(receipt);
+		}
+
+		[Fact]
+		public void POReceiptReceivesEachOpenDeliveryOfThePurchaseOrder()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME'); INSERT INTO PO (POKEY, VNDKEY) VALUES (10, 2);"
+				+ "INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD) VALUES (2, 10, 1, 2, 1, 5), (3, 10, 2, 3, 1, 3);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 10, 2, 1, 5, 'A'), (3, 10, 3, 1, 3, 'A');");
+			string receipt = Action("btnPOReceipt");
+			GrantAllStockAreas();
+			Request().Run(receipt, "LoadPO", new Dictionary<string, object> { { "ebPONum", "10" } }, "ebPONum");
+			Edit(receipt, "gPOReceipt", 1, "gcReceivedQty=5;gcUnitCost=2");
+			Edit(receipt, "gPOReceipt", 2, "gcReceivedQty=3;gcUnitCost=1");
+			ViewResult saved = Save(receipt, "MaterialsManagerSavePrePOReceipt");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("5.0 3.0", Scalar("SELECT GROUP_CONCAT(QTYRECVD, ' ') FROM (SELECT QTYRECVD FROM INVENTORY.PODLV WHERE PODLVKEY > 1 ORDER BY PODLVKEY)"));
+			Assert.Equal("15.0 7.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
+			AssertFinished(receipt);
+		}
+
 		static readonly Dictionary<string, string> Saves = new Dictionary<string, string> { { "btnIssue", "MaterialsManagerPreSaveIssue" },
 			{ "btnReserve", "MaterialsManagerSaveReserve" }, { "btnTransfer", "MaterialsManagerPreSaveTransfer" } };
 

@@ -35,12 +35,17 @@ namespace Welririx.Inventory.Transactions.Tests
 		protected string Open(string typeCode)
 		{
 			string applet = Request().Open(typeof(TransactionsApplet).FullName, typeCode).AppletId;
-			// The signed-in user may use every stock area, as web.config grants ("*"); settings are read-only, and Mono swaps them once System.Web starts.
+			GrantAllStockAreas();
+			Assert.True(Request().Show(applet).Result.IsSuccess);
+			return applet;
+		}
+
+		/// <summary>The signed-in user may use every stock area, as web.config grants ("*"); settings are read-only, and Mono swaps them once System.Web starts.</summary>
+		protected static void GrantAllStockAreas()
+		{
 			NameValueCollection settings = ConfigurationManager.AppSettings;
 			typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
 			settings["UserPrivileges"] = "*";
-			Assert.True(Request().Show(applet).Result.IsSuccess);
-			return applet;
 		}
 
 		protected static object Scalar(string sql)
