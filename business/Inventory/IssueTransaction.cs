@@ -137,15 +137,34 @@ namespace Welririx.Inventory
 		/// <summary>
 		/// The issue half of a direct shipment (received and issued at once: no stock moves): the receipt's DIR row receiptTransactionNumber is
 		/// completed with the work order, group project or service request the parts went to, its quantity and unit cost now in parts, so the
-		/// shipment is one transaction that its returns (RFD) and material cost rows name.
+		/// shipment is one transaction that its returns (RFD) and material cost rows name. A requisition line counts the parts shipped; one given
+		/// by its key alone (the Materials Manager's direct shipment of a line) charges its requisition's work order, group project or service request.
 		/// </summary>
 		public Result AddDirectShipment(int receiptTransactionNumber)
 		{
+			Result result = Result.Success;
+			ILineItemSingle line = RequisitionLineItem;
+			if (line.LineItemSingleKey > 1 && line.Requisition.RequisitionKey <= 1)
+			{
+				result += line.Load();
+				if (WorkOrder.WorkOrderNumber <= 1 && GroupProject.GroupProjectKey <= 1 && ServiceRequestNumber.ServiceRequestNumber <= 1)
+				{
+					WorkOrder = line.Requisition.WorkOrder;
+					GroupProject = line.Requisition.GroupProject;
+					ServiceRequestNumber = line.Requisition.ServiceRequest;
+				}
+			}
 			TransactionNumber = receiptTransactionNumber;
 			TransType = "DIR";
 			Set(receiptTransactionNumber, "ReceiptTransactionNumber");
 			Stamp();
-			return Update();
+			result += Update();
+			if (line.LineItemSingleKey > 1 && result.IsSuccess)
+			{
+				result += Execute("UPDATE INVENTORY.REQLN SET STATUS = CASE WHEN QTYISS + @p0 >= QTY THEN 'I' ELSE STATUS END, QTYISS = QTYISS + @p0 WHERE REQLNKEY = @p1",
+					Quantity, line.LineItemSingleKey);
+			}
+			return result;
 		}
 
 		/// <summary>Names the serial numbers or lots of parts that issue transactionNumber took untracked: a lot row each (1254898 when more than those).</summary>

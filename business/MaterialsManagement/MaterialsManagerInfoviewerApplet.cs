@@ -139,7 +139,7 @@ namespace Welririx.Inventory.MaterialsManagement
 		}
 
 		/// <summary>Rule of the action buttons: opens the action's Materials Manager applet over the chosen stock items
-		/// (Direct Shipment over the chosen rows, PO Receipt over the stock area alone), this applet its parent.</summary>
+		/// (PO Receipt over the stock area alone), this applet its parent.</summary>
 		public Result OpenAction()
 		{
 			string action = VContext.SourceID.Substring("btn".Length);
@@ -154,15 +154,12 @@ namespace Welririx.Inventory.MaterialsManagement
 			{
 				return OpenMessageBox(LoadLocalString("SelectStockItems"));
 			}
-			if (action == "DirectShipment")
-			{
-				return CallChildApplet(moniker, null, grid.SelectedRows, stockArea, VContext.InstanceId);
-			}
 			List<int> stockItems = grid.SelectedRows.Select(r => Converter.CastToInt(r.Cells["gcKey"].Value)).ToList();
 			return CallChildApplet(moniker, null, stockItems, stockArea, VContext.InstanceId);
 		}
 
-		/// <summary>Rule of the requisition line buttons (btn + action + Lines): opens the action's Materials Manager applet to fill the chosen lines.</summary>
+		/// <summary>Rule of the requisition line buttons (btn + action + Lines): opens the action's Materials Manager applet to fill the chosen lines
+		/// (Receipt as the lines' replenishment; Direct Shipment, which fills lines only, without that flag).</summary>
 		public Result OpenFulfillment()
 		{
 			string action = VContext.SourceID.Substring("btn".Length, VContext.SourceID.Length - "btnLines".Length);
@@ -170,6 +167,11 @@ namespace Welririx.Inventory.MaterialsManagement
 			if (grid == null || grid.SelectedRows.Count == 0)
 			{
 				return OpenMessageBox(LoadLocalString("SelectRequisitionLines"));
+			}
+			if (action == "DirectShipment")
+			{
+				return CallChildApplet("Welririx.Inventory.Transactions.MaterialsManagerDirectShipmentApplet", null, grid.SelectedRows,
+					Converter.CastToString(GetStateValue("StockArea")), VContext.InstanceId);
 			}
 			return CallChildApplet("Welririx.Inventory.Transactions.MaterialsManager" + action + "Applet", null, grid.SelectedRows,
 				Converter.CastToString(GetStateValue("StockArea")), true, VContext.InstanceId);

@@ -102,8 +102,45 @@ namespace Welririx.Inventory.Transactions.Tests
 			AssertFinished(receipt);
 		}
 
+		[Fact]
+		public void BulkDirectShipmentShipsEachRequisitionLineToItsWorkOrder()
+		{
+			GrantAllStockAreas();
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO REQ (REQKEY, STKAREAKEY, WONO) VALUES (2, 2, 5);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, REQTYPE, STATUS) VALUES (2, 2, 1, 2, 1, 3, 'A');");
+			string shipment = Action("btnDirectShipmentLines", "gRequisitionLines", 2);
+			Edit(shipment, "gDirectShipment", 1, "gcUnitCost=4");
+			ViewResult saved = Save(shipment, "MaterialsManagerPreSaveDirectShipment", "");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("DIR 1.0 5 4", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || WONO || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			Assert.Equal(1.0, Scalar("SELECT QTYISS FROM INVENTORY.REQLN WHERE REQLNKEY = 2"));
+			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			AssertFinished(shipment);
+		}
+
+		[Fact]
+		public void BulkAssembleAndDisassembleMoveTheKitsParts()
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 4, 2, 2), (3, 4, 3, 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 4, 2, 2, 0); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
+			const string Stock = "SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)";
+			string assemble = Action("btnAssemble", "gStockItems", 4L);
+			Edit(assemble, "gAssemble", 1, "gcQty=1");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Save(assemble, "MaterialsManagerPreSaveAssemble").View.Url);
+			Assert.Equal("8.0 3.0 1.0", Scalar(Stock));
+			AssertFinished(assemble);
+			Request().Run(assemble, "DefaultCloseRule", null, "btnClose");
+
+			string disassemble = Action("btnDisassemble", "gStockItems", 4L);
+			Edit(disassemble, "gDisassemble", 1, "gcQty=1");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Save(disassemble, "MaterialsManagerPreSaveDisassemble").View.Url);
+			Assert.Equal("10.0 4.0 0.0", Scalar(Stock));
+			AssertFinished(disassemble);
+		}
+
 		static readonly Dictionary<string, string> Saves = new Dictionary<string, string> { { "btnIssue", "MaterialsManagerPreSaveIssue" },
-			{ "btnReserve", "MaterialsManagerSaveReserve" }, { "btnTransfer", "MaterialsManagerPreSaveTransfer" } };
+			{ "btnReserve", "MaterialsManagerSaveReserve" }, { "btnTransfer", "MaterialsManagerPreSaveTransfer" },
+			{ "btnReceipt", "MaterialsManagerPreSaveReceipt" } };
 
 		[Fact]
 		public void BulkTransferMovesEachItemToItsDestinationLocation()
@@ -152,6 +189,8 @@ namespace Welririx.Inventory.Transactions.Tests
 		[InlineData("btnReserve", "gReserve", "gcReservedQty=0", "gcReservedQty", "The quantity to reserve must be at least 1.")]
 		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=11;gcDestLocation=B1", "gcTransferQty", "The quantity to transfer is more than the quantity available.")]
 		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=3;gcDestLocation=C9", "gcDestLocation", "The part is not stocked at this location of the destination stock area.")]
+		[InlineData("btnReceipt", "gReceipt", "gcReceiptQty=-1;gcUnitCost=1", "gcReceiptQty", "The quantity received may not be negative.")]
+		[InlineData("btnReceipt", "gReceipt", "gcReceiptQty=1;gcUnitCost=-1", "gcUnitCost", "The unit cost may not be negative.")]
 		public void ARowRefusedShowsWhyAtItsCellAndSavesNothing(string button, string grid, string cells, string column, string message)
 		{
 			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");

@@ -15,7 +15,6 @@
 		<wx:Button id="btnReserve" runat="server" Text="Reserve" Rule="OpenAction" />
 		<wx:Button id="btnTransfer" runat="server" Text="Transfer" Rule="OpenAction" />
 		<wx:Button id="btnReceipt" runat="server" Text="Receipt" Rule="OpenAction" />
-		<wx:Button id="btnDirectShipment" runat="server" Text="Direct Shipment" Rule="OpenAction" />
 		<wx:Button id="btnAssemble" runat="server" Text="Assemble" Rule="OpenAction" />
 		<wx:Button id="btnDisassemble" runat="server" Text="Disassemble" Rule="OpenAction" />
 		<wx:Button id="btnAdjust" runat="server" Text="Adjust" Rule="OpenAction" />
@@ -26,6 +25,8 @@
 		<wx:Button id="btnIssueLines" runat="server" Text="Issue" Rule="OpenFulfillment" />
 		<wx:Button id="btnReserveLines" runat="server" Text="Reserve" Rule="OpenFulfillment" />
 		<wx:Button id="btnTransferLines" runat="server" Text="Transfer" Rule="OpenFulfillment" />
+		<wx:Button id="btnReceiptLines" runat="server" Text="Receipt" Rule="OpenFulfillment" />
+		<wx:Button id="btnDirectShipmentLines" runat="server" Text="Direct Shipment" Rule="OpenFulfillment" />
 	</p>
 </form>
 </body>

@@ -248,7 +248,7 @@ namespace Welririx.Inventory.Transactions
 				string sPartNum = row["gcPartNum"].ToString();
 				double dRcvdQty = Welririx.Core.Converter.CastToDouble(row["gcQuantity"]);
 				double dCost = Welririx.Core.Converter.CastToDouble(row["gcUnitCost"]);
-				string sPackingSlip = row["gcPackingSlipNum"].ToString();
+				string sPackingSlip = Converter.CastToInt(row["gcPackingSlipNum"]) > 0 ? row["gcPackingSlipNum"].ToString() : "";
 
 				rtWork.Carrier = rt.Carrier;
 				rtWork.Container = rt.Container;
