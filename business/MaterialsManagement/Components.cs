@@ -99,4 +99,23 @@ namespace Welririx.Inventory.MaterialsManagement
 	{
 		public int PurchaseOrderLineItem { get; set; }
 	}
+
+	/// <summary>A purchase order delivery raised for a requisition line (the line's replenishment).</summary>
+	[Table("POREQ", "POREQKEY")]
+	public class PurchaseOrderRequest : Component, IPurchaseOrderRequest
+	{
+		[Column("POREQKEY")] public int PurchaseOrderRequestKey { get { return Get<int>(); } set { Set(value); } }
+		[Column("REQLNKEY")] public ILineItemSingle RequisitionLine { get { return Nav<ILineItemSingle>(); } set { Set(value); } }
+		[Column("PODLVKEY")] public IPurchaseOrderDelivery PurchaseOrderDelivery { get { return Nav<IPurchaseOrderDelivery>(); } set { Set(value); } }
+	}
+
+	public class PurchaseOrderRequestCollection : ComponentCollection<PurchaseOrderRequest>, IPurchaseOrderRequestCollection
+	{
+		public int RequisitionLine { get; set; }
+
+		IPurchaseOrderRequest IPurchaseOrderRequestCollection.this[int index]
+		{
+			get { return (IPurchaseOrderRequest)this[index]; }
+		}
+	}
 }

@@ -85,14 +85,37 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
-		public void POReceiptReceivesEachOpenDeliveryOfThePurchaseOrder()
+		public void ReceivingARequisitionLineReceivesItsPurchaseOrderDelivery()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME'); INSERT INTO PO (POKEY, VNDKEY) VALUES (11, 2);"
+				+ "INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD, UNITCST) VALUES (2, 11, 1, 3, 1, 2, 1.25);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 11, 2, 1, 2, 'A'); INSERT INTO REQ (REQKEY, STKAREAKEY) VALUES (2, 2);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, ITEMTYPE, STATUS, VNDKEY) VALUES (2, 2, 1, 3, 2, 1, 'A', 2); INSERT INTO POREQ (POREQKEY, REQLNKEY, PODLVKEY) VALUES (2, 2, 2);");
+			string receipt = Action("btnReceiptLines", "gRequisitionLines", 2);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/ReceiptReplenishment.aspx", Request().Show(receipt).View.Url);
+			ViewResult saved = Save(receipt, "MaterialsManagerPreSaveReceipt");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("REC 2.0 3 1.25 2 2", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || UNITCST || ' ' || PODLVKEY || ' ' || VNDKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			Assert.Equal(2.0, Scalar("SELECT QTYRECVD FROM INVENTORY.PODLV WHERE PODLVKEY = 2"));
+			AssertFinished(receipt);
+		}
+
+		/// <summary>Opens the PO Receipt and types PO 10 (ACME; an open delivery of 5 P-100 and one of 3 P-200): its deliveries are listed.</summary>
+		string POReceipt(string purchaseOrder = "10")
 		{
 			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME'); INSERT INTO PO (POKEY, VNDKEY) VALUES (10, 2);"
 				+ "INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD) VALUES (2, 10, 1, 2, 1, 5), (3, 10, 2, 3, 1, 3);"
 				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 10, 2, 1, 5, 'A'), (3, 10, 3, 1, 3, 'A');");
 			string receipt = Action("btnPOReceipt");
 			GrantAllStockAreas();
-			Request().Run(receipt, "LoadPO", new Dictionary<string, object> { { "ebPONum", "10" } }, "ebPONum");
+			Request().Run(receipt, "LoadPO", new Dictionary<string, object> { { "ebPONum", purchaseOrder } }, "ebPONum");
+			return receipt;
+		}
+
+		[Fact]
+		public void POReceiptReceivesEachOpenDeliveryOfThePurchaseOrder()
+		{
+			string receipt = POReceipt();
 			Edit(receipt, "gPOReceipt", 1, "gcReceivedQty=5;gcUnitCost=2");
 			Edit(receipt, "gPOReceipt", 2, "gcReceivedQty=3;gcUnitCost=1");
 			ViewResult saved = Save(receipt, "MaterialsManagerSavePrePOReceipt");
@@ -136,6 +159,40 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Save(disassemble, "MaterialsManagerPreSaveDisassemble").View.Url);
 			Assert.Equal("10.0 4.0 0.0", Scalar(Stock));
 			AssertFinished(disassemble);
+		}
+
+		[Theory]
+		[InlineData("gcReceivedQty=5;gcUnitCost=0", "gcUnitCost", "A unit cost is required when there is no packing slip.")]
+		[InlineData("gcReceivedQty=5;gcUnitCost=2;gcLocation=C9", "gcLocation", "The part is not stocked at this location of the stock area.")]
+		public void APOReceiptRowRefusedShowsWhyAtItsCell(string cells, string column, string message)
+		{
+			string receipt = POReceipt();
+			CmdSetValidationMsg shown = Edit(receipt, "gPOReceipt", 1, cells).Commands.OfType<CmdSetValidationMsg>().Single();
+			Assert.Equal("gPOReceipt!" + column, shown.ControlId);
+			Assert.Equal(message, shown.Message);
+		}
+
+		[Fact]
+		public void APOReceiptOfAPurchaseOrderWithNoOpenDeliveryIsRefused()
+		{
+			TestDatabase.Sql("INSERT INTO PO (POKEY) VALUES (11);");
+			string receipt = POReceipt("11");
+			Assert.Equal("There is nothing to receive: choose a purchase order with open deliveries.",
+				Save(receipt, "MaterialsManagerSavePrePOReceipt").Commands.OfType<CmdShowMessageBox>().Single().Message);
+		}
+
+		[Theory]
+		[InlineData(2L, "1", "The part is not a kit.")]
+		[InlineData(4L, "0", "The quantity of kits to assemble must be more than 0.")]
+		[InlineData(4L, "10", "There are not enough parts in the stock area to assemble the kits.")]
+		public void AnAssemblyRefusedSaysWhyAndSavesNothing(long stockItem, string kits, string message)
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 4, 2, 2), (3, 4, 3, 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 4, 2, 2, 0); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
+			string assemble = Action("btnAssemble", "gStockItems", stockItem);
+			Edit(assemble, "gAssemble", 1, "gcQty=" + kits);
+			Assert.Equal(message, Save(assemble, "MaterialsManagerPreSaveAssemble").Commands.OfType<CmdShowMessageBox>().First().Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
 
 		static readonly Dictionary<string, string> Saves = new Dictionary<string, string> { { "btnIssue", "MaterialsManagerPreSaveIssue" },

@@ -683,9 +683,9 @@ namespace Welririx.Inventory.Transactions
 				GridState gridStateTemp = (GridState)this.GetControlValueContaining("gReceipt");
 
 				//update the right row
-				res += SetControlValueContaining("gReceipt!gcPONumber", nPONumber);
-				res += SetControlValueContaining("gReceipt!gcPOLineNumber", nLineNumber);
-				res += SetControlValueContaining("gReceipt!gcDelivery", nDelivery);
+				res += SetControlValueContaining("gReceipt!gcPONum", nPONumber);
+				res += SetControlValueContaining("gReceipt!gcPOLineNum", nLineNumber);
+				res += SetControlValueContaining("gReceipt!gcDeliveryNum", nDelivery);
 			}
 			return res;
 		}
