@@ -71,8 +71,133 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(new object[] { 8.0, 3.0 }, items.Data.Cast<System.Data.DataRowView>().Select(r => r["gcQtyOnHand"]));
 		}
 	
+		[Fact]
+		public void BulkReceiptMakesAReceiptOfEachItem()
+		{
+			string receipt = Action("btnReceipt", "gStockItems", 2L, 3L);
+			Edit(receipt, "gReceipt", 1, "gcReceiptQty=2;gcUnitCost=3");
+			Edit(receipt, "gReceipt", 2, "gcReceiptQty=1;gcUnitCost=1.5");
+			ViewResult saved = Save(receipt, "MaterialsManagerPreSaveReceipt");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal(new object[] { "REC 2.0 2 3", "REC 1.0 3 1.5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
+			Assert.Equal("12.0 5.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
+			AssertFinished(receipt);
+		}
+
+		[Fact]
+		public void ReceivingARequisitionLineReceivesItsPurchaseOrderDelivery()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME'); INSERT INTO PO (POKEY, VNDKEY) VALUES (11, 2);"
+				+ "INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD, UNITCST) VALUES (2, 11, 1, 3, 1, 2, 1.25);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 11, 2, 1, 2, 'A'); INSERT INTO REQ (REQKEY, STKAREAKEY) VALUES (2, 2);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, ITEMTYPE, STATUS, VNDKEY) VALUES (2, 2, 1, 3, 2, 1, 'A', 2); INSERT INTO POREQ (POREQKEY, REQLNKEY, PODLVKEY) VALUES (2, 2, 2);");
+			string receipt = Action("btnReceiptLines", "gRequisitionLines", 2);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/ReceiptReplenishment.aspx", Request().Show(receipt).View.Url);
+			ViewResult saved = Save(receipt, "MaterialsManagerPreSaveReceipt");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("REC 2.0 3 1.25 2 2", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || UNITCST || ' ' || PODLVKEY || ' ' || VNDKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			Assert.Equal(2.0, Scalar("SELECT QTYRECVD FROM INVENTORY.PODLV WHERE PODLVKEY = 2"));
+			AssertFinished(receipt);
+		}
+
+		/// <summary>Opens the PO Receipt and types PO 10 (ACME; an open delivery of 5 P-100 and one of 3 P-200): its deliveries are listed.</summary>
+		string POReceipt(string purchaseOrder = "10")
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME'); INSERT INTO PO (POKEY, VNDKEY) VALUES (10, 2);"
+				+ "INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD) VALUES (2, 10, 1, 2, 1, 5), (3, 10, 2, 3, 1, 3);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 10, 2, 1, 5, 'A'), (3, 10, 3, 1, 3, 'A');");
+			string receipt = Action("btnPOReceipt");
+			GrantAllStockAreas();
+			Request().Run(receipt, "LoadPO", new Dictionary<string, object> { { "ebPONum", purchaseOrder } }, "ebPONum");
+			return receipt;
+		}
+
+		[Fact]
+		public void POReceiptReceivesEachOpenDeliveryOfThePurchaseOrder()
+		{
+			string receipt = POReceipt();
+			Edit(receipt, "gPOReceipt", 1, "gcReceivedQty=5;gcUnitCost=2");
+			Edit(receipt, "gPOReceipt", 2, "gcReceivedQty=3;gcUnitCost=1");
+			ViewResult saved = Save(receipt, "MaterialsManagerSavePrePOReceipt");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("5.0 3.0", Scalar("SELECT GROUP_CONCAT(QTYRECVD, ' ') FROM (SELECT QTYRECVD FROM INVENTORY.PODLV WHERE PODLVKEY > 1 ORDER BY PODLVKEY)"));
+			Assert.Equal("15.0 7.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
+			AssertFinished(receipt);
+		}
+
+		[Fact]
+		public void BulkDirectShipmentShipsEachRequisitionLineToItsWorkOrder()
+		{
+			GrantAllStockAreas();
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO REQ (REQKEY, STKAREAKEY, WONO) VALUES (2, 2, 5);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, REQTYPE, STATUS) VALUES (2, 2, 1, 2, 1, 3, 'A');");
+			string shipment = Action("btnDirectShipmentLines", "gRequisitionLines", 2);
+			Edit(shipment, "gDirectShipment", 1, "gcUnitCost=4");
+			ViewResult saved = Save(shipment, "MaterialsManagerPreSaveDirectShipment", "");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("DIR 1.0 5 4", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || WONO || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
+			Assert.Equal(1.0, Scalar("SELECT QTYISS FROM INVENTORY.REQLN WHERE REQLNKEY = 2"));
+			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			AssertFinished(shipment);
+		}
+
+		[Fact]
+		public void BulkAssembleAndDisassembleMoveTheKitsParts()
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 4, 2, 2), (3, 4, 3, 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 4, 2, 2, 0); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
+			const string Stock = "SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)";
+			string assemble = Action("btnAssemble", "gStockItems", 4L);
+			Edit(assemble, "gAssemble", 1, "gcQty=1");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Save(assemble, "MaterialsManagerPreSaveAssemble").View.Url);
+			Assert.Equal("8.0 3.0 1.0", Scalar(Stock));
+			AssertFinished(assemble);
+			Request().Run(assemble, "DefaultCloseRule", null, "btnClose");
+
+			string disassemble = Action("btnDisassemble", "gStockItems", 4L);
+			Edit(disassemble, "gDisassemble", 1, "gcQty=1");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Save(disassemble, "MaterialsManagerPreSaveDisassemble").View.Url);
+			Assert.Equal("10.0 4.0 0.0", Scalar(Stock));
+			AssertFinished(disassemble);
+		}
+
+		[Theory]
+		[InlineData("gcReceivedQty=5;gcUnitCost=0", "gcUnitCost", "A unit cost is required when there is no packing slip.")]
+		[InlineData("gcReceivedQty=5;gcUnitCost=2;gcLocation=C9", "gcLocation", "The part is not stocked at this location of the stock area.")]
+		public void APOReceiptRowRefusedShowsWhyAtItsCell(string cells, string column, string message)
+		{
+			string receipt = POReceipt();
+			CmdSetValidationMsg shown = Edit(receipt, "gPOReceipt", 1, cells).Commands.OfType<CmdSetValidationMsg>().Single();
+			Assert.Equal("gPOReceipt!" + column, shown.ControlId);
+			Assert.Equal(message, shown.Message);
+		}
+
+		[Fact]
+		public void APOReceiptOfAPurchaseOrderWithNoOpenDeliveryIsRefused()
+		{
+			TestDatabase.Sql("INSERT INTO PO (POKEY) VALUES (11);");
+			string receipt = POReceipt("11");
+			Assert.Equal("There is nothing to receive: choose a purchase order with open deliveries.",
+				Save(receipt, "MaterialsManagerSavePrePOReceipt").Commands.OfType<CmdShowMessageBox>().Single().Message);
+		}
+
+		[Theory]
+		[InlineData(2L, "1", "The part is not a kit.")]
+		[InlineData(4L, "0", "The quantity of kits to assemble must be more than 0.")]
+		[InlineData(4L, "10", "There are not enough parts in the stock area to assemble the kits.")]
+		public void AnAssemblyRefusedSaysWhyAndSavesNothing(long stockItem, string kits, string message)
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 4, 2, 2), (3, 4, 3, 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 4, 2, 2, 0); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
+			string assemble = Action("btnAssemble", "gStockItems", stockItem);
+			Edit(assemble, "gAssemble", 1, "gcQty=" + kits);
+			Assert.Equal(message, Save(assemble, "MaterialsManagerPreSaveAssemble").Commands.OfType<CmdShowMessageBox>().First().Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+		}
+
 		static readonly Dictionary<string, string> Saves = new Dictionary<string, string> { { "btnIssue", "MaterialsManagerPreSaveIssue" },
-			{ "btnReserve", "MaterialsManagerSaveReserve" }, { "btnTransfer", "MaterialsManagerPreSaveTransfer" } };
+			{ "btnReserve", "MaterialsManagerSaveReserve" }, { "btnTransfer", "MaterialsManagerPreSaveTransfer" },
+			{ "btnReceipt", "MaterialsManagerPreSaveReceipt" } };
 
 		[Fact]
 		public void BulkTransferMovesEachItemToItsDestinationLocation()
@@ -121,6 +246,8 @@ namespace Welririx.Inventory.Transactions.Tests
 		[InlineData("btnReserve", "gReserve", "gcReservedQty=0", "gcReservedQty", "The quantity to reserve must be at least 1.")]
 		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=11;gcDestLocation=B1", "gcTransferQty", "The quantity to transfer is more than the quantity available.")]
 		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=3;gcDestLocation=C9", "gcDestLocation", "The part is not stocked at this location of the destination stock area.")]
+		[InlineData("btnReceipt", "gReceipt", "gcReceiptQty=-1;gcUnitCost=1", "gcReceiptQty", "The quantity received may not be negative.")]
+		[InlineData("btnReceipt", "gReceipt", "gcReceiptQty=1;gcUnitCost=-1", "gcUnitCost", "The unit cost may not be negative.")]
 		public void ARowRefusedShowsWhyAtItsCellAndSavesNothing(string button, string grid, string cells, string column, string message)
 		{
 			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
