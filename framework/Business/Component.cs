@@ -422,13 +422,28 @@ namespace Welririx.Core.Business
 	/// A list of components of type T, loaded by the filter properties set on it (named like the item's properties)
 	/// or by where terms; the component operations act on its items.
 	/// </summary>
-	public abstract class ComponentCollection<T> : Component, IComponentCollection, IEnumerable where T : Component
+	public abstract class ComponentCollection<T> : Component, IComponentCollection, ICollection where T : Component
 	{
 		readonly List<T> m_Items = new List<T>();
 
 		public int Count
 		{
 			get { return m_Items.Count; }
+		}
+
+		bool ICollection.IsSynchronized
+		{
+			get { return false; }
+		}
+
+		object ICollection.SyncRoot
+		{
+			get { return m_Items; }
+		}
+
+		public void CopyTo(Array array, int index)
+		{
+			((ICollection)m_Items).CopyTo(array, index);
 		}
 
 		public IComponent this[int index]

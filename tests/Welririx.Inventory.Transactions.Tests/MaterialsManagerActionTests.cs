@@ -273,5 +273,18 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("ISS 3.0 2 2", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || REQLNKEY FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
 			AssertFinished(issue);
 		}
+
+		[Fact]
+		public void FulfillingARequisitionLineByTransferMovesThePartsToItsStockArea()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y' WHERE STKKEY = 2; INSERT INTO PRTAREA (STKAREAKEY, STKAREA) VALUES (3, 'EAST');"
+				+ "INSERT INTO PRTLOC (STKLOCKEY, STKLOC, STKAREAKEY) VALUES (4, 'E1', 3); INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, PRIMARYLOC) VALUES (5, 2, 3, 4, 'Y');"
+				+ "INSERT INTO REQ (REQKEY, STKAREAKEY) VALUES (2, 3); INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, STATUS) VALUES (2, 2, 1, 2, 4, 'A');");
+			string transfer = Action("btnTransferLines", "gRequisitionLines", 2);
+			Edit(transfer, "gTransfer", 2, "gcTransferQty=3");
+			Assert.True(Save(transfer, "MaterialsManagerPreSaveTransfer", "").Result.IsSuccess);
+			Assert.Equal("7.0 3.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY IN (2, 5) ORDER BY STKKEY)"));
+			AssertFinished(transfer);
+		}
 	}
 }

@@ -310,7 +310,7 @@ namespace Welririx.Inventory.Transactions
 					text2 = dataRow2["gcDestStockArea"].ToString();
 					transferTransaction2.DestinationArea.StockArea = text2;
 					result = transferTransaction2.DestinationArea.Load();
-					if (transferTransaction2.DestinationArea.StockAreaKey < 10)
+					if (transferTransaction2.DestinationArea.StockAreaKey < 2)
 					{
 						flag2 = false;
 					}
