@@ -86,6 +86,25 @@ namespace Welririx.Inventory
 				: Result.Success;
 		}
 
+		/// <summary>The stock of a direct shipment, received and issued at once: the "none" bucket (key 1) of part, where lot rows move no stock.</summary>
+		protected static IStockInformation NoStock(IPartCatalog part)
+		{
+			return new StockInformation { StockInformationKey = 1, Part = part };
+		}
+
+		/// <summary>
+		/// Names the serial numbers or lots of parts that transaction transactionNumber moved untracked (untracked of them) from or to stock: a lot row
+		/// each of its quantity times sign, no stock moving (1254898 when more than those).
+		/// </summary>
+		protected static Result ConvertTrackedParts(IStockInformation stock, int transactionNumber, object[,] trackedParts, double untracked, int sign)
+		{
+			if (TrackedCount(stock.Part, trackedParts) > untracked)
+			{
+				return new Result(1254898, ResultSeverity.Error, "More tracked parts were given than the transaction has untracked parts.");
+			}
+			return TrackLots(stock, trackedParts, transactionNumber, 0, sign);
+		}
+
 		/// <summary>
 		/// Moves each tracked row's parts (rows as TransactionsApplet.GetTrackedInfo and the tracking popups build them) in the bucket's lots
 		/// (PRTLTSK) by stockChange: -1 out (1254995 when the bucket does not hold it), +1 in (the serial number or lot found or created; 1254999 when

@@ -149,11 +149,7 @@ namespace Welririx.Inventory
 		{
 			StockInformation stock = new StockInformation { StockInformationKey = stockInformationKey };
 			Result result = stock.LoadByKey();
-			if (result.IsSuccess && TrackedCount(stock.Part, trackedParts) > GetUntrackedPartsForIssue(transactionNumber))
-			{
-				return new Result(1254898, ResultSeverity.Error, "More tracked parts were given than the issue has untracked parts.");
-			}
-			return result.IsSuccess ? TrackLots(stock, trackedParts, transactionNumber, 0, -1) : result;
+			return result.IsSuccess ? ConvertTrackedParts(stock, transactionNumber, trackedParts, GetUntrackedPartsForIssue(transactionNumber), -1) : result;
 		}
 
 		/// <summary>Parts issued by transactionNumber (net of returns) that have no lot row.</summary>

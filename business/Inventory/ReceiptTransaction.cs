@@ -58,7 +58,8 @@ namespace Welririx.Inventory
 
 		/// <summary>
 		/// The receipt half of a direct shipment (DIR) of Quantity of Part to StockArea: received and issued at once, so no stock bucket changes;
-		/// the purchase order delivery counts it as a receipt does. The issue half (IssueTransaction.AddDirectShipment) completes this row.
+		/// the purchase order delivery counts it as a receipt does, and its serial numbers or lots get lot rows of the transaction. The issue half
+		/// (IssueTransaction.AddDirectShipment) completes this row.
 		/// </summary>
 		public Result AddDirectShipment()
 		{
@@ -112,7 +113,7 @@ namespace Welririx.Inventory
 			}
 			if (TrackedParts != null && result.IsSuccess)
 			{
-				result += TrackLots(stock, TrackedParts, TransactionNumber, 1, 1);
+				result += TrackLots(stock ?? NoStock(Part), TrackedParts, TransactionNumber, stock != null ? 1 : 0, 1);
 			}
 			return result + (result.IsSuccess ? CommitTransaction("AddReceipt") : RollBackTransaction("AddReceipt"));
 		}
@@ -132,11 +133,12 @@ namespace Welririx.Inventory
 			return UntrackedParts(stockInformationKey);
 		}
 
-		/// <summary>Parts received by direct shipment transactionNumber that have no lot row.</summary>
+		/// <summary>Parts received by direct shipment transactionNumber (net of returns) that have no lot row.</summary>
 		public double GetUntrackedPartsForDirectShipment(int transactionNumber)
 		{
 			DataTable rows;
-			Read("SELECT T.NUMRECVD - ISNULL((SELECT SUM(ABS(L.QTY)) FROM INVENTORY.PRTLTTN L WHERE L.TRNNO = T.TRNNO), 0) FROM INVENTORY.PRTTRNV T WHERE T.TRNNO = @p0",
+			Read("SELECT T.NUMRECVD - T.QTYRET - ISNULL((SELECT SUM(L.QTY - ISNULL(L.QTYRETURN, 0)) FROM INVENTORY.PRTLTTN L WHERE L.TRNNO = T.TRNNO), 0)"
+				+ " FROM INVENTORY.PRTTRNV T WHERE T.TRNNO = @p0",
 				out rows, transactionNumber);
 			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
 		}
@@ -153,10 +155,15 @@ namespace Welririx.Inventory
 			return result.IsSuccess ? TrackLots(stock, trackedParts, 1, 1, 1) : result;
 		}
 
-		/// <summary>Tracking a direct shipment's parts belongs to the serial/lot job.</summary>
+		/// <summary>
+		/// Names the serial numbers or lots of parts that direct shipment transactionNumber received untracked: a lot row each (1254898 when more
+		/// than those). A direct shipment has no stock bucket, so stockInformationKey names none.
+		/// </summary>
 		public Result ConvertPartsForDirectShipment(int transactionNumber, int stockInformationKey, object[,] trackedParts)
 		{
-			return new Result(1078999, ResultSeverity.Error, "Tracked parts are not received here.");
+			ReceiptTransaction shipment = new ReceiptTransaction { TransactionNumber = transactionNumber };
+			Result result = shipment.LoadByKey();
+			return result.IsSuccess ? ConvertTrackedParts(NoStock(shipment.Part), transactionNumber, trackedParts, GetUntrackedPartsForDirectShipment(transactionNumber), 1) : result;
 		}
 	}
 }

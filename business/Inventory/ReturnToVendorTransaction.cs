@@ -114,7 +114,8 @@ namespace Welririx.Inventory
 		/// Returns Quantity of the direct shipment DirectShipmentTransactionNumber to its vendor (RFD): received and issued at once, it moved no
 		/// stock, so none moves back; the shipment counts the return (QTYRET) and so does the purchase order delivery it came on, reopened when
 		/// reopenPurchaseOrder (999 when that delivery received less). Unless issueQuantityDefined, more than the shipment has left fails 68000,
-		/// quantityAvailable then the quantity left.
+		/// quantityAvailable then the quantity left. The serial numbers or lots returned (TrackedParts, checked as CheckTrackedParts does against
+		/// the shipment's untracked parts) get lot rows, and the shipment's lot rows count them returned.
 		/// </summary>
 		public Result AddReturnFromDirectShipment(ref double quantityAvailable, bool issueQuantityDefined, bool reopenPurchaseOrder)
 		{
@@ -136,6 +137,11 @@ namespace Welririx.Inventory
 			Quantity = System.Math.Min(Quantity, quantityAvailable);
 
 			ReceiptTransaction received = new ReceiptTransaction { TransactionNumber = shipment.TransactionNumber };
+			result = CheckTrackedParts(shipment.Part, TrackedParts, Quantity, received.GetUntrackedPartsForDirectShipment(shipment.TransactionNumber));
+			if (!result.IsSuccess)
+			{
+				return result;
+			}
 			result = received.LoadByKey();
 			PurchaseOrder = received.PurchaseOrder;
 			PurchaseOrderItem = received.PurchaseOrderItem;
@@ -153,6 +159,10 @@ namespace Welririx.Inventory
 			NumberReturned = Quantity;
 			Stamp();
 			result += Add();
+			if (TrackedParts != null && result.IsSuccess)
+			{
+				result += TrackLots(NoStock(shipment.Part), TrackedParts, TransactionNumber, 0, -1, shipment.TransactionNumber);
+			}
 			return result + Execute("UPDATE INVENTORY.PRTTRNV SET QTYRET = QTYRET + @p0 WHERE TRNNO = @p1", Quantity, shipment.TransactionNumber);
 		}
 	}

@@ -158,6 +158,27 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
+		public void DirectShipmentGetsTheSerialNumbersEnteredAndItsReturnTheOneChosen()
+		{
+			string dir = Open("DIR");
+			ViewResult popup = Request().Run(dir, "PreSaveDirectShipment", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", "S-1" },
+				{ "ebQuantity", "2" }, { "ebUnitCost", "4.00" }, { "ebWorkOrderNumber", "5" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
+				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebVendor", "" }, { "ebVendorCatalog", "" }, { "ebPurchaseOrder", "" },
+				{ "ebPOLineItem", "" }, { "ebPODelivery", "" }, { "ebPackingSlipNumber", "" }, { "ebDate", "" } }, "btnSave");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Request().Run(popup.AppletId, "OnSave", Rows("Serial", "D1", "D2"), "btnSave").View.Url);
+			Assert.Equal("D1 1.0 D2 1.0", Scalar("SELECT GROUP_CONCAT(L.SERNO || ' ' || T.QTY, ' ') FROM INVENTORY.PRTLTTN T JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = T.STKLOTKEY WHERE T.TRNNO = 2"));
+
+			popup = Request().Run(Open("RFD"), "PreSaveReturnFromDirectShipment", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", "S-1" },
+				{ "ebDirTransNumber", "2" }, { "ebQuantity", "1" }, { "cbReopenPO", false }, { "ebRMANumber", "" }, { "ebDate", "" } }, "btnSave");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPartPopup.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Choose(popup.AppletId, "D2").View.Url);
+			Assert.Equal("D2 -1.0", Scalar("SELECT L.SERNO || ' ' || T.QTY FROM INVENTORY.PRTLTTN T JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = T.STKLOTKEY WHERE T.TRNNO = 3"));
+			Assert.Equal("D2 1.0 1.0", Scalar("SELECT L.SERNO || ' ' || T.QTYRETURN || ' ' || V.QTYRET FROM INVENTORY.PRTLTTN T JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = T.STKLOTKEY"
+				+ " JOIN INVENTORY.PRTTRNV V ON V.TRNNO = T.TRNNO WHERE T.TRNNO = 2 AND T.QTYRETURN > 0"));
+		}
+
+		[Fact]
 		public void SerialNumberInStockIsRefusedOnReceipt()
 		{
 			TestDatabase.Sql("INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (2, 4, 'A1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 2, 1);");
