@@ -93,6 +93,14 @@ namespace Welririx.Inventory.Transactions
 
                     m_PartNo = stock.Part.PartNumber;
                 }
+                else if (m_TranType == "RFD")
+                {
+                    // a direct shipment has no stock bucket: the part is the shipment's
+                    IIssueTransaction shipment = (IIssueTransaction)NewComponent("Welririx.Inventory.IssueTransaction");
+                    shipment.TransactionNumber = m_TranNo;
+                    shipment.LoadByKey();
+                    m_PartNo = shipment.Part.PartNumber;
+                }
 
 				EditBox PartNo = (EditBox)FindControl("ebPartNumber");
 				if (PartNo!=null)
@@ -386,7 +394,9 @@ namespace Welririx.Inventory.Transactions
             //Load StockInformation to get Part Key
             IStockInformation stock = (IStockInformation)NewComponent("Welririx.Inventory.StockInformation");
             stock.StockInformationKey = m_StockInfoKey;
-            res = stock.LoadByKey();
+            stock.Part.PartNumber = m_PartNo;
+            stock.Part.IsDeleted = 0;
+            res = m_TranType == "RFD" ? stock.Part.LoadByID() : stock.LoadByKey();
             
             if (res.IsSuccess && !res.IsNoDataFound)
             {

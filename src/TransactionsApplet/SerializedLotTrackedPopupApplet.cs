@@ -155,6 +155,14 @@ namespace Welririx.Inventory.Transactions
 					stkInfo.LoadByKey();
 					m_PartNo = stkInfo.Part.PartNumber;
 				}
+				else if (m_TranType == "RFD")
+				{
+					// a direct shipment has no stock bucket: the part is the shipment's
+					IIssueTransaction shipment = (IIssueTransaction)NewComponent("Welririx.Inventory.IssueTransaction");
+					shipment.TransactionNumber = m_TranNo;
+					shipment.LoadByKey();
+					m_PartNo = shipment.Part.PartNumber;
+				}
 
 				EditBox partNo = (EditBox) FindControl("ebPartNumber");
 				if (partNo != null)
@@ -200,7 +208,7 @@ namespace Welririx.Inventory.Transactions
 
 			if(gdSearch != null || gsState != null)
 			{
-				if(m_StockInfoKey > 1)
+				if(m_StockInfoKey > 1 || m_TranType == "RFD")
 				{
 					DataTable dtSerialLot = new DataTable ();
 					DBParameterCollection dbParams = new DBParameterCollection ();
@@ -338,7 +346,9 @@ namespace Welririx.Inventory.Transactions
 
 			IStockInformation stkInfo = (IStockInformation)NewComponent("Welririx.Inventory.StockInformation");
 			stkInfo.StockInformationKey = m_StockInfoKey;
-			result = stkInfo.LoadByKey();
+			stkInfo.Part.PartNumber = m_PartNo;
+			stkInfo.Part.IsDeleted = 0;
+			result = m_TranType == "RFD" ? stkInfo.Part.LoadByID() : stkInfo.LoadByKey();
 			if (result.IsSuccess && !result.IsNoDataFound)
 			{
 				result += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPartApplet", new EventDelegate(this.ReturnFromConvertParts), m_UntrackedQty, stkInfo.Part.PartKey, true);

@@ -108,6 +108,14 @@ namespace Welririx.Inventory.Transactions
 					stkInfo.LoadByKey();
 					m_PartNo = stkInfo.Part.PartNumber;
 				}
+				else if (m_TranType == "RFD")
+				{
+					// a direct shipment has no stock bucket: the part is the shipment's
+					IIssueTransaction shipment = (IIssueTransaction)NewComponent("Welririx.Inventory.IssueTransaction");
+					shipment.TransactionNumber = m_TranNo;
+					shipment.LoadByKey();
+					m_PartNo = shipment.Part.PartNumber;
+				}
 				SetControlValue("ebPartNumber", m_PartNo);
 
 				if (CurrentUser.HasAccess((int)TransactionSecurityPrivileges.TransactionsGenerateLines4SerializedLotTracked))
@@ -209,7 +217,9 @@ namespace Welririx.Inventory.Transactions
 		{
 			IStockInformation stkInfo = (IStockInformation)NewComponent("Welririx.Inventory.StockInformation");
 			stkInfo.StockInformationKey = m_StockInfoKey;
-			Result result = stkInfo.LoadByKey();
+			stkInfo.Part.PartNumber = m_PartNo;
+			stkInfo.Part.IsDeleted = 0;
+			Result result = m_TranType == "RFD" ? stkInfo.Part.LoadByID() : stkInfo.LoadByKey();
 			if (result.IsSuccess && !result.IsNoDataFound)
 			{
 				result += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartApplet", new EventDelegate(this.ReturnFromConvertParts), m_UntrackedQty, stkInfo.Part.PartKey, true);
