@@ -16,6 +16,8 @@ namespace Welririx.Inventory
 		[Column("PRTKEY")] public IPartCatalog Part { get { return Nav<IPartCatalog>(); } set { Set(value); } }
 		[Column("STKAREAKEY")] public IStockArea StockArea { get { return Nav<IStockArea>(); } set { Set(value); } }
 		[Column("STKKEY")] public IStockInformation StockInformation { get { return Nav<IStockInformation>(); } set { Set(value); } }
+		[Column("DSTSTKAREAKEY")] public IStockArea DestinationStockArea { get { return Nav<IStockArea>(); } set { Set(value); } }
+		[Column("DSTSTKKEY")] public IStockInformation DestinationStockInformation { get { return Nav<IStockInformation>(); } set { Set(value); } }
 		[Column("TRNQTY")] public double Quantity { get { return Get<double>(); } set { Set(value); } }
 		[Column("TRNDATE")] public DateTime TransactionDateTime { get { return Get<DateTime>(); } set { Set(value); } }
 		[Column("EMPKEY")] public IEmployee TransactionBy { get { return Nav<IEmployee>(); } set { Set(value); } }

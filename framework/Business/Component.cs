@@ -392,8 +392,8 @@ namespace Welririx.Core.Business
 			return Search(moniker, wheres, distinct, null, out rows);
 		}
 
-		/// <summary>As Search; with columns (property paths from the component, "StockInformation.Part.PartNumber") the rows hold just those,
-		/// each named by its path, navigations joined.</summary>
+		/// <summary>As Search; with columns (property paths from the component, "StockInformation.Part.PartNumber", or a column of its table, "TRNTYPE")
+		/// the rows hold just those, each named as given, navigations joined.</summary>
 		public static Result Search(string moniker, DBOperativeCollection wheres, bool distinct, IList<string> columns, out DataTable rows)
 		{
 			rows = null;
@@ -406,7 +406,7 @@ namespace Welririx.Core.Business
 			Query query = new Query(map);
 			string where = wheres == null ? string.Empty : query.Condition(wheres, Concatinator.And);
 			string selected = columns != null && columns.Count > 0
-				? string.Join(", ", columns.Select(c => query.Column(null, c) + " AS \"" + c + "\""))
+				? string.Join(", ", columns.Select(c => (c.Contains(".") ? query.Column(null, c) : query.Root + "." + c) + " AS \"" + c + "\""))
 				: string.Join(", ", query.Tables.Select(t => t + ".*").Concat(map.Properties.Select(p => query.Column(null, map.Entity + "." + p.Name) + " AS " + p.Name)));
 			DataSet data;
 			Result result = Provider.Query(query.Select(selected, where, distinct), query.Parameters, out data);

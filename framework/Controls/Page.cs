@@ -249,6 +249,14 @@ namespace Welririx.UI.Web.Controls
 			if (string.IsNullOrEmpty(HeaderTitle)) HeaderTitle = Title;
 			Title = HeaderTitle;
 			if (m_Shown == null) return;
+			// The items an applet put into a drop-down list when its view was first shown come back after a popup (a new request without view state).
+			VisualApplet applet = Host.Load(m_AppletId);
+			Dictionary<string, List<ListItem>> lists = applet == null ? new Dictionary<string, List<ListItem>>() : applet.Record.Lists;
+			foreach (DropDownBox box in All(this).OfType<DropDownBox>().Where(b => b.ID != null))
+			{
+				if (box.Items.Count > 0) lists[box.ID] = box.Items.Cast<ListItem>().Select(i => new ListItem(i.Text, i.Value)).ToList();
+				else if (lists.ContainsKey(box.ID)) box.Items.AddRange(lists[box.ID].Select(i => new ListItem(i.Text, i.Value)).ToArray());
+			}
 			foreach (Control control in All(this).Where(c => c.ID != null && c is IValueControl).ToList())
 			{
 				object value;

@@ -72,7 +72,7 @@ namespace Welririx.Core.Configuration
 			set { m_FileName = value == null ? null : value.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar); }
 		}
 
-		/// <summary>Positions a reader on the first element named nodeName; the caller reads its children.</summary>
+		/// <summary>Positions a reader on the first child of the first element named nodeName (white space skipped); the caller reads the children up to its end.</summary>
 		protected Result FindNode(out XmlTextReader reader, string nodeName)
 		{
 			reader = null;
@@ -80,13 +80,14 @@ namespace Welririx.Core.Configuration
 			{
 				return Result.Error("Configuration file " + FileName + " not found.");
 			}
-			XmlTextReader xml = new XmlTextReader(FileName);
+			XmlTextReader xml = new XmlTextReader(FileName) { WhitespaceHandling = WhitespaceHandling.None };
 			try
 			{
 				while (xml.Read())
 				{
 					if (xml.NodeType == XmlNodeType.Element && xml.Name == nodeName)
 					{
+						xml.Read();
 						reader = xml;
 						return Result.Success;
 					}

@@ -64,6 +64,8 @@ namespace Welririx.UI.Web
 		internal readonly HashSet<string> LoadedViews = new HashSet<string>();
 		/// <summary>Controls the applet added to a view's containers when it was first shown (container id, control), by view url: made again on each request.</summary>
 		internal readonly Dictionary<string, List<KeyValuePair<string, System.Web.UI.Control>>> Added = new Dictionary<string, List<KeyValuePair<string, System.Web.UI.Control>>>();
+		/// <summary>Items of the view's drop-down lists (by control id), given back to them when the page shows the view again without its view state.</summary>
+		internal readonly Dictionary<string, List<System.Web.UI.WebControls.ListItem>> Lists = new Dictionary<string, List<System.Web.UI.WebControls.ListItem>>();
 	}
 
 	/// <summary>Runs applets for a session without needing a web server: open by moniker, show a view, run a rule.</summary>
@@ -148,7 +150,7 @@ namespace Welririx.UI.Web
 			return shown;
 		}
 
-		/// <summary>Runs a rule (public method) of an applet after writing the posted values into its controls and bound components.</summary>
+		/// <summary>Runs a rule (public method) of an applet after writing the posted values into its controls and bound components (a lookup's criteria only into its controls).</summary>
 		public ViewResult Run(string appletId, string rule, IDictionary<string, object> posted, string sourceId)
 		{
 			VisualApplet applet = Load(appletId);
@@ -159,7 +161,7 @@ namespace Welririx.UI.Web
 			{
 				string bind;
 				object shown = value.Value;
-				if (binds.TryGetValue(value.Key, out bind) && !(value.Value is GridState))
+				if (binds.TryGetValue(value.Key, out bind) && !(value.Value is GridState) && !(applet is Welririx.Search.SearchApplet))
 				{
 					IComponent component = applet.BoundComponent(ref bind);
 					if (component != null)

@@ -159,7 +159,7 @@ namespace Welririx.Inventory.Transactions
             {
                 o_StkAreaOpCol.Add((IDOperative)new IDOperativeByCommonID(entity, "TransactionListing.StockArea.StockArea", ComparisonOperator.Like, stockArea));
                 o_StkAreaOpCol.Add((IDOperative)new IDOperativeByCommonID(entity, "TransactionListing.DestinationStockArea.StockArea", ComparisonOperator.Like, stockArea));
-                o_searchCollection.Add((IDOperative)new IDOpNestCollection(o_StkAreaOpCol, Concatinator.And, Concatinator.Or));
+                o_searchCollection.Add((IDOperative)new IDOpNestCollection(o_StkAreaOpCol, Concatinator.Or, Concatinator.And));
             }
 
             string locName = "";
@@ -203,7 +203,7 @@ namespace Welririx.Inventory.Transactions
                         }
                         o_StkLocOpCol.Add((IDOperative)new IDOperativeByCommonID(entity, "TransactionListing.StockInformation.StockLocation.StockLocationKey", ComparisonOperator.In, o_StkLocKeys));
                         o_StkLocOpCol.Add((IDOperative)new IDOperativeByCommonID(entity, "TransactionListing.DestinationStockInformation.StockLocation.StockLocationKey", ComparisonOperator.In, o_StkLocKeys));
-                        o_searchCollection.Add((IDOperative)new IDOpNestCollection(o_StkLocOpCol, Concatinator.And, Concatinator.Or));
+                        o_searchCollection.Add((IDOperative)new IDOpNestCollection(o_StkLocOpCol, Concatinator.Or, Concatinator.And));
                     }
                 }
             }

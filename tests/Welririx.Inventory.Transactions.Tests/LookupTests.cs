@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.Inventory.Transactions.Tests
+{
+	/// <summary>The menu's Transaction Lookup and Serial and Lot Search: their applets opened by moniker over the real web/ views.</summary>
+	public class LookupTests : MenuTests
+	{
+		/// <summary>Opens the menu's link and runs the search with these criteria, as the Search button posts them; returns the grid's rows.</summary>
+		List<DataRowView> Search(string moniker, string grid, Dictionary<string, object> criteria)
+		{
+			string lookup = Request().Open(moniker).AppletId;
+			Assert.True(Request().Show(lookup).Result.IsSuccess);
+			ViewResult searched = Request().Run(lookup, "PerformSearch", criteria, "btnSearch");
+			Assert.True(searched.Result.IsSuccess, searched.Result.Description);
+			return ((GridState)Request().Show(lookup).Controls[grid]).Data.Cast<DataRowView>().ToList();
+		}
+
+		[Fact]
+		public void TransactionLookupFiltersByTypePartAndLocation()
+		{
+			TestDatabase.Sql("INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, STKLOCKEY, TRNQTY) VALUES (2, 'ISS', 2, 2, 2, 2, 3), (3, 'REC', 2, 2, 2, 2, 4), (4, 'ISS', 3, 2, 3, 3, 1);");
+			Dictionary<string, object> criteria = new Dictionary<string, object> { { "DDBTransactionType", "ISS" }, { "ebStockArea", "" }, { "ebLocationName", "" },
+				{ "ebPartNumber", "" }, { "ebEmployeeID", "" } };
+			List<DataRowView> issues = Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria);
+			Assert.Equal("2 Issue A1;4 Issue B1", string.Join(";", issues.Select(r => r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"] + " " + r["SRCBGTNO"]).OrderBy(r => r)));
+
+			criteria["DDBTransactionType"] = "";
+			criteria["ebPartNumber"] = "P-100";
+			List<DataRowView> all = Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria);
+			Assert.Equal("2 Issue;3 Receipt", string.Join(";", all.Select(r => r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"]).OrderBy(r => r)));
+
+			criteria["ebPartNumber"] = "";
+			criteria["ebLocationName"] = "B1";
+			Assert.Equal("4", string.Join(";", Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria).Select(r => r["TransactionListing.TransactionNumber"])));
+		}
+
+		[Fact]
+		public void SerialLotSearchFindsTheReceivedSerialNumbers()
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'S-1', 'Meter');"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 4, 2, 2, 2);"
+				+ "INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, TRNQTY) VALUES (2, 'REC', 4, 2, 4, 2), (3, 'ISS', 2, 2, 2, 1);"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (2, 4, 'SN-01'), (3, 4, 'SN-02');"
+				+ "INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 2, 1), (3, 4, 3, 1);"
+				+ "INSERT INTO PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) VALUES (2, 2, 4, 2, 1), (3, 2, 4, 3, 1);");
+			List<DataRowView> rows = Search(typeof(SerialLotSearchApplet).FullName, "gdSearch", new Dictionary<string, object> { { "DDBTransactionType", "" },
+				{ "ebPartNo", "S-1" }, { "ebStockArea", "" } });
+			Assert.Equal("SN-01 2 Receipt;SN-02 2 Receipt", string.Join(";", rows.Select(r => r["LotTransaction.Lot.SerialNumber"] + " " + r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"]).OrderBy(r => r)));
+		}
+	}
+}
