@@ -79,7 +79,7 @@ namespace Welririx.UI.Web.Controls
 				foreach (KeyValuePair<string, Control> control in added)
 				{
 					Control container = FindControlDeep(control.Key);
-					if (container != null) container.Controls.Add(Copy(control.Value));
+					if (container != null && !container.Controls.Cast<Control>().Any(c => c.ID == control.Value.ID)) container.Controls.Add(Copy(control.Value));
 				}
 			}
 		}
