@@ -13,7 +13,13 @@ namespace Welririx.Inventory.Transactions.Tests
 		/// <summary>Opens the menu's link and runs the search with these criteria, as the Search button posts them; returns the grid's rows.</summary>
 		List<DataRowView> Search(string moniker, string grid, Dictionary<string, object> criteria)
 		{
-			string lookup = Request().Open(moniker).AppletId;
+			string lookup;
+			return Search(moniker, grid, criteria, out lookup);
+		}
+
+		List<DataRowView> Search(string moniker, string grid, Dictionary<string, object> criteria, out string lookup)
+		{
+			lookup = Request().Open(moniker).AppletId;
 			Assert.True(Request().Show(lookup).Result.IsSuccess);
 			ViewResult searched = Request().Run(lookup, "PerformSearch", criteria, "btnSearch");
 			Assert.True(searched.Result.IsSuccess, searched.Result.Description);
@@ -21,7 +27,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
-		public void TransactionLookupFiltersByTypePartAndLocation()
+		public void TransactionLookupFiltersByTypePartAndLocationAndARowOpensItsViewer()
 		{
 			TestDatabase.Sql("INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, STKLOCKEY, TRNQTY) VALUES (2, 'ISS', 2, 2, 2, 2, 3), (3, 'REC', 2, 2, 2, 2, 4), (4, 'ISS', 3, 2, 3, 3, 1);");
 			Dictionary<string, object> criteria = new Dictionary<string, object> { { "DDBTransactionType", "ISS" }, { "ebStockArea", "" }, { "ebLocationName", "" },
@@ -36,7 +42,14 @@ namespace Welririx.Inventory.Transactions.Tests
 
 			criteria["ebPartNumber"] = "";
 			criteria["ebLocationName"] = "B1";
-			Assert.Equal("4", string.Join(";", Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria).Select(r => r["TransactionListing.TransactionNumber"])));
+			string lookup;
+			Assert.Equal("4", string.Join(";", Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria, out lookup).Select(r => r["TransactionListing.TransactionNumber"])));
+
+			GridState grid = (GridState)Request().Show(lookup).Controls["gdTransactionLookup"];
+			grid.Post(new object[] { 4 }, new Dictionary<object, Dictionary<string, object>>());
+			ViewResult viewer = Request().Run(lookup, "OpenRowViewer", new Dictionary<string, object> { { "gdTransactionLookup", grid } }, "gdTransactionLookup");
+			Assert.Equal("~/Inventory/Transactions/CommonViewer.aspx", viewer.View.Url);
+			Assert.Equal(4, Request().Show(viewer.AppletId).Controls["ebTransactionNo"]);
 		}
 
 		[Fact]
