@@ -11,12 +11,6 @@ namespace Welririx.Inventory.Transactions.Tests
 	public class LookupTests : MenuTests
 	{
 		/// <summary>Opens the menu's link and runs the search with these criteria, as the Search button posts them; returns the grid's rows.</summary>
-		List<DataRowView> Search(string moniker, string grid, Dictionary<string, object> criteria)
-		{
-			string lookup;
-			return Search(moniker, grid, criteria, out lookup);
-		}
-
 		List<DataRowView> Search(string moniker, string grid, Dictionary<string, object> criteria, out string lookup)
 		{
 			lookup = Request().Open(moniker).AppletId;
@@ -32,12 +26,12 @@ namespace Welririx.Inventory.Transactions.Tests
 			TestDatabase.Sql("INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, STKLOCKEY, TRNQTY) VALUES (2, 'ISS', 2, 2, 2, 2, 3), (3, 'REC', 2, 2, 2, 2, 4), (4, 'ISS', 3, 2, 3, 3, 1);");
 			Dictionary<string, object> criteria = new Dictionary<string, object> { { "DDBTransactionType", "ISS" }, { "ebStockArea", "" }, { "ebLocationName", "" },
 				{ "ebPartNumber", "" }, { "ebEmployeeID", "" } };
-			List<DataRowView> issues = Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria);
+			List<DataRowView> issues = Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria, out _);
 			Assert.Equal("2 Issue A1;4 Issue B1", string.Join(";", issues.Select(r => r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"] + " " + r["SRCBGTNO"]).OrderBy(r => r)));
 
 			criteria["DDBTransactionType"] = "";
 			criteria["ebPartNumber"] = "P-100";
-			List<DataRowView> all = Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria);
+			List<DataRowView> all = Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", criteria, out _);
 			Assert.Equal("2 Issue;3 Receipt", string.Join(";", all.Select(r => r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"]).OrderBy(r => r)));
 
 			criteria["ebPartNumber"] = "";
@@ -62,7 +56,7 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 2, 1), (3, 4, 3, 1);"
 				+ "INSERT INTO PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) VALUES (2, 2, 4, 2, 1), (3, 2, 4, 3, 1);");
 			List<DataRowView> rows = Search(typeof(SerialLotSearchApplet).FullName, "gdSearch", new Dictionary<string, object> { { "DDBTransactionType", "" },
-				{ "ebPartNo", "S-1" }, { "ebStockArea", "" } });
+				{ "ebPartNo", "S-1" }, { "ebStockArea", "" } }, out _);
 			Assert.Equal("SN-01 2 Receipt;SN-02 2 Receipt", string.Join(";", rows.Select(r => r["LotTransaction.Lot.SerialNumber"] + " " + r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"]).OrderBy(r => r)));
 		}
 	}
