@@ -32,6 +32,12 @@ namespace Welririx.Inventory
 
 		public bool OverrideSerial { get { return Get<bool>(); } set { Set(value); } }
 
+		/// <summary>StockInformation (the stock bucket the caller gave by its key) loaded: 67890 when none is given.</summary>
+		protected Result LoadStock()
+		{
+			return StockInformation.StockInformationKey <= 1 ? new Result(67890, ResultSeverity.Error, "This part is not stored in this location.") : StockInformation.LoadByKey();
+		}
+
 		/// <summary>Date and employee of the transaction when not given: now and the signed-in user's.</summary>
 		protected void Stamp()
 		{

@@ -45,11 +45,7 @@ namespace Welririx.Inventory
 		public Result AddIssue(ref double quantityAvailable, bool quantitySpecified)
 		{
 			IStockInformation stock = StockInformation;
-			if (stock.StockInformationKey <= 1)
-			{
-				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
-			}
-			Result result = stock.LoadByKey();
+			Result result = LoadStock();
 			quantityAvailable = stock.QuantityAvailable;
 			double parts = Quantity * (stock.QuantityPerUOI > 0 ? stock.QuantityPerUOI : 1);
 			if (!result.IsSuccess)

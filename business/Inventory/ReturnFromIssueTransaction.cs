@@ -23,12 +23,8 @@ namespace Welririx.Inventory
 		public Result AddReturnFromIssue(ref double originalQuantity)
 		{
 			IStockInformation stock = StockInformation;
-			if (stock.StockInformationKey <= 1)
-			{
-				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
-			}
 			IIssueTransaction issue = FromTransactionNumber;
-			Result result = stock.LoadByKey() + issue.LoadByKey();
+			Result result = LoadStock() + issue.LoadByKey();
 			originalQuantity = issue.ActualIssueQuantity;
 			if (!result.IsSuccess)
 			{

@@ -32,12 +32,8 @@ namespace Welririx.Inventory
 		public Result AddReturnFromReserve(ref double quantityToReturn)
 		{
 			IStockInformation stock = StockInformation;
-			if (stock.StockInformationKey <= 1)
-			{
-				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
-			}
 			IPartReserveTransaction reserve = FromTransactionNumber;
-			Result result = stock.LoadByKey() + reserve.LoadByKey();
+			Result result = LoadStock() + reserve.LoadByKey();
 			quantityToReturn = reserve.Quantity - (reserve.QuantityIssued + reserve.QuantityReturned);
 			if (!result.IsSuccess)
 			{

@@ -28,11 +28,7 @@ namespace Welririx.Inventory
 		public Result AddReturnToVendor(ref double quantityAvailable, bool quantitySpecified)
 		{
 			IStockInformation stock = StockInformation;
-			if (stock.StockInformationKey <= 1)
-			{
-				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
-			}
-			Result result = stock.LoadByKey();
+			Result result = LoadStock();
 			if (!result.IsSuccess)
 			{
 				return result;

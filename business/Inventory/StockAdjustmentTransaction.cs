@@ -29,11 +29,7 @@ namespace Welririx.Inventory
 		public Result AddAdjustment(bool unitCostProvided, ref decimal averageCost, ref decimal areaAverageCost, ref decimal lastReceivedCost)
 		{
 			IStockInformation stock = StockInformation;
-			if (stock.StockInformationKey <= 1)
-			{
-				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
-			}
-			Result result = stock.LoadByKey();
+			Result result = LoadStock();
 			DataTable rows;
 			result += Read("SELECT ISNULL(S.LSTRECDCST, 0), (SELECT ISNULL(SUM(A.QTYONHAND * A.AVGCOST) / NULLIF(SUM(A.QTYONHAND), 0), 0) FROM INVENTORY.PRTSTK A"
 				+ " WHERE A.PRTKEY = S.PRTKEY AND A.STKAREAKEY = S.STKAREAKEY AND A.DELETED = 0 AND A.QTYONHAND > 0) FROM INVENTORY.PRTSTK S WHERE S.STKKEY = @p0",
