@@ -54,6 +54,40 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Empty(shown.Commands);
 		}
 
+		/// <summary>Serialized S-1 at MAIN/A1 (stock item 4, its primary location), these serial numbers on hand there.</summary>
+		static void Serialized(params string[] onHand)
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED) VALUES (4, 'S-1', 'Serial', 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, PRIMARYLOC) VALUES (4, 4, 2, 2, " + onHand.Length + ", 'Y');");
+			for (int i = 0; i < onHand.Length; i++)
+			{
+				TestDatabase.Sql("INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (" + (i + 2) + ", 4, '" + onHand[i] + "'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (" + (i + 2) + ", 4, " + (i + 2) + ", 1);");
+			}
+		}
+
+		/// <summary>Answers the serial number popup shown: the entry popup with these numbers typed in, the issue-side one with the rows of these numbers chosen.</summary>
+		ViewResult Track(ViewResult popup, params string[] serials)
+		{
+			ViewResult shown = Request().Show(popup.AppletId);
+			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
+			Dictionary<string, object> posted = new Dictionary<string, object>();
+			if (popup.View.Url.EndsWith("Popup.aspx"))
+			{
+				GridState grid = (GridState)shown.Controls["gdSearch"];
+				grid.Post(grid.Data.Cast<System.Data.DataRowView>().Where(r => serials.Contains((string)r[1])).Select(r => r[0]).ToList(), new Dictionary<object, Dictionary<string, object>>());
+				return Request().Run(popup.AppletId, "OnSelect", new Dictionary<string, object> { { "gdSearch", grid } }, "btnSelect");
+			}
+			for (int i = 0; i < serials.Length; i++)
+			{
+				posted["row" + i + "_Serial"] = serials[i];
+				posted["row" + i + "_ExpDate"] = Welririx.Core.NullDefault.DateTimeDefault;
+			}
+			return Request().Run(popup.AppletId, "OnSave", posted, "btnSave");
+		}
+
+		const string Serials = "SELECT GROUP_CONCAT(SERNO || ' ' || STKKEY || ' ' || QTY, ', ') FROM (SELECT L.SERNO, S.STKKEY, S.QTY FROM INVENTORY.PRTLTSK S"
+			+ " JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = S.STKLOTKEY ORDER BY L.SERNO, S.STKKEY)";
+
 		[Fact]
 		public void BulkIssueMakesAnIssueOfEachItemAndListsThem()
 		{
@@ -81,6 +115,21 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
 			Assert.Equal(new object[] { "REC 2.0 2 3", "REC 1.0 3 1.5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
 			Assert.Equal("12.0 5.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
+			AssertFinished(receipt);
+		}
+
+		[Fact]
+		public void BulkReceiptOfASerializedPartTakesTheSerialNumbersEntered()
+		{
+			Serialized();
+			string receipt = Action("btnReceipt", "gStockItems", 2L, 4L);
+			Edit(receipt, "gReceipt", 1, "gcReceiptQty=1;gcUnitCost=3");
+			Edit(receipt, "gReceipt", 2, "gcReceiptQty=2;gcUnitCost=4");
+			ViewResult popup = Save(receipt, "MaterialsManagerPreSaveReceipt");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "A1", "A2").View.Url);
+			Assert.Equal("A1 4 1.0, A2 4 1.0", Scalar(Serials));
+			Assert.Equal("11.0 4.0 2.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
 			AssertFinished(receipt);
 		}
 
