@@ -210,6 +210,86 @@ namespace Welririx.Inventory.Transactions.Tests
 			AssertFinished(disassemble);
 		}
 
+		[Fact]
+		public void POReceiptOfASerializedPartTakesTheSerialNumbersEntered()
+		{
+			Serialized();
+			TestDatabase.Sql("INSERT INTO PO (POKEY) VALUES (10); INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD) VALUES (2, 10, 1, 4, 1, 2);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 10, 2, 1, 2, 'A');");
+			string receipt = Action("btnPOReceipt");
+			GrantAllStockAreas();
+			Request().Run(receipt, "LoadPO", new Dictionary<string, object> { { "ebPONum", "10" } }, "ebPONum");
+			Edit(receipt, "gPOReceipt", 1, "gcReceivedQty=2;gcUnitCost=2");
+			ViewResult popup = Save(receipt, "MaterialsManagerSavePrePOReceipt");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "A1", "A2").View.Url);
+			Assert.Equal("A1 4 1.0, A2 4 1.0", Scalar(Serials));
+			Assert.Equal(2.0, Scalar("SELECT QTYRECVD FROM INVENTORY.PODLV WHERE PODLVKEY = 2"));
+			AssertFinished(receipt);
+		}
+
+		[Fact]
+		public void BulkDirectShipmentOfASerializedPartRecordsTheSerialNumbersEnteredOnTheShipment()
+		{
+			Serialized();
+			GrantAllStockAreas();
+			TestDatabase.Sql("INSERT INTO REQ (REQKEY, STKAREAKEY, WONO) VALUES (2, 2, 5); INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, REQTYPE, STATUS) VALUES (2, 2, 1, 4, 1, 3, 'A');");
+			string shipment = Action("btnDirectShipmentLines", "gRequisitionLines", 2);
+			Edit(shipment, "gDirectShipment", 1, "gcUnitCost=4");
+			ViewResult popup = Save(shipment, "MaterialsManagerPreSaveDirectShipment", "");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "D1").View.Url);
+			Assert.Equal("DIR 5 D1 1.0", Scalar("SELECT V.TRNTYPE || ' ' || V.WONO || ' ' || L.SERNO || ' ' || T.QTY FROM INVENTORY.PRTLTTN T JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = T.STKLOTKEY"
+				+ " JOIN INVENTORY.PRTTRNV V ON V.TRNNO = T.TRNNO"));
+			AssertFinished(shipment);
+		}
+
+		[Fact]
+		public void BulkAssembleAndDisassembleOfASerializedKitMoveTheSerialNumbersChosenAndEntered()
+		{
+			Serialized("A1", "A2");
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED) VALUES (5, 'K-1', 'Kit', 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 5, 2, 2), (3, 5, 4, 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (5, 5, 2, 2); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
+			string assemble = Action("btnAssemble", "gStockItems", 5L);
+			Edit(assemble, "gAssemble", 1, "gcQty=1");
+			ViewResult popup = Save(assemble, "MaterialsManagerPreSaveAssemble");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPartPopup.aspx", popup.View.Url);
+			popup = Track(popup, "A2");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "K1").View.Url);
+			Assert.Equal("A1 4 1.0, A2 4 0.0, K1 5 1.0", Scalar(Serials));
+			AssertFinished(assemble);
+			Request().Run(assemble, "DefaultCloseRule", null, "btnClose");
+
+			string disassemble = Action("btnDisassemble", "gStockItems", 5L);
+			Edit(disassemble, "gDisassemble", 1, "gcQty=1");
+			popup = Save(disassemble, "MaterialsManagerPreSaveDisassemble");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			popup = Track(popup, "A2");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPartPopup.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "K1").View.Url);
+			Assert.Equal("A1 4 1.0, A2 4 1.0, K1 5 0.0", Scalar(Serials));
+			AssertFinished(disassemble);
+		}
+
+		[Theory]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=1", "MaterialsManagerPreSaveIssue", "A1 4 1.0, A2 4 0.0")]
+		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=1;gcDestLocation=B1", "MaterialsManagerPreSaveTransfer", "A1 4 1.0, A2 4 0.0, A2 6 1.0")]
+		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=1", "MaterialsManagerPreSaveAdjust", "A1 4 1.0, A2 4 0.0")]
+		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=3", "MaterialsManagerPreSaveAdjust", "A1 4 1.0, A2 4 1.0, A3 4 1.0")]
+		public void BulkActionsOnASerializedPartMoveTheSerialNumbersChosenOrEntered(string button, string grid, string cells, string rule, string serials)
+		{
+			Serialized("A1", "A2");
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 4, 2, 3);");
+			string applet = Action(button, "gStockItems", 4L);
+			Edit(applet, grid, 1, cells);
+			Dictionary<string, object> header = Header();
+			header["ddbUnitCost"] = "AVC";
+			ViewResult popup = Request().Run(applet, rule, header, "btnSave");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, popup.View.Url.EndsWith("Popup.aspx") ? "A2" : "A3").View.Url);
+			Assert.Equal(serials, Scalar(Serials));
+			AssertFinished(applet);
+		}
+
 		[Theory]
 		[InlineData("gcReceivedQty=5;gcUnitCost=0", "gcUnitCost", "A unit cost is required when there is no packing slip.")]
 		[InlineData("gcReceivedQty=5;gcUnitCost=2;gcLocation=C9", "gcLocation", "The part is not stocked at this location of the stock area.")]
