@@ -827,7 +827,7 @@ namespace Welririx.Inventory.Transactions
                 if (key.StartsWith(sAssemblePart))
                 {
                     object[,] arySerials = (object[,])m_htAssembleParts[key];
-                    string sMy_Key = key.Replace(sAssemblePart, "").Trim();
+                    string sMy_Key = key.Substring(sAssemblePart.Length).Trim();
 
                     sSerials.Add(sMy_Key, arySerials);
                 }

@@ -814,7 +814,7 @@ namespace Welririx.Inventory.Transactions
                 if (strKey.StartsWith(sDisassemblePart))
                 {
                     object[,] info = (object[,])m_htDisassembleParts[strKey];
-                    String serialOrLotKey = strKey.Replace(sDisassemblePart, "").Trim();
+                    String serialOrLotKey = strKey.Substring(sDisassemblePart.Length).Trim();
                     trackedParts.Add(serialOrLotKey, info);
                 }
             }
