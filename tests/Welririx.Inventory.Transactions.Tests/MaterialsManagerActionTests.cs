@@ -271,6 +271,22 @@ namespace Welririx.Inventory.Transactions.Tests
 			AssertFinished(disassemble);
 		}
 
+		[Fact]
+		public void BulkDisassembleOfASerializedAndLotTrackedKitTakesTheKitChosen()
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED, LOTTRACKED) VALUES (5, 'K-2', 'Kit', 1, 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 5, 2, 2);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (5, 5, 2, 2, 1); UPDATE PRTSTK SET PRIMARYLOC = 'Y';"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO, LOTNO) VALUES (2, 5, 'K1', 'L1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 5, 2, 1);");
+			string disassemble = Action("btnDisassemble", "gStockItems", 5L);
+			Edit(disassemble, "gDisassemble", 1, "gcQty=1");
+			ViewResult popup = Save(disassemble, "MaterialsManagerPreSaveDisassemble");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedLotTrackedPopup.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "K1").View.Url);
+			Assert.Equal(0.0, Scalar("SELECT QTY FROM INVENTORY.PRTLTSK WHERE LTSKKEY = 2"));
+			Assert.Equal("12.0 4.0 0.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
+			AssertFinished(disassemble);
+		}
+
 		[Theory]
 		[InlineData("btnIssue", "gIssue", "gcIssueQty=1", "MaterialsManagerPreSaveIssue", "A1 4 1.0, A2 4 0.0")]
 		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=1;gcDestLocation=B1", "MaterialsManagerPreSaveTransfer", "A1 4 1.0, A2 4 0.0, A2 6 1.0")]

@@ -621,7 +621,7 @@ namespace Welririx.Inventory.Transactions
                     }
                     else
                     {
-                        result += base.CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPartPopupApplet", new EventDelegate(this.MatMgrReturnFromPreSaveDisForIssue), oPartInfo.StockInfoKey, 0, oPartInfo.PartNumber);
+                        result += base.CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet", new EventDelegate(this.MatMgrReturnFromPreSaveDisForIssue), oPartInfo.StockInfoKey, 0, oPartInfo.PartNumber);
                     }
                     break;
                 default:
