@@ -54,6 +54,40 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Empty(shown.Commands);
 		}
 
+		/// <summary>Serialized S-1 at MAIN/A1 (stock item 4, its primary location), these serial numbers on hand there.</summary>
+		static void Serialized(params string[] onHand)
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED) VALUES (4, 'S-1', 'Serial', 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, PRIMARYLOC) VALUES (4, 4, 2, 2, " + onHand.Length + ", 'Y');");
+			for (int i = 0; i < onHand.Length; i++)
+			{
+				TestDatabase.Sql("INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (" + (i + 2) + ", 4, '" + onHand[i] + "'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (" + (i + 2) + ", 4, " + (i + 2) + ", 1);");
+			}
+		}
+
+		/// <summary>Answers the serial number popup shown: the entry popup with these numbers typed in, the issue-side one with the rows of these numbers chosen.</summary>
+		ViewResult Track(ViewResult popup, params string[] serials)
+		{
+			ViewResult shown = Request().Show(popup.AppletId);
+			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
+			Dictionary<string, object> posted = new Dictionary<string, object>();
+			if (popup.View.Url.EndsWith("Popup.aspx"))
+			{
+				GridState grid = (GridState)shown.Controls["gdSearch"];
+				grid.Post(grid.Data.Cast<System.Data.DataRowView>().Where(r => serials.Contains((string)r[1])).Select(r => r[0]).ToList(), new Dictionary<object, Dictionary<string, object>>());
+				return Request().Run(popup.AppletId, "OnSelect", new Dictionary<string, object> { { "gdSearch", grid } }, "btnSelect");
+			}
+			for (int i = 0; i < serials.Length; i++)
+			{
+				posted["row" + i + "_Serial"] = serials[i];
+				posted["row" + i + "_ExpDate"] = Welririx.Core.NullDefault.DateTimeDefault;
+			}
+			return Request().Run(popup.AppletId, "OnSave", posted, "btnSave");
+		}
+
+		const string Serials = "SELECT GROUP_CONCAT(SERNO || ' ' || STKKEY || ' ' || QTY, ', ') FROM (SELECT L.SERNO, S.STKKEY, S.QTY FROM INVENTORY.PRTLTSK S"
+			+ " JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = S.STKLOTKEY ORDER BY L.SERNO, S.STKKEY)";
+
 		[Fact]
 		public void BulkIssueMakesAnIssueOfEachItemAndListsThem()
 		{
@@ -81,6 +115,21 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
 			Assert.Equal(new object[] { "REC 2.0 2 3", "REC 1.0 3 1.5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
 			Assert.Equal("12.0 5.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
+			AssertFinished(receipt);
+		}
+
+		[Fact]
+		public void BulkReceiptOfASerializedPartTakesTheSerialNumbersEntered()
+		{
+			Serialized();
+			string receipt = Action("btnReceipt", "gStockItems", 2L, 4L);
+			Edit(receipt, "gReceipt", 1, "gcReceiptQty=1;gcUnitCost=3");
+			Edit(receipt, "gReceipt", 2, "gcReceiptQty=2;gcUnitCost=4");
+			ViewResult popup = Save(receipt, "MaterialsManagerPreSaveReceipt");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "A1", "A2").View.Url);
+			Assert.Equal("A1 4 1.0, A2 4 1.0", Scalar(Serials));
+			Assert.Equal("11.0 4.0 2.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
 			AssertFinished(receipt);
 		}
 
@@ -159,6 +208,102 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Save(disassemble, "MaterialsManagerPreSaveDisassemble").View.Url);
 			Assert.Equal("10.0 4.0 0.0", Scalar(Stock));
 			AssertFinished(disassemble);
+		}
+
+		[Fact]
+		public void POReceiptOfASerializedPartTakesTheSerialNumbersEntered()
+		{
+			Serialized();
+			TestDatabase.Sql("INSERT INTO PO (POKEY) VALUES (10); INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD) VALUES (2, 10, 1, 4, 1, 2);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 10, 2, 1, 2, 'A');");
+			string receipt = Action("btnPOReceipt");
+			GrantAllStockAreas();
+			Request().Run(receipt, "LoadPO", new Dictionary<string, object> { { "ebPONum", "10" } }, "ebPONum");
+			Edit(receipt, "gPOReceipt", 1, "gcReceivedQty=2;gcUnitCost=2");
+			ViewResult popup = Save(receipt, "MaterialsManagerSavePrePOReceipt");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "A1", "A2").View.Url);
+			Assert.Equal("A1 4 1.0, A2 4 1.0", Scalar(Serials));
+			Assert.Equal(2.0, Scalar("SELECT QTYRECVD FROM INVENTORY.PODLV WHERE PODLVKEY = 2"));
+			AssertFinished(receipt);
+		}
+
+		[Fact]
+		public void BulkDirectShipmentOfASerializedPartRecordsTheSerialNumbersEnteredOnTheShipment()
+		{
+			Serialized();
+			GrantAllStockAreas();
+			TestDatabase.Sql("INSERT INTO REQ (REQKEY, STKAREAKEY, WONO) VALUES (2, 2, 5); INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, REQTYPE, STATUS) VALUES (2, 2, 1, 4, 1, 3, 'A');");
+			string shipment = Action("btnDirectShipmentLines", "gRequisitionLines", 2);
+			Edit(shipment, "gDirectShipment", 1, "gcUnitCost=4");
+			ViewResult popup = Save(shipment, "MaterialsManagerPreSaveDirectShipment", "");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "D1").View.Url);
+			Assert.Equal("DIR 5 D1 1.0", Scalar("SELECT V.TRNTYPE || ' ' || V.WONO || ' ' || L.SERNO || ' ' || T.QTY FROM INVENTORY.PRTLTTN T JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = T.STKLOTKEY"
+				+ " JOIN INVENTORY.PRTTRNV V ON V.TRNNO = T.TRNNO"));
+			AssertFinished(shipment);
+		}
+
+		[Fact]
+		public void BulkAssembleAndDisassembleOfASerializedKitMoveTheSerialNumbersChosenAndEntered()
+		{
+			Serialized("A1", "A2");
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED) VALUES (5, 'K-1', 'Kit', 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 5, 2, 2), (3, 5, 4, 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (5, 5, 2, 2); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
+			string assemble = Action("btnAssemble", "gStockItems", 5L);
+			Edit(assemble, "gAssemble", 1, "gcQty=1");
+			ViewResult popup = Save(assemble, "MaterialsManagerPreSaveAssemble");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPartPopup.aspx", popup.View.Url);
+			popup = Track(popup, "A2");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "K1").View.Url);
+			Assert.Equal("A1 4 1.0, A2 4 0.0, K1 5 1.0", Scalar(Serials));
+			AssertFinished(assemble);
+			Request().Run(assemble, "DefaultCloseRule", null, "btnClose");
+
+			string disassemble = Action("btnDisassemble", "gStockItems", 5L);
+			Edit(disassemble, "gDisassemble", 1, "gcQty=1");
+			popup = Save(disassemble, "MaterialsManagerPreSaveDisassemble");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
+			popup = Track(popup, "A2");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPartPopup.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "K1").View.Url);
+			Assert.Equal("A1 4 1.0, A2 4 1.0, K1 5 0.0", Scalar(Serials));
+			AssertFinished(disassemble);
+		}
+
+		[Fact]
+		public void BulkDisassembleOfASerializedAndLotTrackedKitTakesTheKitChosen()
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED, LOTTRACKED) VALUES (5, 'K-2', 'Kit', 1, 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 5, 2, 2);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (5, 5, 2, 2, 1); UPDATE PRTSTK SET PRIMARYLOC = 'Y';"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO, LOTNO) VALUES (2, 5, 'K1', 'L1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 5, 2, 1);");
+			string disassemble = Action("btnDisassemble", "gStockItems", 5L);
+			Edit(disassemble, "gDisassemble", 1, "gcQty=1");
+			ViewResult popup = Save(disassemble, "MaterialsManagerPreSaveDisassemble");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedLotTrackedPopup.aspx", popup.View.Url);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, "K1").View.Url);
+			Assert.Equal(0.0, Scalar("SELECT QTY FROM INVENTORY.PRTLTSK WHERE LTSKKEY = 2"));
+			Assert.Equal("12.0 4.0 0.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)"));
+			AssertFinished(disassemble);
+		}
+
+		[Theory]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=1", "MaterialsManagerPreSaveIssue", "A1 4 1.0, A2 4 0.0")]
+		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=1;gcDestLocation=B1", "MaterialsManagerPreSaveTransfer", "A1 4 1.0, A2 4 0.0, A2 6 1.0")]
+		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=1", "MaterialsManagerPreSaveAdjust", "A1 4 1.0, A2 4 0.0")]
+		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=3", "MaterialsManagerPreSaveAdjust", "A1 4 1.0, A2 4 1.0, A3 4 1.0")]
+		public void BulkActionsOnASerializedPartMoveTheSerialNumbersChosenOrEntered(string button, string grid, string cells, string rule, string serials)
+		{
+			Serialized("A1", "A2");
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 4, 2, 3);");
+			string applet = Action(button, "gStockItems", 4L);
+			Edit(applet, grid, 1, cells);
+			Dictionary<string, object> header = Header();
+			header["ddbUnitCost"] = "AVC";
+			ViewResult popup = Request().Run(applet, rule, header, "btnSave");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, popup.View.Url.EndsWith("Popup.aspx") ? "A2" : "A3").View.Url);
+			Assert.Equal(serials, Scalar(Serials));
+			AssertFinished(applet);
 		}
 
 		[Theory]

@@ -621,7 +621,7 @@ namespace Welririx.Inventory.Transactions
                     }
                     else
                     {
-                        result += base.CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPartPopupApplet", new EventDelegate(this.MatMgrReturnFromPreSaveDisForIssue), oPartInfo.StockInfoKey, 0, oPartInfo.PartNumber);
+                        result += base.CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet", new EventDelegate(this.MatMgrReturnFromPreSaveDisForIssue), oPartInfo.StockInfoKey, 0, oPartInfo.PartNumber);
                     }
                     break;
                 default:
@@ -814,7 +814,7 @@ namespace Welririx.Inventory.Transactions
                 if (strKey.StartsWith(sDisassemblePart))
                 {
                     object[,] info = (object[,])m_htDisassembleParts[strKey];
-                    String serialOrLotKey = strKey.Replace(sDisassemblePart, "").Trim();
+                    String serialOrLotKey = strKey.Substring(sDisassemblePart.Length).Trim();
                     trackedParts.Add(serialOrLotKey, info);
                 }
             }
