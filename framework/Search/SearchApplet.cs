@@ -166,8 +166,9 @@ namespace Welririx.Search
 		/// <summary>Rule of a result grid that views its rows: opens the viewer applet the grid names (InfoViewer) on the chosen row's key.</summary>
 		public Result OpenRowViewer()
 		{
-			GridState grid = GetControlValue(GetGridName()) as GridState;
-			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id == GetGridName());
+			string name = GetGridName();
+			GridState grid = GetControlValue(name) as GridState;
+			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id == name);
 			if (grid == null || grid.SelectedRows.Count == 0 || markup == null) return OpenMessageBox(LoadLocalString("SelectRow", "Select a row from the grid."));
 			return CallChildApplet(markup.Attributes["InfoViewer"], null, grid.SelectedKey);
 		}

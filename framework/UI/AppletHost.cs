@@ -186,10 +186,11 @@ namespace Welririx.UI.Web
 		static object[] RowArguments(VisualApplet applet, string rule, string sourceId)
 		{
 			GridState grid = sourceId == null ? null : applet.GetControlValue(sourceId) as GridState;
-			if (grid != null && grid.SelectedRows.Count > 0 && applet.GetType().GetMethods().Any(m => m.Name == rule && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(object[]))) return new[] { grid.SelectedKey };
-			MethodInfo method = grid == null || grid.SelectedRows.Count == 0 ? null : applet.GetType().GetMethods()
-				.FirstOrDefault(m => m.Name == rule && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType != typeof(object[]));
-			GridState.GridCell cell = method == null ? null : grid.SelectedRows[0].Cells[method.GetParameters()[0].Name];
+			ParameterInfo parameter = grid == null || grid.SelectedRows.Count == 0 ? null : applet.GetType().GetMethods()
+				.Where(m => m.Name == rule && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0]).OrderBy(p => p.ParameterType != typeof(object[])).FirstOrDefault();
+			if (parameter == null) return null;
+			if (parameter.ParameterType == typeof(object[])) return new[] { grid.SelectedKey };
+			GridState.GridCell cell = grid.SelectedRows[0].Cells[parameter.Name];
 			return cell == null ? null : new[] { cell.Value };
 		}
 
