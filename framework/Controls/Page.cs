@@ -135,9 +135,9 @@ namespace Welririx.UI.Web.Controls
 				}
 				posted[control.ID] = valued.ControlValue;
 			}
-			if (source == null && !string.IsNullOrEmpty(target) && argument != null && argument.Contains("$"))
+			if ((source == null || source is Label) && !string.IsNullOrEmpty(target) && argument != null && argument.Contains("$"))
 			{
-				// the link of a label added when the page was shown (InitialLoad), gone since: its rule and its text came with the post
+				// the link of a label (one added when the page was shown, InitialLoad, is made again or gone since): its rule and its text came with the post
 				posted[target] = argument.Substring(argument.IndexOf('$') + 1);
 				return Host.Run(m_AppletId, argument.Substring(0, argument.IndexOf('$')), posted, target);
 			}
@@ -147,7 +147,6 @@ namespace Welririx.UI.Web.Controls
 		static string RuleOf(Control source, string argument)
 		{
 			if (source is NavigationBar) return argument;
-			if (source is Label) return argument.Split('$')[0];
 			if (source is Grid) return ((Grid)source).RuleOf(argument);
 			WebControl web = source as WebControl;
 			EditBox edit = source as EditBox;

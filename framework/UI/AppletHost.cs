@@ -353,7 +353,7 @@ namespace Welririx.UI.Web
 			return score;
 		}
 
-		/// <summary>Runs a public method by name; a params object[] method gets args, a parameterless one nothing.</summary>
+		/// <summary>Runs a public method by name; a params object[] method gets args, a parameterless one nothing, others args (null each when none are given).</summary>
 		internal static Result Invoke(VisualApplet applet, string method, object[] args)
 		{
 			if (applet == null) return Result.Error("The applet of " + method + " is closed.");
@@ -362,7 +362,7 @@ namespace Welririx.UI.Web
 			if (info == null) return Result.Error(applet.GetType().Name + " has no rule " + method + ".");
 			ParameterInfo[] parameters = info.GetParameters();
 			object[] call = parameters.Length == 1 && parameters[0].ParameterType == typeof(object[]) ? new object[] { args ?? new object[0] }
-				: parameters.Length == 0 ? new object[0] : args;
+				: parameters.Length == 0 ? new object[0] : args ?? new object[parameters.Length];
 			try
 			{
 				object value = info.Invoke(applet, call);

@@ -431,5 +431,27 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("7.0 3.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY IN (2, 5) ORDER BY STKKEY)"));
 			AssertFinished(transfer);
 		}
+
+		[Theory]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=1", "MaterialsManagerPreSaveIssue", "OpenIssueInfoviewer")]
+		[InlineData("btnReserve", "gReserve", "gcReservedQty=1", "MaterialsManagerSaveReserve", "OpenReserveInfoviewer")]
+		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=1;gcDestLocation=B1", "MaterialsManagerPreSaveTransfer", "OpenTransferInfoviewer")]
+		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=5", "MaterialsManagerPreSaveAdjust", "OpenAdjustmentTransaction")]
+		[InlineData("btnReceipt", "gReceipt", "gcReceiptQty=1;gcUnitCost=1", "MaterialsManagerPreSaveReceipt", "OpenReceiptInfoviewer")]
+		public void AFinishPageLinkOpensTheViewerOnItsTransactionAndCloseComesBack(string button, string grid, string cells, string rule, string link)
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
+			string applet = Action(button, "gStockItems", 2L);
+			Edit(applet, grid, 1, cells);
+			Dictionary<string, object> header = Header();
+			header["ddbUnitCost"] = "AVC";
+			Request().Run(applet, rule, header, "btnSave");
+			AssertFinished(applet);
+			// the link "2" of the first transaction listed (label lbl35) posts its text
+			ViewResult viewer = Request().Run(applet, link, new Dictionary<string, object> { { "lbl35", "2" } }, "lbl35");
+			Assert.Equal("~/Inventory/Transactions/CommonViewer.aspx", viewer.View.Url);
+			Assert.Equal(2, Request().Show(viewer.AppletId).Controls["ebTransactionNo"]);
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Request().Run(viewer.AppletId, "DefaultCloseRule", null, "NavigationBar1").View.Url);
+		}
 	}
 }
