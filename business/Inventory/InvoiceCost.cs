@@ -111,7 +111,7 @@ namespace Welririx.Inventory
 			result += Read("SELECT COUNT(*) FROM INVENTORY.PRTINVRCT WHERE INVKEY = @p0 AND UNITCST <= 0", out rows, InvoiceKey);
 			if (!proceed && result.IsSuccess && (total != invoice || Converter.CastToInt(rows.Rows[0][0]) > 0))
 			{
-				return new Result(1498998, ResultSeverity.Warning, "Check the costs.");
+				return new Result(1498998, ResultSeverity.Error, "Check the costs.");
 			}
 			result = BeginTransaction("DistributeInvoiceCost");
 			result += Execute("UPDATE INVENTORY.PRTSTK SET AVGCOST = ROUND(AVGCOST + IFNULL((SELECT SUM(R.QTY * R.UNITCST + R.ADJADDCST - T.TRNQTY * T.UNITCST)"

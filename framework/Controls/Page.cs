@@ -238,8 +238,8 @@ namespace Welririx.UI.Web.Controls
 			ClientScript.GetPostBackEventReference(this, string.Empty);
 			string choices = buttons == CmdShowMessageBox.MessageBoxButton.Ok
 				? "<input type=\"button\" value=\"OK\" onclick=\"this.parentNode.style.display='none'\" />"
-				: "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "OK") + "\" onclick=\"" + string.Format(post, buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "Ok") + "\" /> "
-				+ "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" onclick=\"" + string.Format(post, buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" />";
+				: "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "Yes" : "OK") + "\" onclick=\"" + string.Format(post, "Ok") + "\" /> "
+				+ "<input type=\"button\" value=\"" + (buttons == CmdShowMessageBox.MessageBoxButton.YesNo ? "No" : "Cancel") + "\" onclick=\"" + string.Format(post, "Cancel") + "\" />";
 			m_MessageBox.Controls.Add(new Literal { Text = "<p>" + Server.HtmlEncode(message) + "</p>" + choices });
 		}
 

@@ -248,7 +248,7 @@ namespace Welririx.Inventory.Transactions
 		public Result ReturnFromCheckCostPrompt(params object[] val)
 		{
 			Result loResult = Result.Success;
-			if ((val != null) && (val.Length > 0) && ((string)val[0] == "Yes"))
+			if ((val != null) && (val.Length > 0) && ((string)val[0] == "Ok"))
 			{
 				this.m_Proceed = true;
 				loResult = OnDistributeInvoiceCost();

@@ -84,5 +84,23 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(message, control == null ? saved.Commands.OfType<CmdShowMessageBox>().Single().Message : saved.Commands.OfType<CmdSetValidationMsg>().Single(c => c.ControlId == control).Message);
 			Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTINV WHERE INVKEY > 1"));
 		}
+
+		[Theory]
+		[InlineData("Yes", "4 0 1 4.1")]
+		[InlineData("No", "0 0 0 2.5")]
+		public void ReceiptWithoutUnitCostPromptsAndIsDistributedOnYes(string button, string costs)
+		{
+			string setup;
+			Save(out setup, "V1", "INV-1", "V1");
+			TestDatabase.Sql("UPDATE PRTINVRCT SET UNITCST = 4 WHERE TRNNO = 2;");
+			string viewer = Request().Run(setup, "OpenInfoviewer", new Dictionary<string, object>(), "btnView").AppletId;
+			Request().Show(viewer);
+			ViewResult prompt = Request().Run(viewer, "OnDistributeInvoiceCost", new Dictionary<string, object>(), "btnDistribute");
+			Assert.StartsWith("A receipt has no unit cost", prompt.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Answer(prompt, button);
+			// 16.00 more than received at for the 10 on hand at 2.50
+			Assert.Equal(costs, Scalar("SELECT (SELECT UNITCST FROM PRTTRNV WHERE TRNNO = 2) || ' ' || (SELECT UNITCST FROM PRTTRNV WHERE TRNNO = 3) || ' ' || DISTRIBUTED"
+				+ " || ' ' || (SELECT AVGCOST FROM PRTSTK WHERE STKKEY = 2) FROM PRTINV WHERE INVKEY = 2"));
+		}
 	}
 }

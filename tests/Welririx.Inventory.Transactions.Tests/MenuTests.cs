@@ -2,8 +2,12 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Web;
 using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
 using Xunit;
 
 namespace Welririx.Inventory.Transactions.Tests
@@ -51,6 +55,18 @@ namespace Welririx.Inventory.Transactions.Tests
 		protected static object Scalar(string sql)
 		{
 			return TestDatabase.Sql(sql).Rows[0][0];
+		}
+
+		/// <summary>Clicks the button of this text on the message box shown, as the page renders it: the box's callback gets what the button posts.</summary>
+		protected ViewResult Answer(ViewResult shown, string button)
+		{
+			Page page = new Page();
+			StringWriter html = new StringWriter();
+			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(html));
+			shown.Commands.OfType<CmdShowMessageBox>().Single().Apply(page);
+			page.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+			HttpContext.Current = null;
+			return Request().Answer(Regex.Match(html.ToString(), "value=\"" + button + "\" onclick=\"__doPostBack\\('wx\\$msgbox','(\\w*)'\\)").Groups[1].Value);
 		}
 
 		/// <summary>The page shows without an error box (InitialLoad fills its templates from the applet's state).</summary>

@@ -197,5 +197,20 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 			Assert.Equal(0.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 5"));
 		}
+
+		[Theory]
+		[InlineData("REC", "PreSaveReceipt", "S-1", "Yes", "X9")]
+		[InlineData("REC", "PreSaveReceipt", "S-1", "No", "")]
+		[InlineData("ADJ", "PreSaveAdjustment", "SL-1", "No", "")]
+		public void SerialNumberOfAnotherPartIsClearedOnNo(string type, string rule, string part, string button, string serial)
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, SERIALIZED, LOTTRACKED) VALUES (6, 'SL-1', 1, 1); INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 6, 2, 2);"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (2, 5, 'X9');");
+			ViewResult popup = Save(type, rule, part, "1");
+			ViewResult typed = Request().Run(popup.AppletId, "OnValidateSerialNumber", Rows("Serial", "X9"), "row0_Serial");
+			Assert.Equal("Duplicate part with the same serial number found, do you want to continue", typed.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Answer(typed, button);
+			Assert.Equal(serial, Request().Show(popup.AppletId).Controls["row0_Serial"]);
+		}
 	}
 }

@@ -56,5 +56,22 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
+
+		[Theory]
+		[InlineData("TFR", "PreSaveTransfer", "Yes", "TFR 3.0 2")]
+		[InlineData("TFR", "PreSaveTransfer", "No", null)]
+		[InlineData("RES", "SaveReserve", "Yes", "RES 3.0 2")]
+		[InlineData("RES", "SaveReserve", "No", null)]
+		public void PartNotOfTheRequisitionLineIsSavedAgainstItOnYes(string type, string rule, string button, string saved)
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 2, 2, 3, 0); INSERT INTO REQ (REQKEY, STKAREAKEY, WONO) VALUES (2, 2, 5);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, REQTYPE, STATUS) VALUES (2, 2, 1, 3, 3, 2, 'A');");
+			ViewResult prompt = Request().Run(Open(type), rule, new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "P-100" },
+				{ "ebQuantity", "3" }, { "ebDestStockArea", "MAIN" }, { "ebDestLocationName", "B1" }, { "ebWorkOrderNumber", "5" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
+				{ "ebRequisition", "2" }, { "ebRequisitionLineItem", "1" }, { "ebDate", "" } }, "btnSave");
+			Assert.Equal("The part is not the part of the requisition line item.", prompt.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Answer(prompt, button);
+			Assert.Equal(saved, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || REQLNKEY FROM INVENTORY.PRTTRNV WHERE TRNNO > 1").Rows.Cast<System.Data.DataRow>().Select(r => r[0]).SingleOrDefault());
+		}
 	}
 }
