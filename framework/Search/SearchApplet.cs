@@ -128,8 +128,10 @@ namespace Welririx.Search
 				if (range != null)
 				{
 					string from = ((TextBox)range.Items[0]).Text, to = ((TextBox)range.Items[1]).Text;
-					if (from.Length > 0) where.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, bind.Value, ComparisonOperator.GreatThanOrEqual, from));
-					if (to.Length > 0) where.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, bind.Value, ComparisonOperator.LessThanOrEqual, to));
+					// the bounds as the bound property's type (a date typed as shown, not its text)
+					Type bound = bind.Value.Split('.').Skip(1).Aggregate(type, (t, name) => ComponentMap.For(Component.ClassOf(t)).Find(name).Property.PropertyType);
+					if (from.Length > 0) where.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, bind.Value, ComparisonOperator.GreatThanOrEqual, Component.ConvertTo(from, bound)));
+					if (to.Length > 0) where.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(module, bind.Value, ComparisonOperator.LessThanOrEqual, Component.ConvertTo(to, bound)));
 				}
 				else if (value is string && ((string)value).Trim().Length > 0)
 				{

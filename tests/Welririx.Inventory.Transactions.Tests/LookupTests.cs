@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
+using TextBox = System.Web.UI.WebControls.TextBox;
 using Xunit;
 
 namespace Welririx.Inventory.Transactions.Tests
@@ -58,6 +59,21 @@ namespace Welririx.Inventory.Transactions.Tests
 			List<DataRowView> rows = Search(typeof(SerialLotSearchApplet).FullName, "gdSearch", new Dictionary<string, object> { { "DDBTransactionType", "" },
 				{ "ebPartNo", "S-1" }, { "ebStockArea", "" } }, out _);
 			Assert.Equal("SN-01 2 Receipt;SN-02 2 Receipt", string.Join(";", rows.Select(r => r["LotTransaction.Lot.SerialNumber"] + " " + r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"]).OrderBy(r => r)));
+		}
+
+		[Theory]
+		[InlineData("12/11/2026", "12/12/2026", "2;3")]
+		[InlineData("12/01/2026", "12/10/2026", "")]
+		public void TransactionLookupFindsTheDatesTypedAsThePageShowsThem(string from, string to, string found)
+		{
+			TestDatabase.Sql("INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, TRNQTY, TRNDATE) VALUES (2, 'ISS', 2, 2, 2, 3, '2026-12-11 09:30:00'),"
+				+ " (3, 'REC', 2, 2, 2, 4, '2026-12-11 10:00:00'), (4, 'ISS', 2, 2, 2, 1, '2026-12-13 08:00:00');");
+			SearchRange range = new SearchRange();
+			((TextBox)range.Items[0]).Text = from;
+			((TextBox)range.Items[1]).Text = to;
+			List<DataRowView> rows = Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", new Dictionary<string, object> { { "DDBTransactionType", "" },
+				{ "ebStockArea", "" }, { "ebLocationName", "" }, { "ebPartNumber", "P-100" }, { "ebEmployeeID", "" }, { "SearchRange1", range } }, out _);
+			Assert.Equal(found, string.Join(";", rows.Select(r => r["TransactionListing.TransactionNumber"]).OrderBy(n => n)));
 		}
 	}
 }
