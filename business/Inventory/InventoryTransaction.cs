@@ -19,6 +19,7 @@ namespace Welririx.Inventory
 		[Column("PRTKEY")] public IPartCatalog Part { get { return Nav<IPartCatalog>(); } set { Set(value); } }
 		[Column("STKAREAKEY")] public IStockArea StockArea { get { return Nav<IStockArea>(); } set { Set(value); } }
 		[Column("STKKEY")] public IStockInformation StockInformation { get { return Nav<IStockInformation>(); } set { Set(value); } }
+		[Column("STKLOCKEY")] protected IStockLocation StockLocation { get { return Nav<IStockLocation>(); } set { Set(value); } }
 		[Column("TRNQTY")] public double Quantity { get { return Get<double>(); } set { Set(value); } }
 		[Column("UNITCST")] public decimal UnitCost { get { return Get<decimal>(); } set { Set(value); } }
 		[Column("TRNDATE")] public DateTime TransactionDateTime { get { return Get<DateTime>(); } set { Set(value); } }
@@ -38,9 +39,10 @@ namespace Welririx.Inventory
 			return StockInformation.StockInformationKey <= 1 ? new Result(67890, ResultSeverity.Error, "This part is not stored in this location.") : StockInformation.LoadByKey();
 		}
 
-		/// <summary>Date and employee of the transaction when not given: now and the signed-in user's.</summary>
+		/// <summary>Date and employee of the transaction when not given: now and the signed-in user's; its location: its stock bucket's.</summary>
 		protected void Stamp()
 		{
+			StockLocation = StockInformation.StockLocation;
 			if (TransactionDateTime <= NullDefault.DateTimeDefault)
 			{
 				TransactionDateTime = ServerApplication.GetDateNow();

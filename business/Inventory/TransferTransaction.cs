@@ -10,7 +10,6 @@ namespace Welririx.Inventory
 	/// </summary>
 	public class TransferTransaction : InventoryTransaction, ITransferTransaction
 	{
-		[Column("STKLOCKEY")] IStockLocation SourceLocation { get { return Nav<IStockLocation>(); } set { Set(value); } }
 		[Column("STKLOCKEY1")] IStockLocation DestinationLocation { get { return Nav<IStockLocation>(); } set { Set(value); } }
 		[Column("DSTSTKAREAKEY")] public IStockArea DestinationArea { get { return Nav<IStockArea>(); } set { Set(value); } }
 		[Column("DSTSTKKEY")] public IStockInformation DestinationStockedPart { get { return Nav<IStockInformation>(); } set { Set(value); } }
@@ -79,7 +78,6 @@ namespace Welririx.Inventory
 			TransType = "TFR";
 			Part = stock.Part;
 			StockArea = stock.StockArea;
-			SourceLocation = stock.StockLocation;
 			DestinationArea = destination.StockArea;
 			DestinationLocation = destination.StockLocation;
 			UnitCost = stock.AverageCost;

@@ -75,5 +75,19 @@ namespace Welririx.Inventory.Transactions.Tests
 				{ "ebStockArea", "" }, { "ebLocationName", "" }, { "ebPartNumber", "P-100" }, { "ebEmployeeID", "" }, { "SearchRange1", range } }, out _);
 			Assert.Equal(found, string.Join(";", rows.Select(r => r["TransactionListing.TransactionNumber"]).OrderBy(n => n)));
 		}
+
+		[Theory]
+		[InlineData("ISS", "PreSaveIssue", "ebWorkOrderNumber", "5")]
+		[InlineData("REC", "PreSaveReceipt", "ebUnitCost", "4.00")]
+		public void TransactionLookupShowsAndFindsTheLocationOfAnIssueOrReceipt(string typeCode, string save, string field, string value)
+		{
+			string transaction = Open(typeCode);
+			ViewResult saved = Request().Run(transaction, save, new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
+				{ "ebPartNumber", "P-100" }, { "ebQuantity", "2" }, { field, value } }, "btnSave");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			List<DataRowView> rows = Search(typeof(TransactionLookupApplet).FullName, "gdTransactionLookup", new Dictionary<string, object> { { "DDBTransactionType", "" },
+				{ "ebStockArea", "" }, { "ebLocationName", "A1" }, { "ebPartNumber", "" }, { "ebEmployeeID", "" } }, out _);
+			Assert.Equal("2 A1", string.Join(";", rows.Select(r => r["TransactionListing.TransactionNumber"] + " " + r["SRCBGTNO"])));
+		}
 	}
 }
