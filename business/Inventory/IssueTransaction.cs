@@ -12,7 +12,7 @@ namespace Welririx.Inventory
 {
 	/// <summary>
 	/// An issue of parts from a stock bucket (ISS), or the issue half of a direct shipment (DIR): one PRTTRNV row.
-	/// Quantity is in units of issue; the bucket gives Quantity x QuantityPerUOI parts (stock units).
+	/// Quantity is in units of issue; the bucket gives Quantity x QuantityPerUOI parts (stock units); UnitCost is the cost of one unit of issue.
 	/// </summary>
 	public class IssueTransaction : InventoryTransaction, IIssueTransaction
 	{
@@ -104,7 +104,7 @@ namespace Welririx.Inventory
 			Part = stock.Part;
 			StockArea = stock.StockArea;
 			UnitOfIssue = stock.IssueUnitOfMeasure;
-			UnitCost = stock.AverageCost;
+			UnitCost = stock.AverageCost * (decimal)(parts / Quantity);
 			Stamp();
 			result += Add();
 			result += Execute("UPDATE INVENTORY.PRTSTK SET QTYONHAND = QTYONHAND - @p0 WHERE STKKEY = @p1", parts, stock.StockInformationKey);

@@ -176,6 +176,23 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(4.0, Scalar("SELECT QTYRSV FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
 			AssertShown(reserve, "PostAddTransaction.aspx");
 		}
+
+		[Theory]
+		[InlineData("MATCOST", "5", "", "")]
+		[InlineData("GPPRTCOST", "", "6", "")]
+		[InlineData("MATINSPCOST", "", "", "7")]
+		public void IssueInUnitsOfIssueCostsItsPartsAndItsReturnTakesTheirCostBack(string table, string workOrder, string groupProject, string serviceRequest)
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET QTYPERUOI = 2 WHERE STKKEY = 2");
+			Issued(workOrder, groupProject, serviceRequest);
+			Assert.Equal("5.0 25", Scalar("SELECT QTYUSED || ' ' || TOTCOST FROM INVENTORY." + table));
+
+			string rfi = Open("RFI");
+			ViewResult returned = Request().Run(rfi, "PreSaveReturnFromIssue", new Dictionary<string, object> { { "ebIssTransNumber", "2" }, { "ebStockArea", "MAIN" },
+				{ "ebLocationName", "A1" }, { "ebPartNumber", "P-100" }, { "ebQuantity", "2" }, { "ebDate", "" } }, "btnSave");
+			Assert.True(returned.Result.IsSuccess, returned.Result.Description);
+			Assert.Equal("3.0 15 4.0", Scalar("SELECT QTYUSED || ' ' || TOTCOST || ' ' || (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2) FROM INVENTORY." + table));
+		}
 	}
 
 	/// <summary>Stand-in of another module's costs page as far as it calls the transactions applet: shows its page and calls the applet with its
