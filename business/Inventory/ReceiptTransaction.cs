@@ -29,9 +29,10 @@ namespace Welririx.Inventory
 		[Column("TRNLOC")] public string TransactionLocation { get { return Get<string>(); } set { Set(value); } }
 
 		/// <summary>Parts (stock units) in one unit of purchase: the vendor catalog's, 1 when it gives none.</summary>
-		double QuantityPerUnitOfPurchase
+		public double QuantityPerUnitOfPurchase
 		{
 			get { return VendorCatalog.QuantityPerUnitOfPurchase > 0 ? VendorCatalog.QuantityPerUnitOfPurchase : 1; }
+			set { VendorCatalog.QuantityPerUnitOfPurchase = value; }
 		}
 
 		/// <summary>

@@ -538,6 +538,11 @@ namespace Welririx.UI.Web
 			m_Record.SetControls.Add(key);
 			IValueControl control = m_Detached.ContainsKey(key) ? m_Detached[key] as IValueControl : null;
 			if (control != null) control.ControlValue = value;
+			// a read-only box posts nothing back: its bound property takes the value, so the next request shows it again
+			MarkupControl markup = ViewControls().FirstOrDefault(c => c.Id == key && c.Attributes.ContainsKey("Bind") && c.Attributes.ContainsKey("ReadOnly"));
+			string bind = markup == null ? null : markup.Attributes["Bind"];
+			IComponent component = bind == null ? null : BoundComponent(ref bind);
+			if (component != null) component.SetProperty(bind, value);
 			return Result.Success;
 		}
 

@@ -77,5 +77,26 @@ namespace Welririx.Inventory.Transactions.Tests
 			Request().Run(popup, "SelectRow", new Dictionary<string, object> { { "gdSearch", grid } }, "gdSearch");
 			Assert.Equal("ACME", Request().Show(receipt).Controls["ebVendor"]);
 		}
+
+		[Theory]
+		[InlineData("REC")]
+		[InlineData("DIR")]
+		public void PartsReceivedCountTheUnitsOfPurchaseAndTheVendorCatalogsUnitStaysShown(string type)
+		{
+			TestDatabase.Sql("INSERT INTO PRTUOM (UOMKEY, UOMCODE) VALUES (2, 'BOX'); INSERT INTO PRTVNDCAT (VNDCATKEY, VNDKEY, PRTKEY, VNDPRTNO, UOPKEY, QTYPERUOP) VALUES (2, 2, 2, 'V-1', 2, 3);");
+			string receipt = Open(type);
+			Dictionary<string, object> quantity = new Dictionary<string, object> { { "ebQuantity", "4" } };
+			Request().Run(receipt, "CalculateTotalCost", quantity, "ebQuantity");
+			Assert.Equal(4.0, Request().Show(receipt).Controls["ebPartsReceived"]);
+
+			string popup = Request().Run(receipt, "OnVendorCatalogPopup", new Dictionary<string, object> { { "ebVendor", "ACME" }, { "ebVendorCatalog", "" } }, "ebVendorCatalog").AppletId;
+			GridState grid = (GridState)Request().Show(popup).Controls["gdSearch"];
+			grid.Post(new object[] { 2 }, new Dictionary<object, Dictionary<string, object>>());
+			Request().Run(popup, "SelectRow", new Dictionary<string, object> { { "gdSearch", grid } }, "gdSearch");
+			quantity["ebQtyPerUOP"] = Request().Show(receipt).Controls["ebQtyPerUOP"];
+			Request().Run(receipt, "CalculateTotalCost", quantity, "ebQuantity");
+			ViewResult shown = Request().Show(receipt);
+			Assert.Equal("12 BOX", shown.Controls["ebPartsReceived"] + " " + shown.Controls["ebUnitOfPurchase"]);
+		}
 	}
 }

@@ -39,7 +39,7 @@
 		<div><wx:EditBox id="ebVendorCatalog" runat="server" LabelText="Vendor part number" LabelOffset="150" HasPopupButton="true" Rule="OnVendorCatalogPopup" />
 			<wx:EditBox id="ebVendorPartNumber" runat="server" Visible="false" /></div>
 		<div><wx:EditBox id="ebUnitOfPurchase" runat="server" LabelText="Unit of purchase" LabelOffset="150" ReadOnly="true" Bind="ReceiptTransaction.PurchaseOrderItem.UnitOfPurchase.Code" />
-			<wx:EditBox id="ebQtyPerUOP" runat="server" LabelText="Quantity per unit" LabelOffset="100" FormatType="Quantity" Bind="ReceiptTransaction.VendorCatalog.QuantityPerUnitOfPurchase" /></div>
+			<wx:EditBox id="ebQtyPerUOP" runat="server" LabelText="Quantity per unit" LabelOffset="100" FormatType="Quantity" Bind="ReceiptTransaction.QuantityPerUnitOfPurchase" /></div>
 		<div><wx:EditBox id="ebManufacturer" runat="server" LabelText="Manufacturer" LabelOffset="150" HasPopupButton="true" Rule="OnManufacturerPopup" Bind="ReceiptTransaction.Manufacturer.Code" />
 			<wx:EditBox id="ebManufPartNumber" runat="server" LabelText="Manufacturer part no." LabelOffset="150" ReadOnly="true" /></div>
 		<div><wx:EditBox id="ebPackingSlipNumber" runat="server" LabelText="Packing slip" LabelOffset="150" Bind="ReceiptTransaction.PackSlipNumber" /></div>
