@@ -17,22 +17,31 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ " (2, 'REC', 2, 2, 2, 4, 4, 0, 2, 'PS-1'), (3, 'REC', 2, 2, 2, 6, 6, 0, 2, 'PS-2'), (4, 'REC', 2, 2, 2, 2, 2, 0, 3, 'PS-3');");
 		}
 
-		/// <summary>Opens Invoice Cost Setup from the menu, adds the vendor's receipts chosen in its popup and saves with the vendor and invoice number given then
-		/// (without a popup: what adding receipts gave).</summary>
-		ViewResult Save(out string setup, string vendor, string invoice, string savedVendor)
+		/// <summary>Opens Invoice Cost Setup from the menu and adds the vendor's receipts chosen in its popup with these values; gives what Add receipts gave.</summary>
+		ViewResult AddReceipts(out string setup, Dictionary<string, object> posted)
 		{
 			setup = Request().Open(typeof(InvoiceCostSetupApplet).FullName).AppletId;
 			Request().Show(setup);
-			Dictionary<string, object> posted = new Dictionary<string, object> { { "ebVendor", vendor }, { "ebInvoiceNumber", invoice } };
 			ViewResult popup = Request().Run(setup, "OnInvoiceReceiptPopup", posted, "btnAddReceipts");
-			if (popup.AppletId == setup)
+			if (popup.AppletId != setup)
 			{
-				return popup;
-			}
 				Request().Run(popup.AppletId, "PerformSearch", new Dictionary<string, object>(), "btnSearch");
 				GridState receipts = (GridState)Request().Show(popup.AppletId).Controls["gdSearch"];
 				receipts.Post(receipts.Data.Cast<System.Data.DataRowView>().Select(r => r[0]).ToList(), new Dictionary<object, Dictionary<string, object>>());
 				Request().Run(popup.AppletId, "OnSelect", new Dictionary<string, object> { { "gdSearch", receipts } }, "btnSelect");
+			}
+			return popup;
+		}
+
+		/// <summary>Adds the vendor's receipts and saves with the vendor and invoice number given then (without a popup: what adding receipts gave).</summary>
+		ViewResult Save(out string setup, string vendor, string invoice, string savedVendor)
+		{
+			Dictionary<string, object> posted = new Dictionary<string, object> { { "ebVendor", vendor }, { "ebInvoiceNumber", invoice } };
+			ViewResult popup = AddReceipts(out setup, posted);
+			if (popup.AppletId == setup)
+			{
+				return popup;
+			}
 			Request().Show(setup);
 			posted["ebVendor"] = savedVendor;
 			return Request().Run(setup, "SaveInvoiceCost", posted, "btnSave");
@@ -83,6 +92,16 @@ namespace Welririx.Inventory.Transactions.Tests
 			ViewResult saved = Save(out setup, vendor, "INV-1", savedVendor);
 			Assert.Equal(message, control == null ? saved.Commands.OfType<CmdShowMessageBox>().Single().Message : saved.Commands.OfType<CmdSetValidationMsg>().Single(c => c.ControlId == control).Message);
 			Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTINV WHERE INVKEY > 1"));
+		}
+
+		[Fact]
+		public void ReceiptsAddedShowTheirPartNumbers()
+		{
+			TestDatabase.Sql("UPDATE PRTTRNV SET PRTKEY = 3, STKKEY = 3 WHERE TRNNO = 3");
+			string setup;
+			AddReceipts(out setup, new Dictionary<string, object> { { "ebVendor", "V1" }, { "ebInvoiceNumber", "INV-1" } });
+			GridState receipts = (GridState)Request().Show(setup).Controls["gdPartInfo"];
+			Assert.Equal("P-100 P-200", string.Join(" ", receipts.Data.Cast<System.Data.DataRowView>().Select(r => r["InvoiceReceipt.Part.PartNumber"])));
 		}
 	}
 }

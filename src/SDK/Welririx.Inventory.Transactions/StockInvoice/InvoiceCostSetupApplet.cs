@@ -271,6 +271,7 @@ namespace Welririx.Inventory.Transactions
 								if (result.IsSuccess && !result.IsNoDataFound)
 								{
 									invoiceReceipt.Part.PartKey = part.PartKey;
+									result += invoiceReceipt.Part.LoadByKey();
 									invoiceReceipt.Quantity = Welririx.Core.Converter.CastToDouble(row.Cells["ReceiptTransaction.Quantity"].Value);
 									invoiceReceipt.PackingSlipNumber = Welririx.Core.Converter.CastToString(row.Cells["ReceiptTransaction.PackSlipNumber"].Value);
 									invoiceReceipt.TransactionNumber.TransactionNumber = key;
