@@ -66,6 +66,8 @@ namespace Welririx.UI.Web
 		internal readonly Dictionary<string, List<KeyValuePair<string, System.Web.UI.Control>>> Added = new Dictionary<string, List<KeyValuePair<string, System.Web.UI.Control>>>();
 		/// <summary>Items of the view's drop-down lists (by control id), given back to them when the page shows the view again without its view state.</summary>
 		internal readonly Dictionary<string, List<System.Web.UI.WebControls.ListItem>> Lists = new Dictionary<string, List<System.Web.UI.WebControls.ListItem>>();
+		/// <summary>Attributes the applet set on controls (view url, control id, attribute): given to them again whenever the view shows (a page made anew after a popup).</summary>
+		internal readonly Dictionary<Tuple<string, string, string>, object> Attributes = new Dictionary<Tuple<string, string, string>, object>();
 	}
 
 	/// <summary>Runs applets for a session without needing a web server: open by moniker, show a view, run a rule.</summary>
@@ -133,6 +135,10 @@ namespace Welririx.UI.Web
 					applet.Record.Added[view.Url] = Page.AllControls().Where(c => c.ID != null && c.Parent != null && c.Parent.ID != null && before.Contains(c.Parent) && !before.Contains(c))
 						.Select(c => new KeyValuePair<string, System.Web.UI.Control>(c.Parent.ID, c)).ToList();
 				}
+			}
+			foreach (KeyValuePair<Tuple<string, string, string>, object> kept in applet.Record.Attributes.Where(a => view != null && a.Key.Item1 == view.Url).ToList())
+			{
+				applet.SetControlAttribute(kept.Key.Item2, kept.Key.Item3, kept.Value);
 			}
 			if (applet.PerformToWindow)
 			{

@@ -559,6 +559,7 @@ namespace Welririx.UI.Web
 
 		public Result SetControlAttribute(string controlId, string attribute, object value)
 		{
+			if (TopEntry != null) m_Record.Attributes[Tuple.Create(TopEntry.Url, controlId, attribute)] = value;
 			Control control = FindControl(controlId);
 			if (control == null) return Result.Error("No control " + controlId + ".");
 			System.Reflection.PropertyInfo property = control.GetType().GetProperties().FirstOrDefault(p => string.Equals(p.Name, attribute, StringComparison.OrdinalIgnoreCase) && p.CanWrite);

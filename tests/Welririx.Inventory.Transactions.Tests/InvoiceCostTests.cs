@@ -103,5 +103,15 @@ namespace Welririx.Inventory.Transactions.Tests
 			GridState receipts = (GridState)Request().Show(setup).Controls["gdPartInfo"];
 			Assert.Equal("P-100 P-200", string.Join(" ", receipts.Data.Cast<System.Data.DataRowView>().Select(r => r["InvoiceReceipt.Part.PartNumber"])));
 		}
+
+		[Fact]
+		public void VendorIsReadOnlyOnceAReceiptIsAdded()
+		{
+			string setup;
+			AddReceipts(out setup, new Dictionary<string, object> { { "ebVendor", "V1" }, { "ebInvoiceNumber", "INV-1" } });
+			AppletHost shown = Request();
+			shown.Show(setup);
+			Assert.False(((EditBox)shown.Load(setup).FindControl("ebVendor")).Enabled);
+		}
 	}
 }
