@@ -51,12 +51,11 @@ namespace Welririx.Inventory
 			}
 		}
 
-		/// <summary>Parts on hand in the bucket that have no lot (serial) row.</summary>
+		/// <summary>Parts on hand in the bucket that have no lot (serial) row: its row of the "none" lot.</summary>
 		protected static double UntrackedParts(int stockInformationKey)
 		{
 			DataTable rows;
-			Read("SELECT S.QTYONHAND - ISNULL((SELECT SUM(SL.QTY) FROM INVENTORY.PRTLTSK SL WHERE SL.STKKEY = S.STKKEY), 0) FROM INVENTORY.PRTSTK S WHERE S.STKKEY = @p0",
-				out rows, stockInformationKey);
+			Read("SELECT QTY FROM INVENTORY.PRTLTSK WHERE STKKEY = @p0 AND STKLOTKEY = 1", out rows, stockInformationKey);
 			return rows == null || rows.Rows.Count == 0 ? 0 : Converter.CastToDouble(rows.Rows[0][0]);
 		}
 

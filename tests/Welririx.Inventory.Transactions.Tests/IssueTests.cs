@@ -44,21 +44,24 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(10.0, Scalar("SELECT TRNQTY FROM INVENTORY.PRTTRNV WHERE TRNTYPE = 'ISS'"));
 		}
 
-		[Fact]
-		public void TooLittleStockCanBeIssuedFromTheLotStockOfAnotherLocation()
+		/// <summary>Every bucket of the part (or of its substitute) is listed with its quantity, the untracked too; the one chosen issues.</summary>
+		[Theory]
+		[InlineData("IssueFromOther", "tbIssueFromOther", "A1 10;B1 20", 4L)]
+		[InlineData("IssueSubPart", "tbIssueSubPart", "B1 20", 3L)]
+		public void TooLittleStockCanBeIssuedFromAnotherLocationOrASubstitute(string rule, string button, string listed, long chosen)
 		{
-			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 2, 2, 3, 20);"
-				+ "INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 1, 20);");
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 2, 2, 3, 20); UPDATE PRTSTK SET QTYONHAND = 20 WHERE STKKEY = 3;"
+				+ "INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 2, 3, 1);");
 			string issue;
 			Save(out issue, "P-100", "12");
-			string lookup = Request().Run(issue, "IssueFromOther", new Dictionary<string, object>(), "tbIssueFromOther").AppletId;
+			string lookup = Request().Run(issue, rule, new Dictionary<string, object>(), button).AppletId;
 			GridState grid = (GridState)Request().Show(lookup).Controls["gdSearch"];
-			Assert.Equal("B1", grid.Data.Cast<System.Data.DataRowView>().Single()["StockLocation"]);
-			grid.Post(new object[] { 4L }, new Dictionary<object, Dictionary<string, object>>());
+			Assert.Equal(listed, string.Join(";", grid.Data.Cast<System.Data.DataRowView>().Select(r => r["StockLocation"] + " " + r["Quantity"])));
+			grid.Post(new object[] { chosen }, new Dictionary<object, Dictionary<string, object>>());
 			ViewResult issued = Request().Run(lookup, "SelectRow", new Dictionary<string, object> { { "gdSearch", grid } }, "gdSearch");
 			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", issued.View.Url);
-			Assert.Equal(8.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 4"));
-			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+			Assert.Equal("10.0 8.0", Scalar("SELECT GROUP_CONCAT(QTY, ' ') FROM (SELECT QTY FROM INVENTORY.PRTLTSK WHERE STKLOTKEY = 1 AND STKKEY IN (2, " + chosen + ") ORDER BY STKKEY)"));
+			Assert.Equal(8.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = " + chosen));
 		}
 
 		[Theory]

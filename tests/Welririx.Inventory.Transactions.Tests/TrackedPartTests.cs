@@ -153,7 +153,7 @@ namespace Welririx.Inventory.Transactions.Tests
 			ViewResult popup = Request().Run(kit, "PreSaveAssembleTran", new Dictionary<string, object>(), "button1");
 			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
 			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Request().Run(popup.AppletId, "OnSave", Rows("Serial", "K1"), "btnSave").View.Url);
-			Assert.Equal("K1 1.0", Scalar("SELECT L.SERNO || ' ' || S.QTY FROM INVENTORY.PRTLTSK S JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = S.STKLOTKEY WHERE S.STKKEY = 6"));
+			Assert.Equal("K1 1.0", Scalar("SELECT L.SERNO || ' ' || S.QTY FROM INVENTORY.PRTLTSK S JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = S.STKLOTKEY WHERE S.STKKEY = 6 AND S.STKLOTKEY > 1"));
 			Assert.Equal(8.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
 		}
 

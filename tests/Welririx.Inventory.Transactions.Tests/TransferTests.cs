@@ -56,5 +56,21 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
+
+		[Fact]
+		public void TooLittleStockCanBeTransferredFromAnotherLocation()
+		{
+			TestDatabase.Sql("INSERT INTO PRTLOC (STKLOCKEY, STKLOC, STKAREAKEY) VALUES (4, 'C1', 2);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 2, 2, 3, 20), (5, 2, 2, 4, 0);");
+			string transfer;
+			Save(out transfer, "12", "C1");
+			string lookup = Request().Run(transfer, "TransferFromOther", new Dictionary<string, object>(), "tbTransferFromOther").AppletId;
+			GridState grid = (GridState)Request().Show(lookup).Controls["gdSearch"];
+			Assert.Equal("A1 10;B1 20;C1 0", string.Join(";", grid.Data.Cast<System.Data.DataRowView>().Select(r => r["StockLocation"] + " " + r["Quantity"])));
+			grid.Post(new object[] { 4L }, new Dictionary<object, Dictionary<string, object>>());
+			ViewResult transferred = Request().Run(lookup, "SelectRow", new Dictionary<string, object> { { "gdSearch", grid } }, "gdSearch");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", transferred.View.Url);
+			Assert.Equal("10.0 8.0 12.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY IN (2, 4, 5) ORDER BY STKKEY)"));
+		}
 	}
 }

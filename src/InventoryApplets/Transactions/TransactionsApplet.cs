@@ -303,7 +303,7 @@ namespace Welririx.Inventory.Transactions
 
 			Int32 nPartKey = System.Convert.ToInt32(GetStateValue("PartKey"));
 			string sSQL = 
-				"select s.stkkey, max(p.prtno) as PartNumber, max(a.stkarea) as StockArea, max(l.stkloc) as StockLocation, sum(QTY) as Quantity " +
+				"select s.stkkey, max(p.prtno) as PartNumber, max(a.stkarea) as StockArea, max(l.stkloc) as StockLocation, sum(lot.QTY) as Quantity " +
 				"from inventory.prtstk s, inventory.prtarea a, inventory.prtloc l, inventory.prtltsk lot, inventory.prtcat p, inventory.prtsub sub " +
 				"where s.stkareakey = a.stkareakey and s.stklockey = l.stklockey and s.prtkey = p.prtkey and s.stkkey = lot.stkkey and sub.subprtkey = s.prtkey " +
 				"and sub.prtkey = " + nPartKey +
