@@ -142,7 +142,7 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
-		/// <summary>The new row's posted values (typed as its columns, empty ones as the type's empty value): kept for the new row, a row of AddedRows when added.</summary>
+		/// <summary>The new row's posted values (typed as its columns, empty ones as the type's empty value, blank when untyped): kept for the new row, a row of AddedRows when added.</summary>
 		internal void PostNew(IDictionary<string, string> values, bool add)
 		{
 			if (Data == null) return;
@@ -152,7 +152,7 @@ namespace Welririx.UI.Web.Controls
 				string text;
 				values.TryGetValue(column.ColumnName, out text);
 				EditorValues[column.ColumnName] = text;
-				row[column] = string.IsNullOrEmpty(text) ? (column.DataType == typeof(string) ? string.Empty : Activator.CreateInstance(column.DataType))
+				row[column] = string.IsNullOrEmpty(text) ? (column.DataType == typeof(string) ? string.Empty : column.DataType == typeof(object) ? DBNull.Value : Activator.CreateInstance(column.DataType))
 					: Convert.ChangeType(text, column.DataType, System.Globalization.CultureInfo.CurrentCulture);
 			}
 			if (add) AddedRows.Add(new GridRow(row));

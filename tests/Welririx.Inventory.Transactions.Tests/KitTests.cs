@@ -105,5 +105,29 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("The quantity specified is greater than the quantity on hand at this location.", shown.Message);
 			Assert.Equal(4.0, grid.Data.Cast<DataRowView>().Single()["AvailableQty"]);
 		}
+
+		/// <summary>The location of a kit part chosen again with the popup is added with the quantity specified (its untracked parts are on hand there), lot and serial blank.</summary>
+		[Fact]
+		public void AssemblyAddsAKitPartLocationChosenAgain()
+		{
+			string kit;
+			Next(out kit, "ASS", "K-1", "2");
+			GridState grid = Click(kit, "P-100");
+			grid.Post(new object[] { "2" }, new Dictionary<object, Dictionary<string, object>>());
+			grid.PostDeleted(new object[] { "2" });
+			Post(kit, "OnDeleteStockInfo", grid);
+			string popup = Post(kit, "LocationPopup", grid).AppletId;
+			GridState locations = (GridState)Request().Show(popup).Controls["gdSearch"];
+			locations.Post(new object[] { 2L }, new Dictionary<object, Dictionary<string, object>>());
+			Request().Run(popup, "SelectRow", new Dictionary<string, object> { { "gdSearch", locations } }, "gdSearch");
+			grid.PostNew(new Dictionary<string, string> { { "StockLocation", "A1" }, { "AvailableQty", "4" }, { "UnitCost", "2.5" } }, true);
+			Assert.Empty(Post(kit, "OnAddStockInfo", grid).Commands.OfType<CmdSetValidationMsg>());
+			Assert.Equal("A1 4 []", string.Join(";", grid.Data.Cast<DataRowView>().Select(r => r["StockLocation"] + " " + r["AvailableQty"] + " [" + r["LotNo"] + r["SerNo"] + "]")));
+			Assert.Equal(4.0, Request().Show(kit).Controls["ebQtySpecified"]);
+
+			ViewResult saved = Request().Run(kit, "PreSaveAssembleTran", new Dictionary<string, object>(), "button1");
+			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", saved.View.Url);
+			Assert.Equal("6.0 6.0", Scalar("SELECT S.QTYONHAND || ' ' || L.QTY FROM INVENTORY.PRTSTK S JOIN INVENTORY.PRTLTSK L ON L.STKKEY = S.STKKEY AND L.STKLOTKEY = 1 WHERE S.STKKEY = 2"));
+		}
 	}
 }
