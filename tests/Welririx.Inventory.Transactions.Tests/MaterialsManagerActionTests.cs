@@ -193,7 +193,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		[Fact]
 		public void BulkAssembleAndDisassembleMoveTheKitsParts()
 		{
-			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 4, 2, 2), (3, 4, 3, 1);"
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTYPERKIT) VALUES (2, 4, 2, 2), (3, 4, 3, 1);"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 4, 2, 2, 0); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
 			const string Stock = "SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY > 1 ORDER BY STKKEY)";
 			string assemble = Action("btnAssemble", "gStockItems", 4L);
@@ -247,7 +247,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		public void BulkAssembleAndDisassembleOfASerializedKitMoveTheSerialNumbersChosenAndEntered()
 		{
 			Serialized("A1", "A2");
-			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED) VALUES (5, 'K-1', 'Kit', 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 5, 2, 2), (3, 5, 4, 1);"
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED) VALUES (5, 'K-1', 'Kit', 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTYPERKIT) VALUES (2, 5, 2, 2), (3, 5, 4, 1);"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (5, 5, 2, 2); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
 			string assemble = Action("btnAssemble", "gStockItems", 5L);
 			Edit(assemble, "gAssemble", 1, "gcQty=1");
@@ -274,7 +274,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		[Fact]
 		public void BulkDisassembleOfASerializedAndLotTrackedKitTakesTheKitChosen()
 		{
-			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED, LOTTRACKED) VALUES (5, 'K-2', 'Kit', 1, 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 5, 2, 2);"
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED, LOTTRACKED) VALUES (5, 'K-2', 'Kit', 1, 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTYPERKIT) VALUES (2, 5, 2, 2);"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (5, 5, 2, 2, 1); UPDATE PRTSTK SET PRIMARYLOC = 'Y';"
 				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO, LOTNO) VALUES (2, 5, 'K1', 'L1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 5, 2, 1);");
 			string disassemble = Action("btnDisassemble", "gStockItems", 5L);
@@ -332,7 +332,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		[InlineData(4L, "10", "There are not enough parts in the stock area to assemble the kits.")]
 		public void AnAssemblyRefusedSaysWhyAndSavesNothing(long stockItem, string kits, string message)
 		{
-			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 4, 2, 2), (3, 4, 3, 1);"
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTYPERKIT) VALUES (2, 4, 2, 2), (3, 4, 3, 1);"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 4, 2, 2, 0); UPDATE PRTSTK SET PRIMARYLOC = 'Y';");
 			string assemble = Action("btnAssemble", "gStockItems", stockItem);
 			Edit(assemble, "gAssemble", 1, "gcQty=" + kits);

@@ -144,7 +144,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		[Fact]
 		public void AssembledKitGetsTheSerialNumberEntered()
 		{
-			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, SERIALIZED) VALUES (6, 'K-1', 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 6, 2, 2);"
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, SERIALIZED) VALUES (6, 'K-1', 1); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTYPERKIT) VALUES (2, 6, 2, 2);"
 				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 6, 2, 2);");
 			string kit = Open("ASS");
 			Request().Run(kit, "OpenNextPage", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "K-1" },
@@ -153,7 +153,7 @@ namespace Welririx.Inventory.Transactions.Tests
 			ViewResult popup = Request().Run(kit, "PreSaveAssembleTran", new Dictionary<string, object>(), "button1");
 			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/SerializedPart.aspx", popup.View.Url);
 			Assert.Equal("~/Inventory/Transactions/PostAddTransaction.aspx", Request().Run(popup.AppletId, "OnSave", Rows("Serial", "K1"), "btnSave").View.Url);
-			Assert.Equal("K1 1.0", Scalar("SELECT L.SERNO || ' ' || S.QTY FROM INVENTORY.PRTLTSK S JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = S.STKLOTKEY WHERE S.STKKEY = 6"));
+			Assert.Equal("K1 1.0", Scalar("SELECT L.SERNO || ' ' || S.QTY FROM INVENTORY.PRTLTSK S JOIN INVENTORY.PRTLOT L ON L.STKLOTKEY = S.STKLOTKEY WHERE S.STKKEY = 6 AND S.STKLOTKEY > 1"));
 			Assert.Equal(8.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
 		}
 

@@ -212,7 +212,7 @@ namespace Welririx.Inventory
 		[Column("KITKEY")] public int KitPartItemKey { get { return Get<int>(); } set { Set(value); } }
 		[Column("PRTKEY")] public IPartCatalog KitPart { get { return Nav<IPartCatalog>(); } set { Set(value); } }
 		[Column("SUBPRTKEY")] public IPartCatalog Kit { get { return Nav<IPartCatalog>(); } set { Set(value); } }
-		[Column("QTY")] public double Quantity { get { return Get<double>(); } set { Set(value); } }
+		[Column("QTYPERKIT")] public double Quantity { get { return Get<double>(); } set { Set(value); } }
 	}
 
 	public class KitPartCollection : ComponentCollection<KitPartItem>, IKitPartCollection
