@@ -177,8 +177,18 @@ namespace Welririx.UI.Web
 			{
 				result += ((ChildVisualApplet)applet).RunBindDeletedGridRows(deleted);
 			}
-			if (result.IsSuccess && rule != null) result += Invoke(applet, rule, RowArguments(applet, rule, sourceId));
+			if (result.IsSuccess && rule != null) result += RunRule(applet, rule, RowArguments(applet, rule, sourceId));
 			return Finish(result);
+		}
+
+		/// <summary>Runs a rule; a refusal it returns that no message box, validation message or new view of the request shows goes to the page's message box.</summary>
+		Result RunRule(VisualApplet applet, string rule, object[] args)
+		{
+			int commands = Commands.Count;
+			List<ViewEntry> views = Stack.ToList();
+			Result result = Invoke(applet, rule, args);
+			if (!result.IsSuccess && !Commands.Skip(commands).Any(c => c is CmdShowMessageBox || c is CmdSetValidationMsg) && views.Contains(Stack.LastOrDefault())) applet.OpenErrorBox(result);
+			return result;
 		}
 
 		/// <summary>A rule with one parameter run by a grid row gets the row's cell of the column its parameter names (OpenSerialLotPartInfo(object StkKey));

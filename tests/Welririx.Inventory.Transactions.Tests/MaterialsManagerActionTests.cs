@@ -397,9 +397,11 @@ namespace Welririx.Inventory.Transactions.Tests
 		{
 			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
 			string applet = Action(button, "gStockItems", 2L);
-			CmdSetValidationMsg shown = Edit(applet, grid, 1, cells).Commands.OfType<CmdSetValidationMsg>().Single();
+			ViewResult edited = Edit(applet, grid, 1, cells);
+			CmdSetValidationMsg shown = edited.Commands.OfType<CmdSetValidationMsg>().Single();
 			Assert.Equal(grid + "!" + column, shown.ControlId);
 			Assert.Equal(message, shown.Message);
+			Assert.Empty(edited.Commands.OfType<CmdShowMessageBox>());
 			Save(applet, Saves[button]);
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
@@ -430,6 +432,52 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.True(Save(transfer, "MaterialsManagerPreSaveTransfer", "").Result.IsSuccess);
 			Assert.Equal("7.0 3.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY IN (2, 5) ORDER BY STKKEY)"));
 			AssertFinished(transfer);
+		}
+
+		/// <summary>Opens the menu's page of the type and saves it as its Save button posts: 1 of P-100 at MAIN/A1 to work order 5, these values ("box=value;...") changed.</summary>
+		ViewResult SaveFromMenu(string type, string rule, string values)
+		{
+			Dictionary<string, object> posted = new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "P-100" },
+				{ "ebQuantity", "1" }, { "ebUnitCost", "4" }, { "ebWorkOrderNumber", "5" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" }, { "ebRequisition", "" },
+				{ "ebRequisitionLineItem", "" }, { "ebVendor", "" }, { "ebVendorCatalog", "" }, { "ebPurchaseOrder", "" }, { "ebPOLineItem", "" }, { "ebPODelivery", "" },
+				{ "ebPackingSlipNumber", "" }, { "ebIssTransNumber", "2" }, { "ebDirTransNumber", "3" }, { "cbReopenPO", false }, { "ebRMANumber", "RMA-7" },
+				{ "ebReason", "" }, { "ebReopenPO", "" }, { "ebDate", "" } };
+			foreach (string value in values.Split(';')) posted[value.Split('=')[0]] = value.Split('=')[1];
+			return Request().Run(Open(type), rule, posted, "btnSave");
+		}
+
+		/// <summary>A save refused shows why once (its business operation's reason where the page's code shows none) and saves nothing; issue 2 and direct shipment 3 of P-100 are there to return.</summary>
+		[Theory]
+		[InlineData("RFI", "PreSaveReturnFromIssue", "ebQuantity=0", "The quantity to return must be greater than zero.")]
+		[InlineData("RTV", "PreSaveReturnToVendor", "ebQuantity=0", "The quantity to return must be greater than zero.")]
+		[InlineData("RFD", "PreSaveReturnFromDirectShipment", "ebQuantity=0", "The quantity to return must be greater than zero.")]
+		[InlineData("RFD", "PreSaveReturnFromDirectShipment", "ebDirTransNumber=", "Choose the direct shipment returned.")]
+		[InlineData("RFD", "PreSaveReturnFromDirectShipment", "ebDirTransNumber=2", "Choose the direct shipment returned.")]
+		[InlineData("btnDirectShipmentLines", "MaterialsManagerPreSaveDirectShipment", "gcUnitCost=0", "Unit cost or packing slip number must be entered.")]
+		[InlineData("REC", "PreSaveReceipt", "ebPartNumber=S-1;ebQuantity=2", "Serial number A1 is active.")]
+		[InlineData("ISS", "PreSaveIssue", "ebPartNumber=", "This part is not stocked at the stock area and location given.")]
+		public void ARefusedSaveShowsWhyOnceAndSavesNothing(string job, string rule, string values, string message)
+		{
+			Serialized();
+			GrantAllStockAreas();
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO REQ (REQKEY, STKAREAKEY, WONO) VALUES (2, 2, 5);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, REQTYPE, STATUS) VALUES (2, 2, 1, 2, 1, 3, 'A');");
+			Assert.True(SaveFromMenu("ISS", "PreSaveIssue", "ebQuantity=1").Result.IsSuccess);
+			Assert.True(SaveFromMenu("DIR", "PreSaveDirectShipment", "ebQuantity=1").Result.IsSuccess);
+			ViewResult saved;
+			if (job.StartsWith("btn"))
+			{
+				string shipment = Action(job, "gRequisitionLines", 2);
+				Edit(shipment, "gDirectShipment", 1, values);
+				saved = Save(shipment, rule, "");
+			}
+			else
+			{
+				saved = SaveFromMenu(job, rule, values);
+			}
+			if (saved.View.Url.EndsWith("SerializedPart.aspx")) saved = Track(saved, "A1", "A1");
+			Assert.Equal(new[] { message }, saved.Commands.Select(c => c is CmdShowMessageBox ? ((CmdShowMessageBox)c).Message : c is CmdSetValidationMsg ? ((CmdSetValidationMsg)c).Message : null).Where(m => m != null));
+			Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
 	}
 }
