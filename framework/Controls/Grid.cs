@@ -22,7 +22,7 @@ namespace Welririx.UI.Web.Controls
 		public string ID { get; private set; }
 	}
 
-	/// <summary>A grid's rows, selection and edits; the key of a row is its gcKey column, else its first column.</summary>
+	/// <summary>A grid's rows, selection and edits; the key of a row is its gcKey column, else its StkKey column (a stock bucket's rows), else its first column.</summary>
 	[Serializable]
 	public class GridState
 	{
@@ -111,7 +111,7 @@ namespace Welririx.UI.Web.Controls
 
 		internal static object KeyOf(DataRow row)
 		{
-			return row.Table.Columns.Contains("gcKey") ? row["gcKey"] : row[0];
+			return row.Table.Columns.Contains("gcKey") ? row["gcKey"] : row.Table.Columns.Contains("StkKey") ? row["StkKey"] : row[0];
 		}
 
 		internal GridRow Row(object key)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
@@ -60,6 +61,32 @@ namespace Welririx.Inventory.Transactions.Tests
 			ViewResult shown = Request().Show(viewer);
 			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
 			Assert.Equal("ACME PS-9 4", string.Join(" ", new[] { "ebVendor", "ebPackingSlipNumber", "ebPartsReceived" }.Select(id => shown.Controls[id].ToString())));
+		}
+
+		/// <summary>Kit K-1 of 1 x P-100 and 1 x P-200 (equal quantities) assembled or disassembled: each row of its viewer's parts opens the popup of its own part's lot rows.</summary>
+		[Theory]
+		[InlineData("ASS", "PreSaveAssembleTran")]
+		[InlineData("DIS", "PreSaveDisassembleTran")]
+		public void EachKitPartRowOpensItsOwnPart(string type, string saveRule)
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 4, 2, 1), (3, 4, 3, 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, AVGCOST) VALUES (4, 4, 2, 2, 1, 3.5); UPDATE PRTSTK SET PRIMARYLOC = 'Y' WHERE STKKEY IN (2, 3);");
+			string kit = Open(type);
+			Request().Run(kit, "OpenNextPage", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "K-1" },
+				{ "ebQuantity", "1" }, { "ebDate", "" }, { "ebEmployee", "" } }, "btnNext");
+			Request().Show(kit);
+			Assert.True(Request().Run(kit, saveRule, new Dictionary<string, object>(), "button1").Result.IsSuccess);
+			string viewer = Request().Run(kit, "OpenInfoviewer", new Dictionary<string, object>(), "lblFinishNumber").AppletId;
+			GridState parts = (GridState)Request().Show(viewer).Controls["gdStockInformation"];
+			Assert.Equal(2, parts.Data.Count);
+			foreach (DataRow row in parts.Data.Table.Rows)
+			{
+				parts.Post(new[] { GridState.KeyOf(row) }, new Dictionary<object, Dictionary<string, object>>());
+				string popup = Request().Run(viewer, "OpenSerialLotPartInfo", new Dictionary<string, object> { { "gdStockInformation", parts } }, "gdStockInformation").AppletId;
+				GridState lots = (GridState)Request().Show(popup).Controls["gdSerialLotTrack"];
+				Assert.Equal(Scalar("SELECT LTTNKEY FROM INVENTORY.PRTLTTN WHERE TRNNO = 2 AND STKKEY = " + row["StkKey"]), System.Convert.ToInt64(lots.Data.Cast<DataRowView>().Single()[0]));
+				Request().Run(popup, "DefaultCloseRule", new Dictionary<string, object>(), "btnClose");
+			}
 		}
 	}
 }
