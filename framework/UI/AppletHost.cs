@@ -66,6 +66,8 @@ namespace Welririx.UI.Web
 		internal readonly Dictionary<string, List<KeyValuePair<string, System.Web.UI.Control>>> Added = new Dictionary<string, List<KeyValuePair<string, System.Web.UI.Control>>>();
 		/// <summary>Items of the view's drop-down lists (by control id), given back to them when the page shows the view again without its view state.</summary>
 		internal readonly Dictionary<string, List<System.Web.UI.WebControls.ListItem>> Lists = new Dictionary<string, List<System.Web.UI.WebControls.ListItem>>();
+		/// <summary>The last shown or hidden state the applet gave each button command (by its id), given again to a page showing the view without its view state (after a popup).</summary>
+		internal readonly Dictionary<string, CmdSetActionButtonCommandsVisibility> Visibility = new Dictionary<string, CmdSetActionButtonCommandsVisibility>();
 	}
 
 	/// <summary>Runs applets for a session without needing a web server: open by moniker, show a view, run a rule.</summary>
@@ -144,6 +146,8 @@ namespace Welririx.UI.Web
 				}
 			}
 			applet.Record.SetControls.Clear();
+			foreach (CmdSetActionButtonCommandsVisibility command in Commands.OfType<CmdSetActionButtonCommandsVisibility>().ToList()) applet.Record.Visibility[command.CommandId] = command;
+			Commands.AddRange(applet.Record.Visibility.Values.Except(Commands).ToList());
 			ViewResult shown = Finish(result);
 			shown.Controls = new Dictionary<string, object>(applet.Record.Controls);
 			Commands.Clear();

@@ -88,5 +88,18 @@ namespace Welririx.Inventory.Transactions.Tests
 				Request().Run(popup, "DefaultCloseRule", new Dictionary<string, object>(), "btnClose");
 			}
 		}
+
+		/// <summary>Back from the part's viewer (its link, then Close), the Reports box lists the issue's report only, as when first shown.</summary>
+		[Fact]
+		public void ReportsListTheTypesOwnAfterALinkAndBack()
+		{
+			string viewer = OpenIssueViewer();
+			Request().Show(viewer);
+			string part = Request().Run(viewer, "OnPartInfoViewer", new Dictionary<string, object>(), "lblPartNumber").AppletId;
+			Request().Run(part, "DefaultCloseRule", new Dictionary<string, object>(), "NavigationBar1");
+			ViewResult back = Request().Show(viewer);
+			Assert.Equal("ISS", back.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Where(c => c.CommandVisible).Select(c => c.CommandId).SingleOrDefault());
+			Assert.Equal(13, back.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Count(c => !c.CommandVisible));
+		}
 	}
 }
