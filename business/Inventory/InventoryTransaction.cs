@@ -27,6 +27,9 @@ namespace Welririx.Inventory
 		[Column("SRCBGTNO")] public IBudgetNumber SourceBudgetKey { get { return Nav<IBudgetNumber>(); } set { Set(value); } }
 		[Column("DSTBGTNO")] public IBudgetNumber DestinationBudgetKey { get { return Nav<IBudgetNumber>(); } set { Set(value); } }
 
+		/// <summary>Quantity x UnitCost: the total cost the setup pages show.</summary>
+		public decimal TotalCost { get { return UnitCost * (decimal)Quantity; } }
+
 		/// <summary>Serial numbers and lots moved (rows as TransactionsApplet.GetTrackedInfo builds them for the part's tracking).</summary>
 		public object[,] TrackedParts { get { return Get<object[,]>(); } set { Set(value); } }
 

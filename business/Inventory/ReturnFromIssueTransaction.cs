@@ -15,6 +15,9 @@ namespace Welririx.Inventory
 		[Column("TRNLOC")] public string TransactionLocation { get { return Get<string>(); } set { Set(value); } }
 		[Column("REASON")] public string Reason { get { return Get<string>(); } set { Set(value); } }
 
+		/// <summary>Quantity x the issue's parts per unit of issue, as the return page shows it.</summary>
+		public double PartsReturned { get { return Quantity * FromTransactionNumber.StockInformation.QuantityPerUOI; } }
+
 		/// <summary>
 		/// Returns Quantity of issue FromTransactionNumber to StockInformation (loaded by the caller, in the caller's database transaction).
 		/// Fails with 68000 when the issue has less left (issued, net of returns); originalQuantity is then what it has left. The serial numbers or

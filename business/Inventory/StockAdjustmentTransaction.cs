@@ -14,6 +14,9 @@ namespace Welririx.Inventory
 		[Column("ADJQTY")] public double AdjustmentQuantity { get { return Get<double>(); } set { Set(value); } }
 		[Column("REASON")] public string Reason { get { return Get<string>(); } set { Set(value); } }
 
+		/// <summary>AdjustmentQuantity x UnitCost: the cost of the parts added or taken.</summary>
+		public decimal TotalCostOfAdjustment { get { return UnitCost * (decimal)AdjustmentQuantity; } }
+
 		public Result AddAdjustment(bool unitCostProvided)
 		{
 			decimal averageCost = 0, areaAverageCost = 0, lastReceivedCost = 0;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Welririx.Core;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -100,6 +101,26 @@ namespace Welririx.Inventory.Transactions.Tests
 			ViewResult back = Request().Show(viewer);
 			Assert.Equal("ISS", back.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Where(c => c.CommandVisible).Select(c => c.CommandId).SingleOrDefault());
 			Assert.Equal(13, back.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Count(c => !c.CommandVisible));
+		}
+
+		/// <summary>The boxes the setup pages compute: a receipt's and an adjustment's total cost (quantity x unit cost), a return's parts returned (quantity x parts per unit of issue).</summary>
+		[Theory]
+		[InlineData("REC", "PreSaveReceipt", "ebQuantity=4;ebUnitCost=2.50;ebVendor=ACME;ebPackingSlipNumber=PS-9", "ebTotalCost", 10.0)]
+		[InlineData("ADJ", "PreSaveAdjustment", "ebQtyOnHand=12;ebReason=Count", "ebTotalCostOfAdj", 5.0)]
+		[InlineData("RFI", "PreSaveReturnFromIssue", "ebIssTransNumber=2;ebQuantity=2", "ebPartsReturned", 2.0)]
+		public void BoxesTheSetupComputesShowTheirValues(string type, string saveRule, string fields, string box, double expected)
+		{
+			TestDatabase.Sql("INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME');");
+			if (type == "RFI") OpenIssueViewer();
+			string transaction = Open(type);
+			Dictionary<string, object> posted = new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "P-100" }, { "ebDate", "" } };
+			foreach (string field in fields.Split(';')) posted[field.Split('=')[0]] = field.Split('=')[1];
+			Assert.True(Request().Run(transaction, saveRule, posted, "btnSave").Result.IsSuccess);
+			if (type == "ADJ") Request().Run(transaction, "ContinueWithUnitCost", new Dictionary<string, object> { { "rbUnitCost", "AVG" }, { "ebUnitCost", "" } }, "tbProvideUnitCost");
+			string viewer = Request().Run(transaction, "OpenInfoviewer", new Dictionary<string, object>(), "lblFinishNumber").AppletId;
+			object shown;
+			Request().Show(viewer).Controls.TryGetValue(box, out shown);
+			Assert.Equal(expected, Converter.CastToDouble(shown));
 		}
 	}
 }

@@ -2,7 +2,7 @@
 <div><wx:EditBox id="ebQtyOnHand" runat="server" LabelText="Quantity on hand now" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="AdjustmentTransaction.StockInformation.QuantityOnHand" /></div>
 <div><wx:EditBox id="ebAdjustmentQty" runat="server" LabelText="Adjusted by" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="AdjustmentTransaction.AdjustmentQuantity" /></div>
 <div><wx:EditBox id="ebUnitCost" runat="server" LabelText="Unit cost" LabelOffset="150" ReadOnly="true" DecimalPlaces="2" Bind="AdjustmentTransaction.UnitCost" /></div>
-<div><wx:EditBox id="ebTotalCostOfAdj" runat="server" LabelText="Total cost of adjustment" LabelOffset="150" ReadOnly="true" /></div>
+<div><wx:EditBox id="ebTotalCostOfAdj" runat="server" LabelText="Total cost of adjustment" LabelOffset="150" ReadOnly="true" DecimalPlaces="2" Bind="AdjustmentTransaction.TotalCostOfAdjustment" /></div>
 <div><wx:EditBox id="ebReason" runat="server" LabelText="Reason" LabelOffset="150" Bind="AdjustmentTransaction.Reason" /></div>
 <div><wx:EditBox id="ebAuditNumber" runat="server" LabelText="Audit number" LabelOffset="150" ReadOnly="true" /></div>
 <div><wx:EditBox id="ebDate" runat="server" LabelText="Date" LabelOffset="150" ReadOnly="true" FormatType="Date" Bind="AdjustmentTransaction.TransactionDateTime" /></div>

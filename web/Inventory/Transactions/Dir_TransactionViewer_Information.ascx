@@ -3,7 +3,7 @@
 <div><wx:EditBox id="ebUnitOfIssue" runat="server" LabelText="Unit of purchase" LabelOffset="150" ReadOnly="true" Bind="ReceiptTransaction.PurchaseOrderItem.UnitOfPurchase.Code" /></div>
 <div><wx:EditBox id="ebPartsReceived" runat="server" LabelText="Parts received" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="ReceiptTransaction.NumberReceived" /></div>
 <div><wx:EditBox id="ebUnitCost" runat="server" LabelText="Unit cost" LabelOffset="150" ReadOnly="true" DecimalPlaces="2" Bind="IssueTransaction.UnitCost" /></div>
-<div><wx:EditBox id="ebTotalCost" runat="server" LabelText="Total cost" LabelOffset="150" ReadOnly="true" /></div>
+<div><wx:EditBox id="ebTotalCost" runat="server" LabelText="Total cost" LabelOffset="150" ReadOnly="true" DecimalPlaces="2" Bind="IssueTransaction.TotalCost" /></div>
 <div><wx:EditBox id="ebQuotedCostForPO" runat="server" LabelText="Quoted cost (PO)" LabelOffset="150" ReadOnly="true" DecimalPlaces="2" Bind="ReceiptTransaction.PurchaseOrderItem.UnitCost" /></div>
 <div><wx:EditBox id="ebQtyOrdered" runat="server" LabelText="Quantity ordered" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="ReceiptTransaction.PurchaseOrderItem.QuantityOrdered" /></div>
 <div><wx:EditBox id="ebQtyPerUOP" runat="server" LabelText="Quantity per unit" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="ReceiptTransaction.PurchaseOrderItem.QuantityPerUOP" /></div>

@@ -3,7 +3,7 @@
 	<wx:EditBox id="ebIssTransNumber" runat="server" ReadOnly="true" Bind="ReturnFromIssueTransaction.FromTransactionNumber.TransactionNumber" /></div>
 <div><wx:EditBox id="ebQuantity" runat="server" LabelText="Quantity" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="ReturnFromIssueTransaction.Quantity" /></div>
 <div><wx:EditBox id="ebUnitOfIssue" runat="server" LabelText="Unit of issue" LabelOffset="150" ReadOnly="true" Bind="ReturnFromIssueTransaction.UnitOfIssue.Code" /></div>
-<div><wx:EditBox id="ebPartsReturned" runat="server" LabelText="Parts returned" LabelOffset="150" ReadOnly="true" /></div>
+<div><wx:EditBox id="ebPartsReturned" runat="server" LabelText="Parts returned" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="ReturnFromIssueTransaction.PartsReturned" /></div>
 <div><wx:EditBox id="ebTotalCost" runat="server" LabelText="Unit cost" LabelOffset="150" ReadOnly="true" DecimalPlaces="2" Bind="ReturnFromIssueTransaction.UnitCost" /></div>
 <div><wx:EditBox id="ebReason" runat="server" LabelText="Reason" LabelOffset="150" Bind="ReturnFromIssueTransaction.Reason" /></div>
 <div><wx:EditBox id="ebTransactionLocation" runat="server" LabelText="Returned from" LabelOffset="150" ReadOnly="true" Bind="ReturnFromIssueTransaction.TransactionLocation" /></div>
