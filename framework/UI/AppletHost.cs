@@ -68,6 +68,8 @@ namespace Welririx.UI.Web
 		internal readonly Dictionary<string, List<System.Web.UI.WebControls.ListItem>> Lists = new Dictionary<string, List<System.Web.UI.WebControls.ListItem>>();
 		/// <summary>Attributes the applet set on controls (view url, control id, attribute): given to them again whenever the view shows (a page made anew after a popup).</summary>
 		internal readonly Dictionary<Tuple<string, string, string>, object> Attributes = new Dictionary<Tuple<string, string, string>, object>();
+		/// <summary>The last shown or hidden state the applet gave each button command (by its id), given again to a page showing the view without its view state (after a popup).</summary>
+		internal readonly Dictionary<string, CmdSetActionButtonCommandsVisibility> Visibility = new Dictionary<string, CmdSetActionButtonCommandsVisibility>();
 	}
 
 	/// <summary>Runs applets for a session without needing a web server: open by moniker, show a view, run a rule.</summary>
@@ -150,6 +152,8 @@ namespace Welririx.UI.Web
 				}
 			}
 			applet.Record.SetControls.Clear();
+			foreach (CmdSetActionButtonCommandsVisibility command in Commands.OfType<CmdSetActionButtonCommandsVisibility>().ToList()) applet.Record.Visibility[command.CommandId] = command;
+			Commands.AddRange(applet.Record.Visibility.Values.Except(Commands).ToList());
 			ViewResult shown = Finish(result);
 			shown.Controls = new Dictionary<string, object>(applet.Record.Controls);
 			Commands.Clear();

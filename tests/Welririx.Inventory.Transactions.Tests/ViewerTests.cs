@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
+using Welririx.Core;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -60,6 +62,65 @@ namespace Welririx.Inventory.Transactions.Tests
 			ViewResult shown = Request().Show(viewer);
 			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
 			Assert.Equal("ACME PS-9 4", string.Join(" ", new[] { "ebVendor", "ebPackingSlipNumber", "ebPartsReceived" }.Select(id => shown.Controls[id].ToString())));
+		}
+
+		/// <summary>Kit K-1 of 1 x P-100 and 1 x P-200 (equal quantities) assembled or disassembled: each row of its viewer's parts opens the popup of its own part's lot rows.</summary>
+		[Theory]
+		[InlineData("ASS", "PreSaveAssembleTran")]
+		[InlineData("DIS", "PreSaveDisassembleTran")]
+		public void EachKitPartRowOpensItsOwnPart(string type, string saveRule)
+		{
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC) VALUES (4, 'K-1', 'Kit'); INSERT INTO PRTSUB (KITKEY, PRTKEY, SUBPRTKEY, QTY) VALUES (2, 4, 2, 1), (3, 4, 3, 1);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, AVGCOST) VALUES (4, 4, 2, 2, 1, 3.5); UPDATE PRTSTK SET PRIMARYLOC = 'Y' WHERE STKKEY IN (2, 3);");
+			string kit = Open(type);
+			Request().Run(kit, "OpenNextPage", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "K-1" },
+				{ "ebQuantity", "1" }, { "ebDate", "" }, { "ebEmployee", "" } }, "btnNext");
+			Request().Show(kit);
+			Assert.True(Request().Run(kit, saveRule, new Dictionary<string, object>(), "button1").Result.IsSuccess);
+			string viewer = Request().Run(kit, "OpenInfoviewer", new Dictionary<string, object>(), "lblFinishNumber").AppletId;
+			GridState parts = (GridState)Request().Show(viewer).Controls["gdStockInformation"];
+			Assert.Equal(2, parts.Data.Count);
+			foreach (DataRow row in parts.Data.Table.Rows)
+			{
+				parts.Post(new[] { GridState.KeyOf(row) }, new Dictionary<object, Dictionary<string, object>>());
+				string popup = Request().Run(viewer, "OpenSerialLotPartInfo", new Dictionary<string, object> { { "gdStockInformation", parts } }, "gdStockInformation").AppletId;
+				GridState lots = (GridState)Request().Show(popup).Controls["gdSerialLotTrack"];
+				Assert.Equal(Scalar("SELECT LTTNKEY FROM INVENTORY.PRTLTTN WHERE TRNNO = 2 AND STKKEY = " + row["StkKey"]), System.Convert.ToInt64(lots.Data.Cast<DataRowView>().Single()[0]));
+				Request().Run(popup, "DefaultCloseRule", new Dictionary<string, object>(), "btnClose");
+			}
+		}
+
+		/// <summary>Back from the part's viewer (its link, then Close), the Reports box lists the issue's report only, as when first shown.</summary>
+		[Fact]
+		public void ReportsListTheTypesOwnAfterALinkAndBack()
+		{
+			string viewer = OpenIssueViewer();
+			Request().Show(viewer);
+			string part = Request().Run(viewer, "OnPartInfoViewer", new Dictionary<string, object>(), "lblPartNumber").AppletId;
+			Request().Run(part, "DefaultCloseRule", new Dictionary<string, object>(), "NavigationBar1");
+			ViewResult back = Request().Show(viewer);
+			Assert.Equal("ISS", back.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Where(c => c.CommandVisible).Select(c => c.CommandId).SingleOrDefault());
+			Assert.Equal(13, back.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Count(c => !c.CommandVisible));
+		}
+
+		/// <summary>The boxes the setup pages compute: a receipt's and an adjustment's total cost (quantity x unit cost), a return's parts returned (quantity x parts per unit of issue).</summary>
+		[Theory]
+		[InlineData("REC", "PreSaveReceipt", "ebQuantity=4;ebUnitCost=2.50;ebVendor=ACME;ebPackingSlipNumber=PS-9", "ebTotalCost", 10.0)]
+		[InlineData("ADJ", "PreSaveAdjustment", "ebQtyOnHand=12;ebReason=Count", "ebTotalCostOfAdj", 5.0)]
+		[InlineData("RFI", "PreSaveReturnFromIssue", "ebIssTransNumber=2;ebQuantity=2", "ebPartsReturned", 2.0)]
+		public void BoxesTheSetupComputesShowTheirValues(string type, string saveRule, string fields, string box, double expected)
+		{
+			TestDatabase.Sql("INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME');");
+			if (type == "RFI") OpenIssueViewer();
+			string transaction = Open(type);
+			Dictionary<string, object> posted = new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "P-100" }, { "ebDate", "" } };
+			foreach (string field in fields.Split(';')) posted[field.Split('=')[0]] = field.Split('=')[1];
+			Assert.True(Request().Run(transaction, saveRule, posted, "btnSave").Result.IsSuccess);
+			if (type == "ADJ") Request().Run(transaction, "ContinueWithUnitCost", new Dictionary<string, object> { { "rbUnitCost", "AVG" }, { "ebUnitCost", "" } }, "tbProvideUnitCost");
+			string viewer = Request().Run(transaction, "OpenInfoviewer", new Dictionary<string, object>(), "lblFinishNumber").AppletId;
+			object shown;
+			Request().Show(viewer).Controls.TryGetValue(box, out shown);
+			Assert.Equal(expected, Converter.CastToDouble(shown));
 		}
 	}
 }
