@@ -1,5 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.SessionState;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -442,18 +448,25 @@ namespace Welririx.Inventory.Transactions.Tests
 		[InlineData("btnReceipt", "gReceipt", "gcReceiptQty=1;gcUnitCost=1", "MaterialsManagerPreSaveReceipt", "OpenReceiptInfoviewer")]
 		public void AFinishPageLinkOpensTheViewerOnItsTransactionAndCloseComesBack(string button, string grid, string cells, string rule, string link)
 		{
-			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
-			string applet = Action(button, "gStockItems", 2L);
-			Edit(applet, grid, 1, cells);
-			Dictionary<string, object> header = Header();
-			header["ddbUnitCost"] = "AVC";
-			Request().Run(applet, rule, header, "btnSave");
+			string applet = Finish(button, grid, cells, rule);
 			AssertFinished(applet);
 			// the link "2" of the first transaction listed (label lbl35) posts its text
 			ViewResult viewer = Request().Run(applet, link, new Dictionary<string, object> { { "lbl35", "2" } }, "lbl35");
 			Assert.Equal("~/Inventory/Transactions/CommonViewer.aspx", viewer.View.Url);
 			Assert.Equal(2, Request().Show(viewer.AppletId).Controls["ebTransactionNo"]);
 			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Request().Run(viewer.AppletId, "DefaultCloseRule", null, "NavigationBar1").View.Url);
+		}
+
+		/// <summary>A bulk action of P-100 at MAIN (also at B1) saved with these cells: its finish page is next, not yet shown.</summary>
+		string Finish(string button, string grid, string cells, string rule)
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3);");
+			string applet = Action(button, "gStockItems", 2L);
+			Edit(applet, grid, 1, cells);
+			Dictionary<string, object> header = Header();
+			header["ddbUnitCost"] = "AVC";
+			Request().Run(applet, rule, header, "btnSave");
+			return applet;
 		}
 
 		/// <summary>Opens the menu's page of the type and saves it as its Save button posts: 1 of P-100 at MAIN/A1 to work order 5, these values ("box=value;...") changed.</summary>
@@ -500,6 +513,68 @@ namespace Welririx.Inventory.Transactions.Tests
 			if (saved.View.Url.EndsWith("SerializedPart.aspx")) saved = Track(saved, "A1", "A1");
 			Assert.Equal(new[] { message }, saved.Commands.Select(c => c is CmdShowMessageBox ? ((CmdShowMessageBox)c).Message : c is CmdSetValidationMsg ? ((CmdSetValidationMsg)c).Message : null).Where(m => m != null));
 			Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+		}
+
+		/// <summary>The finish page of a bulk issue served as ASP.NET serves it: its link, as it renders and as the browser posts it, opens the viewer on transaction 2.</summary>
+		[Fact]
+		public void AFinishPageLinkPostedToThePageOpensTheViewerOnItsTransaction()
+		{
+			string applet = Finish("btnIssue", "gIssue", "gcIssueQty=1", "MaterialsManagerPreSaveIssue");
+			Assert.Contains("__doPostBack('lbl35','OpenIssueInfoviewer$2')", Serve(applet, null));
+			string viewer = Serve(applet, "__EVENTTARGET=lbl35&__EVENTARGUMENT=OpenIssueInfoviewer%242");
+			Assert.Equal("/Inventory/Transactions/CommonViewer.aspx?aid=" + HttpUtility.UrlEncode(Request().Stack.Last().AppletId), viewer);
+			Assert.Equal(2, Request().Show(Request().Stack.Last().AppletId).Controls["ebTransactionNo"]);
+		}
+
+		/// <summary>A GET (form null) or a POST of the form to the finish page, served in the session by the page class FinishTransaction.aspx compiles to; where it redirects, else what it renders.</summary>
+		string Serve(string applet, string form)
+		{
+			StringWriter output = new StringWriter();
+			HttpContext context = new HttpContext(new WorkerRequest("aid=" + HttpUtility.UrlEncode(applet), form, output));
+			SessionStateItemCollection session = new SessionStateItemCollection();
+			session["wx"] = Request().Session;
+			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", session, null, 20, false, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			// an application at "/" (Mono's System.Web reads it from the domain's data to find its configuration)
+			AppDomain.CurrentDomain.SetData(".appVPath", "/");
+			HttpContext.Current = context;
+			try
+			{
+				new FinishPage().ProcessRequest(context);
+				context.Response.Flush();
+				return context.Response.RedirectLocation ?? output.ToString();
+			}
+			finally
+			{
+				AppDomain.CurrentDomain.SetData(".appVPath", null);
+				HttpContext.Current = null;
+			}
+		}
+
+		/// <summary>The page class ASP.NET compiles FinishTransaction.aspx to: its controls in its form.</summary>
+		class FinishPage : Page
+		{
+			protected override void FrameworkInitialize()
+			{
+				Controls.Add(new System.Web.UI.HtmlControls.HtmlForm { ID = "form1" });
+				foreach (MarkupControl control in ViewMarkup.Roots("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx")) Controls[0].Controls.Add(control.Create());
+			}
+		}
+
+		/// <summary>A browser's request for the finish page at "/" (its file the whole path, mapped into web/).</summary>
+		class WorkerRequest : SimpleWorkerRequest
+		{
+			readonly string m_Form;
+
+			public WorkerRequest(string query, string form, TextWriter output) : base("/", Path.Combine(TestDatabase.Root, "web"), "Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", query, output)
+			{
+				m_Form = form;
+			}
+
+			public override string GetFilePath() { return GetUriPath(); }
+			public override string MapPath(string path) { return Path.Combine(TestDatabase.Root, "web", path.TrimStart('/')); }
+			public override string GetHttpVerbName() { return m_Form == null ? "GET" : "POST"; }
+			public override string GetKnownRequestHeader(int index) { return m_Form == null ? null : index == HeaderContentType ? "application/x-www-form-urlencoded" : index == HeaderContentLength ? m_Form.Length.ToString() : null; }
+			public override byte[] GetPreloadedEntityBody() { return m_Form == null ? null : Encoding.ASCII.GetBytes(m_Form); }
 		}
 	}
 }
