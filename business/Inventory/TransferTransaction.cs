@@ -20,7 +20,7 @@ namespace Welririx.Inventory
 		/// <summary>
 		/// Moves Quantity from StockInformation to DestinationStockedPart (each loaded by the key the caller set, else by its area, location and part):
 		/// the source's parts on hand go down, the destination's up, its average cost taking them at the source's average cost; a requisition
-		/// line set counts them as issued. Fails with 67890 when the part is not stocked at either end, 67891 when the source has fewer parts
+		/// line set counts them as issued. Fails with 67890 when the part is not stocked at either end (or the destination location named was not found), 67891 when the source has fewer parts
 		/// available (quantityAvailable is then those), 67894 when it has none; a bucket found by area, location and part is then let go, so that
 		/// the next try finds it from the values then given.
 		/// </summary>
@@ -47,7 +47,8 @@ namespace Welririx.Inventory
 			{
 				return new Result(67890, ResultSeverity.Error, "This part is not stored in this location.");
 			}
-			result += destination.Load();
+			IStockLocation location = destination.StockLocation;
+			result += location.StockLocationKey > 0 || string.IsNullOrWhiteSpace(location.LocationName) ? destination.Load() : Result.NoDataFound;
 			if (result.IsNoDataFound)
 			{
 				return new Result(67890, ResultSeverity.Error, "This part is not stored in the destination location.");

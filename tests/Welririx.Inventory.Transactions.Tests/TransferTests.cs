@@ -45,11 +45,13 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("0.0 10.0", Scalar("SELECT S.QTYONHAND || ' ' || D.QTYONHAND FROM INVENTORY.PRTSTK S, INVENTORY.PRTSTK D WHERE S.STKKEY = 2 AND D.STKKEY = 4"));
 		}
 
-		[Fact]
-		public void DestinationWhereThePartIsNotStockedIsRefused()
+		[Theory]
+		[InlineData("B1")]
+		[InlineData("NONE")]
+		public void DestinationWhereThePartIsNotStockedIsRefused(string destinationLocation)
 		{
 			string transfer;
-			ViewResult saved = Save(out transfer, "4", "B1");
+			ViewResult saved = Save(out transfer, "4", destinationLocation);
 			CmdSetValidationMsg shown = saved.Commands.OfType<CmdSetValidationMsg>().Single();
 			Assert.Equal("ebPartNumber", shown.ControlId);
 			Assert.Equal("This Part is not stored in this location", shown.Message);
