@@ -34,6 +34,9 @@ namespace Welririx.Inventory
 			get { return TransType == "ISS" || TransType == "DIR" ? Quantity - QuantityReturned : 0; }
 		}
 
+		/// <summary>Quantity x the bucket's parts per unit of issue, as the issue page shows it.</summary>
+		public double PartsIssued { get { return Quantity * StockInformation.QuantityPerUOI; } }
+
 		/// <summary>
 		/// Issues Quantity from StockInformation (loaded by the caller) to the work order, group project, service request and requisition line set.
 		/// Unless quantitySpecified, fails when the bucket can't give it from its available (unreserved) parts: 67895 when the parts on hand

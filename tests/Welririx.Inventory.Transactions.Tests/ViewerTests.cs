@@ -103,14 +103,16 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(13, back.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Count(c => !c.CommandVisible));
 		}
 
-		/// <summary>The boxes the setup pages compute: a receipt's and an adjustment's total cost (quantity x unit cost), a return's parts returned (quantity x parts per unit of issue).</summary>
+		/// <summary>The boxes the setup pages compute, the part stocked in units of issue of 2 parts: a receipt's and an adjustment's total cost (quantity x unit cost),
+		/// an issue's parts issued and a return's parts returned (quantity x parts per unit of issue).</summary>
 		[Theory]
 		[InlineData("REC", "PreSaveReceipt", "ebQuantity=4;ebUnitCost=2.50;ebVendor=ACME;ebPackingSlipNumber=PS-9", "ebTotalCost", 10.0)]
 		[InlineData("ADJ", "PreSaveAdjustment", "ebQtyOnHand=12;ebReason=Count", "ebTotalCostOfAdj", 5.0)]
-		[InlineData("RFI", "PreSaveReturnFromIssue", "ebIssTransNumber=2;ebQuantity=2", "ebPartsReturned", 2.0)]
+		[InlineData("ISS", "PreSaveIssue", "ebQuantity=3;ebWorkOrderNumber=5", "ebPartsIssued", 6.0)]
+		[InlineData("RFI", "PreSaveReturnFromIssue", "ebIssTransNumber=2;ebQuantity=2", "ebPartsReturned", 4.0)]
 		public void BoxesTheSetupComputesShowTheirValues(string type, string saveRule, string fields, string box, double expected)
 		{
-			TestDatabase.Sql("INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME');");
+			TestDatabase.Sql("INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME'); UPDATE PRTSTK SET QTYPERUOI = 2 WHERE STKKEY = 2;");
 			if (type == "RFI") OpenIssueViewer();
 			string transaction = Open(type);
 			Dictionary<string, object> posted = new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "P-100" }, { "ebDate", "" } };

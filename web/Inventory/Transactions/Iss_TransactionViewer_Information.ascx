@@ -1,7 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="false" Inherits="Welririx.Inventory.Transactions.Iss_TransactionViewer_Information" %>
 <div><wx:EditBox id="ebQuantity" runat="server" LabelText="Quantity" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="IssueTransaction.Quantity" />
 	<wx:EditBox id="ebUnitOfIssue" runat="server" LabelText="Unit of issue" LabelOffset="100" ReadOnly="true" Bind="IssueTransaction.UnitOfIssue.Code" /></div>
-<div><wx:EditBox id="ebPartsIssued" runat="server" LabelText="Parts issued" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="IssueTransaction.ActualIssueQuantity" /></div>
+<div><wx:EditBox id="ebPartsIssued" runat="server" LabelText="Parts issued" LabelOffset="150" ReadOnly="true" FormatType="Quantity" Bind="IssueTransaction.PartsIssued" /></div>
 <div><wx:EditBox id="ebTotalCost" runat="server" LabelText="Unit cost" LabelOffset="150" ReadOnly="true" DecimalPlaces="2" Bind="IssueTransaction.UnitCost" /></div>
 <div><wx:Label id="lblResTransNumber" runat="server" Text="Reservation" InfoViewer="OnReserveTransactionInfoViewer" Bind="IssueTransaction.ReservedTransactionNumber.TransactionNumber" />
 	<wx:EditBox id="ebResTransNumber" runat="server" ReadOnly="true" Bind="IssueTransaction.ReservedTransactionNumber.TransactionNumber" /></div>
