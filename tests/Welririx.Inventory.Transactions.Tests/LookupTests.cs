@@ -55,7 +55,7 @@ namespace Welririx.Inventory.Transactions.Tests
 				+ "INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, TRNQTY) VALUES (2, 'REC', 4, 2, 4, 2), (3, 'ISS', 2, 2, 2, 1);"
 				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (2, 4, 'SN-01'), (3, 4, 'SN-02');"
 				+ "INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (2, 4, 2, 1), (3, 4, 3, 1);"
-				+ "INSERT INTO PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) VALUES (2, 2, 4, 2, 1), (3, 2, 4, 3, 1);");
+				+ "INSERT INTO PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) VALUES (2, 2, 4, 2, 1), (3, 2, 4, 3, 1), (4, 3, 4, 1, -1);");
 			List<DataRowView> rows = Search(typeof(SerialLotSearchApplet).FullName, "gdSearch", new Dictionary<string, object> { { "DDBTransactionType", "" },
 				{ "ebPartNo", "S-1" }, { "ebStockArea", "" } }, out _);
 			Assert.Equal("SN-01 2 Receipt;SN-02 2 Receipt", string.Join(";", rows.Select(r => r["LotTransaction.Lot.SerialNumber"] + " " + r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"]).OrderBy(r => r)));

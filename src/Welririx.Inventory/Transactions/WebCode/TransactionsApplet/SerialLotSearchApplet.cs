@@ -109,6 +109,7 @@ namespace Welririx.Inventory.Transactions
                     Welririx.Core.Data.ComparisonOperator.EqualTo,
                     new Welririx.Core.Data.IDOperativeByCommonID("Inventory", "TransactionListing.TransactionNumber"));
             additionalIDOperatives.Add(IDO_TranNo);
+            additionalIDOperatives.Add(new Welririx.Core.Data.IDOperativeByCommonID("Inventory", "LotTransaction.Lot", Welririx.Core.Data.ComparisonOperator.GreaterThan, 1));
 
             UseDistinctSelect = true;
             returnResult = PerformSearch(additionalIDOperatives, false);
