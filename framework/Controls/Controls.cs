@@ -82,7 +82,7 @@ namespace Welririx.UI.Web.Controls
 		{
 			if (LabelText != null) writer.Write("<label class=\"wx-caption\" style=\"display:inline-block;width:" + LabelOffset + "px\">" + Page.Server.HtmlEncode(LabelText) + (Required ? " *" : "") + "</label>");
 			base.Render(writer);
-			if (HasPopupButton) writer.Write("<input type=\"button\" value=\"...\" onclick=\"" + Page.ClientScript.GetPostBackEventReference(this, "popup") + "\" />");
+			if (HasPopupButton) writer.Write("<input type=\"button\" value=\"...\"" + (Enabled ? "" : " disabled=\"disabled\"") + " onclick=\"" + Page.ClientScript.GetPostBackEventReference(this, "popup") + "\" />");
 		}
 	}
 

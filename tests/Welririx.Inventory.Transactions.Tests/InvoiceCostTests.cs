@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Web;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -129,7 +131,19 @@ namespace Welririx.Inventory.Transactions.Tests
 			AddReceipts(out setup, new Dictionary<string, object> { { "ebVendor", "V1" }, { "ebInvoiceNumber", "INV-1" } });
 			AppletHost shown = Request();
 			shown.Show(setup);
-			Assert.False(((EditBox)shown.Load(setup).FindControl("ebVendor")).Enabled);
+			EditBox vendor = (EditBox)shown.Load(setup).FindControl("ebVendor");
+			Assert.False(vendor.Enabled);
+			// the box as the page renders it in its form: its "..." button is disabled with it
+			Page page = new Page { EnableEventValidation = false };
+			page.Controls.Add(new System.Web.UI.HtmlControls.HtmlForm());
+			page.Controls[0].Controls.Add(vendor);
+			StringWriter html = new StringWriter();
+			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(html));
+			System.AppDomain.CurrentDomain.SetData(".appVPath", "/");
+			page.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+			System.AppDomain.CurrentDomain.SetData(".appVPath", null);
+			HttpContext.Current = null;
+			Assert.Contains("<input type=\"button\" value=\"...\" disabled=\"disabled\"", html.ToString());
 		}
 	}
 }
