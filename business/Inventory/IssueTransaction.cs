@@ -34,8 +34,8 @@ namespace Welririx.Inventory
 			get { return TransType == "ISS" || TransType == "DIR" ? Quantity - QuantityReturned : 0; }
 		}
 
-		/// <summary>Quantity x the bucket's parts per unit of issue, as the issue page shows it.</summary>
-		public double PartsIssued { get { return Quantity * StockInformation.QuantityPerUOI; } }
+		/// <summary>Quantity x the bucket's parts per unit of issue (1 when it gives none): the parts the issue takes, as the issue page shows them.</summary>
+		public double PartsIssued { get { return Quantity * (StockInformation.QuantityPerUOI > 0 ? StockInformation.QuantityPerUOI : 1); } }
 
 		/// <summary>
 		/// Issues Quantity from StockInformation (loaded by the caller) to the work order, group project, service request and requisition line set.
@@ -50,7 +50,7 @@ namespace Welririx.Inventory
 			IStockInformation stock = StockInformation;
 			Result result = LoadStock();
 			quantityAvailable = stock.QuantityAvailable;
-			double parts = Quantity * (stock.QuantityPerUOI > 0 ? stock.QuantityPerUOI : 1);
+			double parts = PartsIssued;
 			if (!result.IsSuccess)
 			{
 				return result;
