@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Web;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -137,13 +135,7 @@ namespace Welririx.Inventory.Transactions.Tests
 			Page page = new Page { EnableEventValidation = false };
 			page.Controls.Add(new System.Web.UI.HtmlControls.HtmlForm());
 			page.Controls[0].Controls.Add(vendor);
-			StringWriter html = new StringWriter();
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(html));
-			System.AppDomain.CurrentDomain.SetData(".appVPath", "/");
-			page.RenderControl(new System.Web.UI.HtmlTextWriter(html));
-			System.AppDomain.CurrentDomain.SetData(".appVPath", null);
-			HttpContext.Current = null;
-			Assert.Contains("<input type=\"button\" value=\"...\" disabled=\"disabled\"", html.ToString());
+			Assert.Contains("<input type=\"button\" value=\"...\" disabled=\"disabled\"", Render(page));
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Configuration;
@@ -61,12 +62,20 @@ namespace Welririx.Inventory.Transactions.Tests
 		protected ViewResult Answer(ViewResult shown, string button)
 		{
 			Page page = new Page();
+			shown.Commands.OfType<CmdShowMessageBox>().Single().Apply(page);
+			return Request().Answer(Regex.Match(Render(page), "value=\"" + button + "\" onclick=\"__doPostBack\\('wx\\$msgbox','(\\w*)'\\)").Groups[1].Value);
+		}
+
+		/// <summary>The markup a page renders, in a request for "/" (Mono's System.Web finds its configuration from the application's path).</summary>
+		protected static string Render(Page page)
+		{
 			StringWriter html = new StringWriter();
 			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(html));
-			shown.Commands.OfType<CmdShowMessageBox>().Single().Apply(page);
+			AppDomain.CurrentDomain.SetData(".appVPath", "/");
 			page.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+			AppDomain.CurrentDomain.SetData(".appVPath", null);
 			HttpContext.Current = null;
-			return Request().Answer(Regex.Match(html.ToString(), "value=\"" + button + "\" onclick=\"__doPostBack\\('wx\\$msgbox','(\\w*)'\\)").Groups[1].Value);
+			return html.ToString();
 		}
 
 		/// <summary>The page shows without an error box (InitialLoad fills its templates from the applet's state).</summary>
