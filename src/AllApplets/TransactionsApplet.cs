@@ -451,6 +451,7 @@ namespace Welririx.Inventory.Transactions
 
                     stockInfo.StockLocation.IsDeleted = 0;
                     stockInfo.StockLocation.LocationName = sLocationName;
+                    stockInfo.StockLocation.StockArea = stockInfo.StockArea;
                     stockInfo.StockLocation.LoadByID();
 
                     stockInfo.IsDeleted = 0;

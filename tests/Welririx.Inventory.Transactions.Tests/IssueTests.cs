@@ -29,6 +29,18 @@ namespace Welririx.Inventory.Transactions.Tests
 			AssertShown(issue, "PostAddTransaction.aspx");
 		}
 
+		/// <summary>Parts issued is the quantity x the parts per unit of issue of the bucket at the location of the stock area given (EAST has a C1 too).</summary>
+		[Fact]
+		public void PartsIssuedCountsTheBucketOfTheLocationInTheStockArea()
+		{
+			TestDatabase.Sql("INSERT INTO PRTAREA (STKAREAKEY, STKAREA) VALUES (3, 'EAST'); INSERT INTO PRTLOC (STKLOCKEY, STKLOC, STKAREAKEY) VALUES (4, 'C1', 3), (5, 'C1', 2);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, QTYPERUOI) VALUES (4, 2, 2, 5, 10, 2);");
+			string issue = Open("ISS");
+			Request().Run(issue, "ValidatePartsCost", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "C1" },
+				{ "ebPartNumber", "P-100" }, { "ebQuantity", "3" } }, "ebQuantity");
+			Assert.Equal(6.0, Request().Show(issue).Controls["ebPartsIssued"]);
+		}
+
 		[Fact]
 		public void TooLittleStockPromptsWithTheQuantityAvailableThenIssuesIt()
 		{

@@ -84,6 +84,21 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(3L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNTYPE = 'DIS'"));
 		}
 
+		/// <summary>A disassembly row moved to a location with no cost, its unit cost left 0, is refused and stays as it was, its quantity too.</summary>
+		[Fact]
+		public void DisassemblyRowRefusedForNoUnitCostStaysAsItWas()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET QTYONHAND = 2, AVGCOST = 6 WHERE STKKEY = 4; UPDATE PRTSTK SET PRIMARYLOC = 'Y' WHERE STKKEY IN (2, 3);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, AVGCOST) VALUES (5, 2, 2, 3, 1, 0)");
+			string kit;
+			Next(out kit, "DIS", "K-1", "1");
+			GridState grid = Click(kit, "P-100");
+			grid.Post(new object[0], new Dictionary<object, Dictionary<string, object>> { { "2", new Dictionary<string, object> { { "StockLocation", "B1" }, { "QtySpecified", "5" }, { "UnitCost", "0" } } } });
+			Assert.Equal("Unit cost should be entered.", Post(kit, "OnUpdateDisStockInfo", grid).Commands.OfType<CmdSetValidationMsg>().Single().Message);
+			Assert.Equal(2.0, Request().Show(kit).Controls["ebQtySpecified"]);
+			Assert.Equal("2 A1 2", string.Join(";", Click(kit, "P-100").Data.Cast<DataRowView>().Select(r => r["StkKey"] + " " + r["StockLocation"] + " " + r["QtySpecified"])));
+		}
+
 		[Fact]
 		public void APartWithoutKitPartsIsNotAKit()
 		{
@@ -93,13 +108,17 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("This part is not a kit.", next.Commands.OfType<CmdShowMessageBox>().Single().Message);
 		}
 
-		[Fact]
-		public void MoreThanOnHandAtTheLocationIsRefused()
+		/// <summary>The quantity is checked against the on hand of the location the row names (P-100 has 10 at A1, 3 at B1).</summary>
+		[Theory]
+		[InlineData("A1", "12")]
+		[InlineData("B1", "4")]
+		public void MoreThanOnHandAtTheLocationIsRefused(string location, string quantity)
 		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, AVGCOST) VALUES (5, 2, 2, 3, 3, 2.5)");
 			string kit;
 			Next(out kit, "ASS", "K-1", "2");
 			GridState grid = Click(kit, "P-100");
-			grid.Post(new object[0], new Dictionary<object, Dictionary<string, object>> { { "2", new Dictionary<string, object> { { "AvailableQty", "12" } } } });
+			grid.Post(new object[0], new Dictionary<object, Dictionary<string, object>> { { "2", new Dictionary<string, object> { { "StockLocation", location }, { "AvailableQty", quantity } } } });
 			CmdSetValidationMsg shown = Post(kit, "OnUpdateStockInfo", grid).Commands.OfType<CmdSetValidationMsg>().Single();
 			Assert.Equal("gdStockInformation!AvailableQty", shown.ControlId);
 			Assert.Equal("The quantity specified is greater than the quantity on hand at this location.", shown.Message);

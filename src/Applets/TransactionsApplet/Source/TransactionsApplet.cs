@@ -567,6 +567,8 @@ namespace Welririx.Inventory.Transactions
 						{					
 							if(result.IsSuccess && !result.IsNoDataFound)
 							{
+								theOnHandQty = GetExistingTotalQty(theStockInfoKey);
+
 								if(double.Parse(row.Cells["AvailableQty"].Value.ToString()) > theOnHandQty)
 								{
 									string conid = tblGridSender.ID + "!AvailableQty";
@@ -589,6 +591,7 @@ namespace Welririx.Inventory.Transactions
 									}
 								}
 						
+								theRow2["OnHandQty"] = theOnHandQty;
 								theQty = GetQtySpecified(tblTransaction);
 								arrKitQtySpecified[selectionState.ActionNodeId] = theQty;
 								string QtySpecified = this.GetDecoratedName("ebQtySpecified");

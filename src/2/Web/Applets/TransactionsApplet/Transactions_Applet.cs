@@ -413,6 +413,7 @@ namespace Welririx.Inventory.Transactions {
 
                         if (res.IsSuccess && !res.IsNoDataFound) {
                             DataRow dr = GetUpdatedRow(dt, gr.Cells["StkKey"].Value.ToString());
+                            object[] oldValues = dr.ItemArray;
 
                             foreach (GridState.GridCell gc in gr.Cells) {
                                 if (gc.Column.ID == "StkKey") {
@@ -435,6 +436,11 @@ namespace Welririx.Inventory.Transactions {
                                 else {
                                     dr[gc.Column.ID] = gc.Value;
                                 }
+                            }
+
+                            if (!updateRow) {
+                                dr.ItemArray = oldValues;
+                                break;
                             }
 
                             Qty = GetQtySpecifiedForDisassemble(dt);
