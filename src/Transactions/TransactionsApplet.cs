@@ -468,7 +468,7 @@ namespace Welririx.Inventory.Transactions
 
                 tfr.DestinationStockedPart.Part.PartNumber = tfr.StockInformation.Part.PartNumber;
                 tfr.DestinationStockedPart.Part.IsDeleted = 0;
-                result = tfr.DestinationStockedPart.Part.LoadByID();
+                result += tfr.DestinationStockedPart.Part.LoadByID();
 
 				#region Check To make sure there is a row for this area, part, location.
 

@@ -62,7 +62,7 @@ namespace Welririx.Inventory.Transactions
         //
         if (isValid)
         {
-          String TempVendorCatalog = (String)GetControlValueContaining("ebVendorCatalog");
+          String TempVendorCatalog = Welririx.Core.Converter.CastToString(GetControlValueContaining("ebVendorCatalog"));
 
           if (TempVendorCatalog.Length > 0)
           {

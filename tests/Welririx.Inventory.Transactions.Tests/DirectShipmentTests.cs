@@ -20,6 +20,20 @@ namespace Welririx.Inventory.Transactions.Tests
 			AssertShown(dir, "PostAddTransaction.aspx");
 		}
 
+		/// <summary>A direct shipment whose vendor part number box posts nothing (no vendor catalog) is saved as one left blank.</summary>
+		[Fact]
+		public void DirectShipmentWithNoVendorCatalogIsSaved()
+		{
+			string dir = Open("DIR");
+			ViewResult saved = Request().Run(dir, "PreSaveDirectShipment", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", "P-100" },
+				{ "ebQuantity", "2" }, { "ebUnitCost", "4.00" }, { "ebWorkOrderNumber", "5" }, { "ebGroupProjectNumber", "" }, { "ebServiceNumber", "" },
+				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebVendor", null }, { "ebVendorCatalog", null }, { "ebPurchaseOrder", "" },
+				{ "ebPOLineItem", "" }, { "ebPODelivery", "" }, { "ebPackingSlipNumber", "" }, { "ebDate", "" } }, "btnSave");
+			Assert.True(saved.Result.IsSuccess, saved.Result.Description);
+			Assert.Equal("DIR 2.0", Scalar("SELECT TRNTYPE || ' ' || TRNQTY FROM INVENTORY.PRTTRNV WHERE TRNNO = 3"));
+			AssertShown(dir, "PostAddTransaction.aspx");
+		}
+
 		/// <summary>Opens the return page from the menu and saves a return of the direct shipment with that quantity.</summary>
 		ViewResult Return(string rfd, string quantity)
 		{

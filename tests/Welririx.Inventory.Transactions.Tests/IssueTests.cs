@@ -76,6 +76,20 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(8.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = " + chosen));
 		}
 
+		/// <summary>The other locations' or substitutes' query failing, its error is shown and no lookup opens.</summary>
+		[Theory]
+		[InlineData("IssueFromOther", "tbIssueFromOther", "PRTLTSK")]
+		[InlineData("IssueSubPart", "tbIssueSubPart", "PRTSUB")]
+		public void ALookupWhoseQueryFailsShowsTheError(string rule, string button, string table)
+		{
+			string issue;
+			Save(out issue, "P-100", "12");
+			TestDatabase.Sql("DROP TABLE " + table);
+			ViewResult shown = Request().Run(issue, rule, new Dictionary<string, object>(), button);
+			Assert.Contains("no such table", shown.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Assert.Equal("~/Inventory/Transactions/QtyNotEnough.aspx", shown.View.Url);
+		}
+
 		[Theory]
 		[InlineData("P-200", "", "", "ebPartNumber", "This part is not stocked at the stock area and location given.")]
 		[InlineData("P-100", "5", "6", "GroupBox1", "Give only one of work order, group project or service request.")]

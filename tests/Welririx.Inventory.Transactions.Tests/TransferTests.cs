@@ -10,11 +10,11 @@ namespace Welririx.Inventory.Transactions.Tests
 	public class TransferTests : MenuTests
 	{
 		/// <summary>Opens the transfer page from the menu's link and saves it with these values, as the Save button posts them.</summary>
-		ViewResult Save(out string transfer, string quantity, string destinationLocation)
+		ViewResult Save(out string transfer, string quantity, string destinationLocation, string destinationArea = "MAIN")
 		{
 			transfer = Open("TFR");
 			return Request().Run(transfer, "PreSaveTransfer", new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" },
-				{ "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebDestStockArea", "MAIN" }, { "ebDestLocationName", destinationLocation },
+				{ "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebDestStockArea", destinationArea }, { "ebDestLocationName", destinationLocation },
 				{ "ebRequisition", "" }, { "ebRequisitionLineItem", "" }, { "ebDate", "" } }, "btnSave");
 		}
 
@@ -45,16 +45,19 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("0.0 10.0", Scalar("SELECT S.QTYONHAND || ' ' || D.QTYONHAND FROM INVENTORY.PRTSTK S, INVENTORY.PRTSTK D WHERE S.STKKEY = 2 AND D.STKKEY = 4"));
 		}
 
+		/// <summary>Refused, nothing moves: B1 (no bucket of the part), NONE (no such location of MAIN), NOPE (no such stock area; MAIN/B1 has a bucket).</summary>
 		[Theory]
-		[InlineData("B1")]
-		[InlineData("NONE")]
-		public void DestinationWhereThePartIsNotStockedIsRefused(string destinationLocation)
+		[InlineData("MAIN", "B1", "This Part is not stored in this location")]
+		[InlineData("MAIN", "NONE", "This part is not stocked at the stock area and location given.")]
+		[InlineData("NOPE", "B1", "This part is not stocked at the stock area and location given.")]
+		public void DestinationWhereThePartIsNotStockedIsRefused(string destinationArea, string destinationLocation, string message)
 		{
+			if (destinationArea == "NOPE") TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND) VALUES (4, 2, 2, 3, 0);");
 			string transfer;
-			ViewResult saved = Save(out transfer, "4", destinationLocation);
+			ViewResult saved = Save(out transfer, "4", destinationLocation, destinationArea);
 			CmdSetValidationMsg shown = saved.Commands.OfType<CmdSetValidationMsg>().Single();
 			Assert.Equal("ebPartNumber", shown.ControlId);
-			Assert.Equal("This Part is not stored in this location", shown.Message);
+			Assert.Equal(message, shown.Message);
 			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}

@@ -229,7 +229,10 @@ namespace Welririx.Inventory.Transactions
 				}
 			}
 
-			res = OpenCustomSearchWindow(del, true, false, PagePath + "/LocationLookup.ascx", data.Tables[0]);
+			if (res.IsSuccess && data.Tables.Count > 0)
+			{
+				res = OpenCustomSearchWindow(del, true, false, PagePath + "/LocationLookup.ascx", data.Tables[0]);
+			}
 
 			return res;
 
@@ -270,17 +273,18 @@ namespace Welririx.Inventory.Transactions
 				if (transaction != null)
 				{
 					transaction.StockInformation.StockInformationKey = nStockKey;
-					transaction.StockInformation.LoadByKey();
+					res = transaction.StockInformation.LoadByKey();
 					transaction.StockArea = transaction.StockInformation.StockArea;
 					transaction.Part.PartNumber = strPartNumber;
 				}
 			}
 			catch (Exception except)
 			{
+				res = new Result(except);
 				OpenErrorBox(except);
 			}
 
-			if (res.IsSuccess)
+			if (res.IsSuccess && transaction != null)
 			{
 				if (!transaction.StockInformation.Part.IsSerialized && !transaction.StockInformation.Part.IsTrackedByLotNumber)
 				{
@@ -335,7 +339,10 @@ namespace Welririx.Inventory.Transactions
 				}
 			}
 
-			res = OpenCustomSearchWindow(del, true, false, PagePath + "/SubstituteLookup.ascx", data.Tables[0]);
+			if (res.IsSuccess && data.Tables.Count > 0)
+			{
+				res = OpenCustomSearchWindow(del, true, false, PagePath + "/SubstituteLookup.ascx", data.Tables[0]);
+			}
 			return res;
 		}
 
@@ -364,7 +371,10 @@ namespace Welririx.Inventory.Transactions
 
 			result = RunTheIssueAgain();
 
-			result = CloseModalView("SaveIssueWithNoValidation");
+			if (result.IsSuccess)
+			{
+				result = CloseModalView("SaveIssueWithNoValidation");
+			}
 
 
 			return result;
@@ -391,6 +401,7 @@ namespace Welririx.Inventory.Transactions
 			}
 			catch (Exception except)
 			{
+				result = new Result(except);
 				OpenErrorBox(except);
 			}
 			return result;

@@ -198,8 +198,8 @@ namespace Welririx.Inventory.Transactions
 								// Validate Vendor Catalog Exists
 								if ( isValid )
 								{
-									string vendorCatalog	= (string) GetControlValueContaining("ebVendorCatalog");	
-									string vendor			= (string) GetControlValueContaining("ebVendor");
+									string vendorCatalog	= Converter.CastToString( GetControlValueContaining("ebVendorCatalog") );	
+									string vendor			= Converter.CastToString( GetControlValueContaining("ebVendor") );
 									receiptTransaction.VendorCatalog.VendorPartNumber = vendorCatalog;
 									receiptTransaction.Vendor.Code = vendor;                                                           
   
@@ -750,7 +750,7 @@ namespace Welririx.Inventory.Transactions
 			string stockArea					= this.GetControlValue("ebStockArea") as string;
 			string locationName					= this.GetControlValue("ebLocationName") as string;
 			string PartNumber					= this.GetControlValue("ebPartNumber") as string;
-			double Qty							= double.Parse((GetControlValue("ebQuantity")).ToString());
+			double Qty							= Converter.CastToDouble(GetControlValue("ebQuantity"));
 			string pageName						= GetStateValue("CurrPage") as string;
 			string EmployeeNumber = GetControlValue<string>( "ebEmployee" );
 

@@ -506,8 +506,8 @@ namespace Welririx.Inventory.Transactions
                             }
                         }
 
-                        string vendorCatalog = (string)GetControlValueContaining("ebVendorCatalog");
-                        string vendor = (string)GetControlValueContaining("ebVendor");
+                        string vendorCatalog = Converter.CastToString(GetControlValueContaining("ebVendorCatalog"));
+                        string vendor = Converter.CastToString(GetControlValueContaining("ebVendor"));
 
                         oReceipt.VendorCatalog.VendorPartNumber = vendorCatalog;
                         oReceipt.Vendor.Code = vendor;
