@@ -44,7 +44,7 @@ namespace Welririx.Inventory.Transactions
                     TextTemplate l_ttMessageTranQty = (TextTemplate)FindControl("ttTranQty");
                     if (((string)(GetStateValue("Quantity"))) == null)
                     {
-                        string l_sAdjustedCost = GetStateValue("NewUnitCost").ToString();
+                        string l_sAdjustedCost = GetStateValue("NewUnitCost") != null ? GetStateValue("NewUnitCost").ToString() : null;
                         if (l_sAdjustedCost != null)
                         {
                             l_ttMessageTranQty.Labels[0].Text = "Adjusted Cost : ";
@@ -581,29 +581,31 @@ namespace Welririx.Inventory.Transactions
                                         else
                                         {
                                             r_resSaveIssue += l_ission.CommitTransaction("AddIssTran");
+                                            if (r_resSaveIssue.IsSuccess)
+                                            {
+                                                string l_ParentAppletID = (string)GetStateValue("ParentAppletID");
 
-                                            string l_ParentAppletID = (string)GetStateValue("ParentAppletID");
-
-                                            if (l_ission.WorkOrder.WorkOrderNumber > 1)         //Have Work Order
-                                            {
-                                                r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.WorkManagement.WorkOrderCostsAddApplet", "OnSaveCreateIssueTransactionForm", 
-                                                    (object)l_ission.StockInformation.StockInformationKey);
-                                            }
-                                            else if (l_ission.GroupProject.GroupProjectKey > 1)    //Have Group Project
-                                            {
-                                                r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.WorkManagement.GroupProjectCostsAddApplet", "OnSaveCreateIssueTransactionForm",
-                                                    (object)l_ission.StockInformation.StockInformationKey);
-                                            }
-                                            else if (l_ission.ServiceRequestNumber.ServiceRequestNumber > 1)    //Have Service Request
-                                            {
-                                                r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.CRM.CRMCostsAddApplet", "OnSaveCreateIssueTransactionForm",
-                                                     (object)l_ission.StockInformation.StockInformationKey);
-                                            }
-                                            else
-                                            {
-                                                if (l_ission.StockArea.StockArea != null)
+                                                if (l_ission.WorkOrder.WorkOrderNumber > 1)         //Have Work Order
                                                 {
-                                                    r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.ResourcesManager.ResourcesManagerBrowserApplet", "OnSaveCreateIssueTransactionForm");
+                                                    r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.WorkManagement.WorkOrderCostsAddApplet", "OnSaveCreateIssueTransactionForm", 
+                                                        (object)l_ission.StockInformation.StockInformationKey);
+                                                }
+                                                else if (l_ission.GroupProject.GroupProjectKey > 1)    //Have Group Project
+                                                {
+                                                    r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.WorkManagement.GroupProjectCostsAddApplet", "OnSaveCreateIssueTransactionForm",
+                                                        (object)l_ission.StockInformation.StockInformationKey);
+                                                }
+                                                else if (l_ission.ServiceRequestNumber.ServiceRequestNumber > 1)    //Have Service Request
+                                                {
+                                                    r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.CRM.CRMCostsAddApplet", "OnSaveCreateIssueTransactionForm",
+                                                         (object)l_ission.StockInformation.StockInformationKey);
+                                                }
+                                                else
+                                                {
+                                                    if (l_ission.StockArea.StockArea != null)
+                                                    {
+                                                        r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.ResourcesManager.ResourcesManagerBrowserApplet", "OnSaveCreateIssueTransactionForm");
+                                                    }
                                                 }
                                             }
                                         }

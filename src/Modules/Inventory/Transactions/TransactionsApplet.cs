@@ -360,8 +360,10 @@ namespace Welririx.Inventory.Transactions
 							res = new Result( 46000L,
 								ResultSeverity.Error, "Menu configuration error: Failed to parse xml from " + filePath + " ." + ex.Message, ex);
 						}
-					
-						xmlToSend.Close();
+						finally
+						{
+							xmlToSend.Close();
+						}
 					}		
 					catch(Exception ex)
 					{

@@ -477,9 +477,10 @@ namespace Welririx.Inventory.Transactions
                                     IPartCatalog tmppart = (IPartCatalog)NewComponent("Welririx.Inventory.PartCatalog");
                                     tmppart.IsDeleted = 0;
                                     tmppart.PartNumber = partNumber;
-                                    result = tmppart.LoadByID();
+                                    Result partResult = tmppart.LoadByID();
+                                    result += partResult;
 
-                                    if (result.IsSuccess && !result.IsNoDataFound)
+                                    if (partResult.IsSuccess && !partResult.IsNoDataFound)
                                     {
                                         
                                         isSerial = tmppart.IsSerialized;

@@ -673,6 +673,7 @@ namespace Welririx.Inventory.Transactions
                                 catch (Exception exp)
                                 {
                                     base.OpenErrorBox(exp);
+                                    result += new Result(exp);
                                     result += oReceipt.RollBackTransaction();
                                 }
                             }
