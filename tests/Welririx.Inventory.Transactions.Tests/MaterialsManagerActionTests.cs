@@ -313,6 +313,26 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Theory]
+		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=1;gcDestLocation=B1", "MaterialsManagerPreSaveTransfer", "A1,A2", "A1 4 1.0, A2 4 0.0, A2 6 1.0")]
+		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=1", "MaterialsManagerPreSaveAdjust", "A1,A2", "A1 4 1.0, A2 4 0.0")]
+		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=3", "MaterialsManagerPreSaveAdjust", "A1", "A1 4 1.0, A2 4 1.0, A3 4 1.0")]
+		public void ASaveOfASerializedPartRefusedForTheSerialNumbersGivenSavesWhenTriedAgain(string button, string grid, string cells, string rule, string refused, string serials)
+		{
+			Serialized("A1", "A2");
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 4, 2, 3);");
+			string applet = Action(button, "gStockItems", 4L);
+			Edit(applet, grid, 1, cells);
+			Dictionary<string, object> header = Header();
+			header["ddbUnitCost"] = "AVC";
+			Track(Request().Run(applet, rule, header, "btnSave"), refused.Split(','));
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+			ViewResult popup = Request().Run(applet, rule, header, "btnSave");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, popup.View.Url.EndsWith("Popup.aspx") ? "A2" : "A3").View.Url);
+			Assert.Equal(serials, Scalar(Serials));
+			AssertFinished(applet);
+		}
+
+		[Theory]
 		[InlineData("gcReceivedQty=5;gcUnitCost=0", "gcUnitCost", "A unit cost is required when there is no packing slip.")]
 		[InlineData("gcReceivedQty=5;gcUnitCost=2;gcLocation=C9", "gcLocation", "The part is not stocked at this location of the stock area.")]
 		public void APOReceiptRowRefusedShowsWhyAtItsCell(string cells, string column, string message)
@@ -364,6 +384,18 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
+		public void ABulkTransferWithARowRefusedSavesNoRowAndSaysWhy()
+		{
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (4, 2, 2, 3), (5, 3, 2, 2);");
+			string transfer = Action("btnTransfer", "gStockItems", 2L, 3L);
+			Edit(transfer, "gTransfer", 1, "gcTransferQty=3;gcDestLocation=B1");
+			Edit(transfer, "gTransfer", 2, "gcTransferQty=1;gcDestLocation=A1");
+			TestDatabase.Sql("UPDATE PRTSTK SET QTYONHAND = 2 WHERE STKKEY = 2");
+			Assert.Equal("Only 2 parts are available.", Save(transfer, "MaterialsManagerPreSaveTransfer").Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+		}
+
+		[Fact]
 		public void BulkAdjustSetsTheQuantityOnHandAddingPartsAtTheCostChosen()
 		{
 			string adjust = Action("btnAdjust", "gStockItems", 3L);
@@ -375,6 +407,40 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(5.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 3"));
 			Assert.Equal("ADJ 5.0 1.0 1", Scalar("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || ADJQTY || ' ' || UNITCST FROM INVENTORY.PRTTRNV WHERE TRNNO = 2"));
 			AssertFinished(adjust);
+		}
+
+		[Fact]
+		public void ABulkAdjustWithARowRefusedAdjustsNoRow()
+		{
+			Serialized("A1", "A2");
+			string adjust = Action("btnAdjust", "gStockItems", 4L, 2L);
+			Edit(adjust, "gAdjust", 1, "gcQtyOnHand=3");
+			Edit(adjust, "gAdjust", 2, "gcQtyOnHand=5");
+			Dictionary<string, object> header = Header();
+			header["ddbUnitCost"] = "AVC";
+			Assert.False(Track(Request().Run(adjust, "MaterialsManagerPreSaveAdjust", header, "btnSave"), "A1").Result.IsSuccess);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+			Assert.Equal(10.0, Scalar("SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY = 2"));
+		}
+
+		/// <summary>An action opened on the rows chosen in the Materials Manager's grid, or on stock item keys of which one (9) is no longer there, lists each item there.</summary>
+		[Theory]
+		[InlineData("Assemble", "gAssemble", true)]
+		[InlineData("Disassemble", "gDisassemble", true)]
+		[InlineData("Adjust", "gAdjust", true)]
+		[InlineData("Transfer", "gTransfer", true)]
+		[InlineData("Transfer", "gTransfer", false)]
+		public void AnActionListsTheStockItemsItIsOpenedOn(string action, string grid, bool byRows)
+		{
+			m_Manager = Request().Open("Welririx.Inventory.MaterialsManagement.MaterialsManagerInfoviewerApplet").AppletId;
+			Request().Run(m_Manager, "Search", new Dictionary<string, object> { { "ebStockArea", "MAIN" } }, "btnSearch");
+			GridState items = (GridState)Request().Show(m_Manager).Controls["gStockItems"];
+			items.Post(new object[] { 2L, 3L }, new Dictionary<object, Dictionary<string, object>>());
+			List<object> args = new List<object> { byRows ? (object)items.SelectedRows : new List<int> { 9, 2, 3 }, "MAIN", m_Manager };
+			if (byRows && action == "Transfer") args.Insert(2, false);
+			ViewResult shown = Request().Show(Request().Open("Welririx.Inventory.Transactions.MaterialsManager" + action + "Applet", args.ToArray()).AppletId);
+			Assert.True(shown.Result.IsSuccess, shown.Result.Description);
+			Assert.Equal(new object[] { "P-100", "P-200" }, ((GridState)shown.Controls[grid]).Data.Cast<System.Data.DataRowView>().Select(r => r["gcPartNumber"]));
 		}
 
 		[Fact]
@@ -438,6 +504,20 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.True(Save(transfer, "MaterialsManagerPreSaveTransfer", "").Result.IsSuccess);
 			Assert.Equal("7.0 3.0", Scalar("SELECT GROUP_CONCAT(QTYONHAND, ' ') FROM (SELECT QTYONHAND FROM INVENTORY.PRTSTK WHERE STKKEY IN (2, 5) ORDER BY STKKEY)"));
 			AssertFinished(transfer);
+		}
+
+		[Fact]
+		public void FulfillingRequisitionLinesByTransferWithALineRefusedMovesNothingAndSaysWhy()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO PRTAREA (STKAREAKEY, STKAREA) VALUES (3, 'EAST'); INSERT INTO PRTLOC (STKLOCKEY, STKLOC, STKAREAKEY) VALUES (4, 'E1', 3);"
+				+ "INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, PRIMARYLOC) VALUES (5, 2, 3, 4, 'Y'), (6, 3, 3, 4, 'Y'); INSERT INTO REQ (REQKEY, STKAREAKEY) VALUES (2, 3);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, STATUS) VALUES (2, 2, 1, 2, 4, 'A'), (3, 2, 2, 3, 1, 'A');");
+			string transfer = Action("btnTransferLines", "gRequisitionLines", 2, 3);
+			Edit(transfer, "gTransfer", 2, "gcTransferQty=3");
+			Edit(transfer, "gTransfer", 3, "gcTransferQty=1");
+			TestDatabase.Sql("UPDATE PRTSTK SET QTYONHAND = 2 WHERE STKKEY = 2");
+			Assert.Equal("Only 2 parts are available.", Save(transfer, "MaterialsManagerPreSaveTransfer", "").Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
 
 		[Theory]

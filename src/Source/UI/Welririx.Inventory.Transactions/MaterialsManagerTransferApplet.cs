@@ -102,6 +102,10 @@ namespace Welririx.Inventory.Transactions
 			m_SelectedRows = selectedRows;
 			m_StockAreaID = sStockAreaID;
 			m_IsFulfillment = bIsFulfillment;
+			if (!bIsFulfillment)
+			{
+				_stockItems = selectedRows.ConvertAll(row => Converter.CastToInt(row.Cells["gcKey"].Value));
+			}
 			return result;
 		}
 
@@ -244,8 +248,9 @@ namespace Welririx.Inventory.Transactions
 		            foreach (int stockInformationKey in _stockItems)
 		            {
 		                stockInformation2.StockInformationKey = stockInformationKey;
-		                result += stockInformation2.LoadByKey();
-		                if (result.IsSuccess && !result.IsNoDataFound)
+		                Result loaded = stockInformation2.LoadByKey();
+		                result += loaded;
+		                if (loaded.IsSuccess && !loaded.IsNoDataFound)
 		                {
 		                    dataTable.Rows.Add(stockInformation2.Part.PartNumber, 0, stockInformation2.QuantityAvailable,
 		                        stockInformation2.Part.Description, num2, stockInformation2.StockLocation.LocationName,
@@ -309,7 +314,7 @@ namespace Welririx.Inventory.Transactions
 				{
 					text2 = dataRow2["gcDestStockArea"].ToString();
 					transferTransaction2.DestinationArea.StockArea = text2;
-					result = transferTransaction2.DestinationArea.Load();
+					result += transferTransaction2.DestinationArea.Load();
 					if (transferTransaction2.DestinationArea.StockAreaKey < 2)
 					{
 						flag2 = false;
@@ -351,7 +356,7 @@ namespace Welririx.Inventory.Transactions
 				{
 					text = dataRow2["gcDestLocation"].ToString();
 					transferTransaction2.StockArea.IsDeleted = 0;
-					result = transferTransaction2.StockArea.LoadByID();
+					result += transferTransaction2.StockArea.LoadByID();
 					transferTransaction2.StockInformation.StockArea = transferTransaction2.StockArea;
 					transferTransaction2.StockInformation.IsDeleted = 0;
 					transferTransaction2.DestinationArea.IsDeleted = 0;
@@ -364,7 +369,7 @@ namespace Welririx.Inventory.Transactions
 					result += transferTransaction2.DestinationStockedPart.StockLocation.LoadByID();
 					transferTransaction2.DestinationStockedPart.Part.PartNumber = partNo;
 					transferTransaction2.DestinationStockedPart.Part.IsDeleted = 0;
-					result = transferTransaction2.DestinationStockedPart.Part.LoadByID();
+					result += transferTransaction2.DestinationStockedPart.Part.LoadByID();
 					result += transferTransaction2.DestinationStockedPart.Load();
 					if (!flag && transferTransaction2.DestinationStockedPart.StockInformationKey < 2)
 					{
@@ -400,7 +405,7 @@ namespace Welririx.Inventory.Transactions
 				            }
 				            transferTransaction2.ProcessCollectionsRecursively = true;
 				            var number = 0d;
-				            result = transferTransaction2.AddTransfer(ref number);
+				            result += transferTransaction2.AddTransfer(ref number);
 				            if (result.IsSuccess)
 				            {
 				                arrayList.Add(transferTransaction2.TransactionNumber);
@@ -716,11 +721,11 @@ namespace Welririx.Inventory.Transactions
 						if (m_htTrackedParts == null)
 						{
 							m_htTrackedParts = new Hashtable();
-							m_htTrackedParts.Add(text, value);
+							m_htTrackedParts[text] = value;
 						}
 						else
 						{
-							m_htTrackedParts.Add(text, value);
+							m_htTrackedParts[text] = value;
 						}
 					}
 				}

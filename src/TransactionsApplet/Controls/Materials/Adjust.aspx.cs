@@ -189,6 +189,7 @@ namespace Welririx.Inventory.Transactions
 
             m_SelectedRows = selectedRows;
             m_StockAreaID = StockAreaID;
+            _stockItems = selectedRows.ConvertAll(row => Converter.CastToInt(row.Cells["gcKey"].Value));
 
             return result;
         }
@@ -289,8 +290,9 @@ namespace Welririx.Inventory.Transactions
                 foreach (int selectedKey in _stockItems)
                 {
                     stkInfo.StockInformationKey = selectedKey;
-                    result += stkInfo.LoadByKey();
-                    if (result.IsSuccess && !result.IsNoDataFound)
+                    Result loaded = stkInfo.LoadByKey();
+                    result += loaded;
+                    if (loaded.IsSuccess && !loaded.IsNoDataFound)
                     {
                         tempgrid.Rows.Add(new object[]
             			{
@@ -404,7 +406,7 @@ namespace Welririx.Inventory.Transactions
                 // setup a stock area and stock information business objects since the PartKey needs to be
                 // set to find the correct part
                 stock.StockArea.IsDeleted = 0;
-                result = stock.StockArea.LoadByID();
+                result += stock.StockArea.LoadByID();
 
                 stock.StockInformation.StockArea = stock.StockArea;
                 stock.StockInformation.StockLocation.IsDeleted = 0;
@@ -605,8 +607,9 @@ namespace Welririx.Inventory.Transactions
             // variables
             Result result = Result.Success;
 
-            // get the unit cost type
+            // get the unit cost type, into the page's dropdown that the save reads it from
             m_UnitCostType = GetControlValueContaining("rbUnitCost").ToString();
+            result += SetControlValueContaining("ddbUnitCost", m_UnitCostType);
 
             // continue
             result += CloseModalView(false);
@@ -870,11 +873,11 @@ namespace Welririx.Inventory.Transactions
                             if (m_htTrackedParts == null)
                             {
                                 m_htTrackedParts = new Hashtable();
-                                m_htTrackedParts.Add(sPartNumber, values);
+                                m_htTrackedParts[sPartNumber] = values;
                             }
                             else
                             {
-                                m_htTrackedParts.Add(sPartNumber, values);
+                                m_htTrackedParts[sPartNumber] = values;
                             }
                         }
                     }
@@ -919,11 +922,11 @@ namespace Welririx.Inventory.Transactions
                         if (m_htTrackedParts == null)
                         {
                             m_htTrackedParts = new Hashtable();
-                            m_htTrackedParts.Add(sPartNumber, values);
+                            m_htTrackedParts[sPartNumber] = values;
                         }
                         else
                         {
-                            m_htTrackedParts.Add(sPartNumber, values);
+                            m_htTrackedParts[sPartNumber] = values;
                         }
                     }
                 }

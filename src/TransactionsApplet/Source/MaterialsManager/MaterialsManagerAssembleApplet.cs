@@ -93,6 +93,7 @@ namespace Welririx.Inventory.Transactions
 
             m_SelectedRows = selectedRows;
             m_StockAreaID = sStockAreaID;
+            _stockItems = selectedRows.ConvertAll(row => Converter.CastToInt(row.Cells["gcKey"].Value));
 
             return result;
         }
@@ -188,8 +189,9 @@ namespace Welririx.Inventory.Transactions
                 foreach (var item in _stockItems)
                 {
                     stockInfo.StockInformationKey = item;
-                    result += stockInfo.LoadByKey();
-                    if (result.IsSuccess && !result.IsNoDataFound)
+                    Result loaded = stockInfo.LoadByKey();
+                    result += loaded;
+                    if (loaded.IsSuccess && !loaded.IsNoDataFound)
                     {
                         da.Rows.Add(stockInfo.Part.PartNumber,
                         0,
@@ -367,7 +369,7 @@ namespace Welririx.Inventory.Transactions
                 {
                     part.IsDeleted = 0;
                     part.PartNumber = PartNo;
-                    result = part.LoadByID();
+                    result += part.LoadByID();
 
                     if (result.IsSuccess)
                     {

@@ -119,6 +119,7 @@ namespace Welririx.Inventory.Transactions
 			
 			m_SelectedRows = selectedRows;
 			m_StockAreaID = sStockAreaID;
+			_stockItems = selectedRows.ConvertAll(row => Converter.CastToInt(row.Cells["gcKey"].Value));
 			
 			return result;
 
@@ -214,8 +215,9 @@ namespace Welririx.Inventory.Transactions
                 foreach (int id in _stockItems)
                 {
                     oStock.StockInformationKey = id;
-                    result += oStock.LoadByKey();
-                    if (result.IsSuccess && !result.IsNoDataFound)
+                    Result loaded = oStock.LoadByKey();
+                    result += loaded;
+                    if (loaded.IsSuccess && !loaded.IsNoDataFound)
                     {
                         dtInfo.Rows.Add(oStock.Part.PartNumber, 0, oStock.Part.StockUnitOfMeasure.Code, oStock.Part.Description, iCount, oStock.StockLocation.LocationName);
                         iCount++;
@@ -269,7 +271,7 @@ namespace Welririx.Inventory.Transactions
                 oSubTransaction.TransactionBy.EmployeeID = CurrentUser.Employee.EmployeeID;
 
                 oSubTransaction.StockArea.IsDeleted = 0;
-                result = oSubTransaction.StockArea.LoadByID();
+                result += oSubTransaction.StockArea.LoadByID();
                 oSubTransaction.StockInformation.StockArea = oSubTransaction.StockArea;
                 oSubTransaction.StockInformation.StockLocation.IsDeleted = 0;
                 oSubTransaction.StockInformation.StockLocation.StockArea = oSubTransaction.StockArea;
@@ -296,7 +298,7 @@ namespace Welririx.Inventory.Transactions
                         oSubTransaction.OverrideSerial = true;
                     }
                     oSubTransaction.ProcessCollectionsRecursively = true;
-                    result = oSubTransaction.AddDisassemble(oKitStockInfo, oKitPartQty);
+                    result += oSubTransaction.AddDisassemble(oKitStockInfo, oKitPartQty);
                     if (result.IsSuccess)
                     {
                         trans.Add(oSubTransaction.TransactionNumber);
@@ -407,7 +409,7 @@ namespace Welririx.Inventory.Transactions
 				{
 					oData.IsDeleted = 0;
 					oData.PartNumber = PartNo;
-					result = oData.LoadByID();
+					result += oData.LoadByID();
 					if (result.IsSuccess)
 					{
 						// Process Kit Parts
