@@ -319,8 +319,9 @@ namespace Welririx.Inventory.Transactions
 							IInvoiceReceipt loInvoiceReceipt = (IInvoiceReceipt)NewComponent("Welririx.Inventory.InvoiceReceipt"); //Create New One
 							loPartCatalog.PartNumber = Converter.CastToString(lgRow.Cells["ReceiptTransaction.Part.PartNumber"].Value);
 							loPartCatalog.IsDeleted = Convert.ToInt16(0);
-							loResult += loPartCatalog.LoadByID();
-							if (loResult.IsSuccess && !loResult.IsNoDataFound)
+							Result loPartResult = loPartCatalog.LoadByID();
+							loResult += loPartResult;
+							if (loPartResult.IsSuccess && !loPartResult.IsNoDataFound)
 							{
 								loInvoiceReceipt.Part.PartKey = loPartCatalog.PartKey;
 								loInvoiceReceipt.Quantity = Converter.CastToDouble(lgRow.Cells["ReceiptTransaction.Quantity"].Value);

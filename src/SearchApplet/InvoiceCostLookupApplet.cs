@@ -49,7 +49,7 @@ namespace Welririx.Inventory.Transactions
 			if (ldUpperDate != NullDefault.DateTimeDefault)
 				loWhere.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(lcTable, lcColumn, ComparisonOperator.LessThanOrEqual, ldUpperDate)); 
 
-			base.PerformSearch(loWhere.WhereOperatives,false);
+			loResult += base.PerformSearch(loWhere.WhereOperatives,false);
 			return loResult;
 		}
 

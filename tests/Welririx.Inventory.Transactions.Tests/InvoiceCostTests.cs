@@ -122,6 +122,25 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("P-100 P-200", string.Join(" ", receipts.Data.Cast<System.Data.DataRowView>().Select(r => r["InvoiceReceipt.Part.PartNumber"])));
 		}
 
+		/// <summary>The viewer's Add receipts: a receipt of a part since deleted is left out, the one chosen after it is added.</summary>
+		[Fact]
+		public void ReceiptAfterOneOfADeletedPartIsAddedInTheViewer()
+		{
+			string setup;
+			Save(out setup, "V1", "INV-1", "V1");
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, DELETED) VALUES (4, 'P-OLD', 1);"
+				+ "INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, TRNQTY, NUMRECVD, UNITCST, VNDKEY, PACKSLIP) VALUES"
+				+ " (5, 'REC', 4, 2, 2, 1, 1, 0, 2, 'PS-5'), (6, 'REC', 2, 2, 2, 3, 3, 0, 2, 'PS-6');");
+			string viewer = Request().Run(setup, "OpenInfoviewer", new Dictionary<string, object>(), "btnView").AppletId;
+			Request().Show(viewer);
+			string popup = Request().Run(viewer, "OnAddPartReceipts", new Dictionary<string, object>(), "btnAddPartReceipts").AppletId;
+			Request().Run(popup, "PerformSearch", new Dictionary<string, object>(), "btnSearch");
+			GridState receipts = (GridState)Request().Show(popup).Controls["gdSearch"];
+			receipts.Post(receipts.Data.Cast<System.Data.DataRowView>().Select(r => r[0]).ToList(), new Dictionary<object, Dictionary<string, object>>());
+			Request().Run(popup, "OnSelect", new Dictionary<string, object> { { "gdSearch", receipts } }, "btnSelect");
+			Assert.Equal("2;3;6", Scalar("SELECT GROUP_CONCAT(TRNNO, ';') FROM (SELECT TRNNO FROM INVENTORY.PRTINVRCT WHERE INVKEY = 2 ORDER BY TRNNO)"));
+		}
+
 		[Fact]
 		public void VendorIsReadOnlyOnceAReceiptIsAdded()
 		{

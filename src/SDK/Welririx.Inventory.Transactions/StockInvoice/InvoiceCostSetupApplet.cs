@@ -266,9 +266,10 @@ namespace Welririx.Inventory.Transactions
 								part.PartNumber = Welririx.Core.Converter.CastToString(row.Cells["ReceiptTransaction.Part.PartNumber"].Value);
 								part.IsDeleted = 0;
 
-								result += part.LoadByID();
+								Result partResult = part.LoadByID();
+								result += partResult;
 
-								if (result.IsSuccess && !result.IsNoDataFound)
+								if (partResult.IsSuccess && !partResult.IsNoDataFound)
 								{
 									invoiceReceipt.Part.PartKey = part.PartKey;
 									result += invoiceReceipt.Part.LoadByKey();

@@ -95,7 +95,7 @@ namespace Welririx.Inventory.Transactions
 				m_Vendor = (System.Int32)key;
 			}
 
-			base.InitView(true, true, base.PagePath + @"/StockInvoice/InvoiceReceiptPopup.ascx");
+			result = base.InitView(true, true, base.PagePath + @"/StockInvoice/InvoiceReceiptPopup.ascx");
 		
 			return result;
 		}

@@ -111,9 +111,11 @@ namespace Welririx.Inventory.Transactions
 			if (invoiceReceipt != null && ValidatePageControls())
 			{
 				result = invoiceReceipt.Update();
+				if (result.IsSuccess)
+				{
+					result = CloseModalView();
+				}
 			}
-			
-			result = CloseModalView();
 
 			return result;
 		}
