@@ -431,7 +431,7 @@ namespace Welririx.Inventory.Transactions
 							if (issue != null)
 							{
 								((ITransactionCore)issue).OverrideSerial = true;
-								issue.ConvertToTrackedParts(m_TranNo, m_StockInfoKey, arrJM);
+								res = issue.ConvertToTrackedParts(m_TranNo, m_StockInfoKey, arrJM);
 							}
 						}
 						else if(m_TranType == "RFD")
@@ -441,7 +441,7 @@ namespace Welririx.Inventory.Transactions
 							if (receipt!=null)
 							{
 								((ITransactionCore)receipt).OverrideSerial = true;
-								receipt.ConvertPartsForDirectShipment(m_TranNo, m_StockInfoKey, arrJM);
+								res = receipt.ConvertPartsForDirectShipment(m_TranNo, m_StockInfoKey, arrJM);
 							}
 						}
 						else

@@ -130,6 +130,24 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(1.0, Scalar("SELECT QTYRETURN FROM INVENTORY.PRTLTTN WHERE LTTNKEY = 2"));
 		}
 
+		/// <summary>Issue or direct shipment 2 took 3 of L-1 untracked: its return's popup converts them, and more lots than that are refused with a message.</summary>
+		[Theory]
+		[InlineData("RFI", "PreSaveReturnFromIssue", "ISS")]
+		[InlineData("RFD", "PreSaveReturnFromDirectShipment", "DIR")]
+		public void ConvertingMorePartsThanWereTakenUntrackedIsRefused(string type, string rule, string taken)
+		{
+			TestDatabase.Sql("INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, TRNQTY, NUMRECVD, WONO) VALUES (2, '" + taken + "', 5, 2, 5, 3, 3, 5);");
+			ViewResult popup = Request().Run(Open(type), rule, new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebLocationName", "A1" }, { "ebPartNumber", "L-1" },
+				{ "ebIssTransNumber", "2" }, { "ebDirTransNumber", "2" }, { "ebQuantity", "1" }, { "cbReopenPO", false }, { "ebRMANumber", "" }, { "ebDate", "" } }, "btnSave");
+			Assert.Equal("~/Inventory/Transactions/SerializedLotTracked/LotTrackedPartPopup.aspx", popup.View.Url);
+			Request().Show(popup.AppletId);
+			string lots = Request().Run(popup.AppletId, "ConvertParts", new Dictionary<string, object>(), "lblConvert").AppletId;
+			Request().Show(lots);
+			ViewResult converted = Request().Run(lots, "OnSave", Rows("LotNum|Qty", "L100|5", "", ""), "btnSave");
+			Assert.Equal("More tracked parts were given than there are untracked parts.", converted.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTLTTN"));
+		}
+
 		[Fact]
 		public void ReturnToVendorTakesTheSerialNumberChosen()
 		{
