@@ -47,6 +47,22 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(4, Request().Show(viewer.AppletId).Controls["ebTransactionNo"]);
 		}
 
+		/// <summary>Direct shipments 2 (P-100) and 3 (P-200): the lookup lists those of the part typed, and of the conditions its caller adds.</summary>
+		[Theory]
+		[InlineData("P-200", null, "3")]
+		[InlineData("", 2, "2")]
+		public void DirectShipmentLookupKeepsItsConditions(string part, object number, string found)
+		{
+			TestDatabase.Sql("INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, TRNQTY, NUMRECVD) VALUES (2, 'DIR', 2, 2, 3, 3), (3, 'DIR', 3, 2, 1, 1);");
+			string lookup = Request().Open(typeof(DirectShipmentLookupApplet).FullName).AppletId;
+			AppletHost host = Request();
+			host.Run(lookup, null, new Dictionary<string, object> { { "ebStockArea", "MAIN" }, { "ebPartNumber", part }, { "ebPartDescription", "" } }, "btnSearch");
+			Welririx.Core.Data.DBOperativeCollection wheres = new Welririx.Core.Data.DBOperativeCollection();
+			if (number != null) wheres.Add(new Welririx.Core.Data.IDOperativeByCommonID("Inventory", "TransactionListing.TransactionNumber", Welririx.Core.Data.ComparisonOperator.EqualTo, number));
+			Assert.True(((DirectShipmentLookupApplet)host.Load(lookup)).PerformSearchAddingWhereOps(wheres).IsSuccess);
+			Assert.Equal(found, string.Join(";", ((GridState)host.Load(lookup).GetControlValue("gdSearch")).Data.Cast<DataRowView>().Select(r => r[0])));
+		}
+
 		[Fact]
 		public void SerialLotSearchFindsTheReceivedSerialNumbers()
 		{
@@ -59,6 +75,8 @@ namespace Welririx.Inventory.Transactions.Tests
 			List<DataRowView> rows = Search(typeof(SerialLotSearchApplet).FullName, "gdSearch", new Dictionary<string, object> { { "DDBTransactionType", "" },
 				{ "ebPartNo", "S-1" }, { "ebStockArea", "" } }, out _);
 			Assert.Equal("SN-01 2 Receipt;SN-02 2 Receipt", string.Join(";", rows.Select(r => r["LotTransaction.Lot.SerialNumber"] + " " + r["TransactionListing.TransactionNumber"] + " " + r["TRNTYPE"]).OrderBy(r => r)));
+			// the transaction types were read for the list and each row: the file is closed again
+			new System.IO.FileStream(System.IO.Path.Combine(TestDatabase.Root, "web", "TransactionType.config"), System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None).Close();
 		}
 
 		[Theory]

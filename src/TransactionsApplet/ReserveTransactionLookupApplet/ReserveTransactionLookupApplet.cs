@@ -74,7 +74,7 @@ namespace Welririx.Inventory.Transactions
             }
             else
             {
-                result = base.InitView(true, true);
+                result += base.InitView(true, true);
             }
 
             return result;

@@ -200,8 +200,8 @@ namespace Welririx.Inventory.Transactions
 					}
 				}
 				 					
-				//reinit the wheres collection
-				wheres = new DBOperativeCollection();
+				//keep the caller's conditions, if any
+				wheres = wheres ?? new DBOperativeCollection();
 				// query for  direct shipment transactions
 				wheres.Add(new IDOperativeByCommonID("Inventory","TransactionListing.TransactionType",ComparisonOperator.EqualsTo,"DIR"));
 				// Exclude shipments that were fully returned to the vendor

@@ -45,6 +45,7 @@ namespace Welririx.Inventory.Transactions
                         }
                         myReader.Read();
                     }
+                    myReader.Close();
                 }
             }
             return result;
@@ -87,6 +88,7 @@ namespace Welririx.Inventory.Transactions
                         }
                         myReader.Read();
                     }
+                    myReader.Close();
                 }
                 else
                     OpenErrorBox(result);

@@ -66,8 +66,7 @@ namespace Welririx.Inventory.Transactions
                     {
                         if (m_TRANSACTIONTYPE == null)
                         {
-                            m_TRANSACTIONTYPE = new DDSTransactionType();
-                            m_TRANSACTIONTYPE.FileName = ServerApplication.Path + "\\TransactionType.config";
+                            m_TRANSACTIONTYPE = new DDSTransactionType { FileName = ServerApplication.Path + "\\TransactionType.config" };
                         }
                         if (m_TRANSACTIONTYPE != null)
                         {
@@ -91,6 +90,7 @@ namespace Welririx.Inventory.Transactions
                                     
                                     reader.Read();
                                 }
+                                reader.Close();
                             }
                         }
                     }
@@ -232,8 +232,9 @@ namespace Welririx.Inventory.Transactions
                 {
                     IStockLocation o_SourceStockLocObj = (IStockLocation)NewComponent("Welririx.Inventory.StockLocation");
                     o_SourceStockLocObj.StockLocationKey = SourceStockLoc;
-                    result += o_SourceStockLocObj.LoadByKey();
-                    if (result.IsSuccess)
+                    Result sourceResult = o_SourceStockLocObj.LoadByKey();
+                    result += sourceResult;
+                    if (sourceResult.IsSuccess)
                     {
                         o_Row["SRCBGTNO"] = o_SourceStockLocObj.LocationName;
                     }
@@ -248,8 +249,9 @@ namespace Welririx.Inventory.Transactions
                 {
                     IStockLocation o_DestinStockLocObj = (IStockLocation)NewComponent("Welririx.Inventory.StockLocation");
                     o_DestinStockLocObj.StockLocationKey = DestinStockLoc;
-                    result += o_DestinStockLocObj.LoadByKey();
-                    if (result.IsSuccess)
+                    Result destinResult = o_DestinStockLocObj.LoadByKey();
+                    result += destinResult;
+                    if (destinResult.IsSuccess)
                     {
                         o_Row["DSTBGTNO"] = o_DestinStockLocObj.LocationName;
                     }
@@ -282,6 +284,7 @@ namespace Welririx.Inventory.Transactions
                         }
                         reader.Read();
                     }
+                    reader.Close();
                 }
                 else
                 {
