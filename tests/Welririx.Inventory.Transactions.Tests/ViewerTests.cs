@@ -38,6 +38,18 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("ISS", shown.Commands.OfType<CmdSetActionButtonCommandsVisibility>().Single(c => c.CommandVisible).CommandId);
 		}
 
+		/// <summary>Next to a transaction that is not there (gone since): refused, the issue stays shown.</summary>
+		[Fact]
+		public void NextToAMissingTransactionIsRefused()
+		{
+			string viewer = OpenIssueViewer();
+			AppletHost host = Request();
+			host.Show(viewer);
+			Result next = ((TransactionInfoViewerApplet)host.Load(viewer)).InfoNextButtonClicked("9", false);
+			Assert.False(next.IsSuccess);
+			Assert.Equal("P-100", Request().Show(viewer).Controls["ebPartNumber"]);
+		}
+
 		[Fact]
 		public void UpdateKeepsTheCommentsAndThePartLinkShowsThePart()
 		{

@@ -197,9 +197,13 @@ namespace Welririx.Inventory.Transactions
                         transRecord.TransactionNumber = int.Parse(this.GetStateValue("TransactionNumber").ToString());
                         result = transRecord.LoadByKey();
 
-                        if (result.IsSuccess)
+                        if (result.IsSuccess && !result.IsNoDataFound)
                         {
                             this.SaveStateValue("TransactionType", transRecord.TransactionType);
+                        }
+                        else
+                        {
+                            return result + new Result(0, ResultSeverity.Error, "No transaction record exists for this key");
                         }
                     }
                 }

@@ -213,6 +213,7 @@ namespace Welririx.Inventory.Transactions
             catch(Exception ex)
             {                
                 OpenErrorBox(ex);
+                result = new Result(ex);
             }
             
             return result;

@@ -394,7 +394,7 @@ namespace Welririx.Inventory.Transactions
 			}
 			if (validated)
 			{
-				UpdateTransactionReturnFromPrompt();
+				result += UpdateTransactionReturnFromPrompt();
 				return result;
 			}
 			else
@@ -411,7 +411,7 @@ namespace Welririx.Inventory.Transactions
 			Result result = Result.Success;
 			if (val != null && val.Length > 0 && ((string)val[0] == "Ok"))
 			{
-				UpdateTransactionReturnFromPrompt();				
+				result = UpdateTransactionReturnFromPrompt();				
 			}
 			return result;
 		}
