@@ -155,6 +155,17 @@ namespace Welririx.Inventory.Transactions.Tests
 			AssertFinished(receipt);
 		}
 
+		[Fact]
+		public void ARequisitionLineWithNoPurchaseOrderIsNotListedWithThePreviousLinesOrder()
+		{
+			TestDatabase.Sql("UPDATE PRTSTK SET PRIMARYLOC = 'Y'; INSERT INTO VENDOR (VNDKEY, VNDCODE) VALUES (2, 'ACME'); INSERT INTO PO (POKEY, VNDKEY) VALUES (11, 2);"
+				+ "INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD, UNITCST) VALUES (2, 11, 1, 3, 1, 2, 1.25);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 11, 2, 1, 2, 'A'); INSERT INTO REQ (REQKEY, STKAREAKEY) VALUES (2, 2);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, ITEMTYPE, STATUS, VNDKEY) VALUES (2, 2, 1, 3, 2, 1, 'A', 2), (3, 2, 2, 2, 1, 1, 'A', 2); INSERT INTO POREQ (POREQKEY, REQLNKEY, PODLVKEY) VALUES (2, 2, 2);");
+			GridState rows = (GridState)Request().Show(Action("btnReceiptLines", "gRequisitionLines", 2, 3)).Controls["gReceipt"];
+			Assert.Equal(new object[] { "P-200 11 1.25", "P-100 0 0" }, rows.Data.Cast<System.Data.DataRowView>().Select(r => r["gcPartNumber"] + " " + r["gcPONum"] + " " + r["gcUnitCost"]));
+		}
+
 		/// <summary>Opens the PO Receipt and types PO 10 (ACME; an open delivery of 5 P-100 and one of 3 P-200): its deliveries are listed.</summary>
 		string POReceipt(string purchaseOrder = "10")
 		{
@@ -232,6 +243,66 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("A1 4 1.0, A2 4 1.0", Scalar(Serials));
 			Assert.Equal(2.0, Scalar("SELECT QTYRECVD FROM INVENTORY.PODLV WHERE PODLVKEY = 2"));
 			AssertFinished(receipt);
+		}
+
+		/// <summary>Serialized S-1 (A1 on hand) and S-2 (B1 on hand), stock items 4 and 5 at MAIN/A1; PO 10 has a delivery of 1 of each.</summary>
+		static void TwoSerialized()
+		{
+			Serialized("A1");
+			TestDatabase.Sql("INSERT INTO PRTCAT (PRTKEY, PRTNO, PRTDESC, SERIALIZED) VALUES (5, 'S-2', 'Serial', 1); INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY, QTYONHAND, PRIMARYLOC) VALUES (5, 5, 2, 2, 1, 'Y');"
+				+ "INSERT INTO PRTLOT (STKLOTKEY, PRTKEY, SERNO) VALUES (10, 5, 'B1'); INSERT INTO PRTLTSK (LTSKKEY, STKKEY, STKLOTKEY, QTY) VALUES (10, 5, 10, 1);"
+				+ "INSERT INTO PO (POKEY) VALUES (10); INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD) VALUES (2, 10, 1, 4, 1, 1), (3, 10, 2, 5, 1, 1);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 10, 2, 1, 1, 'A'), (3, 10, 3, 1, 1, 'A');");
+		}
+
+		/// <summary>The serial number popup of S-1 or S-2 closed without its numbers (the first, or the second after the first's are entered): Save pressed again asks for both again and saves.</summary>
+		[Theory]
+		[InlineData("btnPOReceipt", "gPOReceipt", "gcReceivedQty=1;gcUnitCost=2", "MaterialsManagerSavePrePOReceipt", 0, "N1", "N2")]
+		[InlineData("btnPOReceipt", "gPOReceipt", "gcReceivedQty=1;gcUnitCost=2", "MaterialsManagerSavePrePOReceipt", 1, "N1", "N2")]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=1", "MaterialsManagerPreSaveIssue", 1, "A1", "B1")]
+		public void ASaveAfterATrackedPartPopupClosedWithoutNumbersAsksAgainAndSaves(string button, string grid, string cells, string rule, int entered, string first, string second)
+		{
+			TwoSerialized();
+			string applet = Action(button, "gStockItems", 4L, 5L);
+			if (button == "btnPOReceipt")
+			{
+				GrantAllStockAreas();
+				Request().Run(applet, "LoadPO", new Dictionary<string, object> { { "ebPONum", "10" } }, "ebPONum");
+			}
+			Edit(applet, grid, 1, cells);
+			Edit(applet, grid, 2, cells);
+			ViewResult popup = Save(applet, rule);
+			if (entered > 0) popup = Track(popup, first);
+			Request().Run(popup.AppletId, "DefaultCloseRule", null, "btnCancel");
+			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(Track(Save(applet, rule), first), second).View.Url);
+			Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+			AssertFinished(applet);
+		}
+
+		/// <summary>Two rows of S-1 (A1, A2 on hand): at A1 and B1, a line each of requisition 2, or two deliveries of PO 10; their serial numbers are asked and the save is refused with the business reason, not broken.</summary>
+		[Theory]
+		[InlineData("btnReceipt", "gStockItems", "gReceipt", 1, "gcReceiptQty=1;gcUnitCost=3", "MaterialsManagerPreSaveReceipt", "Serial number N2 is active.", "N1", "N2")]
+		[InlineData("btnIssueLines", "gRequisitionLines", "gIssue", 2, "gcIssueQty=1", "MaterialsManagerPreSaveIssue", "Serial number or lot A1 is not in stock at this location.", "A1")]
+		[InlineData("btnPOReceipt", "gStockItems", "gPOReceipt", 1, "gcReceivedQty=1;gcUnitCost=2", "MaterialsManagerSavePrePOReceipt", "Serial number N2 is active.", "N1", "N2")]
+		public void TwoRowsOfOneSerializedPartAreRefusedAndSaveNothing(string button, string items, string grid, int first, string cells, string rule, string message, params string[] serials)
+		{
+			Serialized("A1", "A2");
+			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 4, 2, 3); INSERT INTO REQ (REQKEY, STKAREAKEY) VALUES (2, 2);"
+				+ "INSERT INTO REQLN (REQLNKEY, REQKEY, LINENO, PRTKEY, QTY, STATUS) VALUES (2, 2, 1, 4, 1, 'A'), (3, 2, 2, 4, 1, 'A'); INSERT INTO PO (POKEY) VALUES (10);"
+				+ "INSERT INTO POLN (POLNKEY, POKEY, POLINENO, PRTKEY, ITEMTYPE, QTYORD) VALUES (2, 10, 1, 4, 1, 2);"
+				+ "INSERT INTO PODLV (PODLVKEY, POKEY, POLNKEY, DLVNO, QTY, DLVSTATUS) VALUES (2, 10, 2, 1, 1, 'A'), (3, 10, 2, 2, 1, 'A');");
+			string applet = Action(button, items, items == "gStockItems" ? new object[] { 4L, 6L } : new object[] { 2, 3 });
+			if (button == "btnPOReceipt")
+			{
+				GrantAllStockAreas();
+				Request().Run(applet, "LoadPO", new Dictionary<string, object> { { "ebPONum", "10" } }, "ebPONum");
+			}
+			Edit(applet, grid, first, cells);
+			Edit(applet, grid, first + 1, cells);
+			ViewResult saved = Save(applet, rule, "");
+			foreach (string serial in serials) saved = Track(saved, serial);
+			Assert.Equal(message, saved.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
 		}
 
 		[Fact]
@@ -388,6 +459,14 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(new object[] { "RES 1.0 2 5", "RES 1.0 3 5" }, TestDatabase.Sql("SELECT TRNTYPE || ' ' || TRNQTY || ' ' || STKKEY || ' ' || WONO FROM INVENTORY.PRTTRNV WHERE TRNNO > 1 ORDER BY TRNNO").Rows.Cast<System.Data.DataRow>().Select(r => r[0]));
 			Assert.Equal(2.0, Scalar("SELECT SUM(QTYRSV) FROM INVENTORY.PRTSTK"));
 			AssertFinished(reserve);
+		}
+
+		[Fact]
+		public void BulkReserveListsTheUnitOfSaleOfEachItemsPart()
+		{
+			TestDatabase.Sql("INSERT INTO PRTUOM (UOMKEY, UOMCODE) VALUES (2, 'EA'), (3, 'BOX'); UPDATE PRTCAT SET UOSKEY = PRTKEY;");
+			GridState rows = (GridState)Request().Show(Action("btnReserve", "gStockItems", 2L, 3L)).Controls["gReserve"];
+			Assert.Equal(new object[] { "EA", "BOX" }, rows.Data.Cast<System.Data.DataRowView>().Select(r => r["gcUOS"]));
 		}
 
 		[Theory]

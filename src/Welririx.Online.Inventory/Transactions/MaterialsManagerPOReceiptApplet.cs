@@ -633,6 +633,7 @@ namespace Welririx.Inventory.Transactions
             bool bLotNumber = false;
             int partKey = 1;
             int counter = 1;
+            LotStockParts = new Dictionary<int, PartInfo>();
             GridState gs = (GridState)GetControlValueContaining("gPOReceipt");
 
             if (gs != null)
@@ -765,7 +766,7 @@ namespace Welririx.Inventory.Transactions
                     }
                     else
                     {
-                        m_htTrackedParts.Add(sPartNo, tp);
+                        m_htTrackedParts[sPartNo] = tp;
                     }
                 }
 

@@ -274,7 +274,7 @@ public Result InitView(List<int> stockItems, string stockAreaName, string Parent
 			                              {
 			                                  stockInfo.Part.PartNumber, stockInfo.Part.Description, 0,
 			                                  stockInfo.QuantityAvailable, stockInfo.QuantityOnHand,
-			                                  "", stockInfo.StockLocation.LocationName, iRow, part.StockUnitOfMeasure.Code
+			                                  "", stockInfo.StockLocation.LocationName, iRow, stockInfo.Part.StockUnitOfMeasure.Code
 			                              });
 
 					iRow++;
@@ -366,7 +366,7 @@ public Result InitView(List<int> stockItems, string stockAreaName, string Parent
 			}
 			reserveTrans.Quantity = dReservedQty;
 			reserveTrans.StockArea.IsDeleted = 0;
-			result = reserveTrans.StockArea.LoadByID();
+			result += reserveTrans.StockArea.LoadByID();
 			
 			if (this.m_isFulfillment == false)
 			{

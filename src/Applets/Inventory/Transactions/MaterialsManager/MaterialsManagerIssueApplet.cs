@@ -533,7 +533,7 @@ namespace Welririx.Inventory.Transactions
                             oNewIssTran.ProcessCollectionsRecursively = true;
 
                             double newBalance = 0.0;
-                            result = oNewIssTran.AddIssue(ref newBalance, true);
+                            result += oNewIssTran.AddIssue(ref newBalance, true);
 
                             // check creating issue success
                             if(result.IsSuccess)
@@ -953,19 +953,19 @@ namespace Welririx.Inventory.Transactions
                         if (IsSerialized && !IsLotTracked)
                         {
                             //Only Serialized
-                            LotStockParts.Add(iStockInformationKey, LotSerializeStatus.JustSerialize);
+                            LotStockParts[iStockInformationKey] = LotSerializeStatus.JustSerialize;
                         }
                         else if (!IsSerialized && IsLotTracked)
                         {
                             // Not serialized but is tracked by Lot Number
-                            LotStockParts.Add(iStockInformationKey, LotSerializeStatus.JustLot);
+                            LotStockParts[iStockInformationKey] = LotSerializeStatus.JustLot;
                         }
                         else if (IsSerialized && IsLotTracked)
                         {
                             //SErialized and Is tracked by Lot Number
                             if (IsLotTracked)
                             {
-                                LotStockParts.Add(iStockInformationKey, LotSerializeStatus.BothSerAndLotTracked);
+                                LotStockParts[iStockInformationKey] = LotSerializeStatus.BothSerAndLotTracked;
                             }
                         }
                     }
@@ -1064,7 +1064,7 @@ namespace Welririx.Inventory.Transactions
                         }
                         else
                         {
-                            m_htTrackedParts.Add(sPartNumber, oData);
+                            m_htTrackedParts[sPartNumber] = oData;
                         }
                     }
                 }

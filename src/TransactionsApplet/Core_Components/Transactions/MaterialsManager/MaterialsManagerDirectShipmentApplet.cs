@@ -263,7 +263,7 @@ namespace Welririx.Inventory.Transactions
 				rtWork.UnitCost = Decimal.Parse(dCost.ToString());
 				rtWork.PackSlipNumber = sPackingSlip;
 				rtWork.StockArea.IsDeleted = 0;
-				result = rtWork.StockArea.LoadByID();
+				result += rtWork.StockArea.LoadByID();
 				rtWork.Part.IsDeleted = 0;
 				result += rtWork.Part.LoadByID();
 

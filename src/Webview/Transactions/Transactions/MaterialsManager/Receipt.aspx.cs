@@ -293,10 +293,13 @@ namespace Welririx.Inventory.Transactions
                         {
                             res += poReqCol.Clear();
                             poReqCol.RequisitionLine = lineItem.LineItemSingleKey;
-                            res += poReqCol.Load();
+                            Result poReqLoad = poReqCol.Load();
+                            res += poReqLoad;
 
-                            if (res.IsSuccess && poReqCol.Count > 0)
+                            if (poReqLoad.IsSuccess && poReqCol.Count > 0)
                                 poRequest = poReqCol[0];
+                            else
+                                poRequest = (IPurchaseOrderRequest)NewComponent("Welririx.Inventory.MaterialsManagement.PurchaseOrderRequest");
 
                             dtEntries.Rows.Add(
                                 poRequest.PurchaseOrderDelivery.PurchaseOrder.PurchaseOrderKey,
@@ -338,8 +341,9 @@ namespace Welririx.Inventory.Transactions
                     foreach (var stockInfoKey in _stockItems)
                     {
                         stockInfo.StockInformationKey = stockInfoKey;
-                        res += stockInfo.LoadByKey();
-                        if (res.IsSuccess && !res.IsNoDataFound)
+                        Result stockInfoLoad = stockInfo.LoadByKey();
+                        res += stockInfoLoad;
+                        if (stockInfoLoad.IsSuccess && !stockInfoLoad.IsNoDataFound)
                         {
                             dtEntries.Rows.Add(
                                 stockInfo.Part.PartNumber,
@@ -473,7 +477,7 @@ namespace Welririx.Inventory.Transactions
 					tempTrans.DestinationBudgetKey = trans.DestinationBudgetKey;
 
 					tempTrans.StockArea.IsDeleted = (short)0;
-					res = tempTrans.StockArea.Load();
+					res += tempTrans.StockArea.Load();
 
 					tempTrans.StockInformation.StockArea = tempTrans.StockArea;
 					tempTrans.StockInformation.StockLocation.IsDeleted = (short)0;
@@ -503,7 +507,7 @@ namespace Welririx.Inventory.Transactions
                         tempTrans.ProcessCollectionsRecursively = true;
                         if (tempTrans.Quantity != 0.00)
                         {
-                            res = tempTrans.AddReceipt();
+                            res += tempTrans.AddReceipt();
                             if (res.IsSuccess == false) 
                             {
                                 abort = true;
@@ -580,7 +584,7 @@ namespace Welririx.Inventory.Transactions
 				if (dblQtyReceived < 0)
 				{
 					res += SetValidationMessage("gReceipt!gcReceiptQty", LoadLocalString("NegativeRecQty"));
-					res += gInventory.SetCellValue(gInventory.UpdatedRows[0].Cells["gcKey"].Value, gInventory.Columns["gcReceivedQty"], 0);
+					res += gInventory.SetCellValue(gInventory.UpdatedRows[0].Cells["gcKey"].Value, gInventory.Columns["gcReceiptQty"], 0);
 					dblQtyReceived = 0;
 					bNoErrors = false;
 				}
@@ -821,7 +825,7 @@ namespace Welririx.Inventory.Transactions
 							}
 							else
 							{
-								m_htTrackedParts.Add(sPartNumber, oTrackedParts);
+								m_htTrackedParts[sPartNumber] = oTrackedParts;
 							}
 							
 						}
