@@ -311,9 +311,10 @@ namespace Welririx.Inventory.Transactions
                     {
                         oStockInformation.StockInformationKey = item;
 
-                        result += oStockInformation.LoadByKey();
+                        Result stockLoad = oStockInformation.LoadByKey();
+                        result += stockLoad;
 
-                        if (result.IsSuccess && !result.IsNoDataFound && oStockInformation.QuantityPerUOI != 0)
+                        if (stockLoad.IsSuccess && !stockLoad.IsNoDataFound && oStockInformation.QuantityPerUOI != 0)
                         {
                             dtGrid.Rows.Add(new object[]{
                                                     oStockInformation.Part.PartNumber,                                                                 //gcPartNumber
