@@ -311,9 +311,10 @@ namespace Welririx.Inventory.Transactions
                     {
                         oStockInformation.StockInformationKey = item;
 
-                        result += oStockInformation.LoadByKey();
+                        Result stockLoad = oStockInformation.LoadByKey();
+                        result += stockLoad;
 
-                        if (result.IsSuccess && !result.IsNoDataFound && oStockInformation.QuantityPerUOI != 0)
+                        if (stockLoad.IsSuccess && !stockLoad.IsNoDataFound && oStockInformation.QuantityPerUOI != 0)
                         {
                             dtGrid.Rows.Add(new object[]{
                                                     oStockInformation.Part.PartNumber,                                                                 //gcPartNumber
@@ -533,7 +534,7 @@ namespace Welririx.Inventory.Transactions
                             oNewIssTran.ProcessCollectionsRecursively = true;
 
                             double newBalance = 0.0;
-                            result = oNewIssTran.AddIssue(ref newBalance, true);
+                            result += oNewIssTran.AddIssue(ref newBalance, true);
 
                             // check creating issue success
                             if(result.IsSuccess)
@@ -953,19 +954,19 @@ namespace Welririx.Inventory.Transactions
                         if (IsSerialized && !IsLotTracked)
                         {
                             //Only Serialized
-                            LotStockParts.Add(iStockInformationKey, LotSerializeStatus.JustSerialize);
+                            LotStockParts[iStockInformationKey] = LotSerializeStatus.JustSerialize;
                         }
                         else if (!IsSerialized && IsLotTracked)
                         {
                             // Not serialized but is tracked by Lot Number
-                            LotStockParts.Add(iStockInformationKey, LotSerializeStatus.JustLot);
+                            LotStockParts[iStockInformationKey] = LotSerializeStatus.JustLot;
                         }
                         else if (IsSerialized && IsLotTracked)
                         {
                             //SErialized and Is tracked by Lot Number
                             if (IsLotTracked)
                             {
-                                LotStockParts.Add(iStockInformationKey, LotSerializeStatus.BothSerAndLotTracked);
+                                LotStockParts[iStockInformationKey] = LotSerializeStatus.BothSerAndLotTracked;
                             }
                         }
                     }
@@ -1064,7 +1065,7 @@ namespace Welririx.Inventory.Transactions
                         }
                         else
                         {
-                            m_htTrackedParts.Add(sPartNumber, oData);
+                            m_htTrackedParts[sPartNumber] = oData;
                         }
                     }
                 }
