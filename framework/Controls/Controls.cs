@@ -99,7 +99,7 @@ namespace Welririx.UI.Web.Controls
 				base.Render(writer);
 				return;
 			}
-			writer.Write("<a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, InfoViewer + "$" + Text) + "\">" + Page.Server.HtmlEncode(Text) + "</a>");
+			writer.Write("<a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, InfoViewer + "$" + Uri.EscapeDataString(System.Web.HttpUtility.JavaScriptStringEncode(Text))) + "\">" + Page.Server.HtmlEncode(Text) + "</a>");
 		}
 	}
 

@@ -39,7 +39,10 @@ namespace Welririx.UI.Web.Controls
 			{
 				if (control is ListControl && child.Type == "ListItem")
 				{
-					((ListControl)control).Items.Add(new ListItem(child.Attributes["Text"], child.Attributes["Value"]));
+					string text, value;
+					child.Attributes.TryGetValue("Text", out text);
+					child.Attributes.TryGetValue("Value", out value);
+					((ListControl)control).Items.Add(new ListItem(text, value));
 					continue;
 				}
 				control.Controls.Add(child.Create());
@@ -70,7 +73,8 @@ namespace Welririx.UI.Web.Controls
 				if (s_Cache.TryGetValue(file, out roots)) return roots;
 				roots = new List<MarkupControl>();
 				Stack<MarkupControl> open = new Stack<MarkupControl>();
-				foreach (Match match in s_Tag.Matches(File.Exists(file) ? File.ReadAllText(file) : string.Empty))
+				string markup = File.Exists(file) ? File.ReadAllText(file) : string.Empty;
+				foreach (Match match in s_Tag.Matches(markup))
 				{
 					if (match.Groups[1].Value == "/")
 					{
@@ -86,6 +90,8 @@ namespace Welririx.UI.Web.Controls
 					string id;
 					if (control.Attributes.TryGetValue("id", out id)) control.Id = id;
 					(open.Count > 0 ? open.Peek().Children : roots).Add(control);
+					// a list item's text may be written as its content
+					if (control.Type == "ListItem" && match.Groups[4].Value != "/" && !control.Attributes.ContainsKey("Text")) control.Attributes["Text"] = markup.Substring(match.Index + match.Length).Split('<')[0].Trim();
 					if (match.Groups[4].Value != "/") open.Push(control);
 				}
 				s_Cache[file] = roots;

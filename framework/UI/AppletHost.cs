@@ -235,7 +235,9 @@ namespace Welririx.UI.Web
 		{
 			DelegateRef callback = m_Session["wx:msgbox"] as DelegateRef;
 			m_Session.Remove("wx:msgbox");
-			Result result = callback == null ? Result.Success : Invoke(Load(callback.AppletId), callback.Method, new object[] { answer });
+			VisualApplet applet = callback == null ? null : Load(callback.AppletId);
+			if (applet != null) applet.VContext.SourceID = callback.SourceId;
+			Result result = callback == null ? Result.Success : Invoke(applet, callback.Method, new object[] { answer });
 			return Finish(result);
 		}
 

@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
@@ -21,7 +24,8 @@ namespace Welririx.Inventory.Transactions.Tests
 			// PagePath of this namespace: ~/Inventory/Transactions/Tests
 			string views = Path.Combine(m_Root, "Inventory", "Transactions", "Tests");
 			Directory.CreateDirectory(Path.Combine(views, "Strings"));
-			File.WriteAllText(Path.Combine(views, "Qty.aspx"), "<wx:EditBox id=\"ebQty\" runat=\"server\" Bind=\"Part.Quantity\" />");
+			File.WriteAllText(Path.Combine(views, "Qty.aspx"), "<wx:EditBox id=\"ebQty\" runat=\"server\" Bind=\"Part.Quantity\" />"
+				+ "<wx:DropDownBox id=\"ddUnit\" runat=\"server\"><asp:ListItem Value=\"BX\">Box</asp:ListItem><asp:ListItem Text=\"Each\" /></wx:DropDownBox>");
 			File.WriteAllText(Path.Combine(views, "Child.aspx"), "<wx:EditBox id=\"ebName\" runat=\"server\" />");
 			File.WriteAllText(Path.Combine(views, "Strings", "QtyApplet.xml"), "<strings><string id=\"Hello\">Hello {0}</string></strings>");
 		}
@@ -52,6 +56,41 @@ namespace Welririx.Inventory.Transactions.Tests
 			ViewResult result = Request().Run(id, "Save", new Dictionary<string, object> { { "ebQty", "3.5" } }, "btnSave");
 			Assert.True(result.Result.IsSuccess, result.Result.Description);
 			Assert.Equal(3.5, Request().Show(id).Controls["saved"]);
+		}
+
+		[Fact]
+		public void ListItemsWithTextAsContentOrWithoutValueAreBuiltFromMarkup()
+		{
+			string id = Request().Open(typeof(QtyApplet).FullName).AppletId;
+			AppletHost host = Request();
+			host.Show(id);
+			System.Web.UI.WebControls.ListControl list = (System.Web.UI.WebControls.ListControl)host.Load(id).FindControl("ddUnit");
+			Assert.Equal("Box=BX Each=Each", string.Join(" ", list.Items.Cast<System.Web.UI.WebControls.ListItem>().Select(i => i.Text + "=" + i.Value)));
+		}
+
+		[Fact]
+		public void MessageBoxAnswerRunsItsCallbackWithTheControlThatAsked()
+		{
+			string id = Request().Open(typeof(QtyApplet).FullName).AppletId;
+			Request().Run(id, "Ask", null, "btnAsk");
+			Request().Answer("Ok");
+			Assert.Equal("Ok btnAsk", Request().Show(id).Controls["answered"]);
+		}
+
+		/// <summary>An info viewer label's link, read as the browser reads it (attribute, URL, then script), posts the label's text whole.</summary>
+		[Fact]
+		public void InfoViewerLabelLinkPostsItsTextWhole()
+		{
+			Welririx.UI.Web.Controls.Page page = new Welririx.UI.Web.Controls.Page();
+			page.Controls.Add(new Welririx.UI.Web.Controls.Label { ID = "lbl", InfoViewer = "Open", Text = "Pipe 3/4\" 50%" });
+			StringWriter html = new StringWriter();
+			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(html));
+			AppDomain.CurrentDomain.SetData(".appVPath", "/");
+			page.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+			AppDomain.CurrentDomain.SetData(".appVPath", null);
+			HttpContext.Current = null;
+			string href = Regex.Match(html.ToString(), "<a href=\"([^\"]*)\">Pipe 3/4&quot; 50%</a>").Groups[1].Value;
+			Assert.Equal("javascript:__doPostBack('lbl','Open$Pipe 3/4\\\" 50%')", Uri.UnescapeDataString(HttpUtility.HtmlDecode(href)));
 		}
 
 		[Fact]
@@ -99,6 +138,16 @@ namespace Welririx.Inventory.Transactions.Tests
 		public Result Save()
 		{
 			return SetControlValue("saved", ((TestPart)CompList.GetByID("Part")).Quantity);
+		}
+
+		public Result Ask()
+		{
+			return OpenMessageBox("Sure?", new EventDelegate(OnAnswered), Welririx.UI.Web.Controls.CmdShowMessageBox.MessageBoxButton.OkCancel);
+		}
+
+		public Result OnAnswered(params object[] values)
+		{
+			return SetControlValue("answered", values[0] + " " + VContext.SourceID);
 		}
 
 		public Result OpenChild()
