@@ -772,17 +772,19 @@ namespace Welririx.UI.Web
 			return rows.Tables.Count == 0 || rows.Tables[0].Rows.Count == 0 ? string.Empty : Converter.CastToString(rows.Tables[0].Rows[0][0]);
 		}
 
-		/// <summary>Moves to the next record: remembers the key it was given.</summary>
+		/// <summary>Moves to the next record: remembers the key it was given and loads it ("" when there is none: the record stays).</summary>
 		public virtual Result InfoNextButtonClicked(object val, bool windowClosed)
 		{
 			SaveStateValue("wx:InfoKey", val);
-			return windowClosed ? CloseView() : Result.Success;
+			Result result = Converter.CastToString(val).Length > 0 ? LoadPrimaryKey(val) : Result.Success;
+			return windowClosed ? result + CloseView() : result;
 		}
 
 		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed)
 		{
 			SaveStateValue("wx:InfoKey", val);
-			return windowClosed ? CloseView() : Result.Success;
+			Result result = Converter.CastToString(val).Length > 0 ? LoadPrimaryKey(val) : Result.Success;
+			return windowClosed ? result + CloseView() : result;
 		}
 	}
 }

@@ -60,6 +60,18 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
+		public void ViewersNextShowsTheNextInvoice()
+		{
+			string setup;
+			Save(out setup, "V1", "INV-1", "V1");
+			TestDatabase.Sql("INSERT INTO PRTINV (INVKEY, INVNO, VNDKEY) VALUES (3, 'INV-2', 3);");
+			string viewer = Request().Run(setup, "OpenInfoviewer", new Dictionary<string, object>(), "btnView").AppletId;
+			Request().Show(viewer);
+			Assert.True(Request().Run(viewer, "InfoNext", new Dictionary<string, object>(), "btnNext").Result.IsSuccess);
+			Assert.Equal("INV-2", Request().Show(viewer).Controls["ebInvoiceNumber"]);
+		}
+
+		[Fact]
 		public void AdditionalCostIsSpreadByValueAndDistributedToTheAverageCost()
 		{
 			string setup;
