@@ -39,6 +39,10 @@ namespace Welririx.Inventory
 			{
 				return result;
 			}
+			if (Quantity <= 0)
+			{
+				return new Result(1078999, ResultSeverity.Error, "The quantity to return must be greater than zero.");
+			}
 			if (Quantity > quantityToReturn)
 			{
 				return new Result(68000, ResultSeverity.Error, "The reservation holds only " + quantityToReturn + ".");

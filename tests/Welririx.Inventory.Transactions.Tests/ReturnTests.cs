@@ -76,6 +76,20 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNTYPE = 'RFI'"));
 		}
 
+		/// <summary>A release (RFR) of reservation 3 (4 of P-100 at MAIN/A1) of no parts is refused, as the other returns are; nothing changes.</summary>
+		[Theory]
+		[InlineData("0")]
+		[InlineData("-1")]
+		public void ReturnFromReserveOfNoPartsIsRefused(string quantity)
+		{
+			TestDatabase.Sql("INSERT INTO PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, TRNQTY, QTYISS, QTYRET, WONO) VALUES (3, 'RES', 2, 2, 2, 4, 0, 0, 5);"
+				+ "UPDATE PRTSTK SET QTYRSV = 4 WHERE STKKEY = 2;");
+			ViewResult saved = Request().Run(Open("RFR"), "SaveReturnFromReserve", new Dictionary<string, object> { { "ebResTransNumber", "3" }, { "ebStockArea", "MAIN" },
+				{ "ebLocationName", "A1" }, { "ebPartNumber", "P-100" }, { "ebQuantity", quantity }, { "ebDate", "" } }, "btnSave");
+			Assert.Equal("The quantity to return must be greater than zero.", saved.Commands.OfType<CmdShowMessageBox>().Single().Message);
+			Assert.Equal("4.0 0.0 0", Scalar("SELECT QTYRSV || ' ' || (SELECT QTYRET FROM PRTTRNV WHERE TRNNO = 3) || ' ' || (SELECT COUNT(*) FROM PRTTRNV WHERE TRNTYPE = 'RFR') FROM PRTSTK WHERE STKKEY = 2"));
+		}
+
 		[Fact]
 		public void ReturnToVendorTakesThePartsFromStockWithItsRmaNumber()
 		{
