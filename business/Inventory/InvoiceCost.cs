@@ -71,7 +71,7 @@ namespace Welririx.Inventory
 		public Result CalculateInvoiceCosts()
 		{
 			Result result = Execute("UPDATE INVENTORY.PRTINV SET ADDCST = @p0 WHERE INVKEY = @p1", AdditionalCost, InvoiceKey);
-			return result + Execute("UPDATE INVENTORY.PRTINVRCT SET ADJADDCST = IFNULL((SELECT ROUND(@p0 * PRTINVRCT.QTY * PRTINVRCT.UNITCST / SUM(R.QTY * R.UNITCST), 4)"
+			return result + Execute("UPDATE INVENTORY.PRTINVRCT SET ADJADDCST = ISNULL((SELECT ROUND(@p0 * PRTINVRCT.QTY * PRTINVRCT.UNITCST / SUM(R.QTY * R.UNITCST), 4)"
 				+ " FROM INVENTORY.PRTINVRCT R WHERE R.INVKEY = @p1 HAVING SUM(R.QTY * R.UNITCST) > 0), 0) WHERE INVKEY = @p1", AdditionalCost, InvoiceKey);
 		}
 
@@ -79,7 +79,7 @@ namespace Welririx.Inventory
 		public Result LoadInvoiceCosts(ref decimal totalUnitCost, ref decimal totalAdditionalCost, ref decimal totalInvoiceCost, ref decimal totalCost)
 		{
 			DataTable rows;
-			Result result = Read("SELECT IFNULL(SUM(R.QTY * R.UNITCST), 0), I.ADDCST, IFNULL(SUM(R.QTY * R.UNITCST + R.ADJADDCST), 0) FROM INVENTORY.PRTINV I"
+			Result result = Read("SELECT ISNULL(SUM(R.QTY * R.UNITCST), 0), I.ADDCST, ISNULL(SUM(R.QTY * R.UNITCST + R.ADJADDCST), 0) FROM INVENTORY.PRTINV I"
 				+ " LEFT JOIN INVENTORY.PRTINVRCT R ON R.INVKEY = I.INVKEY WHERE I.INVKEY = @p0 GROUP BY I.INVKEY, I.ADDCST", out rows, InvoiceKey);
 			if (result.IsSuccess && rows.Rows.Count > 0)
 			{
@@ -114,7 +114,7 @@ namespace Welririx.Inventory
 				return new Result(1498998, ResultSeverity.Error, "Check the costs.");
 			}
 			result = BeginTransaction("DistributeInvoiceCost");
-			result += Execute("UPDATE INVENTORY.PRTSTK SET AVGCOST = ROUND(AVGCOST + IFNULL((SELECT SUM(R.QTY * R.UNITCST + R.ADJADDCST - T.TRNQTY * T.UNITCST)"
+			result += Execute("UPDATE INVENTORY.PRTSTK SET AVGCOST = ROUND(AVGCOST + ISNULL((SELECT SUM(R.QTY * R.UNITCST + R.ADJADDCST - T.TRNQTY * T.UNITCST)"
 				+ " FROM INVENTORY.PRTINVRCT R JOIN INVENTORY.PRTTRNV T ON T.TRNNO = R.TRNNO WHERE R.INVKEY = @p0 AND T.STKKEY = PRTSTK.STKKEY), 0) / QTYONHAND, 4)"
 				+ " WHERE QTYONHAND > 0 AND STKKEY IN (SELECT T.STKKEY FROM INVENTORY.PRTINVRCT R JOIN INVENTORY.PRTTRNV T ON T.TRNNO = R.TRNNO WHERE R.INVKEY = @p0)", InvoiceKey);
 			result += Execute("UPDATE INVENTORY.PRTTRNV SET UNITCST = (SELECT R.UNITCST FROM INVENTORY.PRTINVRCT R WHERE R.INVKEY = @p0 AND R.TRNNO = PRTTRNV.TRNNO)"

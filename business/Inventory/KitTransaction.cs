@@ -49,14 +49,14 @@ namespace Welririx.Inventory
 		protected static Result AddPartRow(string transType, int partKey, int stockInformationKey, double quantity, int kitTransactionNumber)
 		{
 			return Execute("INSERT INTO INVENTORY.PRTTRNV (TRNNO, TRNTYPE, PRTKEY, STKAREAKEY, STKKEY, STKLOCKEY, TRNQTY, UNITCST, TRNDATE, EMPKEY, REFTRNNO)"
-				+ " SELECT (SELECT IFNULL(MAX(TRNNO), 1) + 1 FROM INVENTORY.PRTTRNV), @p0, @p1, S.STKAREAKEY, S.STKKEY, S.STKLOCKEY, @p2, S.AVGCOST, K.TRNDATE, K.EMPKEY, K.TRNNO"
+				+ " SELECT (SELECT ISNULL(MAX(TRNNO), 1) + 1 FROM INVENTORY.PRTTRNV), @p0, @p1, S.STKAREAKEY, S.STKKEY, S.STKLOCKEY, @p2, S.AVGCOST, K.TRNDATE, K.EMPKEY, K.TRNNO"
 				+ " FROM INVENTORY.PRTSTK S, INVENTORY.PRTTRNV K WHERE S.STKKEY = @p3 AND K.TRNNO = @p4", transType, partKey, quantity, stockInformationKey, kitTransactionNumber);
 		}
 
 		/// <summary>The lot row (lot 1, none) of untracked parts of a bucket moved by kit transaction kitTransactionNumber: the parts its viewer lists.</summary>
 		protected static Result AddUntrackedLotRow(int kitTransactionNumber, int stockInformationKey, double quantity)
 		{
-			return Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT IFNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, 1, @p2 FROM INVENTORY.PRTLTTN",
+			return Execute("INSERT INTO INVENTORY.PRTLTTN (LTTNKEY, TRNNO, STKKEY, STKLOTKEY, QTY) SELECT ISNULL(MAX(LTTNKEY), 1) + 1, @p0, @p1, 1, @p2 FROM INVENTORY.PRTLTTN",
 				kitTransactionNumber, stockInformationKey, quantity);
 		}
 	}

@@ -142,7 +142,7 @@ namespace Welririx.Inventory
 			DBParameterCollection parameters = new DBParameterCollection();
 			parameters.Add(new DBParameter("@SERNO", SerialNumber));
 			DataSet data;
-			Result result = DataServices.ExecSQL(DataProvider.Current, "SELECT LOT.PRTKEY, IFNULL(SUM(SL.QTY), 0) AS QTY FROM INVENTORY.PRTLOT LOT"
+			Result result = DataServices.ExecSQL(DataProvider.Current, "SELECT LOT.PRTKEY, ISNULL(SUM(SL.QTY), 0) AS QTY FROM INVENTORY.PRTLOT LOT"
 				+ " LEFT JOIN INVENTORY.PRTLTSK SL ON SL.STKLOTKEY = LOT.STKLOTKEY WHERE LOT.SERNO = @SERNO GROUP BY LOT.STKLOTKEY, LOT.PRTKEY", parameters, out data);
 			if (!result.IsSuccess || result.IsNoDataFound)
 			{
