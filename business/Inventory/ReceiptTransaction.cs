@@ -87,7 +87,7 @@ namespace Welririx.Inventory
 			{
 				result += Manufacturer.Load();
 			}
-			result = CheckTrackedParts(Part, TrackedParts, Quantity * QuantityPerUnitOfPurchase, 0);
+			result += CheckTrackedParts(Part, TrackedParts, Quantity * QuantityPerUnitOfPurchase, 0);
 			if (!result.IsSuccess)
 			{
 				return result;
