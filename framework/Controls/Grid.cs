@@ -409,7 +409,7 @@ namespace Welririx.UI.Web.Controls
 					writer.Write(State.CanEdit && editable ? "<td><input name=\"" + UniqueID + "$cell" + cell + "\" value=\"" + text + "\""
 							+ (Attributes["RowEditRule"] == null ? "" : " onchange=\"" + Page.ClientScript.GetPostBackEventReference(this, Edit + "$" + key) + "\"") + " />"
 							+ (RuleOf(Popup + cell) == null ? "" : Button("...", Popup + cell)) + "</td>"
-						: State.CanEdit ? "<td>" + text + "</td>" : "<td><a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, key) + "\">" + text + "</a></td>");
+						: State.CanEdit ? "<td>" + text + "</td>" : "<td><a href=\"javascript:" + Page.ClientScript.GetPostBackEventReference(this, Uri.EscapeDataString(System.Web.HttpUtility.JavaScriptStringEncode(key))) + "\">" + text + "</a></td>");
 				}
 				writer.Write("</tr>");
 			}

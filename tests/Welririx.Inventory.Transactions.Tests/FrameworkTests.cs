@@ -77,20 +77,26 @@ namespace Welririx.Inventory.Transactions.Tests
 			Assert.Equal("Ok btnAsk", Request().Show(id).Controls["answered"]);
 		}
 
-		/// <summary>An info viewer label's link, read as the browser reads it (attribute, URL, then script), posts the label's text whole.</summary>
+		/// <summary>An info viewer label's link and a grid row's link (its key), read as the browser reads them (attribute, URL, then script), post the text whole.</summary>
 		[Fact]
-		public void InfoViewerLabelLinkPostsItsTextWhole()
+		public void InfoViewerLabelAndGridRowLinksPostTheirTextWhole()
 		{
 			Welririx.UI.Web.Controls.Page page = new Welririx.UI.Web.Controls.Page();
 			page.Controls.Add(new Welririx.UI.Web.Controls.Label { ID = "lbl", InfoViewer = "Open", Text = "Pipe 3/4\" 50%" });
+			System.Data.DataTable rows = new System.Data.DataTable();
+			rows.Columns.Add("PartNumber");
+			rows.Rows.Add("Pipe 3/4\" 50%");
+			Welririx.UI.Web.Controls.Grid grid = new Welririx.UI.Web.Controls.Grid { ID = "gd" };
+			grid.AddData(rows);
+			page.Controls.Add(grid);
 			StringWriter html = new StringWriter();
 			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(html));
 			AppDomain.CurrentDomain.SetData(".appVPath", "/");
 			page.RenderControl(new System.Web.UI.HtmlTextWriter(html));
 			AppDomain.CurrentDomain.SetData(".appVPath", null);
 			HttpContext.Current = null;
-			string href = Regex.Match(html.ToString(), "<a href=\"([^\"]*)\">Pipe 3/4&quot; 50%</a>").Groups[1].Value;
-			Assert.Equal("javascript:__doPostBack('lbl','Open$Pipe 3/4\\\" 50%')", Uri.UnescapeDataString(HttpUtility.HtmlDecode(href)));
+			IEnumerable<string> hrefs = Regex.Matches(html.ToString(), "<a href=\"([^\"]*)\">Pipe 3/4&quot; 50%</a>").Cast<Match>().Select(m => Uri.UnescapeDataString(HttpUtility.HtmlDecode(m.Groups[1].Value)));
+			Assert.Equal(new[] { "javascript:__doPostBack('lbl','Open$Pipe 3/4\\\" 50%')", "javascript:__doPostBack('gd','Pipe 3/4\\\" 50%')" }, hrefs);
 		}
 
 		[Fact]
