@@ -746,16 +746,20 @@ namespace Welririx.UI.Web
 			return SetViewTabTitle(DefaultTitle ?? tabId);
 		}
 
-		/// <summary>Next button: the record of the viewed component's table with the next key.</summary>
+		/// <summary>Next button: loads the record of the viewed component's table with the next key (none: the record stays).</summary>
 		public Result InfoNext()
 		{
-			return InfoNextButtonClicked(AdjacentKey(true), false);
+			object key = AdjacentKey(true);
+			Result result = Converter.CastToString(key).Length > 0 ? LoadPrimaryKey(key) : Result.Success;
+			return result + InfoNextButtonClicked(key, false);
 		}
 
-		/// <summary>Previous button: the record of the viewed component's table with the previous key.</summary>
+		/// <summary>Previous button: loads the record of the viewed component's table with the previous key (none: the record stays).</summary>
 		public Result InfoPrevious()
 		{
-			return InfoPreviousButtonClicked(AdjacentKey(false), false);
+			object key = AdjacentKey(false);
+			Result result = Converter.CastToString(key).Length > 0 ? LoadPrimaryKey(key) : Result.Success;
+			return result + InfoPreviousButtonClicked(key, false);
 		}
 
 		/// <summary>The key after (before) the viewed record's in its table, keys above 1 only; "" when there is none.</summary>
@@ -772,19 +776,17 @@ namespace Welririx.UI.Web
 			return rows.Tables.Count == 0 || rows.Tables[0].Rows.Count == 0 ? string.Empty : Converter.CastToString(rows.Tables[0].Rows[0][0]);
 		}
 
-		/// <summary>Moves to the next record: remembers the key it was given and loads it ("" when there is none: the record stays).</summary>
+		/// <summary>Moves to the next record (the next button, InfoNext, has loaded it): remembers the key it was given.</summary>
 		public virtual Result InfoNextButtonClicked(object val, bool windowClosed)
 		{
 			SaveStateValue("wx:InfoKey", val);
-			Result result = Converter.CastToString(val).Length > 0 ? LoadPrimaryKey(val) : Result.Success;
-			return windowClosed ? result + CloseView() : result;
+			return windowClosed ? CloseView() : Result.Success;
 		}
 
 		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed)
 		{
 			SaveStateValue("wx:InfoKey", val);
-			Result result = Converter.CastToString(val).Length > 0 ? LoadPrimaryKey(val) : Result.Success;
-			return windowClosed ? result + CloseView() : result;
+			return windowClosed ? CloseView() : Result.Success;
 		}
 	}
 }
