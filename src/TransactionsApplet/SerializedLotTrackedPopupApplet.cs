@@ -376,7 +376,7 @@ namespace Welririx.Inventory.Transactions
 							if (issTran!=null)
 							{
 								issTran.OverrideSerial = true;
-								issTran.ConvertToTrackedParts(m_TranNo, m_StockInfoKey,arrayData);
+								resOverall = issTran.ConvertToTrackedParts(m_TranNo, m_StockInfoKey,arrayData);
 							}
 						}
 						else if(m_TranType == "RFD")
@@ -385,7 +385,7 @@ namespace Welririx.Inventory.Transactions
 							if (recTran!=null)
 							{
 								recTran.OverrideSerial = true;
-								recTran.ConvertPartsForDirectShipment(m_TranNo, m_StockInfoKey,arrayData);
+								resOverall = recTran.ConvertPartsForDirectShipment(m_TranNo, m_StockInfoKey,arrayData);
 							}
 						}
 						else

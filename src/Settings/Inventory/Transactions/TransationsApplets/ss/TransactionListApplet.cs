@@ -213,7 +213,6 @@ namespace Welririx.Inventory.Transactions
             catch(Exception ex)
             {                
                 OpenErrorBox(ex);
-                result = new Result(ex);
             }
             
             return result;
