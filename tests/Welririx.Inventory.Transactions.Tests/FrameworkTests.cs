@@ -89,13 +89,7 @@ namespace Welririx.Inventory.Transactions.Tests
 			Welririx.UI.Web.Controls.Grid grid = new Welririx.UI.Web.Controls.Grid { ID = "gd" };
 			grid.AddData(rows);
 			page.Controls.Add(grid);
-			StringWriter html = new StringWriter();
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(html));
-			AppDomain.CurrentDomain.SetData(".appVPath", "/");
-			page.RenderControl(new System.Web.UI.HtmlTextWriter(html));
-			AppDomain.CurrentDomain.SetData(".appVPath", null);
-			HttpContext.Current = null;
-			IEnumerable<string> hrefs = Regex.Matches(html.ToString(), "<a href=\"([^\"]*)\">Pipe 3/4&quot; 50%</a>").Cast<Match>().Select(m => Uri.UnescapeDataString(HttpUtility.HtmlDecode(m.Groups[1].Value)));
+			IEnumerable<string> hrefs = Regex.Matches(MenuTests.Render(page), "<a href=\"([^\"]*)\">Pipe 3/4&quot; 50%</a>").Cast<Match>().Select(m => Uri.UnescapeDataString(HttpUtility.HtmlDecode(m.Groups[1].Value)));
 			Assert.Equal(new[] { "javascript:__doPostBack('lbl','Open$Pipe 3/4\\\" 50%')", "javascript:__doPostBack('gd','Pipe 3/4\\\" 50%')" }, hrefs);
 		}
 

@@ -365,29 +365,11 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Theory]
-		[InlineData("btnIssue", "gIssue", "gcIssueQty=1", "MaterialsManagerPreSaveIssue", "A1 4 1.0, A2 4 0.0")]
-		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=1;gcDestLocation=B1", "MaterialsManagerPreSaveTransfer", "A1 4 1.0, A2 4 0.0, A2 6 1.0")]
-		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=1", "MaterialsManagerPreSaveAdjust", "A1 4 1.0, A2 4 0.0")]
-		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=3", "MaterialsManagerPreSaveAdjust", "A1 4 1.0, A2 4 1.0, A3 4 1.0")]
-		public void BulkActionsOnASerializedPartMoveTheSerialNumbersChosenOrEntered(string button, string grid, string cells, string rule, string serials)
-		{
-			Serialized("A1", "A2");
-			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 4, 2, 3);");
-			string applet = Action(button, "gStockItems", 4L);
-			Edit(applet, grid, 1, cells);
-			Dictionary<string, object> header = Header();
-			header["ddbUnitCost"] = "AVC";
-			ViewResult popup = Request().Run(applet, rule, header, "btnSave");
-			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, popup.View.Url.EndsWith("Popup.aspx") ? "A2" : "A3").View.Url);
-			Assert.Equal(serials, Scalar(Serials));
-			AssertFinished(applet);
-		}
-
-		[Theory]
+		[InlineData("btnIssue", "gIssue", "gcIssueQty=1", "MaterialsManagerPreSaveIssue", "", "A1 4 1.0, A2 4 0.0")]
 		[InlineData("btnTransfer", "gTransfer", "gcTransferQty=1;gcDestLocation=B1", "MaterialsManagerPreSaveTransfer", "A1,A2", "A1 4 1.0, A2 4 0.0, A2 6 1.0")]
 		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=1", "MaterialsManagerPreSaveAdjust", "A1,A2", "A1 4 1.0, A2 4 0.0")]
 		[InlineData("btnAdjust", "gAdjust", "gcQtyOnHand=3", "MaterialsManagerPreSaveAdjust", "A1", "A1 4 1.0, A2 4 1.0, A3 4 1.0")]
-		public void ASaveOfASerializedPartRefusedForTheSerialNumbersGivenSavesWhenTriedAgain(string button, string grid, string cells, string rule, string refused, string serials)
+		public void BulkActionsOnASerializedPartMoveTheSerialNumbersChosenOrEntered(string button, string grid, string cells, string rule, string refused, string serials)
 		{
 			Serialized("A1", "A2");
 			TestDatabase.Sql("INSERT INTO PRTSTK (STKKEY, PRTKEY, STKAREAKEY, STKLOCKEY) VALUES (6, 4, 2, 3);");
@@ -395,8 +377,12 @@ namespace Welririx.Inventory.Transactions.Tests
 			Edit(applet, grid, 1, cells);
 			Dictionary<string, object> header = Header();
 			header["ddbUnitCost"] = "AVC";
-			Track(Request().Run(applet, rule, header, "btnSave"), refused.Split(','));
-			Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+			if (refused.Length > 0)
+			{
+				// a save refused for the serial numbers given saves when tried again
+				Track(Request().Run(applet, rule, header, "btnSave"), refused.Split(','));
+				Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM INVENTORY.PRTTRNV WHERE TRNNO > 1"));
+			}
 			ViewResult popup = Request().Run(applet, rule, header, "btnSave");
 			Assert.Equal("~/Inventory/Transactions/MaterialsManager/FinishTransaction.aspx", Track(popup, popup.View.Url.EndsWith("Popup.aspx") ? "A2" : "A3").View.Url);
 			Assert.Equal(serials, Scalar(Serials));

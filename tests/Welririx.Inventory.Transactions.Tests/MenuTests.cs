@@ -67,7 +67,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		/// <summary>The markup a page renders, in a request for "/" (Mono's System.Web finds its configuration from the application's path).</summary>
-		protected static string Render(Page page)
+		internal static string Render(Page page)
 		{
 			StringWriter html = new StringWriter();
 			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(html));
