@@ -420,13 +420,13 @@ namespace Welririx.Inventory.Transactions
             bool l_bValid = true;
             string l_sErrorMsg;
             bool l_bErrMsgIsPrompt;
-            IIssueTransaction l_ission = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
-            if (l_ission != null)
+            IIssueTransaction l_issue = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
+            if (l_issue != null)
             {
-                r_resSaveIssue = l_ission.RequisitionLineItem.LoadByID();
+                r_resSaveIssue = l_issue.RequisitionLineItem.LoadByID();
                 int l_iRequisition = Welririx.Core.Converter.CastToInt(GetControlValue("ebRequisition"));
                 int l_iRequisitionLineItem = Welririx.Core.Converter.CastToInt(GetControlValue("ebRequisitionLineItem"));
-                r_resSaveIssue += ValidateRequisition_IssueTransaction(l_iRequisition, l_iRequisitionLineItem, l_ission.Part.PartNumber, out l_bValid, out l_sErrorMsg, out l_bErrMsgIsPrompt);
+                r_resSaveIssue += ValidateRequisition_IssueTransaction(l_iRequisition, l_iRequisitionLineItem, l_issue.Part.PartNumber, out l_bValid, out l_sErrorMsg, out l_bErrMsgIsPrompt);
 
                 if (l_bValid)
                 {       
@@ -445,25 +445,25 @@ namespace Welririx.Inventory.Transactions
         {
             Result r_resSaveIssue = Result.Success;
 
-            IIssueTransaction  l_ission = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
-            if (l_ission != null)
+            IIssueTransaction  l_issue = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
+            if (l_issue != null)
             {
-                l_ission.StockArea.IsDeleted = 0;
-                r_resSaveIssue = l_ission.StockArea.LoadByID();
+                l_issue.StockArea.IsDeleted = 0;
+                r_resSaveIssue = l_issue.StockArea.LoadByID();
 
-                l_ission.StockInformation.StockArea = l_ission.StockArea;
+                l_issue.StockInformation.StockArea = l_issue.StockArea;
 
-                l_ission.StockInformation.StockLocation.IsDeleted = 0;
-                l_ission.StockInformation.StockLocation.StockArea = l_ission.StockArea;
-                r_resSaveIssue += l_ission.StockInformation.StockLocation.LoadByID();
+                l_issue.StockInformation.StockLocation.IsDeleted = 0;
+                l_issue.StockInformation.StockLocation.StockArea = l_issue.StockArea;
+                r_resSaveIssue += l_issue.StockInformation.StockLocation.LoadByID();
 
-                l_ission.Part.IsDeleted = 0;
-                l_ission.StockInformation.Part.IsDeleted = 0;
-                l_ission.StockInformation.Part.PartNumber = l_ission.Part.PartNumber;
-                r_resSaveIssue += l_ission.StockInformation.Part.LoadByID();
+                l_issue.Part.IsDeleted = 0;
+                l_issue.StockInformation.Part.IsDeleted = 0;
+                l_issue.StockInformation.Part.PartNumber = l_issue.Part.PartNumber;
+                r_resSaveIssue += l_issue.StockInformation.Part.LoadByID();
 
-                l_ission.StockInformation.IsDeleted = 0;
-                r_resSaveIssue += l_ission.StockInformation.LoadByID();
+                l_issue.StockInformation.IsDeleted = 0;
+                r_resSaveIssue += l_issue.StockInformation.LoadByID();
 
                 if (r_resSaveIssue.IsNoDataFound)
                 {
@@ -474,7 +474,7 @@ namespace Welririx.Inventory.Transactions
                 }
 
                 //Check if the user have stock area access right 
-                if (HaveStockAreaAccRight(l_ission.StockArea.StockAreaKey))
+                if (HaveStockAreaAccRight(l_issue.StockArea.StockAreaKey))
                 {
                     if (ValidatePageControls())
                     {
@@ -482,12 +482,12 @@ namespace Welririx.Inventory.Transactions
                         if (r_resSaveIssue.IsSuccess && r_resSaveIssue.Severity == ResultSeverity.Success)
                         {
                             bool l_bValid = true;
-                            l_ission.UnitOfIssue.Code = l_ission.StockInformation.IssueUnitOfMeasure.Code;
+                            l_issue.UnitOfIssue.Code = l_issue.StockInformation.IssueUnitOfMeasure.Code;
 
                             //Check if validation for Work Order, Group Project and Service Request is valid
-                            int l_iWrkOrdKey = l_ission.WorkOrder.WorkOrderNumber;
-                            int l_iGrpPrjKey = l_ission.GroupProject.GroupProjectKey;
-                            int l_iSrvRqstKey = l_ission.ServiceRequestNumber.ServiceRequestNumber;
+                            int l_iWrkOrdKey = l_issue.WorkOrder.WorkOrderNumber;
+                            int l_iGrpPrjKey = l_issue.GroupProject.GroupProjectKey;
+                            int l_iSrvRqstKey = l_issue.ServiceRequestNumber.ServiceRequestNumber;
 
                             if (!(l_iWrkOrdKey > 1 && l_iGrpPrjKey <= 1 && l_iSrvRqstKey <= 1) &&
                                      !(l_iWrkOrdKey <= 1 && l_iGrpPrjKey > 1 && l_iSrvRqstKey <= 1) &&
@@ -502,9 +502,9 @@ namespace Welririx.Inventory.Transactions
                                 l_bValid = false;
                             }
 
-                            if (l_ission.StockArea.LocationsRequired)
+                            if (l_issue.StockArea.LocationsRequired)
                             {
-                                string l_sLocationName = l_ission.StockInformation.StockLocation.LocationName;
+                                string l_sLocationName = l_issue.StockInformation.StockLocation.LocationName;
                                 if (l_sLocationName == null || l_sLocationName.Trim().Length == 0)
                                 {
                                     string sNoKey = "LocationRequired";
@@ -516,29 +516,29 @@ namespace Welririx.Inventory.Transactions
 
                             if (l_bValid)
                             {
-                                l_bValid = IssueValidForRequisition(l_ission);
+                                l_bValid = IssueValidForRequisition(l_issue);
                             }
 
                             if (l_bValid)
                             {
                                 try
                                 {
-                                    l_ission.BeginTransaction("AddIssTran");
+                                    l_issue.BeginTransaction("AddIssTran");
 
-                                    ((IComponent)l_ission).ProcessCollectionsRecursively = true;
+                                    ((IComponent)l_issue).ProcessCollectionsRecursively = true;
                                     double l_dQtyAvail = 0;
                                     bool l_bIssueQtySpecified = (bool)GetStateValue("IssueQtySpecified");
 
-                                    r_resSaveIssue = l_ission.AddIssue(ref l_dQtyAvail, l_bIssueQtySpecified);
+                                    r_resSaveIssue = l_issue.AddIssue(ref l_dQtyAvail, l_bIssueQtySpecified);
 
                                     SaveStateValue("QtyAvailable", l_dQtyAvail);
-                                    SaveStateValue("PartKey", l_ission.StockInformation.Part.PartKey);
-                                    SaveStateValue("PartsUOM", l_ission.StockInformation.IssueUnitOfMeasure.Code);
+                                    SaveStateValue("PartKey", l_issue.StockInformation.Part.PartKey);
+                                    SaveStateValue("PartsUOM", l_issue.StockInformation.IssueUnitOfMeasure.Code);
                                     if (r_resSaveIssue.IsSuccess)
                                     {
                                         SaveStateValue("TransactionType", "Issue");
-                                        SaveStateValue("TransactionNumber", l_ission.TransactionNumber);
-                                        SaveStateValue("Quantity", l_ission.Quantity.ToString());
+                                        SaveStateValue("TransactionNumber", l_issue.TransactionNumber);
+                                        SaveStateValue("Quantity", l_issue.Quantity.ToString());
 
                                         //Check if Applet is opened from Resources Manager, Issue Screens
                                         bool l_bFromResourceUsage = (bool)GetStateValue("FromResourceUsage");
@@ -546,27 +546,27 @@ namespace Welririx.Inventory.Transactions
                                         if(!l_bFromResourceUsage)
                                         {
                                             //Check and create new Material Usages Record
-                                            string l_newCost = GetCreateIssueMaterialCostingMethod(l_ission);
+                                            string l_newCost = GetCreateIssueMaterialCostingMethod(l_issue);
 
                                             if (l_newCost == "Auto Record")
                                             {
-                                                if (l_ission.WorkOrder.WorkOrderNumber > 1)         //Have Work Order
+                                                if (l_issue.WorkOrder.WorkOrderNumber > 1)         //Have Work Order
                                                 {
-                                                    r_resSaveIssue += AddWorkOrderNewMaterialUsageAutoRecord(l_ission);
+                                                    r_resSaveIssue += AddWorkOrderNewMaterialUsageAutoRecord(l_issue);
                                                 }
-                                                else if (l_ission.GroupProject.GroupProjectKey > 1)    //Have Group Project
+                                                else if (l_issue.GroupProject.GroupProjectKey > 1)    //Have Group Project
                                                 {
-                                                    r_resSaveIssue += AddGroupProjectNewMaterialUsageAutoRecord(l_ission);
+                                                    r_resSaveIssue += AddGroupProjectNewMaterialUsageAutoRecord(l_issue);
                                                 }
-                                                else if (l_ission.ServiceRequestNumber.ServiceRequestNumber > 1)    //Have Service Request
+                                                else if (l_issue.ServiceRequestNumber.ServiceRequestNumber > 1)    //Have Service Request
                                                 {
-                                                    r_resSaveIssue += AddServiceRequestNewMaterialUsageAutoRecord(l_ission);
+                                                    r_resSaveIssue += AddServiceRequestNewMaterialUsageAutoRecord(l_issue);
                                                 }
                                             }
 
                                             if (r_resSaveIssue.IsSuccess)
                                             {
-                                                r_resSaveIssue += l_ission.CommitTransaction("AddIssTran");
+                                                r_resSaveIssue += l_issue.CommitTransaction("AddIssTran");
                                                 if (r_resSaveIssue.IsSuccess)
                                                 {
                                                     r_resSaveIssue += SetViewPage(PagePath + "/PostAddTransaction.aspx");
@@ -574,35 +574,35 @@ namespace Welririx.Inventory.Transactions
                                             }
                                             else
                                             {
-                                                r_resSaveIssue += l_ission.RollBackTransaction("AddIssTran");
+                                                r_resSaveIssue += l_issue.RollBackTransaction("AddIssTran");
                                             }
 
                                         }
                                         else
                                         {
-                                            r_resSaveIssue += l_ission.CommitTransaction("AddIssTran");
+                                            r_resSaveIssue += l_issue.CommitTransaction("AddIssTran");
                                             if (r_resSaveIssue.IsSuccess)
                                             {
                                                 string l_ParentAppletID = (string)GetStateValue("ParentAppletID");
 
-                                                if (l_ission.WorkOrder.WorkOrderNumber > 1)         //Have Work Order
+                                                if (l_issue.WorkOrder.WorkOrderNumber > 1)         //Have Work Order
                                                 {
                                                     r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.WorkManagement.WorkOrderCostsAddApplet", "OnSaveCreateIssueTransactionForm", 
-                                                        (object)l_ission.StockInformation.StockInformationKey);
+                                                        l_issue.StockInformation.StockInformationKey);
                                                 }
-                                                else if (l_ission.GroupProject.GroupProjectKey > 1)    //Have Group Project
+                                                else if (l_issue.GroupProject.GroupProjectKey > 1)    //Have Group Project
                                                 {
                                                     r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.WorkManagement.GroupProjectCostsAddApplet", "OnSaveCreateIssueTransactionForm",
-                                                        (object)l_ission.StockInformation.StockInformationKey);
+                                                        l_issue.StockInformation.StockInformationKey);
                                                 }
-                                                else if (l_ission.ServiceRequestNumber.ServiceRequestNumber > 1)    //Have Service Request
+                                                else if (l_issue.ServiceRequestNumber.ServiceRequestNumber > 1)    //Have Service Request
                                                 {
                                                     r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.CRM.CRMCostsAddApplet", "OnSaveCreateIssueTransactionForm",
-                                                         (object)l_ission.StockInformation.StockInformationKey);
+                                                         l_issue.StockInformation.StockInformationKey);
                                                 }
                                                 else
                                                 {
-                                                    if (l_ission.StockArea.StockArea != null)
+                                                    if (l_issue.StockArea.StockArea != null)
                                                     {
                                                         r_resSaveIssue += CloseModalView(l_ParentAppletID, "Welririx.ResourcesManager.ResourcesManagerBrowserApplet", "OnSaveCreateIssueTransactionForm");
                                                     }
@@ -613,14 +613,14 @@ namespace Welririx.Inventory.Transactions
                                     }
                                     else
                                     {
-                                        r_resSaveIssue += l_ission.RollBackTransaction("AddIssTran");
+                                        r_resSaveIssue += l_issue.RollBackTransaction("AddIssTran");
                                         ProcessFailedIssueTransaction(ref r_resSaveIssue);
                                     }
                                 }
                                 catch (Exception e)
                                 {
                                     OpenErrorBox(e);
-                                    r_resSaveIssue += l_ission.RollBackTransaction("AddIssTran");
+                                    r_resSaveIssue += l_issue.RollBackTransaction("AddIssTran");
                                 }
                             }
                         }
