@@ -82,15 +82,15 @@ namespace Welririx.Inventory.Transactions {
                                         }
                                         if (res.Code == 1254996L) //Quantities don't match
                                         {
-                                            string messageId1 = "QuantitiesNotMatch";
-                                            LoadLocalString(ref messageId1, messageId1);
-                                            res = OpenMessageBox(messageId1);
+                                            string messageId = "QuantitiesNotMatch";
+                                            LoadLocalString(ref messageId, messageId);
+                                            res = OpenMessageBox(messageId);
                                         }
                                         if (res.Code == 1254994L) //Tracked Parts need to be populated!
                                         {
-                                            string messageId2 = "TrackedPartsRequired";
-                                            LoadLocalString(ref messageId2, messageId2);
-                                            res = OpenMessageBox(messageId2);
+                                            string messageId = "TrackedPartsRequired";
+                                            LoadLocalString(ref messageId, messageId);
+                                            res = OpenMessageBox(messageId);
 
                                         }
                                         if (res.Code == 1254990L)
@@ -111,9 +111,9 @@ namespace Welririx.Inventory.Transactions {
                         }
                     }
                     else {
-                        string sNoAreaPartLoc = "NoStockAreaAccess";
-                        LoadLocalString(ref sNoAreaPartLoc, sNoAreaPartLoc);
-                        OpenMessageBox(sNoAreaPartLoc);
+                        string sNoStockAreaAccess = "NoStockAreaAccess";
+                        LoadLocalString(ref sNoStockAreaAccess, sNoStockAreaAccess);
+                        OpenMessageBox(sNoStockAreaAccess);
                     }
                 }
             }
@@ -122,9 +122,7 @@ namespace Welririx.Inventory.Transactions {
         }
         
         public Result SaveDisassembleTransaction() {
-            Result res = Result.Success;
-            res = SaveDisassemble();
-            return res;
+            return SaveDisassemble();
         }
         #endregion
 
@@ -262,9 +260,7 @@ namespace Welririx.Inventory.Transactions {
         #endregion
 
         public Result GetPreviousDisassemblePage() {
-            Result res = Result.Success;
-            res = SetViewPage(PagePath + "/DisassembleTransactionSetup.aspx");
-            return res;
+            return SetViewPage(PagePath + "/DisassembleTransactionSetup.aspx");
         }
 
         #region OnAddDisStockInfo()
@@ -590,7 +586,7 @@ namespace Welririx.Inventory.Transactions {
                         foreach (GridState.GridRow row in gridstate.SelectedRows) {
 
                             int iiTranNumber = int.Parse(row.Cells["IssueTransaction.TransactionNumber"].Value.ToString());
-                            res += SetControlValue("ebIssTransNumber", (object)iiTranNumber);
+                            res += SetControlValue("ebIssTransNumber", iiTranNumber);
 
                             string stockArea = row.Cells["IssueTransaction.StockInformation.StockArea.StockArea"].Value.ToString();
                             res += SetControlValue("ebStockArea", stockArea);
