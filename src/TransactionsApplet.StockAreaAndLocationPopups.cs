@@ -93,7 +93,7 @@ namespace Welririx.Inventory.Transactions
                 string sStockArea = info[0].ToString();
                 try
                 {
-                    string CurrentPOSQS = GetStateValue("PageViewer").ToString();
+                    string sPageViewer = GetStateValue("PageViewer").ToString();
 
                     // Save the value to the control
                     stResult = SetControlValue("ebStockArea", sStockArea);
@@ -102,11 +102,11 @@ namespace Welririx.Inventory.Transactions
                     string sLocationName = GetControlValue("ebLocationName").ToString();
                     string sPartDescription = GetControlValue("ebPartDescription").ToString();
 
-                    if (CurrentPOSQS == "IssueTransactionSetup" || CurrentPOSQS == "ReturnFromIssueTransactionSetup")
+                    if (sPageViewer == "IssueTransactionSetup" || sPageViewer == "ReturnFromIssueTransactionSetup")
                     {
                         stResult = SetUnitsOfIssue(sPartNumber, sStockArea, sLocationName);
                     }
-                    else if (CurrentPOSQS == "AdjustmentTransactionSetup")
+                    else if (sPageViewer == "AdjustmentTransactionSetup")
                     {
                         stResult = SetAdjustmentQty(sPartNumber, sStockArea, sLocationName);
                     }
@@ -172,7 +172,7 @@ namespace Welririx.Inventory.Transactions
                         string sLocation = null;
                         string sDescription = null;
 
-                        string CurrentPOSQS = GetStateValue("PageViewer").ToString();
+                        string sPageViewer = GetStateValue("PageViewer").ToString();
 
                         foreach (Welririx.UI.Web.Controls.GridState.GridRow row in gsResults.SelectedRows)
                         {
@@ -273,11 +273,11 @@ namespace Welririx.Inventory.Transactions
                             stResult = SetControlValue("ebPartDescription", sDescription);
                         }
 
-                        if (CurrentPOSQS == "IssueTransactionSetup" || CurrentPOSQS == "ReturnFromIssueTransactionSetup")
+                        if (sPageViewer == "IssueTransactionSetup" || sPageViewer == "ReturnFromIssueTransactionSetup")
                         {
                             stResult = SetUnitsOfIssue(sPartNumber, sStockArea, sLocation);
                         }
-                        else if (CurrentPOSQS == "AdjustmentTransactionSetup")
+                        else if (sPageViewer == "AdjustmentTransactionSetup")
                         {
                             stResult = SetAdjustmentQty(sPartNumber, sStockArea, sLocation);
                         }
@@ -425,9 +425,9 @@ namespace Welririx.Inventory.Transactions
         public Result ValidatePartsCost()
         {
             Result stResult = Result.Success;
-            string sPartNumber = (string)GetControlValue("ebPartNumber").ToString();
-            string sStockArea = (string)GetControlValue("ebStockArea").ToString();
-            string sLocationName = (string)GetControlValue("ebLocationName").ToString();
+            string sPartNumber = GetControlValue("ebPartNumber").ToString();
+            string sStockArea = GetControlValue("ebStockArea").ToString();
+            string sLocationName = GetControlValue("ebLocationName").ToString();
 
             if (sPartNumber != null && sPartNumber.Length > 0
                 && sStockArea != null && sStockArea.Length > 0
