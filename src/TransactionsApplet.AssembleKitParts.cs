@@ -176,11 +176,11 @@ namespace Welririx.Inventory.Transactions
 				// Populate Selected Part Details based on the Selected Kit Part
 				//////////////////////////////
 
-				double intActionNodeQty = double.Parse(arrKitPartQty[ActionNodeId].ToString());
+				double actionNodeQty = double.Parse(arrKitPartQty[ActionNodeId].ToString());
 				DataTable tblTransaction = arrKitStockInfo[ActionNodeId] as DataTable;
 
 				result = this.SetControlValue(PartNumber, ActionNodeId);
-				result += this.SetControlValue(QtyNeeded, intActionNodeQty);
+				result += this.SetControlValue(QtyNeeded, actionNodeQty);
 				
 				if(result.IsSuccess)
 				{
@@ -317,11 +317,7 @@ namespace Welririx.Inventory.Transactions
 
 		public Result GetPreviousPage()
 		{
-			Result result = Result.Success;
-
-			result = this.SetViewPage(this.PagePath + "/AssembleTransactionSetup.aspx");
-
-			return result;
+			return this.SetViewPage(this.PagePath + "/AssembleTransactionSetup.aspx");
 		}
 
 		/// <summary>
@@ -349,15 +345,15 @@ namespace Welririx.Inventory.Transactions
 
 			if(info != null && info.Length > 0 && info[0] is GridState)
 			{
-				GridState searchCustomer = info[0] as GridState;
+				GridState locationResults = info[0] as GridState;
 
-				if(searchCustomer != null && searchCustomer.SelectedRows.Count > 0)
+				if(locationResults != null && locationResults.SelectedRows.Count > 0)
 				{
 					string StockLocation = null;
 					int StockInformationKey = 0;
 					decimal UnitCost = 0;
 
-					foreach (GridState.GridRow row in searchCustomer.SelectedRows)
+					foreach (GridState.GridRow row in locationResults.SelectedRows)
 					{		
 						StockLocation = row.Cells["StockLocation"].Value.ToString();
 						StockInformationKey = int.Parse(row.Cells["StockInformationKey"].Value.ToString());
@@ -395,12 +391,12 @@ namespace Welririx.Inventory.Transactions
 					System.Collections.Hashtable arrKitPartQty		= this.GetStateValue("oKitPartQty") as System.Collections.Hashtable;
 					System.Collections.Hashtable arrKitQtySpecified = this.GetStateValue("oKitQtySpecified") as System.Collections.Hashtable;
 												
-					double intActionNodeQty = double.Parse(arrKitPartQty[selectionState.ActionNodeId].ToString());
+					double actionNodeQty = double.Parse(arrKitPartQty[selectionState.ActionNodeId].ToString());
 					DataTable tblTransaction = arrKitStockInfo[selectionState.ActionNodeId] as DataTable;
 
-					foreach(DataRow row1 in tblTransaction.Rows)
+					foreach(DataRow tableRow in tblTransaction.Rows)
 					{
-						if(row1["StockLocation"].ToString() == row.Cells["StockLocation"].Value.ToString())
+						if(tableRow["StockLocation"].ToString() == row.Cells["StockLocation"].Value.ToString())
 						{
 							string conid = tblGridSender.ID + "!StockLocation";
 							result = Page.AddCommand(new CmdSetValidationMsg(conid, "Record with the same location already exists."));
@@ -439,22 +435,22 @@ namespace Welririx.Inventory.Transactions
 								}
 								else
 								{
-									DataRow theRow2 = tblTransaction.NewRow();
+									DataRow theNewRow = tblTransaction.NewRow();
 						
 									foreach (GridState.GridCell c in row.Cells)
 									{
 										if(c.Column.ID == "StkKey")
 										{
-											theRow2[c.Column.ID] = theStockInfoKey;
+											theNewRow[c.Column.ID] = theStockInfoKey;
 										}
 										else
 										{
-											theRow2[c.Column.ID] = c.Value;
+											theNewRow[c.Column.ID] = c.Value;
 										}
 									}
 						
-									theRow2["OnHandQty"] = theOnHandQty;
-									tblTransaction.Rows.Add(theRow2);
+									theNewRow["OnHandQty"] = theOnHandQty;
+									tblTransaction.Rows.Add(theNewRow);
 									theQty = GetQtySpecified(tblTransaction);
 									arrKitQtySpecified[selectionState.ActionNodeId] = theQty;
 									string QtySpecified = this.GetDecoratedName("ebQtySpecified");
@@ -528,14 +524,14 @@ namespace Welririx.Inventory.Transactions
 					System.Collections.Hashtable arrKitPartQty		= this.GetStateValue("oKitPartQty") as System.Collections.Hashtable;
 					System.Collections.Hashtable arrKitQtySpecified = this.GetStateValue("oKitQtySpecified") as System.Collections.Hashtable;
 												
-					double intActionNodeQty = double.Parse(arrKitPartQty[selectionState.ActionNodeId].ToString());
+					double actionNodeQty = double.Parse(arrKitPartQty[selectionState.ActionNodeId].ToString());
 					DataTable tblTransaction = arrKitStockInfo[selectionState.ActionNodeId] as DataTable;
 
-					foreach(DataRow row1 in tblTransaction.Rows)
+					foreach(DataRow tableRow in tblTransaction.Rows)
 					{
-						if(row1["StkKey"].ToString() != row.Cells["StkKey"].Value.ToString())
+						if(tableRow["StkKey"].ToString() != row.Cells["StkKey"].Value.ToString())
 						{
-							if(row1["StockLocation"].ToString() == row.Cells["StockLocation"].Value.ToString())
+							if(tableRow["StockLocation"].ToString() == row.Cells["StockLocation"].Value.ToString())
 							{
 								string conid = tblGridSender.ID + "!StockLocation";
 								result = Page.AddCommand(new CmdSetValidationMsg(conid, "Record with the same location already exists."));
@@ -545,7 +541,7 @@ namespace Welririx.Inventory.Transactions
 						}
 						else
 						{
-							theOnHandQty = double.Parse(row1["OnHandQty"].ToString());
+							theOnHandQty = double.Parse(tableRow["OnHandQty"].ToString());
 						}
 
 					}
@@ -577,21 +573,21 @@ namespace Welririx.Inventory.Transactions
 									break;
 								}
 
-								DataRow theRow2 = this.GetUpdatedRow(tblTransaction, row.Cells["StkKey"].Value.ToString());
+								DataRow theUpdatedRow = this.GetUpdatedRow(tblTransaction, row.Cells["StkKey"].Value.ToString());
 						
 								foreach (GridState.GridCell c in row.Cells)
 								{
 									if(c.Column.ID == "StkKey")
 									{
-										theRow2[c.Column.ID] = theStockInfoKey;
+										theUpdatedRow[c.Column.ID] = theStockInfoKey;
 									}
 									else
 									{
-										theRow2[c.Column.ID] = c.Value;
+										theUpdatedRow[c.Column.ID] = c.Value;
 									}
 								}
 						
-								theRow2["OnHandQty"] = theOnHandQty;
+								theUpdatedRow["OnHandQty"] = theOnHandQty;
 								theQty = GetQtySpecified(tblTransaction);
 								arrKitQtySpecified[selectionState.ActionNodeId] = theQty;
 								string QtySpecified = this.GetDecoratedName("ebQtySpecified");
@@ -658,7 +654,7 @@ namespace Welririx.Inventory.Transactions
 					System.Collections.Hashtable arrKitPartQty		= this.GetStateValue("oKitPartQty") as System.Collections.Hashtable;
 					System.Collections.Hashtable arrKitQtySpecified = this.GetStateValue("oKitQtySpecified") as System.Collections.Hashtable;
 												
-					double intActionNodeQty = double.Parse(arrKitPartQty[selectionState.ActionNodeId].ToString());
+					double actionNodeQty = double.Parse(arrKitPartQty[selectionState.ActionNodeId].ToString());
 					DataTable tblTransaction = arrKitStockInfo[selectionState.ActionNodeId] as DataTable;
 
 					foreach(DataRow row in tblTransaction.Rows)
