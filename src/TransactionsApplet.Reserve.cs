@@ -220,21 +220,13 @@ namespace Welririx.Inventory.Transactions
 
 		public Result ReserveAll()
 		{
-			Result result = Result.Success;
-
-			result = CloseModalView("RunTheReserve");
-
-			return result;
+			return CloseModalView("RunTheReserve");
 		}
 
 		public Result RunTheReserve()
 		{
-			Result result = Result.Success;
-
 			SaveStateValue("ReserveQtySpecified",true);
-			result = SaveReserve();
-
-			return result;
+			return SaveReserve();
 		}
 		
 
@@ -242,11 +234,7 @@ namespace Welririx.Inventory.Transactions
 		
 		public Result ReserveAvailable()
 		{
-			Result result = Result.Success;
-
-			result = CloseModalView("RunTheReserveAvailable");
-			
-			return result;
+			return CloseModalView("RunTheReserveAvailable");
 		}
 
 		public Result RunTheReserveAvailable()
@@ -416,11 +404,7 @@ namespace Welririx.Inventory.Transactions
 		
 		public Result ReturnOriginalReserveQty()
 		{
-			Result result = Result.Success;
-
-			result = CloseModalView("RunTheReserveReturnAgain");
-			
-			return result;
+			return CloseModalView("RunTheReserveReturnAgain");
 		}
 
 		public Result RunTheReserveReturnAgain()
