@@ -24,7 +24,6 @@ namespace Welririx.Inventory.Transactions
             Result _result = Result.Success;
             string sStockArea, sPartNumber, sLocation;
             int iStockArea, iPartNumber, iLocation, iStockInformationKey;
-            _result = Result.Success;
 
             sStockArea = (string)GetControlValueContaining("ebStockArea");
             sPartNumber = (string)GetControlValueContaining("ebPartNumber");
@@ -112,22 +111,22 @@ namespace Welririx.Inventory.Transactions
                             _result = _result + base.ValidateChildApplets();
                             if (_result.IsSuccess && _result.Severity == ResultSeverity.Information)
                             {
-                                bool continue1 = true;
+                                bool isValid = true;
                                 if (adjustmentTransaction.StockArea.LocationsRequired)
                                 {
-                                    string str = adjustmentTransaction.StockInformation.StockLocation.LocationName;
-                                    if ((str == null) || (str.Trim().Length == 0))
+                                    string locationName = adjustmentTransaction.StockInformation.StockLocation.LocationName;
+                                    if ((locationName == null) || (locationName.Trim().Length == 0))
                                     {
-                                        string key1 = "LocationRequired";
-                                        base.LoadLocalString(ref key1, key1);
-                                        base.SetValidationMessage("ebLocationName", key1);
-                                        continue1 = false;
+                                        string key = "LocationRequired";
+                                        base.LoadLocalString(ref key, key);
+                                        base.SetValidationMessage("ebLocationName", key);
+                                        isValid = false;
                                     }
                                 }
 
                                 bool UnitCostProvided = (bool)GetStateValue("UnitCostProvided");
 
-                                if (continue1 == true)
+                                if (isValid == true)
                                 {
                                     try
                                     {
@@ -170,20 +169,20 @@ namespace Welririx.Inventory.Transactions
                                             {
                                                 decimal dAreaLastRecdCost = 0;
 
-                                                string QrySelect1 = "select LSTRECDCST, LSTRECDDT from Inventory.PRTSTK where PRTKEY=" + adjustmentTransaction.StockInformation.Part.PartKey
+                                                string sqlLastCost = "select LSTRECDCST, LSTRECDDT from Inventory.PRTSTK where PRTKEY=" + adjustmentTransaction.StockInformation.Part.PartKey
                                                     + " and STKAREAKEY=" + adjustmentTransaction.StockArea.StockAreaKey
                                                     + " and DELETED=0 order by LSTRECDDT desc";
-                                                Result result1 = DataServices.ExecSQL(CurrentUser.GetProvider(), QrySelect1, null, out DataSet dsResult1);
+                                                Result lastCostResult = DataServices.ExecSQL(CurrentUser.GetProvider(), sqlLastCost, null, out DataSet dsLastCost);
 
-                                                if (result1.IsSuccess)
+                                                if (lastCostResult.IsSuccess)
                                                 {
-                                                    if (dsResult1.Tables[0].Rows.Count > 0)
+                                                    if (dsLastCost.Tables[0].Rows.Count > 0)
                                                     {
-                                                        foreach (System.Data.DataRow row1 in dsResult1.Tables[0].Rows)
+                                                        foreach (System.Data.DataRow row in dsLastCost.Tables[0].Rows)
                                                         {
-                                                            if (row1["LSTRECDCST"].ToString() != "")
+                                                            if (row["LSTRECDCST"].ToString() != "")
                                                             {
-                                                                dAreaLastRecdCost = (decimal)row1["LSTRECDCST"];
+                                                                dAreaLastRecdCost = (decimal)row["LSTRECDCST"];
                                                                 break;
                                                             }
                                                         }
@@ -368,13 +367,11 @@ namespace Welririx.Inventory.Transactions
 
         public Result ContinueWithUnitCost()
         {
-            Result _result = Result.Success;
             SaveStateValue("UnitCostType", GetControlValue("rbUnitCost"));
             SaveStateValue("UnitCostValue", GetControlValue("ebUnitCost"));
             SaveStateValue("UnitCostProvided", true);
 
-            _result = base.CloseModalView("RunTheAdjustmentAgain");
-            return _result;
+            return base.CloseModalView("RunTheAdjustmentAgain");
         }
 
         public Result RunTheAdjustmentAgain()
