@@ -463,16 +463,16 @@ namespace Welririx.Inventory.Transactions
                         {
                             #region Count serialized tracked parts for Issue
                             #region Get serialized tracked parts for Issue
-                            IDictionaryEnumerator retEnum1 = htKits.GetEnumerator();
+                            IDictionaryEnumerator issueEnum = htKits.GetEnumerator();
                             {
                                 bool isSerial = false;
                                 bool isLotTracked = false;
 
-                                while (retEnum1.MoveNext())
+                                while (issueEnum.MoveNext())
                                 {
-                                    string partNumber = (string)retEnum1.Key;
-                                    DataTable dt = (DataTable)retEnum1.Value;
-                                    int ctr = Converter.CastToInt(dt.Rows[0][0]);
+                                    string partNumber = (string)issueEnum.Key;
+                                    DataTable dt = (DataTable)issueEnum.Value;
+                                    int stkKey = Converter.CastToInt(dt.Rows[0][0]);
 
                                     IPartCatalog tmppart = (IPartCatalog)NewComponent("Welririx.Inventory.PartCatalog");
                                     tmppart.IsDeleted = 0;
@@ -492,17 +492,17 @@ namespace Welririx.Inventory.Transactions
                                             if (isSerial && !isLotTracked)
                                             {
                                                 result += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartPopupApplet",
-                                                            new EventDelegate(ReturnFromPreSaveAssembleForIssue), new object[] { ctr, popupCount });
+                                                            new EventDelegate(ReturnFromPreSaveAssembleForIssue), new object[] { stkKey, popupCount });
                                             }
                                             else if (!isSerial && isLotTracked)
                                             {
                                                 result += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartPopupApplet",
-                                                        new EventDelegate(ReturnFromPreSaveAssembleForIssue), new object[] { ctr, popupCount });
+                                                        new EventDelegate(ReturnFromPreSaveAssembleForIssue), new object[] { stkKey, popupCount });
                                             }
                                             else if (isSerial && isLotTracked)
                                             {
                                                 result += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet",
-                                                        new EventDelegate(ReturnFromPreSaveAssembleForIssue), new object[] { ctr, popupCount });
+                                                        new EventDelegate(ReturnFromPreSaveAssembleForIssue), new object[] { stkKey, popupCount });
                                             }
                                         }
                                     }
