@@ -41,11 +41,7 @@ namespace Welririx.Inventory.Transactions
 
     public override Result InitView()
     {
-      Result r = Result.Success;
-     
-      
-      r = SetViewPage(PageUrl);
-      return r;
+      return SetViewPage(PageUrl);
     }
 
     public Result InitView(object objType)
@@ -286,13 +282,13 @@ namespace Welririx.Inventory.Transactions
         SaveStateValue("ParentAppletID", sParentAppletID);
 
         r = SetDefaultValuesAndViewPage("ISS");
-        IIssueTransaction iiss1 = (IIssueTransaction)oIssTran;
+        IIssueTransaction sourceIssue = (IIssueTransaction)oIssTran;
 
         IIssueTransaction iiss = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
 
-        iiss.StockInformation.StockLocation.LocationName    = iiss1.StockInformation.StockLocation.LocationName;
-        iiss.Part.PartNumber                                = iiss1.Part.PartNumber;
-        iiss.StockArea.StockArea                            = iiss1.StockInformation.StockArea.StockArea;
+        iiss.StockInformation.StockLocation.LocationName    = sourceIssue.StockInformation.StockLocation.LocationName;
+        iiss.Part.PartNumber                                = sourceIssue.Part.PartNumber;
+        iiss.StockArea.StockArea                            = sourceIssue.StockInformation.StockArea.StockArea;
         iiss.Quantity                                       = issueQuantity;
         string sName = obj.GetType().ToString();
         if (sName == "Welririx.WorkManagement.WorkOrder")
