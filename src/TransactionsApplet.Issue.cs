@@ -436,7 +436,7 @@ namespace Welririx.Inventory.Transactions
 				newMaterialCost.WorkOrder.WorkOrderNumber = issueTransaction.WorkOrder.WorkOrderNumber;
 				newMaterialCost.Part.PartNumber = issueTransaction.Part.PartNumber;
 				newMaterialCost.Rate = issueTransaction.UnitCost;
-				newMaterialCost.TotalCost = (decimal)((double)newMaterialCost.Rate * (double)newMaterialCost.QuantityUsed);
+				newMaterialCost.TotalCost = (decimal)((double)newMaterialCost.Rate * newMaterialCost.QuantityUsed);
 				newMaterialCost.SourceBudgetKey.BudgetNumberKey = issueTransaction.SourceBudgetKey.BudgetNumberKey;
 				newMaterialCost.DestinationBudgetKey.BudgetNumberKey = issueTransaction.DestinationBudgetKey.BudgetNumberKey;
 

@@ -64,11 +64,11 @@ namespace Welririx.Inventory.Transactions
 			matcost.GroupProject.GroupProjectKey = issueTransaction.GroupProject.GroupProjectKey;
 			matcost.Part.PartNumber = issueTransaction.Part.PartNumber;
 			matcost.Rate = issueTransaction.UnitCost;
-			matcost.TotalCost = (decimal)((double)matcost.Rate * (double)matcost.QuantityUsed);
+			matcost.TotalCost = (decimal)((double)matcost.Rate * matcost.QuantityUsed);
 			matcost.SourceBudgetKey.BudgetNumberKey = issueTransaction.SourceBudgetKey.BudgetNumberKey;
 			matcost.DestinationBudgetKey.BudgetNumberKey = issueTransaction.DestinationBudgetKey.BudgetNumberKey;
 
-			res += (matcost as IComponent).BeginTransaction("AddMatCost");
+			res += matcost.BeginTransaction("AddMatCost");
 			if (res.IsSuccess)
 			{
 				if (matcost.Part != null)
@@ -76,28 +76,28 @@ namespace Welririx.Inventory.Transactions
 					matcost.Part.IsDeleted = 0;
 				}
 				
-				res += (matcost as IComponent).Add();
+				res += matcost.Add();
 				if (res.IsSuccess)
 				{
 					IGroupProject grpProject = issueTransaction.GroupProject;
-					res += grpProject.GroupProjectPartCosts.Add(matcost as IComponent);
+					res += grpProject.GroupProjectPartCosts.Add(matcost);
 					if (res.IsSuccess)
 					{
-						res += (matcost as IComponent).CommitTransaction("AddMatCost");
+						res += matcost.CommitTransaction("AddMatCost");
 					}
 					else
 					{
-						res += (matcost as IComponent).RollBackTransaction("AddMatCost");
+						res += matcost.RollBackTransaction("AddMatCost");
 					}
 				}
 				else
 				{
-					res += (matcost as IComponent).RollBackTransaction("AddMatCost");
+					res += matcost.RollBackTransaction("AddMatCost");
 				}
 			}
 			else
 			{
-				res += (matcost as IComponent).RollBackTransaction("AddMatCost");
+				res += matcost.RollBackTransaction("AddMatCost");
 			}
 
 			return res;
@@ -151,11 +151,11 @@ namespace Welririx.Inventory.Transactions
 			matcost.ServiceRequest.ServiceRequestNumber = issueTransaction.ServiceRequestNumber.ServiceRequestNumber;
 			matcost.Rate = issueTransaction.UnitCost;
 			matcost.Part.PartNumber = issueTransaction.Part.PartNumber;
-			matcost.TotalCost = (decimal)((double)matcost.Rate * (double)matcost.QuantityUsed);
+			matcost.TotalCost = (decimal)((double)matcost.Rate * matcost.QuantityUsed);
 			matcost.SourceBudgetKey.BudgetNumberKey = issueTransaction.SourceBudgetKey.BudgetNumberKey;
 			matcost.DestinationBudgetKey.BudgetNumberKey = issueTransaction.DestinationBudgetKey.BudgetNumberKey;
 
-			res += (matcost as IComponent).BeginTransaction("AddMatCost");
+			res += matcost.BeginTransaction("AddMatCost");
 			if (res.IsSuccess)
 			{
 				if (matcost.Part != null)
@@ -163,28 +163,28 @@ namespace Welririx.Inventory.Transactions
 					matcost.Part.IsDeleted = 0;
 				}
 
-				res += (matcost as IComponent).Add();
+				res += matcost.Add();
 				if (res.IsSuccess)
 				{
 					Welririx.CRM.IServiceRequest serviceReq = issueTransaction.ServiceRequestNumber;
-					res += serviceReq.MaterialInspectionCosts.Add(matcost as IComponent);
+					res += serviceReq.MaterialInspectionCosts.Add(matcost);
 					if (res.IsSuccess)
 					{
-						res += (matcost as IComponent).CommitTransaction("AddMatCost");
+						res += matcost.CommitTransaction("AddMatCost");
 					}
 					else
 					{
-						res += (matcost as IComponent).RollBackTransaction("AddMatCost");
+						res += matcost.RollBackTransaction("AddMatCost");
 					}
 				}
 				else
 				{
-					res += (matcost as IComponent).RollBackTransaction("AddMatCost");
+					res += matcost.RollBackTransaction("AddMatCost");
 				}
 			}
 			else
 			{
-				res += (matcost as IComponent).RollBackTransaction("AddMatCost");
+				res += matcost.RollBackTransaction("AddMatCost");
 			}
 
 			return res;
@@ -348,19 +348,13 @@ namespace Welririx.Inventory.Transactions
 
 		public Result IssueAll()
 		{
-			Result result = Result.Success;
-
-			result = CloseModalView("RunTheIssue");
-
-			return result;
+			return CloseModalView("RunTheIssue");
 		}
 
 		public Result RunTheIssue()
 		{
-			Result result = Result.Success;
 			SaveStateValue("IssueQtySpecified", true);
-			result = SaveIssue();
-			return result;
+			return SaveIssue();
 		}
 
 		public Result IssueAvailable()
@@ -509,8 +503,8 @@ namespace Welririx.Inventory.Transactions
 										costAdjustTransaction.StockInformation.StockLocation.LocationName = strLocation;
 										break;
 									case "RFD":
-										IReturnToVendorTransaction rtvTransaction1 = (IReturnToVendorTransaction)CompList.GetByID(m_RTV_TRANSACTION);
-										rtvTransaction1.StockInformation.StockLocation.LocationName = strLocation;
+										IReturnToVendorTransaction rfdTransaction = (IReturnToVendorTransaction)CompList.GetByID(m_RTV_TRANSACTION);
+										rfdTransaction.StockInformation.StockLocation.LocationName = strLocation;
 										break;
 								}
 								strStockArea = gridRow.Cells["StockInformation.StockArea.StockArea"].Value.ToString();
