@@ -90,8 +90,8 @@ namespace Welririx.Inventory.Transactions
 
 									// Get our validity on the Requisition and Line item
 									string validationMessage = "";
-									bool updateRequisition = false;
-									result += ValidateRequisition_IssueTransaction( reqNo, reqLineNo, receiptTransaction.Part.PartNumber, out isValid, out validationMessage, out updateRequisition );
+									bool errorMsgIsPrompt = false;
+									result += ValidateRequisition_IssueTransaction( reqNo, reqLineNo, receiptTransaction.Part.PartNumber, out isValid, out validationMessage, out errorMsgIsPrompt );
 
 									if ( !isValid )
 									{
@@ -205,7 +205,7 @@ namespace Welririx.Inventory.Transactions
   
 									if ( vendorCatalog.Length > 0 )
 									{
-										bool OK = true;
+										bool vendorCatalogMissing = true;
 
 										if ( receiptTransaction.Vendor.Code.Length > 0  )
 										{
@@ -219,12 +219,12 @@ namespace Welririx.Inventory.Transactions
 												
 												if ( result.IsSuccess && !result.IsNoDataFound ) 
 												{
-													OK = false;
+													vendorCatalogMissing = false;
 												}
 											}
 
 										}
-										if ( OK )
+										if ( vendorCatalogMissing )
 										{
 											isValid = false;
 											string vendorCatalogNotExist = "VendorCatalogDoesNotExist";
@@ -431,12 +431,12 @@ namespace Welririx.Inventory.Transactions
 
 									if ( isFromResourceUsage || costingMethod == "Auto Record" )
 									{
-										bool copy = true;
-										result += UpdateOrDeleteMaterialCostRecord( returnToVendorTransaction.DirectShipmentTransactionNumber.TransactionNumber, returnToVendorTransaction.NumberReturned, costingMethod, out copy );
+										bool matCostUpdateSuccessful = true;
+										result += UpdateOrDeleteMaterialCostRecord( returnToVendorTransaction.DirectShipmentTransactionNumber.TransactionNumber, returnToVendorTransaction.NumberReturned, costingMethod, out matCostUpdateSuccessful );
 										
 										if ( result.IsSuccess )
 										{
-											if ( copy )
+											if ( matCostUpdateSuccessful )
 											{
 												if ( isFromResourceUsage )
 												{										
@@ -571,13 +571,9 @@ namespace Welririx.Inventory.Transactions
 
 		public Result ReturnOriginalDirectShipment()
 		{
-			Result result = Result.Success;
-
 			string parentAppletID = (string) GetStateValue("ParentAppletID");
 
-			result = CloseModalView( parentAppletID, "Welririx.Inventory.Transactions.TransactionsApplet", "RunTheDirectReturnAgain");
-
-			return result;
+			return CloseModalView( parentAppletID, "Welririx.Inventory.Transactions.TransactionsApplet", "RunTheDirectReturnAgain");
 		}
 
 		public Result RunTheDirectReturnAgain()
@@ -609,14 +605,10 @@ namespace Welririx.Inventory.Transactions
 
 		public Result OpenDirectShipment()
 		{
-			Result result = Result.Success;
-
 			string stockArea = (string) GetControlValueContaining("ebStockArea");
 			string part		 = (string) GetControlValueContaining("ebPartNumber");
 
-			result = CallChildApplet("Welririx.Inventory.Transactions.DirectShipmentLookupApplet", new EventDelegate (this.SystemPopupClosed), stockArea, part);	
-
-			return result;
+			return CallChildApplet("Welririx.Inventory.Transactions.DirectShipmentLookupApplet", new EventDelegate (this.SystemPopupClosed), stockArea, part);
 		}
 
 		public Result SaveAssemble()
@@ -736,10 +728,7 @@ namespace Welririx.Inventory.Transactions
 		}
 		public Result SaveAssembleTransaction()
 		{
-			Result result = Result.Success;
-			result							= SaveAssemble();
-
-			return result;
+			return SaveAssemble();
 		}
 		
 		        
