@@ -45,7 +45,7 @@ namespace Welririx.Inventory.Transactions {
 							if(result.IsSuccess) {
 								IStockInformation oInformation = (IStockInformation)ServerApplication.NewComponent("Welririx.Inventory.StockInformation", CurrentUser);
 								if(oInformation != null) {
-									oInformation.StockInformationKey = (oResTran as ITransactionCore).StockInformation.StockInformationKey;
+									oInformation.StockInformationKey = oResTran.StockInformation.StockInformationKey;
 
 									result = oInformation.LoadByKey();
 									if(result.IsSuccess) {
@@ -212,24 +212,24 @@ namespace Welririx.Inventory.Transactions {
 												
 												if((bool)GetStateValue("FromResourceUsage")==true
 													|| strCostingMethod == "Auto Record") {
-														bool bAutoCost = true;
+														bool bMatCostUpdated = true;
 														result += UpdateOrDeleteMaterialCostRecord(oTrans.FromTransactionNumber.TransactionNumber, 
-															oTrans.Quantity, strCostingMethod, out bAutoCost);
-														if(result.IsSuccess && bAutoCost != false) {
+															oTrans.Quantity, strCostingMethod, out bMatCostUpdated);
+														if(result.IsSuccess && bMatCostUpdated != false) {
 															result += oTrans.CommitTransaction("ReturnIssue");
 
 															if((bool)GetStateValue("FromResourceUsage")==true) {
-																string parentOctFormName = (string)GetStateValue("ParentAppletID");
-																string[] parentOctSplitFormName = parentOctFormName.Split(':');
+																string parentAppletID = (string)GetStateValue("ParentAppletID");
+																string[] parentAppletIDParts = parentAppletID.Split(':');
 																bool isFromWorkOrder = (bool)GetStateValue("IsFromWorkOrder");
 																bool isFromGroupProject = (bool)GetStateValue("IsFromGroupProject");
 																bool isFromServiceRequest = (bool)GetStateValue("IsFromServiceRequest");
 																if(isFromWorkOrder) {
-																	result += CloseModalView(parentOctFormName, parentOctSplitFormName[0],"OnSaveReturnFromIssueForm");
+																	result += CloseModalView(parentAppletID, parentAppletIDParts[0],"OnSaveReturnFromIssueForm");
 																} else if(isFromGroupProject) {
-																	result += CloseModalView(parentOctFormName, parentOctSplitFormName[0],"OnSaveReturnFromIssueForm");
+																	result += CloseModalView(parentAppletID, parentAppletIDParts[0],"OnSaveReturnFromIssueForm");
 																} else if(isFromServiceRequest) {
-																	result += CloseModalView(parentOctFormName, parentOctSplitFormName[0],"OnSaveReturnFromIssueForm");
+																	result += CloseModalView(parentAppletID, parentAppletIDParts[0],"OnSaveReturnFromIssueForm");
 																}
 															} else {
 																if (strCostingMethod == "Auto Record") {
@@ -366,9 +366,9 @@ namespace Welririx.Inventory.Transactions {
 					if(oIssue.WorkOrder.WorkOrderNumber > 1) {
 						IWorkOrder oWrkOrd = oIssue.WorkOrder;
 						if(TransType == "RFI") {
-							IIssueTransactionCollection icolIssue = (IIssueTransactionCollection)((IComponent)this.NewComponent("Welririx.Inventory.IssueTransactionCollection"));
+							IIssueTransactionCollection icolIssue = (IIssueTransactionCollection)this.NewComponent("Welririx.Inventory.IssueTransactionCollection");
 							icolIssue.StockInformation = StockInformationKey;
-							icolIssue.WorkOrder = (int)oWrkOrd.WorkOrderNumber;
+							icolIssue.WorkOrder = oWrkOrd.WorkOrderNumber;
 							result += icolIssue.Load();
 
 							if (result.IsSuccess) {
@@ -411,9 +411,9 @@ namespace Welririx.Inventory.Transactions {
 					else if(oIssue.GroupProject.GroupProjectKey > 1) {
 						IGroupProject oGroupProj = oIssue.GroupProject;
 						if(TransType == "RFI") {
-							IIssueTransactionCollection icolIssue = (IIssueTransactionCollection)((IComponent)this.NewComponent("Welririx.Inventory.IssueTransactionCollection"));
+							IIssueTransactionCollection icolIssue = (IIssueTransactionCollection)this.NewComponent("Welririx.Inventory.IssueTransactionCollection");
 							icolIssue.StockInformation = StockInformationKey;
-							icolIssue.GroupProject = (int)oGroupProj.GroupProjectKey;
+							icolIssue.GroupProject = oGroupProj.GroupProjectKey;
 							result += icolIssue.Load();
 
 							if (result.IsSuccess) {
@@ -456,9 +456,9 @@ namespace Welririx.Inventory.Transactions {
 					else if(oIssue.ServiceRequestNumber.ServiceRequestNumber > 1) {
 						IServiceRequest oServiceReq = oIssue.ServiceRequestNumber;
 						if(TransType == "RFI") {
-							IIssueTransactionCollection icolIssue = (IIssueTransactionCollection)((IComponent)this.NewComponent("Welririx.Inventory.IssueTransactionCollection"));
+							IIssueTransactionCollection icolIssue = (IIssueTransactionCollection)this.NewComponent("Welririx.Inventory.IssueTransactionCollection");
 							icolIssue.StockInformation = StockInformationKey;
-							icolIssue.ServiceRequestNumber = (int)oServiceReq.ServiceRequestNumber;
+							icolIssue.ServiceRequestNumber = oServiceReq.ServiceRequestNumber;
 							result += icolIssue.Load();
 
 							if (result.IsSuccess) {
