@@ -173,9 +173,9 @@ namespace Welririx.Inventory.Transactions
                     }
                     else if (issuesFromSR)
                     {
-                        IMaterialInspectionCost sriOMatCost = (IMaterialInspectionCost)GetStateValue("CheckIssuesMatCost");
+                        IMaterialInspectionCost iOSRMatCost = (IMaterialInspectionCost)GetStateValue("CheckIssuesMatCost");
                         result += this.UpdateOrDeleteMaterialCostServiceRequest(NumberReturned,
-                            iOIssue, sriOMatCost, out matCostUpdateSuccessful);
+                            iOIssue, iOSRMatCost, out matCostUpdateSuccessful);
                     }
                 }
             }
@@ -375,9 +375,7 @@ namespace Welririx.Inventory.Transactions
 
         public Result ReturnOriginalIssueQty()
         {
-            Result result = Result.Success;
-            result = CloseModalView("RunTheIssueReturnAgain");
-            return result;
+            return CloseModalView("RunTheIssueReturnAgain");
         }
         public Result RunTheIssueReturnAgain()
         {
@@ -485,7 +483,7 @@ namespace Welririx.Inventory.Transactions
                         // if no location is populated.
                         if (oReceipt.StockArea.LocationsRequired == true)
                         {
-                            string strLocName = (string) oReceipt.StockInformation.StockLocation.LocationName;
+                            string strLocName = oReceipt.StockInformation.StockLocation.LocationName;
                             if ( strLocName == null || strLocName.Trim().Length == 0 )
                             {
                                 string strMsg = "LocationRequired";
@@ -513,7 +511,7 @@ namespace Welririx.Inventory.Transactions
                         oReceipt.Vendor.Code = vendor;
                         if (vendorCatalog.Length > 0)
                         {
-                            bool bValidVendorCatalog = true;
+                            bool bVendorCatalogMissing = true;
                             // pick up vendor catalog based on part catalog and vendor.
                             if (oReceipt.Vendor.Code.Length > 0)
                             {
@@ -526,11 +524,11 @@ namespace Welririx.Inventory.Transactions
                                     result += oReceipt.VendorCatalog.LoadByID();
                                     if (result.IsSuccess && !result.IsNoDataFound)
                                     {
-                                        bValidVendorCatalog = false;
+                                        bVendorCatalogMissing = false;
                                     }
                                 }
                             }
-                            if (bValidVendorCatalog == true)
+                            if (bVendorCatalogMissing == true)
                             {
                                 bCanSave = false;
                                 string sMsg = "VendorCatalogDoesNotExist";
