@@ -314,17 +314,13 @@ namespace Welririx.Inventory.Transactions
         /// </summary>
         public Result ReturnAll()
         {
-            Result result = Result.Success;
-            result = CloseModalView("RunTheVendorReturnAgain");
-            return result;
+            return CloseModalView("RunTheVendorReturnAgain");
         }
 		
         public Result RunTheVendorReturnAgain()
         {
-            Result result = Result.Success;
             this.SaveStateValue("IssueQtySpecified", true);
-            result = SaveReturnToVendor();
-            return result;
+            return SaveReturnToVendor();
         }
 
 		/// <summary>
@@ -733,7 +729,7 @@ namespace Welririx.Inventory.Transactions
         public Result RunTheTransferAgain()
         {
             Result result = Result.Success;
-            double val = double.Parse(this.GetStateValue("QtyAvailable").ToString());
+            double qtyAvailable = double.Parse(this.GetStateValue("QtyAvailable").ToString());
             try
             {
                 ITransferTransaction tfr = (ITransferTransaction)CompList.GetByID(m_TFR_TRANSACTION);
@@ -744,7 +740,7 @@ namespace Welririx.Inventory.Transactions
                     {
                         factor = tfr.StockInformation.QuantityPerUOI;
                     }
-                    tfr.Quantity = val/factor;
+                    tfr.Quantity = qtyAvailable/factor;
                 }
             }
             catch (Exception ex)
@@ -765,13 +761,13 @@ namespace Welririx.Inventory.Transactions
         public Result RunForDifferentLocation()
         {
             Result result = Result.Success;
-            int val = int.Parse((GetStateValue("StockInformationKey")).ToString());
+            int stockInfoKey = int.Parse((GetStateValue("StockInformationKey")).ToString());
             try
             {
                 ITransferTransaction tfr = (ITransferTransaction)CompList.GetByID(m_TFR_TRANSACTION);
                 if (tfr != null)
                 {
-                    tfr.StockInformation.StockInformationKey = val;
+                    tfr.StockInformation.StockInformationKey = stockInfoKey;
                 }
             }
             catch (Exception ex)
@@ -787,9 +783,7 @@ namespace Welririx.Inventory.Transactions
         /// </summary>
         public Result TransferAvailable()
         {
-            Result result = Result.Success;
-            result = CloseModalView("RunTheTransferAgain");
-            return result;
+            return CloseModalView("RunTheTransferAgain");
         }
 
         /// <summary>
@@ -797,9 +791,7 @@ namespace Welririx.Inventory.Transactions
         /// </summary>
         public Result CancelTransaction()
         {
-            Result result = Result.Success;
-            result = base.CloseModalView(false);
-            return result;
+            return base.CloseModalView(false);
         }
 
 		/// <summary>
@@ -810,8 +802,8 @@ namespace Welririx.Inventory.Transactions
 			Result result = Result.Success;
 			bool bRun=true;			
 			
-			IPartReserveTransaction res = (IPartReserveTransaction)CompList.GetByID(m_RES_TRANSACTION);
-			if (res != null)
+			IPartReserveTransaction reserveTrans = (IPartReserveTransaction)CompList.GetByID(m_RES_TRANSACTION);
+			if (reserveTrans != null)
 			{
 				int iReqKey = Converter.CastToInt(GetControlValue("ebRequisition"));
 				int iReqLIKey = Converter.CastToInt(GetControlValue("ebRequisitionLineItem"));
@@ -819,13 +811,13 @@ namespace Welririx.Inventory.Transactions
 				{
 					if (iReqKey > 1 && iReqLIKey > 0)
 					{
-						result = res.RequisitionLineItem.LoadByID();
+						result = reserveTrans.RequisitionLineItem.LoadByID();
 						if (result.IsSuccess && !result.IsNoDataFound)
 						{
-							if (res.RequisitionLineItem.Part.PartNumber != null &&
-								res.RequisitionLineItem.Part.PartNumber != "")
+							if (reserveTrans.RequisitionLineItem.Part.PartNumber != null &&
+								reserveTrans.RequisitionLineItem.Part.PartNumber != "")
 							{
-								if(res.Part.PartNumber != res.RequisitionLineItem.Part.PartNumber )
+								if(reserveTrans.Part.PartNumber != reserveTrans.RequisitionLineItem.Part.PartNumber )
 								{
 									bRun = false;
 									string errorString = "PartNotMatch";
