@@ -16,36 +16,36 @@ namespace Welririx.Inventory.Transactions
       //
       // Cast the ReceiptTransaction object
       //
-      IReceiptTransaction receiptTransactionCaste    = (IReceiptTransaction)CompList.GetByID(m_REC_TRANSACTION);
-      IReceiptTransaction newReceiptTransactionCaste = (IReceiptTransaction)NewComponent("Welririx.Inventory.ReceiptTransaction");
+      IReceiptTransaction receiptTransaction    = (IReceiptTransaction)CompList.GetByID(m_REC_TRANSACTION);
+      IReceiptTransaction newReceiptTransaction = (IReceiptTransaction)NewComponent("Welririx.Inventory.ReceiptTransaction");
 
       //
       // Proceed with Save
       //
-      if (newReceiptTransactionCaste != null && receiptTransactionCaste != null)
+      if (newReceiptTransaction != null && receiptTransaction != null)
       {
         //
         // Area must be valid for saving the receipt
         //
-        newReceiptTransactionCaste.StockArea.StockArea = receiptTransactionCaste.StockArea.StockArea;
-        newReceiptTransactionCaste.StockArea.IsDeleted = 0;
-        retVal = newReceiptTransactionCaste.StockArea.LoadByID();
+        newReceiptTransaction.StockArea.StockArea = receiptTransaction.StockArea.StockArea;
+        newReceiptTransaction.StockArea.IsDeleted = 0;
+        retVal = newReceiptTransaction.StockArea.LoadByID();
 
         //
         // Part must be valid for saving the receipt
         //
-        newReceiptTransactionCaste.StockInformation.StockArea = newReceiptTransactionCaste.StockArea;
-        newReceiptTransactionCaste.StockInformation.StockLocation.LocationName = receiptTransactionCaste.StockInformation.StockLocation.LocationName;
-        newReceiptTransactionCaste.StockInformation.StockLocation.IsDeleted = 0;
-        newReceiptTransactionCaste.StockInformation.StockLocation.StockArea = newReceiptTransactionCaste.StockArea;
-        retVal += newReceiptTransactionCaste.StockInformation.StockLocation.LoadByID();
+        newReceiptTransaction.StockInformation.StockArea = newReceiptTransaction.StockArea;
+        newReceiptTransaction.StockInformation.StockLocation.LocationName = receiptTransaction.StockInformation.StockLocation.LocationName;
+        newReceiptTransaction.StockInformation.StockLocation.IsDeleted = 0;
+        newReceiptTransaction.StockInformation.StockLocation.StockArea = newReceiptTransaction.StockArea;
+        retVal += newReceiptTransaction.StockInformation.StockLocation.LoadByID();
 
-        newReceiptTransactionCaste.StockInformation.Part.PartNumber = receiptTransactionCaste.Part.PartNumber;
-        newReceiptTransactionCaste.StockInformation.Part.IsDeleted = 0;
-        retVal += newReceiptTransactionCaste.StockInformation.Part.LoadByID();
+        newReceiptTransaction.StockInformation.Part.PartNumber = receiptTransaction.Part.PartNumber;
+        newReceiptTransaction.StockInformation.Part.IsDeleted = 0;
+        retVal += newReceiptTransaction.StockInformation.Part.LoadByID();
         
-        newReceiptTransactionCaste.StockInformation.IsDeleted = 0;
-        retVal += newReceiptTransactionCaste.StockInformation.LoadByID();
+        newReceiptTransaction.StockInformation.IsDeleted = 0;
+        retVal += newReceiptTransaction.StockInformation.LoadByID();
 
         if (retVal.IsNoDataFound)
         {
@@ -66,15 +66,15 @@ namespace Welririx.Inventory.Transactions
 
           if (TempVendorCatalog.Length > 0)
           {
-            bool zentatecParamVC = true;
+            bool vendorCatalogMissing = true;
             //
             // Get the Vendor Code
             //
-            newReceiptTransactionCaste.Vendor.Code = receiptTransactionCaste.Vendor.Code;
+            newReceiptTransaction.Vendor.Code = receiptTransaction.Vendor.Code;
 
-            if (newReceiptTransactionCaste.Vendor.Code.Length > 0)
+            if (newReceiptTransaction.Vendor.Code.Length > 0)
             {
-              retVal += newReceiptTransactionCaste.Vendor.Load();
+              retVal += newReceiptTransaction.Vendor.Load();
 
               //
               // Is Vendor valid?
@@ -84,10 +84,10 @@ namespace Welririx.Inventory.Transactions
                 // 
                 // Set the appropriate fields of the catalog
                 //
-                newReceiptTransactionCaste.VendorCatalog.VendorPartNumber  = TempVendorCatalog;
-                newReceiptTransactionCaste.VendorCatalog.IsDeleted = 0;
-                newReceiptTransactionCaste.VendorCatalog.Vendor.VendorKey = newReceiptTransactionCaste.Vendor.VendorKey;
-                retVal += newReceiptTransactionCaste.VendorCatalog.LoadByID();
+                newReceiptTransaction.VendorCatalog.VendorPartNumber  = TempVendorCatalog;
+                newReceiptTransaction.VendorCatalog.IsDeleted = 0;
+                newReceiptTransaction.VendorCatalog.Vendor.VendorKey = newReceiptTransaction.Vendor.VendorKey;
+                retVal += newReceiptTransaction.VendorCatalog.LoadByID();
 
                 //
                 // Did we get results?
@@ -97,16 +97,16 @@ namespace Welririx.Inventory.Transactions
                   //
                   // We got results!
                   //
-                  zentatecParamVC = false;
+                  vendorCatalogMissing = false;
                 }
               }
             }
-            if (zentatecParamVC)
+            if (vendorCatalogMissing)
             {
               isValid = false;
-              string suberror_noAreaPartLoc = "VendorCatalogDoesNotExist";
-              retVal += LoadLocalString(ref suberror_noAreaPartLoc, suberror_noAreaPartLoc);
-              retVal += SetValidationMessage("ebVendorCatalog", suberror_noAreaPartLoc);
+              string suberror_vendorCatalogDoesNotExist = "VendorCatalogDoesNotExist";
+              retVal += LoadLocalString(ref suberror_vendorCatalogDoesNotExist, suberror_vendorCatalogDoesNotExist);
+              retVal += SetValidationMessage("ebVendorCatalog", suberror_vendorCatalogDoesNotExist);
             }
           }
         }
@@ -118,34 +118,34 @@ namespace Welririx.Inventory.Transactions
           //
           if (isValid)
           {
-            isSerialized = newReceiptTransactionCaste.StockInformation.Part.IsSerialized;
-            isLotTracked = newReceiptTransactionCaste.StockInformation.Part.IsTrackedByLotNumber;
+            isSerialized = newReceiptTransaction.StockInformation.Part.IsSerialized;
+            isLotTracked = newReceiptTransaction.StockInformation.Part.IsTrackedByLotNumber;
 
             if (isSerialized || isLotTracked)
             {
-              double doubleZentatecTemp = 0.0;
-              double receivedQty = 1.0;
-              Decimal decimalZentatecTemp = (decimal)0.0;
+              double partsReceived = 0.0;
+              double partsPerPurchaseUnit = 1.0;
+              Decimal purchaseQty = (decimal)0.0;
 
-              newReceiptTransactionCaste.Quantity = receiptTransactionCaste.Quantity;
-              newReceiptTransactionCaste.GetActualReceivedQty(newReceiptTransactionCaste.TransType,
-                                                              ref doubleZentatecTemp,
-                                                              ref decimalZentatecTemp,
-                                                              ref receivedQty);
+              newReceiptTransaction.Quantity = receiptTransaction.Quantity;
+              newReceiptTransaction.GetActualReceivedQty(newReceiptTransaction.TransType,
+                                                              ref partsReceived,
+                                                              ref purchaseQty,
+                                                              ref partsPerPurchaseUnit);
 
 
 
               if (isSerialized && !isLotTracked)
                 retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReceipt),
-                                          doubleZentatecTemp, newReceiptTransactionCaste.StockInformation.Part.PartKey);  
+                                          partsReceived, newReceiptTransaction.StockInformation.Part.PartKey);  
               else if (!isSerialized && isLotTracked)
                 retVal += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReceipt),
-                                          doubleZentatecTemp, newReceiptTransactionCaste.StockInformation.Part.PartKey);  
+                                          partsReceived, newReceiptTransaction.StockInformation.Part.PartKey);  
               else if (isSerialized)
               {
                 if (isLotTracked)
                   retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPartApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReceipt),
-                                            doubleZentatecTemp, newReceiptTransactionCaste.StockInformation.Part.PartKey);  
+                                            partsReceived, newReceiptTransaction.StockInformation.Part.PartKey);  
               }
             }
             else
@@ -168,7 +168,7 @@ namespace Welririx.Inventory.Transactions
         String serialArrayKey               = (String)info[0];
 
         object serialPartObject = Welririx.UI.Web.SessionUtils.GetDatabaseSessionValue(VContext.Session, CurrentUser, serialArrayKey);
-        IReceiptTransaction receiptTransactionCaste  = (IReceiptTransaction)CompList.GetByID(m_REC_TRANSACTION);
+        IReceiptTransaction receiptTransaction  = (IReceiptTransaction)CompList.GetByID(m_REC_TRANSACTION);
 
         if (serialPartObject != null)
         {
@@ -177,8 +177,8 @@ namespace Welririx.Inventory.Transactions
           //
           object[,] trackedParts = (object[,])serialPartObject;
 
-          receiptTransactionCaste.OverrideSerial = true;
-          receiptTransactionCaste.TrackedParts   = trackedParts;
+          receiptTransaction.OverrideSerial = true;
+          receiptTransaction.TrackedParts   = trackedParts;
 
           if (trackedParts != null)
           {
@@ -190,7 +190,7 @@ namespace Welririx.Inventory.Transactions
             if (retVal.IsSuccess)
             {
               System.Collections.Hashtable htParts = new System.Collections.Hashtable();
-              htParts.Add(receiptTransactionCaste.StockInformation.Part.PartNumber, trackedParts);
+              htParts.Add(receiptTransaction.StockInformation.Part.PartNumber, trackedParts);
               SaveStateValue("SV_TrackedParts",htParts);
             }
           }
@@ -207,36 +207,36 @@ namespace Welririx.Inventory.Transactions
       //
       // Cast the ReturnToVendorTransaction object
       //
-      IReturnToVendorTransaction newReturnToVendorTransactionCaste = (IReturnToVendorTransaction)NewComponent("Welririx.Inventory.ReturnToVendorTransaction");
-      IReturnToVendorTransaction receiptTransactionCaste           = (IReturnToVendorTransaction)CompList.GetByID(m_RTV_TRANSACTION);
+      IReturnToVendorTransaction newReturnToVendorTransaction = (IReturnToVendorTransaction)NewComponent("Welririx.Inventory.ReturnToVendorTransaction");
+      IReturnToVendorTransaction returnToVendorTransaction    = (IReturnToVendorTransaction)CompList.GetByID(m_RTV_TRANSACTION);
 
       //
       // Proceed with Save
       //
-      if (newReturnToVendorTransactionCaste != null && receiptTransactionCaste != null)
+      if (newReturnToVendorTransaction != null && returnToVendorTransaction != null)
       {
         //
         // Area must be valid for saving the return
         //
-        newReturnToVendorTransactionCaste.StockArea.StockArea = receiptTransactionCaste.StockArea.StockArea;
-        newReturnToVendorTransactionCaste.StockArea.IsDeleted = 0;
-        retVal                        = newReturnToVendorTransactionCaste.StockArea.LoadByID();
+        newReturnToVendorTransaction.StockArea.StockArea = returnToVendorTransaction.StockArea.StockArea;
+        newReturnToVendorTransaction.StockArea.IsDeleted = 0;
+        retVal                        = newReturnToVendorTransaction.StockArea.LoadByID();
 
         //
         // Part must be valid for saving the return
         //
-        newReturnToVendorTransactionCaste.StockInformation.StockArea = newReturnToVendorTransactionCaste.StockArea;
-        newReturnToVendorTransactionCaste.StockInformation.StockLocation.LocationName = receiptTransactionCaste.StockInformation.StockLocation.LocationName;
-        newReturnToVendorTransactionCaste.StockInformation.StockLocation.IsDeleted = 0;
-        newReturnToVendorTransactionCaste.StockInformation.StockLocation.StockArea = newReturnToVendorTransactionCaste.StockArea;
-        retVal                        += newReturnToVendorTransactionCaste.StockInformation.StockLocation.LoadByID();
+        newReturnToVendorTransaction.StockInformation.StockArea = newReturnToVendorTransaction.StockArea;
+        newReturnToVendorTransaction.StockInformation.StockLocation.LocationName = returnToVendorTransaction.StockInformation.StockLocation.LocationName;
+        newReturnToVendorTransaction.StockInformation.StockLocation.IsDeleted = 0;
+        newReturnToVendorTransaction.StockInformation.StockLocation.StockArea = newReturnToVendorTransaction.StockArea;
+        retVal                        += newReturnToVendorTransaction.StockInformation.StockLocation.LoadByID();
 
-        newReturnToVendorTransactionCaste.StockInformation.Part.PartNumber = receiptTransactionCaste.Part.PartNumber;
-        newReturnToVendorTransactionCaste.StockInformation.Part.IsDeleted = 0;
-        retVal                        += newReturnToVendorTransactionCaste.StockInformation.Part.LoadByID();
+        newReturnToVendorTransaction.StockInformation.Part.PartNumber = returnToVendorTransaction.Part.PartNumber;
+        newReturnToVendorTransaction.StockInformation.Part.IsDeleted = 0;
+        retVal                        += newReturnToVendorTransaction.StockInformation.Part.LoadByID();
         
-        newReturnToVendorTransactionCaste.StockInformation.IsDeleted = 0;
-        retVal                          += newReturnToVendorTransactionCaste.StockInformation.LoadByID();
+        newReturnToVendorTransaction.StockInformation.IsDeleted = 0;
+        retVal                          += newReturnToVendorTransaction.StockInformation.LoadByID();
 
         if (retVal.IsNoDataFound)
         {
@@ -249,20 +249,20 @@ namespace Welririx.Inventory.Transactions
           //
           // Do the following if EVERYTHING is valid
           //
-          bool isSerialized = newReturnToVendorTransactionCaste.StockInformation.Part.IsSerialized;
-          bool isLotTracked = newReturnToVendorTransactionCaste.StockInformation.Part.IsTrackedByLotNumber;
+          bool isSerialized = newReturnToVendorTransaction.StockInformation.Part.IsSerialized;
+          bool isLotTracked = newReturnToVendorTransaction.StockInformation.Part.IsTrackedByLotNumber;
 
           if (isSerialized && !isLotTracked)
             retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReturnToVendor),
-                                      newReturnToVendorTransactionCaste.StockInformation.StockInformationKey);  
+                                      newReturnToVendorTransaction.StockInformation.StockInformationKey);  
           else if (!isSerialized && isLotTracked)
             retVal += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReturnToVendor),
-                                      newReturnToVendorTransactionCaste.StockInformation.StockInformationKey);
+                                      newReturnToVendorTransaction.StockInformation.StockInformationKey);
           else if (isSerialized && isLotTracked)
           {
             if (isLotTracked)
               retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReturnToVendor),
-                                        newReturnToVendorTransactionCaste.StockInformation.StockInformationKey);  
+                                        newReturnToVendorTransaction.StockInformation.StockInformationKey);  
           }
           else
             retVal = SaveReturnToVendor();
@@ -283,8 +283,8 @@ namespace Welririx.Inventory.Transactions
 
         if (gridState != null && gridState.SelectedRows.Count > 0)
         {
-          IReturnToVendorTransaction issueTransactionCaste  = (IReturnToVendorTransaction)CompList.GetByID(m_RTV_TRANSACTION);
-          if (issueTransactionCaste != null)
+          IReturnToVendorTransaction returnToVendorTransaction  = (IReturnToVendorTransaction)CompList.GetByID(m_RTV_TRANSACTION);
+          if (returnToVendorTransaction != null)
           {
             //
             // Get the tracked Parts
@@ -294,7 +294,7 @@ namespace Welririx.Inventory.Transactions
             bool isSerialized, isLotTracked;
 
             // Load Part's information
-			      retVal = LoadTrackedInfo(issueTransactionCaste.Part.PartNumber, out isSerialized, out isLotTracked);
+			      retVal = LoadTrackedInfo(returnToVendorTransaction.Part.PartNumber, out isSerialized, out isLotTracked);
 			      // Retrieve the tracked parts
             trackedParts = GetTrackedInfo(gridState, isSerialized, isLotTracked);
 
@@ -303,7 +303,7 @@ namespace Welririx.Inventory.Transactions
               //
               // Set the serial tracking of the Return to Vendor Transaction
               //
-              issueTransactionCaste.TrackedParts   = trackedParts;
+              returnToVendorTransaction.TrackedParts   = trackedParts;
 
               //
               // Save the return to vendor
@@ -313,7 +313,7 @@ namespace Welririx.Inventory.Transactions
               if (retVal.IsSuccess)
               {
                 System.Collections.Hashtable htParts = new System.Collections.Hashtable();
-                htParts.Add(issueTransactionCaste.StockInformation.Part.PartNumber, trackedParts);
+                htParts.Add(returnToVendorTransaction.StockInformation.Part.PartNumber, trackedParts);
                 SaveStateValue("SV_TrackedParts",htParts);
               }
             }
@@ -331,36 +331,36 @@ namespace Welririx.Inventory.Transactions
       //
       // Cast the IssueTransaction object
       //
-      IIssueTransaction newIssueTransactionCaste = (IIssueTransaction)NewComponent("Welririx.Inventory.IssueTransaction");
-      IIssueTransaction issueTransactionCaste    = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
+      IIssueTransaction newIssueTransaction = (IIssueTransaction)NewComponent("Welririx.Inventory.IssueTransaction");
+      IIssueTransaction issueTransaction    = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
 
       //
       // Proceed with Save
       //
-      if (newIssueTransactionCaste != null && issueTransactionCaste != null)
+      if (newIssueTransaction != null && issueTransaction != null)
       {
         //
         // Area must be valid for saving the issue
         //
-        newIssueTransactionCaste.StockArea.StockArea = issueTransactionCaste.StockArea.StockArea;
-        newIssueTransactionCaste.StockArea.IsDeleted = 0;
-        retVal                                        = newIssueTransactionCaste.StockArea.LoadByID();
+        newIssueTransaction.StockArea.StockArea = issueTransaction.StockArea.StockArea;
+        newIssueTransaction.StockArea.IsDeleted = 0;
+        retVal                                        = newIssueTransaction.StockArea.LoadByID();
 
         //
         // Part must be valid for saving the issue
         //
-        newIssueTransactionCaste.StockInformation.StockArea = newIssueTransactionCaste.StockArea;
-        newIssueTransactionCaste.StockInformation.StockLocation.LocationName = issueTransactionCaste.StockInformation.StockLocation.LocationName;
-        newIssueTransactionCaste.StockInformation.StockLocation.IsDeleted = 0;
-        newIssueTransactionCaste.StockInformation.StockLocation.StockArea = newIssueTransactionCaste.StockArea;
-        retVal                                          += newIssueTransactionCaste.StockInformation.StockLocation.LoadByID();
+        newIssueTransaction.StockInformation.StockArea = newIssueTransaction.StockArea;
+        newIssueTransaction.StockInformation.StockLocation.LocationName = issueTransaction.StockInformation.StockLocation.LocationName;
+        newIssueTransaction.StockInformation.StockLocation.IsDeleted = 0;
+        newIssueTransaction.StockInformation.StockLocation.StockArea = newIssueTransaction.StockArea;
+        retVal                                          += newIssueTransaction.StockInformation.StockLocation.LoadByID();
 
-        newIssueTransactionCaste.StockInformation.Part.IsDeleted = 0;
-        newIssueTransactionCaste.StockInformation.Part.PartNumber = issueTransactionCaste.Part.PartNumber;
-        retVal                                          += newIssueTransactionCaste.StockInformation.Part.LoadByID();
+        newIssueTransaction.StockInformation.Part.IsDeleted = 0;
+        newIssueTransaction.StockInformation.Part.PartNumber = issueTransaction.Part.PartNumber;
+        retVal                                          += newIssueTransaction.StockInformation.Part.LoadByID();
         
-        newIssueTransactionCaste.StockInformation.IsDeleted = 0;
-        retVal                                          += newIssueTransactionCaste.StockInformation.LoadByID();
+        newIssueTransaction.StockInformation.IsDeleted = 0;
+        retVal                                          += newIssueTransaction.StockInformation.LoadByID();
 
         if (retVal.IsNoDataFound)
         {
@@ -373,20 +373,20 @@ namespace Welririx.Inventory.Transactions
           //
           // Do the following if EVERYTHING is valid
           //
-          bool isSerialized = newIssueTransactionCaste.StockInformation.Part.IsSerialized;
-          bool isLotTracked = newIssueTransactionCaste.StockInformation.Part.IsTrackedByLotNumber;
+          bool isSerialized = newIssueTransaction.StockInformation.Part.IsSerialized;
+          bool isLotTracked = newIssueTransaction.StockInformation.Part.IsTrackedByLotNumber;
 
           if (isSerialized && !isLotTracked)
             retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveIssue),
-                                      newIssueTransactionCaste.StockInformation.StockInformationKey);
+                                      newIssueTransaction.StockInformation.StockInformationKey);
           else if (!isSerialized && isLotTracked)
             retVal += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveIssue),
-                                      newIssueTransactionCaste.StockInformation.StockInformationKey);
+                                      newIssueTransaction.StockInformation.StockInformationKey);
           else if (isSerialized && isLotTracked)
           {
             if (isLotTracked)
               retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveIssue),
-                                        newIssueTransactionCaste.StockInformation.StockInformationKey);
+                                        newIssueTransaction.StockInformation.StockInformationKey);
           }
           else
             retVal = SaveIssue();
@@ -407,8 +407,8 @@ namespace Welririx.Inventory.Transactions
 
         if (gridState != null && gridState.SelectedRows.Count > 0)
         {
-          IIssueTransaction issueTransactionCaste  = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
-          if (issueTransactionCaste != null)
+          IIssueTransaction issueTransaction  = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
+          if (issueTransaction != null)
           {
             //
             // Get the tracked Parts
@@ -418,7 +418,7 @@ namespace Welririx.Inventory.Transactions
             bool isSerialized, isLotTracked;
 
             // Load Part's information
-            retVal = LoadTrackedInfo(issueTransactionCaste.Part.PartNumber, out isSerialized, out isLotTracked);
+            retVal = LoadTrackedInfo(issueTransaction.Part.PartNumber, out isSerialized, out isLotTracked);
             // Retrieve the tracked parts
             trackedParts = GetTrackedInfo(gridState, isSerialized, isLotTracked);
 
@@ -427,7 +427,7 @@ namespace Welririx.Inventory.Transactions
               //
               // Set the serial tracking of the Issue Transaction
               //
-              issueTransactionCaste.TrackedParts   = trackedParts;
+              issueTransaction.TrackedParts   = trackedParts;
 
               //
               // Save the issue
@@ -437,7 +437,7 @@ namespace Welririx.Inventory.Transactions
               if (retVal.IsSuccess)
               {
                 System.Collections.Hashtable htParts = new System.Collections.Hashtable();
-                htParts.Add(issueTransactionCaste.StockInformation.Part.PartNumber, trackedParts);
+                htParts.Add(issueTransaction.StockInformation.Part.PartNumber, trackedParts);
                 SaveStateValue("SV_TrackedParts",htParts);
               }
             }
@@ -455,36 +455,36 @@ namespace Welririx.Inventory.Transactions
       //
       // Cast the ReturnFromIssueTransaction object
       //
-      IReturnFromIssueTransaction newReturnFromIssueTransactionCaste = (IReturnFromIssueTransaction)NewComponent("Welririx.Inventory.ReturnFromIssueTransaction");
-      IReturnFromIssueTransaction issueTransactionCaste              = (IReturnFromIssueTransaction)CompList.GetByID(m_RFI_TRANSACTION);
+      IReturnFromIssueTransaction newReturnFromIssueTransaction = (IReturnFromIssueTransaction)NewComponent("Welririx.Inventory.ReturnFromIssueTransaction");
+      IReturnFromIssueTransaction returnFromIssueTransaction    = (IReturnFromIssueTransaction)CompList.GetByID(m_RFI_TRANSACTION);
 
       //
       // Proceed with Save
       //
-      if (newReturnFromIssueTransactionCaste != null && issueTransactionCaste != null)
+      if (newReturnFromIssueTransaction != null && returnFromIssueTransaction != null)
       {
         //
         // Area must be valid for saving the return
         //
-        newReturnFromIssueTransactionCaste.StockArea.StockArea = issueTransactionCaste.StockArea.StockArea;
-        newReturnFromIssueTransactionCaste.StockArea.IsDeleted = 0;
-        retVal                                                   = newReturnFromIssueTransactionCaste.StockArea.LoadByID();
+        newReturnFromIssueTransaction.StockArea.StockArea = returnFromIssueTransaction.StockArea.StockArea;
+        newReturnFromIssueTransaction.StockArea.IsDeleted = 0;
+        retVal                                                   = newReturnFromIssueTransaction.StockArea.LoadByID();
 
         //
         // Part must be valid for saving the return
         //
-        newReturnFromIssueTransactionCaste.StockInformation.StockArea = newReturnFromIssueTransactionCaste.StockArea;
-        newReturnFromIssueTransactionCaste.StockInformation.StockLocation.LocationName = issueTransactionCaste.StockInformation.StockLocation.LocationName;
-        newReturnFromIssueTransactionCaste.StockInformation.StockLocation.IsDeleted = 0;
-        newReturnFromIssueTransactionCaste.StockInformation.StockLocation.StockArea = newReturnFromIssueTransactionCaste.StockArea;
-        retVal                                                     += newReturnFromIssueTransactionCaste.StockInformation.StockLocation.LoadByID();
+        newReturnFromIssueTransaction.StockInformation.StockArea = newReturnFromIssueTransaction.StockArea;
+        newReturnFromIssueTransaction.StockInformation.StockLocation.LocationName = returnFromIssueTransaction.StockInformation.StockLocation.LocationName;
+        newReturnFromIssueTransaction.StockInformation.StockLocation.IsDeleted = 0;
+        newReturnFromIssueTransaction.StockInformation.StockLocation.StockArea = newReturnFromIssueTransaction.StockArea;
+        retVal                                                     += newReturnFromIssueTransaction.StockInformation.StockLocation.LoadByID();
 
-        newReturnFromIssueTransactionCaste.StockInformation.Part.IsDeleted = 0;
-        newReturnFromIssueTransactionCaste.StockInformation.Part.PartNumber = issueTransactionCaste.Part.PartNumber;
-        retVal                                                     += newReturnFromIssueTransactionCaste.StockInformation.Part.LoadByID();
+        newReturnFromIssueTransaction.StockInformation.Part.IsDeleted = 0;
+        newReturnFromIssueTransaction.StockInformation.Part.PartNumber = returnFromIssueTransaction.Part.PartNumber;
+        retVal                                                     += newReturnFromIssueTransaction.StockInformation.Part.LoadByID();
         
-        newReturnFromIssueTransactionCaste.StockInformation.IsDeleted = 0;
-        retVal                                                     += newReturnFromIssueTransactionCaste.StockInformation.LoadByID();
+        newReturnFromIssueTransaction.StockInformation.IsDeleted = 0;
+        retVal                                                     += newReturnFromIssueTransaction.StockInformation.LoadByID();
 
         if (retVal.IsNoDataFound)
         {
@@ -498,24 +498,24 @@ namespace Welririx.Inventory.Transactions
           string suffix                             = "RFI";
 
           // Get the issue number
-          int    issueTransactionNumber             = issueTransactionCaste.FromTransactionNumber.TransactionNumber;
+          int    issueTransactionNumber             = returnFromIssueTransaction.FromTransactionNumber.TransactionNumber;
 
           //
           // Do the following if EVERYTHING is valid
           //
-          bool isSerialized = newReturnFromIssueTransactionCaste.StockInformation.Part.IsSerialized;
-          bool isLotTracked = newReturnFromIssueTransactionCaste.StockInformation.Part.IsTrackedByLotNumber;
+          bool isSerialized = newReturnFromIssueTransaction.StockInformation.Part.IsSerialized;
+          bool isLotTracked = newReturnFromIssueTransaction.StockInformation.Part.IsTrackedByLotNumber;
 
           if (isSerialized && !isLotTracked)
             retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReturnFromIssue),
-                                      newReturnFromIssueTransactionCaste.StockInformation.StockInformationKey, suffix, issueTransactionNumber);  
+                                      newReturnFromIssueTransaction.StockInformation.StockInformationKey, suffix, issueTransactionNumber);  
           else if (!isSerialized && isLotTracked)
             retVal += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReturnFromIssue),
-                                      newReturnFromIssueTransactionCaste.StockInformation.StockInformationKey, suffix, issueTransactionNumber);  
+                                      newReturnFromIssueTransaction.StockInformation.StockInformationKey, suffix, issueTransactionNumber);  
           else if (isSerialized && isLotTracked)
           {
               retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveReturnFromIssue),
-                                        newReturnFromIssueTransactionCaste.StockInformation.StockInformationKey, suffix, issueTransactionNumber);  
+                                        newReturnFromIssueTransaction.StockInformation.StockInformationKey, suffix, issueTransactionNumber);  
           }
           else
             retVal += SaveReturnFromIssue();
@@ -537,8 +537,8 @@ namespace Welririx.Inventory.Transactions
 
         if (gridState != null && gridState.SelectedRows.Count > 0)
         {
-          IReturnFromIssueTransaction issueTransactionCaste  = (IReturnFromIssueTransaction)CompList.GetByID(m_RFI_TRANSACTION);
-          if (issueTransactionCaste != null)
+          IReturnFromIssueTransaction returnFromIssueTransaction  = (IReturnFromIssueTransaction)CompList.GetByID(m_RFI_TRANSACTION);
+          if (returnFromIssueTransaction != null)
           {
             //
             // Get the tracked Parts
@@ -548,7 +548,7 @@ namespace Welririx.Inventory.Transactions
             bool isSerialized, isLotTracked;
 
             // Load Part's information
-            retVal = LoadTrackedInfo(issueTransactionCaste.Part.PartNumber, out isSerialized, out isLotTracked);
+            retVal = LoadTrackedInfo(returnFromIssueTransaction.Part.PartNumber, out isSerialized, out isLotTracked);
             // Retrieve the tracked parts
             trackedParts = GetTrackedInfo(gridState, isSerialized, isLotTracked);
 
@@ -557,8 +557,8 @@ namespace Welririx.Inventory.Transactions
               //
               // Set the serial tracking of the Return From Issue Transaction
               //
-              issueTransactionCaste.TrackedParts   = trackedParts;
-              issueTransactionCaste.OverrideSerial = true;
+              returnFromIssueTransaction.TrackedParts   = trackedParts;
+              returnFromIssueTransaction.OverrideSerial = true;
 
               //
               // Save the return from issue
@@ -568,7 +568,7 @@ namespace Welririx.Inventory.Transactions
               if (retVal.IsSuccess)
               {
                 System.Collections.Hashtable htParts = new System.Collections.Hashtable();
-                htParts.Add(issueTransactionCaste.StockInformation.Part.PartNumber, trackedParts);
+                htParts.Add(returnFromIssueTransaction.StockInformation.Part.PartNumber, trackedParts);
                 SaveStateValue("SV_TrackedParts",htParts);
               }
             }
@@ -584,53 +584,53 @@ namespace Welririx.Inventory.Transactions
       Welririx.Core.Result      retVal  = Welririx.Core.Result.Success;
 
       // Get the caste for the new Receipt and the old Receipt
-      IReceiptTransaction newReceiptTransactionCaste  = (IReceiptTransaction)NewComponent("Welririx.Inventory.ReceiptTransaction");
-      IReceiptTransaction receiptTransactionCaste     = (IReceiptTransaction)CompList.GetByID(m_REC_TRANSACTION);
+      IReceiptTransaction newReceiptTransaction  = (IReceiptTransaction)NewComponent("Welririx.Inventory.ReceiptTransaction");
+      IReceiptTransaction receiptTransaction     = (IReceiptTransaction)CompList.GetByID(m_REC_TRANSACTION);
 
-      if (newReceiptTransactionCaste != null && receiptTransactionCaste != null)
+      if (newReceiptTransaction != null && receiptTransaction != null)
       {
         // Set the area of the new receipt. Run the validation.
-        newReceiptTransactionCaste.StockArea.StockArea = receiptTransactionCaste.StockArea.StockArea;
-        newReceiptTransactionCaste.StockArea.IsDeleted = 0;
-        retVal += newReceiptTransactionCaste.StockArea.LoadByID();
+        newReceiptTransaction.StockArea.StockArea = receiptTransaction.StockArea.StockArea;
+        newReceiptTransaction.StockArea.IsDeleted = 0;
+        retVal += newReceiptTransaction.StockArea.LoadByID();
 
         // Area was valid, then set the part number, too.
         if (retVal.IsSuccess && retVal.IsNoDataFound == false)
         {
-          newReceiptTransactionCaste.Part.PartNumber = receiptTransactionCaste.Part.PartNumber;
-          newReceiptTransactionCaste.Part.IsDeleted = 0;
-          retVal += newReceiptTransactionCaste.Part.LoadByID();
+          newReceiptTransaction.Part.PartNumber = receiptTransaction.Part.PartNumber;
+          newReceiptTransaction.Part.IsDeleted = 0;
+          retVal += newReceiptTransaction.Part.LoadByID();
 
           // Part was valid, too. Then carry on.
           if (retVal.IsSuccess && retVal.IsNoDataFound == false)
           {
             // Do the following if EVERYTHING is valid
-            bool isSerialized = newReceiptTransactionCaste.Part.IsSerialized;
-            bool isLotTracked = newReceiptTransactionCaste.Part.IsTrackedByLotNumber;
+            bool isSerialized = newReceiptTransaction.Part.IsSerialized;
+            bool isLotTracked = newReceiptTransaction.Part.IsTrackedByLotNumber;
 
             if (isSerialized || isLotTracked)
             {
-              double doubleZentatecTemp = 0.0;
-              double receivedQty = 1.0;
-              Decimal decimalZentatecTemp = (decimal) 0.0;
+              double partsReceived = 0.0;
+              double partsPerPurchaseUnit = 1.0;
+              Decimal purchaseQty = (decimal) 0.0;
 
-              newReceiptTransactionCaste.Quantity = receiptTransactionCaste.Quantity;
-              newReceiptTransactionCaste.GetActualReceivedQty(newReceiptTransactionCaste.TransType,
-                                                              ref doubleZentatecTemp,
-                                                              ref decimalZentatecTemp,
-                                                              ref receivedQty);
+              newReceiptTransaction.Quantity = receiptTransaction.Quantity;
+              newReceiptTransaction.GetActualReceivedQty(newReceiptTransaction.TransType,
+                                                              ref partsReceived,
+                                                              ref purchaseQty,
+                                                              ref partsPerPurchaseUnit);
 
               if (isSerialized && !isLotTracked)
                 retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveDirectShipment),
-                                          doubleZentatecTemp, newReceiptTransactionCaste.Part.PartKey);
+                                          partsReceived, newReceiptTransaction.Part.PartKey);
               else if (!isSerialized && isLotTracked)
                 retVal += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveDirectShipment),
-                                          doubleZentatecTemp, newReceiptTransactionCaste.Part.PartKey);
+                                          partsReceived, newReceiptTransaction.Part.PartKey);
               else if (isSerialized)
               {
                 if (isLotTracked)
                   retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPartApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromPreSaveDirectShipment),
-                                            doubleZentatecTemp, newReceiptTransactionCaste.Part.PartKey);
+                                            partsReceived, newReceiptTransaction.Part.PartKey);
               }
             }
             else
@@ -657,21 +657,21 @@ namespace Welririx.Inventory.Transactions
         String serialArrayKey               = (String)info[0];
 
         object serialPartObject = Welririx.UI.Web.SessionUtils.GetDatabaseSessionValue(VContext.Session, CurrentUser, serialArrayKey);
-        IReceiptTransaction receiptTransactionCaste  = (IReceiptTransaction)CompList.GetByID(m_REC_TRANSACTION);
-        IIssueTransaction issueTransactionCaste      = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
+        IReceiptTransaction receiptTransaction  = (IReceiptTransaction)CompList.GetByID(m_REC_TRANSACTION);
+        IIssueTransaction issueTransaction      = (IIssueTransaction)CompList.GetByID(m_ISS_TRANSACTION);
 
-        if (serialPartObject != null && receiptTransactionCaste != null && issueTransactionCaste != null)
+        if (serialPartObject != null && receiptTransaction != null && issueTransaction != null)
         {
           //
           // Set the serial tracking of the Receipt Transaction
           //
           object[,] trackedParts = (object[,])serialPartObject;
 
-          receiptTransactionCaste.OverrideSerial = true;
-          receiptTransactionCaste.TrackedParts   = trackedParts;
+          receiptTransaction.OverrideSerial = true;
+          receiptTransaction.TrackedParts   = trackedParts;
 
-          issueTransactionCaste.OverrideSerial = true;
-          issueTransactionCaste.TrackedParts   = trackedParts;
+          issueTransaction.OverrideSerial = true;
+          issueTransaction.TrackedParts   = trackedParts;
 
           if (retVal.IsSuccess)
           {
@@ -683,7 +683,7 @@ namespace Welririx.Inventory.Transactions
             if (retVal.IsSuccess)
             {
               System.Collections.Hashtable htParts = new System.Collections.Hashtable();
-              htParts.Add(receiptTransactionCaste.Part.PartNumber, trackedParts);
+              htParts.Add(receiptTransaction.Part.PartNumber, trackedParts);
               SaveStateValue("SV_TrackedParts",htParts);
             }
           }
@@ -700,50 +700,50 @@ namespace Welririx.Inventory.Transactions
       //
       // Cast the ReturnToVendorTransaction object
       //
-      IReturnToVendorTransaction newReturnToVendorTransactionCaste = (IReturnToVendorTransaction)NewComponent("Welririx.Inventory.ReturnToVendorTransaction");
-      IReturnToVendorTransaction receiptTransactionCaste           = (IReturnToVendorTransaction)CompList.GetByID(m_RTV_TRANSACTION);
+      IReturnToVendorTransaction newReturnToVendorTransaction = (IReturnToVendorTransaction)NewComponent("Welririx.Inventory.ReturnToVendorTransaction");
+      IReturnToVendorTransaction returnToVendorTransaction    = (IReturnToVendorTransaction)CompList.GetByID(m_RTV_TRANSACTION);
       Welririx.Core.Data.DBOperativeCollection dbOperatives = new Welririx.Core.Data.DBOperativeCollection();
       //
       // Proceed with Save
       //
-      if (newReturnToVendorTransactionCaste != null && receiptTransactionCaste != null)
+      if (newReturnToVendorTransaction != null && returnToVendorTransaction != null)
       {
         //
         // Area must be valid for saving the return
         //
-        newReturnToVendorTransactionCaste.StockArea.StockArea = receiptTransactionCaste.StockArea.StockArea;
-        newReturnToVendorTransactionCaste.StockArea.IsDeleted = 0;
-        retVal = newReturnToVendorTransactionCaste.StockArea.LoadByID();
+        newReturnToVendorTransaction.StockArea.StockArea = returnToVendorTransaction.StockArea.StockArea;
+        newReturnToVendorTransaction.StockArea.IsDeleted = 0;
+        retVal = newReturnToVendorTransaction.StockArea.LoadByID();
 
         if (retVal.IsSuccess && retVal.IsNoDataFound == false)
         {
-          newReturnToVendorTransactionCaste.Part.PartNumber = receiptTransactionCaste.Part.PartNumber;
-          newReturnToVendorTransactionCaste.Part.IsDeleted = 0;
-          retVal += newReturnToVendorTransactionCaste.Part.LoadByID();
+          newReturnToVendorTransaction.Part.PartNumber = returnToVendorTransaction.Part.PartNumber;
+          newReturnToVendorTransaction.Part.IsDeleted = 0;
+          retVal += newReturnToVendorTransaction.Part.LoadByID();
 
           if (retVal.IsSuccess && retVal.IsNoDataFound == false)
           {
-            int       sipKey           = newReturnToVendorTransactionCaste.StockInformation.StockInformationKey;
+            int       stkInfoKey       = newReturnToVendorTransaction.StockInformation.StockInformationKey;
 
             // Suffix for returning from a popup applet
             string    suffix           = "RFD";
             // Get the direct shipment transaction number
-            int    transactionNumber   = receiptTransactionCaste.DirectShipmentTransactionNumber.TransactionNumber;
+            int    transactionNumber   = returnToVendorTransaction.DirectShipmentTransactionNumber.TransactionNumber;
 
-            bool isSerialized = newReturnToVendorTransactionCaste.Part.IsSerialized;
-            bool isLotTracked = newReturnToVendorTransactionCaste.Part.IsTrackedByLotNumber;
+            bool isSerialized = newReturnToVendorTransaction.Part.IsSerialized;
+            bool isLotTracked = newReturnToVendorTransaction.Part.IsTrackedByLotNumber;
 
             if (isSerialized && !isLotTracked)
               retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromSaveReturnFromDirectShipment),
-                                        sipKey, suffix, transactionNumber);
+                                        stkInfoKey, suffix, transactionNumber);
             else if (!isSerialized && isLotTracked)
               retVal += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromSaveReturnFromDirectShipment),
-                                        sipKey, suffix, transactionNumber);
+                                        stkInfoKey, suffix, transactionNumber);
             else if (isSerialized && isLotTracked)
             {
               if (isLotTracked)
                 retVal += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet", new Welririx.UI.Web.Events.EventDelegate(ReturnFromSaveReturnFromDirectShipment),
-                                          sipKey, suffix, transactionNumber);  
+                                          stkInfoKey, suffix, transactionNumber);  
             }
             else
               retVal += SaveReturnFromDirectShipment();
