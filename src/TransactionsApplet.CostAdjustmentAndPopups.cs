@@ -170,8 +170,8 @@ namespace Welririx.Inventory.Transactions
 		{
       object objReturnValue = null;
 
-			string ltProcessStageLocal = objKey.ToString();
-			switch(ltProcessStageLocal)
+			string ltTransactionType = objKey.ToString();
+			switch(ltTransactionType)
 			{
 				case "Issue" :
 					objReturnValue = "ISS";
@@ -255,10 +255,8 @@ namespace Welririx.Inventory.Transactions
 		#region Add Vendor Popup with no Parameter
 		public Result OnVendorPopup()
 		{
-			Result result = Result.Success;
 			string strVendor = (string) GetControlValContaining("ebVendor");
-			result = CallChildApplet("Welririx.Resources.VendorPopupApplet", new EventDelegate(OnVendorPopupClosed), strVendor);
-			return result;
+			return CallChildApplet("Welririx.Resources.VendorPopupApplet", new EventDelegate(OnVendorPopupClosed), strVendor);
 		}
 		public Result OnVendorPopupClosed(params Object[] parameters)
 		{
@@ -277,10 +275,8 @@ namespace Welririx.Inventory.Transactions
 		#region Add Manufacturer Popup
 		public Result OnManufacturerPopup()
 		{
-			Result result = Result.Success;
 			string strManufacturer = (string)GetControlValContaining("ebManufacturer");
-			result = CallChildApplet("Welririx.Resources.ManufacturerPopupApplet",new EventDelegate(OnManufacturerPopupClosed), strManufacturer);
-			return result;
+			return CallChildApplet("Welririx.Resources.ManufacturerPopupApplet",new EventDelegate(OnManufacturerPopupClosed), strManufacturer);
 		}
 		public Result OnManufacturerPopupClosed(params Object[] parameters)
 		{
@@ -299,19 +295,17 @@ namespace Welririx.Inventory.Transactions
 		#region Requisition PopUp
 		public Result OnRequisitionPopup()
 		{
-      Result result = Result.Success;
-      result = CallChildApplet("Welririx.Inventory.Transactions.RequisitionLineItemPopupApplet", new EventDelegate(OnRequisitionPopupClosed), null);
-      return result;
+      return CallChildApplet("Welririx.Inventory.Transactions.RequisitionLineItemPopupApplet", new EventDelegate(OnRequisitionPopupClosed), null);
     }
     public Result OnRequisitionPopupClosed(params Object[] val)
     {
       Result result = Result.Success;
       if(val!=null && val.Length > 0)
       {
-        int items = val[1].CastToInt();
+        int lineItem = val[1].CastToInt();
         int req = val[0].CastToInt();
         SetControlValue("ebRequisition", req);
-        SetControlValue("ebRequisitionLineItem", items);
+        SetControlValue("ebRequisitionLineItem", lineItem);
       } 
       return result;
     }
@@ -477,11 +471,11 @@ namespace Welririx.Inventory.Transactions
 			Result result= Result.Success;
 			if(val!=null && val.Length > 0)
 			{
-				int items = val[1].CastToInt();
+				int lineItem = val[1].CastToInt();
         int po = val[0].CastToInt();
         int iDelivery = val[2].CastToInt();
         SetControlValue("ebPurchaseOrder", po);
-				SetControlValue("ebPOLineItem", items);
+				SetControlValue("ebPOLineItem", lineItem);
 				SetControlValue("ebPODelivery", iDelivery);
         result = OnPOLineItemChanged();
       }
@@ -511,23 +505,21 @@ namespace Welririx.Inventory.Transactions
     #region Reopen PO PopUp
     public Result OnPurchaseOrderDeliveryPopup()
     {
-      Result result = Result.Success;
       int iPO = GetControlValueContaining("ebReopenPO").CastToInt();
       int iPOLn = GetControlValueContaining("ebPOLineItem").CastToInt();
       int iPODel = GetControlValueContaining("ebPODelivery").CastToInt();
-      result = CallChildApplet("Welririx.Inventory.Transactions.POLineItemPopupApplet",new EventDelegate(OnPurchaseOrderDeliveryPopupClosed),iPO, iPOLn, iPODel, true);
-      return result;
+      return CallChildApplet("Welririx.Inventory.Transactions.POLineItemPopupApplet",new EventDelegate(OnPurchaseOrderDeliveryPopupClosed),iPO, iPOLn, iPODel, true);
     }
     public Result OnPurchaseOrderDeliveryPopupClosed(params Object[] val)
     {
       Result result = Result.Success;
       if(val!=null && val.Length > 0)
       {
-        int items = val[1].CastToInt();
+        int lineItem = val[1].CastToInt();
         int iPO = val[0].CastToInt();
         int iDelivery = val[2].CastToInt();
         SetControlValue("ebReopenPO", iPO);
-        SetControlValue("ebPOLineItem", items);
+        SetControlValue("ebPOLineItem", lineItem);
         SetControlValue("ebPODelivery", iDelivery);
       } 
       return result;
