@@ -101,7 +101,7 @@ namespace Welririx.Inventory.Transactions
                             }
                         }
 
-                        if (((IPartCatalog)disTran.StockInformation.Part).IsSerialized || ((IPartCatalog)disTran.StockInformation.Part).IsTrackedByLotNumber)
+                        if (disTran.StockInformation.Part.IsSerialized || disTran.StockInformation.Part.IsTrackedByLotNumber)
                         {
                             iCountTrackedParts += 1;
                         }
@@ -152,8 +152,8 @@ namespace Welririx.Inventory.Transactions
                                 }
                             }
 
-                            bIsSerialized = ((IPartCatalog)disTran.StockInformation.Part).IsSerialized;
-                            bIsLotTracked = ((IPartCatalog)disTran.StockInformation.Part).IsTrackedByLotNumber;
+                            bIsSerialized = disTran.StockInformation.Part.IsSerialized;
+                            bIsLotTracked = disTran.StockInformation.Part.IsTrackedByLotNumber;
 
                             if (bIsSerialized || bIsLotTracked)
                             {
@@ -402,9 +402,9 @@ namespace Welririx.Inventory.Transactions
                 part.LoadByID();
 
                 bool bSerialized    = part.IsSerialized;
-                bool bLotter        = part.IsTrackedByLotNumber;
+                bool bLotTracked    = part.IsTrackedByLotNumber;
 
-                if (bSerialized && !bLotter)
+                if (bSerialized && !bLotTracked)
                 {
                     for (int r = 0; r < arrTrackedParts.GetLength(0); r++)
                     {
@@ -417,7 +417,7 @@ namespace Welririx.Inventory.Transactions
                         
                     }
                 }
-                else if (!bSerialized && bLotter != false)
+                else if (!bSerialized && bLotTracked != false)
                 {
                     for (int r = 0; r < arrTrackedParts.GetLength(0); r++)
                     {
@@ -433,7 +433,7 @@ namespace Welririx.Inventory.Transactions
                 }
                 else if (bSerialized == true)
                 {
-                    if (bLotter)
+                    if (bLotTracked)
                     {
                         for (int r = 0; r < arrTrackedParts.GetLength(0); r++)
                         {
@@ -641,12 +641,12 @@ namespace Welririx.Inventory.Transactions
             }
 
             // service request number
-            int iKittingNumber = Converter.CastToInt(GetControlValueContaining("ebServiceNumber"));
+            int iServiceRequestNumber = Converter.CastToInt(GetControlValueContaining("ebServiceNumber"));
 
             //Call the lookup popup  
             res = CallChildApplet("Welririx.CRM.SRLookupApplet",
                                   new EventDelegate(this.BackFromServiceRequestPopup),
-                                  bUseCloseModalView, false, iKittingNumber, false);
+                                  bUseCloseModalView, false, iServiceRequestNumber, false);
             return res;
         }
 
