@@ -284,8 +284,8 @@ namespace Welririx.Inventory.Transactions {
                     double PartQty = double.Parse(oKitPartQty[tss.ActionNodeId].ToString());
 
                     DataTable dt = oKitStockInfo[tss.ActionNodeId] as DataTable;
-                    foreach (DataRow drDummy in dt.Rows) {
-                        if (drDummy["StockLocation"].ToString() == gr.Cells["StockLocation"].Value.ToString()) {
+                    foreach (DataRow drExisting in dt.Rows) {
+                        if (drExisting["StockLocation"].ToString() == gr.Cells["StockLocation"].Value.ToString()) {
                             string sValidationFieldName = gridstate.ID + "!" + "StockLocation";
                             res = Page.AddCommand(new CmdSetValidationMsg(sValidationFieldName, "Record with the same location already exists."));
                             foundRecord = true;
@@ -339,8 +339,8 @@ namespace Welririx.Inventory.Transactions {
 
                             oKitQtySpecified[tss.ActionNodeId] = Qty;
 
-                            string sQtySpecidName = GetDecoratedName("ebQtySpecified");
-                            res = SetControlValue(sQtySpecidName, Qty);
+                            string sQtySpecName = GetDecoratedName("ebQtySpecified");
+                            res = SetControlValue(sQtySpecName, Qty);
                         }
                     }
                 }
@@ -386,8 +386,8 @@ namespace Welririx.Inventory.Transactions {
                     double PartQty = double.Parse(oKitPartQty[tss.ActionNodeId].ToString());
 
                     DataTable dt = oKitStockInfo[tss.ActionNodeId] as DataTable;
-                    foreach (DataRow drDummy in dt.Rows) {
-                        if (drDummy["StkKey"].ToString() != gr.Cells["StkKey"].Value.ToString() && drDummy["StockLocation"].ToString() == gr.Cells["StockLocation"].Value.ToString()) {
+                    foreach (DataRow drExisting in dt.Rows) {
+                        if (drExisting["StkKey"].ToString() != gr.Cells["StkKey"].Value.ToString() && drExisting["StockLocation"].ToString() == gr.Cells["StockLocation"].Value.ToString()) {
                             string sValidationFieldName = gridstate.ID + "!" + "StockLocation";
                             res = Page.AddCommand(new CmdSetValidationMsg(sValidationFieldName, "Record with the same location already exists."));
                             foundRecord = true;
@@ -443,8 +443,8 @@ namespace Welririx.Inventory.Transactions {
 
                             oKitQtySpecified[tss.ActionNodeId] = Qty;
 
-                            string sQtySpecidName = GetDecoratedName("ebQtySpecified");
-                            res = SetControlValue(sQtySpecidName, Qty);
+                            string sQtySpecName = GetDecoratedName("ebQtySpecified");
+                            res = SetControlValue(sQtySpecName, Qty);
                         }
                     }
                 }
@@ -490,8 +490,8 @@ namespace Welririx.Inventory.Transactions {
 
                     oKitQtySpecified[tss.ActionNodeId] = Qty;
 
-                    string sQtySpecidName = GetDecoratedName("ebQtySpecified");
-                    res = SetControlValue(sQtySpecidName, Qty);
+                    string sQtySpecName = GetDecoratedName("ebQtySpecified");
+                    res = SetControlValue(sQtySpecName, Qty);
                 }
             }
 
