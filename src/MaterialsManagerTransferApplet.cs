@@ -44,7 +44,7 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 			result += base.SetDefaultValues();
-			base.CompList.Add("Welririx.Inventory.TransferTransaction", "TransferTransaction");
+			base.CompList.Add("Welririx.Inventory.TransferTransaction", m_BO_TransferTransaction);
 			return result;
 		}
 
@@ -127,51 +127,51 @@ namespace Welririx.Inventory.Transactions
 		    if (Page.ViewPage.Contains("FinishTransaction"))
 		    {
 		        var groupBox = (GroupBox) FindControl("gbList");
-		        var label = (Label) FindControl("lblCount");
-		        label.Text = m_Transactions.Count.ToString();
+		        var lblCount = (Label) FindControl("lblCount");
+		        lblCount.Text = m_Transactions.Count.ToString();
 		        if (m_Transactions != null && groupBox != null)
 		        {
-		            int num = 35;
+		            int vertPos = 35;
 
-		            var text = "";
+		            var transactionText = "";
 		            for (int i = 0; i < m_Transactions.Count; i++)
 		            {
-		                var arrayList = (ArrayList) m_Transactions[i];
+		                var transactionInfo = (ArrayList) m_Transactions[i];
 		                var textTemplate = new TextTemplate();
-		                textTemplate.ID = "tt" + num;
-		                result += LoadLocalString(ref text, "TransferTransaction", "{0}", arrayList[2].ToString(),
-		                    arrayList[1].ToString());
-		                textTemplate.Template = text;
+		                textTemplate.ID = "tt" + vertPos;
+		                result += LoadLocalString(ref transactionText, m_TFR_TRANSACTION, "{0}", transactionInfo[2].ToString(),
+		                    transactionInfo[1].ToString());
+		                textTemplate.Template = transactionText;
 		                textTemplate.Style.Add("POSITION", "absolute");
 		                textTemplate.Style.Add("LEFT", "20px");
 		                textTemplate.AllowInternalLineBreak = false;
-		                string text2 = num + "px";
-		                textTemplate.Style.Add("TOP", text2);
+		                string position = vertPos + "px";
+		                textTemplate.Style.Add("TOP", position);
 		                textTemplate.Width = Unit.Pixel(600);
-		                var label2 = new Label();
-		                label2.ID = "lbl" + num;
-		                label2.Text = arrayList[0].ToString();
-		                label2.InfoViewer = "OpenTransferInfoviewer";
-		                textTemplate.Labels.Add(label2);
+		                var lblTransactionNumber = new Label();
+		                lblTransactionNumber.ID = "lbl" + vertPos;
+		                lblTransactionNumber.Text = transactionInfo[0].ToString();
+		                lblTransactionNumber.InfoViewer = "OpenTransferInfoviewer";
+		                textTemplate.Labels.Add(lblTransactionNumber);
 		                groupBox.Controls.Add(textTemplate);
 		                if (m_htTrackedParts != null)
 		                {
-		                    DisplayTrackedParts(arrayList[1].ToString(), ref num);
+		                    DisplayTrackedParts(transactionInfo[1].ToString(), ref vertPos);
 		                }
-		                num += 45;
+		                vertPos += 45;
 		            }
 		        }
 		    }
 		    else
 		    {
-		        var transferTransaction = (ITransferTransaction) CompList.GetByID("TransferTransaction");
+		        var transferTransaction = (ITransferTransaction) CompList.GetByID(m_BO_TransferTransaction);
 		        transferTransaction.StockArea.StockArea = m_StockAreaID;
 		        var editBox = (EditBox) FindControl("ebDate");
 		        if (editBox != null)
 		        {
 		            editBox.Value = ServerApplication.GetDateNow();
 		        }
-		        int num2 = 1;
+		        int rowNumber = 1;
 		        var grid = (Grid) FindControl("gTransfer");
 		        var dataTable = new DataTable();
 		        if (m_IsFulfillment)
@@ -231,7 +231,7 @@ namespace Welririx.Inventory.Transactions
 		                    Converter.CastToInt(current.Cells["gcLineItem"].Value),
 		                    Converter.CastToDouble(current.Cells["gcQtyOnHand"].Value), 0,
 		                    requisition.RequestingStockArea.StockArea);
-		                num2++;
+		                rowNumber++;
 		            }
 		        }
 		        else
@@ -244,18 +244,18 @@ namespace Welririx.Inventory.Transactions
 		            dataTable.Columns.Add("gcLocation", typeof (string));
 		            dataTable.Columns.Add("gcUOS", typeof (string));
 		            dataTable.Columns.Add("gcDestLocation", typeof (string));
-		            var stockInformation2 = NewComponent<IStockInformation>();
+		            var stockInformation = NewComponent<IStockInformation>();
 		            foreach (int stockInformationKey in _stockItems)
 		            {
-		                stockInformation2.StockInformationKey = stockInformationKey;
-		                Result loaded = stockInformation2.LoadByKey();
+		                stockInformation.StockInformationKey = stockInformationKey;
+		                Result loaded = stockInformation.LoadByKey();
 		                result += loaded;
 		                if (loaded.IsSuccess && !loaded.IsNoDataFound)
 		                {
-		                    dataTable.Rows.Add(stockInformation2.Part.PartNumber, 0, stockInformation2.QuantityAvailable,
-		                        stockInformation2.Part.Description, num2, stockInformation2.StockLocation.LocationName,
-		                        stockInformation2.Part.StockUnitOfMeasure.Code, "");
-		                    num2++;
+		                    dataTable.Rows.Add(stockInformation.Part.PartNumber, 0, stockInformation.QuantityAvailable,
+		                        stockInformation.Part.Description, rowNumber, stockInformation.StockLocation.LocationName,
+		                        stockInformation.Part.StockUnitOfMeasure.Code, "");
+		                    rowNumber++;
 		                }
 		            }
 		        }
@@ -271,11 +271,11 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 			GridState gridState = (GridState)GetControlValueContaining("gTransfer");
-			bool flag = !ValidatePageControls();
+			bool hasError = !ValidatePageControls();
 			result += ValidateChildApplets();
-			var transferTransaction = (ITransferTransaction)CompList.GetByID("TransferTransaction");
-			var transferTransaction2 = (ITransferTransaction)NewComponent("Welririx.Inventory.TransferTransaction");
-			result += transferTransaction2.BeginTransaction("SaveTransfer");
+			var transferTransaction = (ITransferTransaction)CompList.GetByID(m_BO_TransferTransaction);
+			var rowTransfer = (ITransferTransaction)NewComponent("Welririx.Inventory.TransferTransaction");
+			result += rowTransfer.BeginTransaction("SaveTransfer");
 			if (m_Transactions == null)
 			{
 				m_Transactions = new ArrayList();
@@ -286,38 +286,38 @@ namespace Welririx.Inventory.Transactions
 			}
 			IStockInformationCollection stockInformationColl = (IStockInformationCollection)NewComponent("Welririx.Inventory.StockInformationCollection");
 			DBOperativeCollection dBOperativeCollection = new DBOperativeCollection();
-			foreach (DataRow dataRow2 in gridState.Data.Table.Rows)
+			foreach (DataRow dataRow in gridState.Data.Table.Rows)
 			{
-				bool flag2 = true;
-				ArrayList arrayList = new ArrayList();
-				result += transferTransaction2.Clear();
-				string partNo = dataRow2["gcPartNumber"].ToString();
-				double transferQty = Converter.CastToDouble(dataRow2["gcTransferQty"]);
-				var stockLocationName = dataRow2["gcLocation"].ToString();
-				string text = "";
-				string text2 = "";
-				transferTransaction2.DestinationBudgetKey = transferTransaction.DestinationBudgetKey;
-				transferTransaction2.SourceBudgetKey = transferTransaction.SourceBudgetKey;
-				transferTransaction2.TransactionDateTime = transferTransaction.TransactionDateTime;
-				transferTransaction2.ReceivedBy = transferTransaction.ReceivedBy;
-				transferTransaction2.StockArea = transferTransaction.StockArea;
-				transferTransaction2.DestinationArea = transferTransaction.DestinationArea;
-				transferTransaction2.TransferReason = transferTransaction.TransferReason;
-				transferTransaction2.Comments = transferTransaction.Comments;
-				transferTransaction2.TransactionBy.EmployeeID = CurrentUser.Employee.EmployeeID;
-				transferTransaction2.Quantity = transferQty;
-				if (transferTransaction2.Quantity <= 0.0)
+				bool canTransfer = true;
+				ArrayList transactionInfo = new ArrayList();
+				result += rowTransfer.Clear();
+				string partNo = dataRow["gcPartNumber"].ToString();
+				double transferQty = Converter.CastToDouble(dataRow["gcTransferQty"]);
+				var stockLocationName = dataRow["gcLocation"].ToString();
+				string destLocationName = "";
+				string destStockArea = "";
+				rowTransfer.DestinationBudgetKey = transferTransaction.DestinationBudgetKey;
+				rowTransfer.SourceBudgetKey = transferTransaction.SourceBudgetKey;
+				rowTransfer.TransactionDateTime = transferTransaction.TransactionDateTime;
+				rowTransfer.ReceivedBy = transferTransaction.ReceivedBy;
+				rowTransfer.StockArea = transferTransaction.StockArea;
+				rowTransfer.DestinationArea = transferTransaction.DestinationArea;
+				rowTransfer.TransferReason = transferTransaction.TransferReason;
+				rowTransfer.Comments = transferTransaction.Comments;
+				rowTransfer.TransactionBy.EmployeeID = CurrentUser.Employee.EmployeeID;
+				rowTransfer.Quantity = transferQty;
+				if (rowTransfer.Quantity <= 0.0)
 				{
 					continue;
 				}
 				if (m_IsFulfillment)
 				{
-					text2 = dataRow2["gcDestStockArea"].ToString();
-					transferTransaction2.DestinationArea.StockArea = text2;
-					result += transferTransaction2.DestinationArea.Load();
-					if (transferTransaction2.DestinationArea.StockAreaKey < 2)
+					destStockArea = dataRow["gcDestStockArea"].ToString();
+					rowTransfer.DestinationArea.StockArea = destStockArea;
+					result += rowTransfer.DestinationArea.Load();
+					if (rowTransfer.DestinationArea.StockAreaKey < 2)
 					{
-						flag2 = false;
+						canTransfer = false;
 					}
 					dBOperativeCollection.Clear();
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockArea", ComparisonOperator.Equal, m_StockAreaID));
@@ -327,15 +327,15 @@ namespace Welririx.Inventory.Transactions
 					result += stockInformationColl.Load(dBOperativeCollection);
 					if (result.IsSuccess && ((ICollection)stockInformationColl).Count > 0)
 					{
-						transferTransaction2.StockInformation.StockInformationKey = Converter.CastToInt(((IComponentCollection)stockInformationColl)[0].GetProperty("StockInformationKey"));
-						result += transferTransaction2.StockInformation.Load();
+						rowTransfer.StockInformation.StockInformationKey = Converter.CastToInt(stockInformationColl[0].GetProperty("StockInformationKey"));
+						result += rowTransfer.StockInformation.Load();
 					}
 					else
 					{
-						flag2 = false;
+						canTransfer = false;
 					}
 					dBOperativeCollection.Clear();
-					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockArea", ComparisonOperator.Equal, text2));
+					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockArea", ComparisonOperator.Equal, destStockArea));
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.Part.PartNumber", ComparisonOperator.Equal, partNo));
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.PrimaryLocation", ComparisonOperator.Equal, 'Y'));
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.IsDeleted", ComparisonOperator.Equal, 0));
@@ -343,97 +343,97 @@ namespace Welririx.Inventory.Transactions
 					result += stockInformationColl.Load(dBOperativeCollection);
 					if (result.IsSuccess && ((ICollection)stockInformationColl).Count > 0)
 					{
-						transferTransaction2.DestinationStockedPart.StockInformationKey = Converter.CastToInt(((IComponentCollection)stockInformationColl)[0].GetProperty("StockInformationKey"));
-						result += transferTransaction2.DestinationStockedPart.Load();
+						rowTransfer.DestinationStockedPart.StockInformationKey = Converter.CastToInt(stockInformationColl[0].GetProperty("StockInformationKey"));
+						result += rowTransfer.DestinationStockedPart.Load();
 					}
 					else
 					{
-						flag2 = false;
+						canTransfer = false;
 					}
-					transferTransaction2.RequisitionLineItem.LineItemSingleKey = Converter.CastToInt(dataRow2["gcKey"]);
+					rowTransfer.RequisitionLineItem.LineItemSingleKey = Converter.CastToInt(dataRow["gcKey"]);
 				}
 				else
 				{
-					text = dataRow2["gcDestLocation"].ToString();
-					transferTransaction2.StockArea.IsDeleted = 0;
-					result += transferTransaction2.StockArea.LoadByID();
-					transferTransaction2.StockInformation.StockArea = transferTransaction2.StockArea;
-					transferTransaction2.StockInformation.IsDeleted = 0;
-					transferTransaction2.DestinationArea.IsDeleted = 0;
-					result += transferTransaction2.DestinationArea.LoadByID();
-					transferTransaction2.DestinationStockedPart.StockArea = transferTransaction2.DestinationArea;
-					transferTransaction2.DestinationStockedPart.IsDeleted = 0;
-					transferTransaction2.DestinationStockedPart.StockLocation.StockArea = transferTransaction2.DestinationArea;
-					transferTransaction2.DestinationStockedPart.StockLocation.IsDeleted = 0;
-					transferTransaction2.DestinationStockedPart.StockLocation.LocationName = text;
-					result += transferTransaction2.DestinationStockedPart.StockLocation.LoadByID();
-					transferTransaction2.DestinationStockedPart.Part.PartNumber = partNo;
-					transferTransaction2.DestinationStockedPart.Part.IsDeleted = 0;
-					result += transferTransaction2.DestinationStockedPart.Part.LoadByID();
-					result += transferTransaction2.DestinationStockedPart.Load();
-					if (!flag && transferTransaction2.DestinationStockedPart.StockInformationKey < 2)
+					destLocationName = dataRow["gcDestLocation"].ToString();
+					rowTransfer.StockArea.IsDeleted = 0;
+					result += rowTransfer.StockArea.LoadByID();
+					rowTransfer.StockInformation.StockArea = rowTransfer.StockArea;
+					rowTransfer.StockInformation.IsDeleted = 0;
+					rowTransfer.DestinationArea.IsDeleted = 0;
+					result += rowTransfer.DestinationArea.LoadByID();
+					rowTransfer.DestinationStockedPart.StockArea = rowTransfer.DestinationArea;
+					rowTransfer.DestinationStockedPart.IsDeleted = 0;
+					rowTransfer.DestinationStockedPart.StockLocation.StockArea = rowTransfer.DestinationArea;
+					rowTransfer.DestinationStockedPart.StockLocation.IsDeleted = 0;
+					rowTransfer.DestinationStockedPart.StockLocation.LocationName = destLocationName;
+					result += rowTransfer.DestinationStockedPart.StockLocation.LoadByID();
+					rowTransfer.DestinationStockedPart.Part.PartNumber = partNo;
+					rowTransfer.DestinationStockedPart.Part.IsDeleted = 0;
+					result += rowTransfer.DestinationStockedPart.Part.LoadByID();
+					result += rowTransfer.DestinationStockedPart.Load();
+					if (!hasError && rowTransfer.DestinationStockedPart.StockInformationKey < 2)
 					{
 						string stringID = "LocationRequired";
 						LoadLocalString(ref stringID, stringID, partNo);
 						result += OpenMessageBox(stringID);
-						flag = true;
+						hasError = true;
 					}
-					transferTransaction2.StockInformation.StockLocation.IsDeleted = 0;
-					transferTransaction2.StockInformation.StockLocation.StockArea = transferTransaction2.StockArea;
-					transferTransaction2.StockInformation.StockLocation.LocationName = stockLocationName;
-					result += transferTransaction2.StockInformation.StockLocation.LoadByID();
-					transferTransaction2.StockInformation.Part.PartNumber = partNo;
-					transferTransaction2.StockInformation.Part.IsDeleted = 0;
-					result += transferTransaction2.StockInformation.Part.LoadByID();
-					result += transferTransaction2.StockInformation.Load();
+					rowTransfer.StockInformation.StockLocation.IsDeleted = 0;
+					rowTransfer.StockInformation.StockLocation.StockArea = rowTransfer.StockArea;
+					rowTransfer.StockInformation.StockLocation.LocationName = stockLocationName;
+					result += rowTransfer.StockInformation.StockLocation.LoadByID();
+					rowTransfer.StockInformation.Part.PartNumber = partNo;
+					rowTransfer.StockInformation.Part.IsDeleted = 0;
+					result += rowTransfer.StockInformation.Part.LoadByID();
+					result += rowTransfer.StockInformation.Load();
 				}
-				if (flag)
+				if (hasError)
 				{
 					continue;
 				}
-				if (flag2)
+				if (canTransfer)
 				{
 					try
 				    {
-				        if (transferTransaction2.DestinationStockedPart.StockInformationKey !=
-				            transferTransaction2.StockInformation.StockInformationKey)
+				        if (rowTransfer.DestinationStockedPart.StockInformationKey !=
+				            rowTransfer.StockInformation.StockInformationKey)
 				        {
 				            if (m_htTrackedParts != null && m_htTrackedParts.ContainsKey(partNo))
 				            {
 				                object[,] properties = (object[,]) m_htTrackedParts[partNo];
-				                transferTransaction2.TrackedParts = properties;
+				                rowTransfer.TrackedParts = properties;
 				            }
-				            transferTransaction2.ProcessCollectionsRecursively = true;
-				            var number = 0d;
-				            result += transferTransaction2.AddTransfer(ref number);
+				            rowTransfer.ProcessCollectionsRecursively = true;
+				            var quantityAvailable = 0d;
+				            result += rowTransfer.AddTransfer(ref quantityAvailable);
 				            if (result.IsSuccess)
 				            {
-				                arrayList.Add(transferTransaction2.TransactionNumber);
-				                arrayList.Add(transferTransaction2.DestinationStockedPart.Part.PartNumber);
-				                arrayList.Add(transferTransaction2.Quantity);
-				                m_Transactions.Add(arrayList);
+				                transactionInfo.Add(rowTransfer.TransactionNumber);
+				                transactionInfo.Add(rowTransfer.DestinationStockedPart.Part.PartNumber);
+				                transactionInfo.Add(rowTransfer.Quantity);
+				                m_Transactions.Add(transactionInfo);
 				            }
 				            else
 				            {
-				                flag = true;
+				                hasError = true;
 				            }
 				        }
 				    }
                     catch (Exception ex)
 				    {
 				        OpenErrorBox(ex);
-				        flag = true;
+				        hasError = true;
 				    }
 				}
 			}
-			if (result.IsSuccess && !flag)
+			if (result.IsSuccess && !hasError)
 			{
-				result += transferTransaction2.CommitTransaction("SaveTransfer");
+				result += rowTransfer.CommitTransaction("SaveTransfer");
 				result += SetViewPage(PagePath + "/MaterialsManager/FinishTransaction.aspx");
 			}
 			else
 			{
-				result += transferTransaction2.RollBackTransaction("SaveTransfer");
+				result += rowTransfer.RollBackTransaction("SaveTransfer");
 			    if (result.Code == 1254996L)
 			    {
 			        var resID = "QuantitiesNotMatch";
@@ -454,61 +454,61 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 			GridState gridState = (GridState)GetControlValueContaining("gTransfer");
-			bool flag = true;
+			bool isValid = true;
 			if (gridState.UpdatedRows.Count > 0)
 			{
-				double num = Converter.CastToDouble(gridState.UpdatedRows[0].Cells["gcTransferQty"].Value);
-				string text = gridState.UpdatedRows[0].Cells["gcPartNumber"].Value.ToString();
+				double transferQty = Converter.CastToDouble(gridState.UpdatedRows[0].Cells["gcTransferQty"].Value);
+				string partNo = gridState.UpdatedRows[0].Cells["gcPartNumber"].Value.ToString();
 				var stockInformation = (IStockInformation)NewComponent("Welririx.Inventory.StockInformation");
 				if (m_IsFulfillment)
 				{
 					var lineItemSingle = (ILineItemSingle)NewComponent("Welririx.Inventory.MaterialsManagement.LineItemSingle");
 					lineItemSingle.LineItemSingleKey = Converter.CastToInt(gridState.UpdatedRows[0].Cells["gcKey"].Value);
 					result += lineItemSingle.Load();
-					double num2 = lineItemSingle.Quantity - lineItemSingle.QuantityIssued;
-					if (num > num2)
+					double remainingQty = lineItemSingle.Quantity - lineItemSingle.QuantityIssued;
+					if (transferQty > remainingQty)
 					{
 						string resourceID = "TooMuchTransfer";
 						result += LoadLocalString(ref resourceID, resourceID);
 						result += SetValidationMessage("gTransfer!gcTransferQty", resourceID);
-						result += gridState.SetCellValue("_EDITOR_RECORD_", gridState.Columns["gcTransferQty"], num2);
-						flag = false;
+						result += gridState.SetCellValue("_EDITOR_RECORD_", gridState.Columns["gcTransferQty"], remainingQty);
+						isValid = false;
 					}
 					var dBOperativeCollection = new DBOperativeCollection();
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockArea", ComparisonOperator.Equal, m_StockAreaID));
-					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.Part.PartNumber", ComparisonOperator.Equal, text));
+					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.Part.PartNumber", ComparisonOperator.Equal, partNo));
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.PrimaryLocation", ComparisonOperator.Equal, 'Y'));
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.IsDeleted", ComparisonOperator.Equal, 0));
 					result += stockInformation.Load(dBOperativeCollection);
 				}
 				else
 				{
-					if (!isValidStockItem(GetControlValueContaining<string>("ebDestinationStockArea"), gridState.UpdatedRows[0].Cells["gcDestLocation"].Value.ToString(), text))
+					if (!isValidStockItem(GetControlValueContaining<string>("ebDestinationStockArea"), gridState.UpdatedRows[0].Cells["gcDestLocation"].Value.ToString(), partNo))
 					{
 						result += SetValidationMessage("gTransfer!gcDestLocation", LoadLocalString("NotStockedAtDestLocation"));
-						flag = false;
+						isValid = false;
 					}
-					string text2 = gridState.UpdatedRows[0].Cells["gcLocation"].Value.ToString();
-					string text3 = GetControlValueContaining("ebSourceStockArea").ToString();
-					stockInformation.StockArea.StockArea = text3;
+					string locationName = gridState.UpdatedRows[0].Cells["gcLocation"].Value.ToString();
+					string sourceStockArea = GetControlValueContaining("ebSourceStockArea").ToString();
+					stockInformation.StockArea.StockArea = sourceStockArea;
 					stockInformation.StockArea.IsDeleted = 0;
 					result += stockInformation.StockArea.Load();
-					stockInformation.Part.PartNumber = text;
+					stockInformation.Part.PartNumber = partNo;
 					stockInformation.Part.IsDeleted = 0;
 					result += stockInformation.Part.Load();
 					stockInformation.StockLocation.StockArea = stockInformation.StockArea;
-					stockInformation.StockLocation.LocationName = text2;
+					stockInformation.StockLocation.LocationName = locationName;
 					result += stockInformation.StockLocation.Load();
 					stockInformation.IsDeleted = 0;
 					result += stockInformation.LoadByID();
 				}
-				if (stockInformation.QuantityAvailable < num)
+				if (stockInformation.QuantityAvailable < transferQty)
 				{
 					result += SetValidationMessage("gTransfer!gcTransferQty", LoadLocalString("TransferMoreThanAvailable"));
-					flag = false;
+					isValid = false;
 				}
 			}
-			if (flag)
+			if (isValid)
 			{
 				result += gridState.AcceptEdits();
 				result += gridState.SynchronizeDataView("");
@@ -520,10 +520,10 @@ namespace Welririx.Inventory.Transactions
 		public Result OpenTransferInfoviewer(object oNum)
 		{
 			Result result = Result.Success;
-			string text = ((object)GetControlValueContaining(base.VContext.SourceID)).ToString();
-			if (text != null)
+			string transactionNumber = GetControlValueContaining(base.VContext.SourceID).ToString();
+			if (transactionNumber != null)
 			{
-				result += CallChildApplet("Welririx.Inventory.Transactions.TransactionInfoViewerApplet", null, text);
+				result += CallChildApplet("Welririx.Inventory.Transactions.TransactionInfoViewerApplet", null, transactionNumber);
 			}
 			return result;
 		}
@@ -531,7 +531,7 @@ namespace Welririx.Inventory.Transactions
 		public Result OnStockAreaPopup()
 		{
 			Result result = Result.Success;
-			string controlVal = ((object)GetControlValueContaining(base.VContext.SourceID)).ToString();
+			string controlVal = GetControlValueContaining(base.VContext.SourceID).ToString();
 			result += CallChildApplet("Welririx.Inventory.Setup.StockAreaPopupApplet", OnStockAreaPopupClosed, true, controlVal);
 			return result;
 		}
@@ -539,9 +539,9 @@ namespace Welririx.Inventory.Transactions
 		public Result OnStockAreaPopupClosed(params object[] parameters)
 		{
 			Result result = Result.Success;
-			if (parameters != null && parameters.Length > 0 && parameters[0] is string text)
+			if (parameters != null && parameters.Length > 0 && parameters[0] is string stockArea)
 			{
-				result += SetControlValue(base.VContext.SourceID, text);
+				result += SetControlValue(base.VContext.SourceID, stockArea);
 				OnDestinationSAUpdate();
 			}
 			return result;
@@ -553,15 +553,15 @@ namespace Welririx.Inventory.Transactions
 			var stockInformation = (IStockInformation)NewComponent("Welririx.Inventory.StockInformation");
 			var dBOperativeCollection = new DBOperativeCollection();
 			var gridState = (GridState)GetControlValueContaining("gTransfer");
-			object controlValueContaining = GetControlValueContaining("ebDestinationStockArea");
-			if (controlValueContaining != null)
+			object destStockAreaValue = GetControlValueContaining("ebDestinationStockArea");
+			if (destStockAreaValue != null)
 			{
-				string controlValString = controlValueContaining.ToString();
+				string destStockArea = destStockAreaValue.ToString();
 				foreach (DataRow dataRow in gridState.Data.Table.Rows)
 				{
 					dBOperativeCollection.Clear();
 					string id = "StockInformation.StockArea.StockArea";
-					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", id, ComparisonOperator.Equal, controlValString));
+					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", id, ComparisonOperator.Equal, destStockArea));
 					id = "StockInformation.Part.PartNumber";
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", id, ComparisonOperator.Equal, dataRow["gcPartNumber"].ToString()));
 					id = "StockInformation.IsDeleted";
@@ -569,12 +569,12 @@ namespace Welririx.Inventory.Transactions
 					id = "StockInformation.PrimaryLocation";
 					dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", id, ComparisonOperator.Equal, "Y"));
 					result = stockInformation.Load(dBOperativeCollection);
-					string obj = "";
+					string locationName = "";
 					if (result.IsSuccess && !result.IsNoDataFound)
 					{
-						obj = stockInformation.StockLocation.LocationName;
+						locationName = stockInformation.StockLocation.LocationName;
 					}
-					dataRow["gcDestLocation"] = obj;
+					dataRow["gcDestLocation"] = locationName;
 				}
 				result += gridState.Refresh(true);
 			}
@@ -584,8 +584,8 @@ namespace Welririx.Inventory.Transactions
 		public Result MaterialsManagerPreSaveTransfer()
 		{
 			Result result = Result.Success;
-			var transferTransaction = (ITransferTransaction)CompList.GetByID("TransferTransaction");
-			var transferTransaction2 = (ITransferTransaction)NewComponent("Welririx.Inventory.TransferTransaction");
+			var transferTransaction = (ITransferTransaction)CompList.GetByID(m_BO_TransferTransaction);
+			var rowTransfer = (ITransferTransaction)NewComponent("Welririx.Inventory.TransferTransaction");
 			var stockInformationColl = (IStockInformationCollection)NewComponent("Welririx.Inventory.StockInformationCollection");
 			var dBOperativeCollection = new DBOperativeCollection();
 			var gridState = (GridState)GetControlValueContaining("gTransfer");
@@ -594,44 +594,44 @@ namespace Welririx.Inventory.Transactions
 			{
 				foreach (DataRow dataRow in gridState.Data.Table.Rows)
 				{
-					string text = dataRow["gcPartNumber"].ToString();
-					transferTransaction2.Clear();
-					transferTransaction2.StockArea.StockArea = transferTransaction.StockArea.StockArea;
-					transferTransaction2.StockArea.IsDeleted = 0;
-					result += transferTransaction2.StockArea.LoadByID();
+					string partNo = dataRow["gcPartNumber"].ToString();
+					rowTransfer.Clear();
+					rowTransfer.StockArea.StockArea = transferTransaction.StockArea.StockArea;
+					rowTransfer.StockArea.IsDeleted = 0;
+					result += rowTransfer.StockArea.LoadByID();
 					if (m_IsFulfillment)
 					{
 						dBOperativeCollection.Clear();
 						dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.StockArea.StockArea", ComparisonOperator.Equal, m_StockAreaID));
-						dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.Part.PartNumber", ComparisonOperator.Equal, text));
+						dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.Part.PartNumber", ComparisonOperator.Equal, partNo));
 						dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.PrimaryLocation", ComparisonOperator.Equal, 'Y'));
 						dBOperativeCollection.Add(new IDOperativeByCommonID("Inventory", "StockInformation.IsDeleted", ComparisonOperator.Equal, 0));
 						result += stockInformationColl.Load(dBOperativeCollection);
 						if (result.IsSuccess && ((ICollection)stockInformationColl).Count > 0)
 						{
-							transferTransaction2.StockInformation.StockInformationKey = Converter.CastToInt(((IComponentCollection)stockInformationColl)[0].GetProperty("StockInformationKey"));
-							result += transferTransaction2.StockInformation.Load();
+							rowTransfer.StockInformation.StockInformationKey = Converter.CastToInt(stockInformationColl[0].GetProperty("StockInformationKey"));
+							result += rowTransfer.StockInformation.Load();
 						}
 					}
 					else
 					{
-						string name = dataRow["gcLocation"].ToString();
-						transferTransaction2.StockInformation.StockArea = transferTransaction2.StockArea;
-						transferTransaction2.StockInformation.StockArea.IsDeleted = 0;
-						result += transferTransaction2.StockInformation.StockArea.LoadByID();
-						transferTransaction2.StockInformation.StockLocation.IsDeleted = 0;
-						transferTransaction2.StockInformation.StockLocation.StockArea = transferTransaction2.StockArea;
-						transferTransaction2.StockInformation.StockLocation.LocationName = name;
-						result += transferTransaction2.StockInformation.StockLocation.LoadByID();
-						transferTransaction2.StockInformation.Part.IsDeleted = 0;
-						transferTransaction2.StockInformation.Part.PartNumber = text;
-						result += transferTransaction2.StockInformation.Part.LoadByID();
-						transferTransaction2.StockInformation.IsDeleted = 0;
-						result += transferTransaction2.StockInformation.LoadByID();
+						string locationName = dataRow["gcLocation"].ToString();
+						rowTransfer.StockInformation.StockArea = rowTransfer.StockArea;
+						rowTransfer.StockInformation.StockArea.IsDeleted = 0;
+						result += rowTransfer.StockInformation.StockArea.LoadByID();
+						rowTransfer.StockInformation.StockLocation.IsDeleted = 0;
+						rowTransfer.StockInformation.StockLocation.StockArea = rowTransfer.StockArea;
+						rowTransfer.StockInformation.StockLocation.LocationName = locationName;
+						result += rowTransfer.StockInformation.StockLocation.LoadByID();
+						rowTransfer.StockInformation.Part.IsDeleted = 0;
+						rowTransfer.StockInformation.Part.PartNumber = partNo;
+						result += rowTransfer.StockInformation.Part.LoadByID();
+						rowTransfer.StockInformation.IsDeleted = 0;
+						result += rowTransfer.StockInformation.LoadByID();
 					}
-					bool isSerialized = transferTransaction2.StockInformation.Part.IsSerialized;
-					bool isTrackedByLotNumber = transferTransaction2.StockInformation.Part.IsTrackedByLotNumber;
-					int stockInformationKey = transferTransaction2.StockInformation.StockInformationKey;
+					bool isSerialized = rowTransfer.StockInformation.Part.IsSerialized;
+					bool isTrackedByLotNumber = rowTransfer.StockInformation.Part.IsTrackedByLotNumber;
+					int stockInformationKey = rowTransfer.StockInformation.StockInformationKey;
 					if (isSerialized || isTrackedByLotNumber)
 					{
 						if (isSerialized && !isTrackedByLotNumber)
@@ -667,33 +667,24 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 			LotSerializeStatus lotSerializeStatus = default(LotSerializeStatus);
-			int num = 0;
+			int stockInformationKey = 0;
 			foreach (KeyValuePair<int, LotSerializeStatus> current in LotStockParts)
 			{
-				num = current.Key;
+				stockInformationKey = current.Key;
 				lotSerializeStatus = current.Value;
 				break;
 			}
-			LotStockParts.Remove(num);
+			LotStockParts.Remove(stockInformationKey);
 			switch (lotSerializeStatus)
 			{
 			case LotSerializeStatus.SerializedOnly:
-				result += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartPopupApplet", MaterialsManagerReturnFromPreSaveTransfer, new object[]
-				{
-					num
-				});
+				result += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartPopupApplet", MaterialsManagerReturnFromPreSaveTransfer, stockInformationKey);
 				break;
 			case LotSerializeStatus.LotTrackedOnly:
-				result += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartPopupApplet", MaterialsManagerReturnFromPreSaveTransfer, new object[]
-				{
-					num
-				});
+				result += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartPopupApplet", MaterialsManagerReturnFromPreSaveTransfer, stockInformationKey);
 				break;
 			case LotSerializeStatus.SerializedLotTracked:
-				result += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet", MaterialsManagerReturnFromPreSaveTransfer, new object[]
-				{
-					num
-				});
+				result += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPopupApplet", MaterialsManagerReturnFromPreSaveTransfer, stockInformationKey);
 				break;
 			}
 			return result;
@@ -705,27 +696,27 @@ namespace Welririx.Inventory.Transactions
 			if (info != null && info.Length > 0 && info[0] is GridState)
 			{
 				var gridState = (GridState)info[0];
-				string text = (string)info[1];
+				string partNo = (string)info[1];
 				if (gridState != null && gridState.SelectedRows.Count > 0)
 				{
 					var partCatalog = (IPartCatalog)NewComponent("Welririx.Inventory.PartCatalog");
-					partCatalog.PartNumber = text;
+					partCatalog.PartNumber = partNo;
 					partCatalog.IsDeleted = 0;
 					result = partCatalog.LoadByID();
 					if (result.IsSuccess && !result.IsNoDataFound)
 					{
 						bool isSerialized = partCatalog.IsSerialized;
 						bool isTrackedByLotNumber = partCatalog.IsTrackedByLotNumber;
-						object[,] value = null;
-						value = GetTrackedInfo(gridState, isSerialized, isTrackedByLotNumber);
+						object[,] trackedInfo = null;
+						trackedInfo = GetTrackedInfo(gridState, isSerialized, isTrackedByLotNumber);
 						if (m_htTrackedParts == null)
 						{
 							m_htTrackedParts = new Hashtable();
-							m_htTrackedParts[text] = value;
+							m_htTrackedParts[partNo] = trackedInfo;
 						}
 						else
 						{
-							m_htTrackedParts[text] = value;
+							m_htTrackedParts[partNo] = trackedInfo;
 						}
 					}
 				}
@@ -747,10 +738,10 @@ namespace Welririx.Inventory.Transactions
 			iPopupCount = 0;
 			foreach (DataRow dataRow in gs.Data.Table.Rows)
 			{
-				string text = dataRow[sPartColName].ToString();
+				string partNo = dataRow[sPartColName].ToString();
 				var partCatalog = (IPartCatalog)NewComponent("Welririx.Inventory.PartCatalog");
 				partCatalog.IsDeleted = 0;
-				partCatalog.PartNumber = text;
+				partCatalog.PartNumber = partNo;
 				result += partCatalog.LoadByID();
 				if (result.IsSuccess && !result.IsNoDataFound && (partCatalog.IsSerialized || partCatalog.IsTrackedByLotNumber))
 				{
@@ -764,9 +755,9 @@ namespace Welririx.Inventory.Transactions
 		{
 			string sSerialNumbers = string.Empty;
 			string sLotNumbers = string.Empty;
-			object[,] value = (object[,])m_htTrackedParts[sPartNo];
+			object[,] trackedParts = (object[,])m_htTrackedParts[sPartNo];
 			var hashtable = new Hashtable();
-			hashtable.Add(sPartNo, value);
+			hashtable.Add(sPartNo, trackedParts);
 			GetSerialAndLotNumbers(hashtable, out sSerialNumbers, out sLotNumbers);
 			if (sSerialNumbers != string.Empty || sLotNumbers != string.Empty)
 			{
@@ -780,47 +771,47 @@ namespace Welririx.Inventory.Transactions
 			var groupBox = (GroupBox)FindControl("gbList");
 			if (groupBox != null)
 			{
-				int num = iTop;
+				int top = iTop;
 				if (sSerialNumbers != string.Empty)
 				{
-					var textTemplate = new TextTemplate();
-					textTemplate.Width = Unit.Pixel(520);
-					textTemplate.Height = Unit.Pixel(28);
-					textTemplate.Style.Add("POSITION", "absolute");
-					textTemplate.Style.Add("TOP", num + "px");
-					textTemplate.Style.Add("LEFT", "20px");
-					textTemplate.Template = "{0} {1}";
-					groupBox.Controls.Add(textTemplate);
-					var label = new Label();
-					label.FormatType = EditBox.TextFormats.Formatted;
-					label.Text = "Serial #: ";
-					label.CssClass = "InventoryStyleClass";
-					textTemplate.Labels.Add(label);
-					var label2 = new Label();
-					label2.FormatType = EditBox.TextFormats.Formatted;
-					label2.Text = sSerialNumbers;
-					textTemplate.Labels.Add(label2);
-					num += 24;
+					var serialTemplate = new TextTemplate();
+					serialTemplate.Width = Unit.Pixel(520);
+					serialTemplate.Height = Unit.Pixel(28);
+					serialTemplate.Style.Add("POSITION", "absolute");
+					serialTemplate.Style.Add("TOP", top + "px");
+					serialTemplate.Style.Add("LEFT", "20px");
+					serialTemplate.Template = "{0} {1}";
+					groupBox.Controls.Add(serialTemplate);
+					var lblSerialText = new Label();
+					lblSerialText.FormatType = EditBox.TextFormats.Formatted;
+					lblSerialText.Text = "Serial #: ";
+					lblSerialText.CssClass = "InventoryStyleClass";
+					serialTemplate.Labels.Add(lblSerialText);
+					var lblSerial = new Label();
+					lblSerial.FormatType = EditBox.TextFormats.Formatted;
+					lblSerial.Text = sSerialNumbers;
+					serialTemplate.Labels.Add(lblSerial);
+					top += 24;
 				}
 				if (sLotNumbers != string.Empty)
 				{
-					var textTemplate2 = new TextTemplate();
-					textTemplate2.Width = Unit.Pixel(520);
-					textTemplate2.Height = Unit.Pixel(28);
-					textTemplate2.Style.Add("POSITION", "absolute");
-					textTemplate2.Style.Add("TOP", num + "px");
-					textTemplate2.Style.Add("LEFT", "20px");
-					textTemplate2.Template = "{0} {1}";
-					groupBox.Controls.Add(textTemplate2);
-					var label3 = new Label();
-					label3.FormatType = EditBox.TextFormats.Formatted;
-					label3.Text = "Lot #: ";
-					label3.CssClass = "InventoryStyleClass";
-					textTemplate2.Labels.Add(label3);
-					var label4 = new Label();
-					label4.FormatType = EditBox.TextFormats.Formatted;
-					label4.Text = sLotNumbers;
-					textTemplate2.Labels.Add(label4);
+					var lotTemplate = new TextTemplate();
+					lotTemplate.Width = Unit.Pixel(520);
+					lotTemplate.Height = Unit.Pixel(28);
+					lotTemplate.Style.Add("POSITION", "absolute");
+					lotTemplate.Style.Add("TOP", top + "px");
+					lotTemplate.Style.Add("LEFT", "20px");
+					lotTemplate.Template = "{0} {1}";
+					groupBox.Controls.Add(lotTemplate);
+					var lblLotText = new Label();
+					lblLotText.FormatType = EditBox.TextFormats.Formatted;
+					lblLotText.Text = "Lot #: ";
+					lblLotText.CssClass = "InventoryStyleClass";
+					lotTemplate.Labels.Add(lblLotText);
+					var lblLot = new Label();
+					lblLot.FormatType = EditBox.TextFormats.Formatted;
+					lblLot.Text = sLotNumbers;
+					lotTemplate.Labels.Add(lblLot);
 				}
 			}
 		}
@@ -850,16 +841,16 @@ namespace Welririx.Inventory.Transactions
 			return result;
 		}
 
-		public Result OnSelectLocation(params object[] obj)
+		public Result OnSelectLocation(params object[] parameters)
 		{
 			Result result = Result.Success;
-			if (obj != null && obj.Length > 0 && obj[0] is GridState)
+			if (parameters != null && parameters.Length > 0 && parameters[0] is GridState)
 			{
-				var gridState = (GridState)obj[0];
+				var gridState = (GridState)parameters[0];
 				if (gridState.SelectedRows.Count > 0)
 				{
-					string text = gridState.SelectedRows[0].Cells["StockInformation.StockLocation.LocationName"].Value.ToString();
-					result = SetControlValueContaining(base.VContext.SourceID, text);
+					string locationName = gridState.SelectedRows[0].Cells["StockInformation.StockLocation.LocationName"].Value.ToString();
+					result = SetControlValueContaining(base.VContext.SourceID, locationName);
 				}
 			}
 			return result;
