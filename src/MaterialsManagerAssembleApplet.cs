@@ -436,10 +436,10 @@ namespace Welririx.Inventory.Transactions
         public Result OpenAssembleInfoviewer()
         {
             Result result = Result.Success;
-            string sPartNo = (GetControlValueContaining(VContext.SourceID)).ToString();
-            if (sPartNo != null)
+            string sTransactionNumber = GetControlValueContaining(VContext.SourceID).ToString();
+            if (sTransactionNumber != null)
             {
-                result += CallChildApplet("Welririx.Inventory.Transactions.TransactionInfoViewerApplet", null, sPartNo);
+                result += CallChildApplet("Welririx.Inventory.Transactions.TransactionInfoViewerApplet", null, sTransactionNumber);
             }
             return result;
         }
@@ -646,9 +646,9 @@ namespace Welririx.Inventory.Transactions
             if (info != null && info.Length > 0 && info[0] is String)
             {
                 string hashSessionKey = (string)info[0];
-                string sSerialNumber = (string)info[1];
+                string sPartNumber = (string)info[1];
                 int iIndex = (int)info[2];
-                string sPartNumber = (string)info[3];
+                string sParentPartNumber = (string)info[3];
 
                 object objSerialNumber = SessionUtils.GetDatabaseSessionValue(VContext.Session, CurrentUser, hashSessionKey);
 
@@ -659,11 +659,11 @@ namespace Welririx.Inventory.Transactions
                     if (m_htAssembleParts == null)
                     {
                         m_htAssembleParts = new Hashtable();
-                        m_htAssembleParts.Add(sPartNumber + sSerialNumber, arrSerialNumber);
+                        m_htAssembleParts.Add(sParentPartNumber + sPartNumber, arrSerialNumber);
                     }
                     else
                     {
-                        m_htAssembleParts.Add(sPartNumber + sSerialNumber, arrSerialNumber);
+                        m_htAssembleParts.Add(sParentPartNumber + sPartNumber, arrSerialNumber);
                     }
                 }
             }

@@ -648,10 +648,10 @@ namespace Welririx.Inventory.Transactions
 					label.Text = "Lot #: ";
 					label.CssClass = "InventoryStyleClass";
 					tt.Labels.Add(label);
-					Welririx.UI.Web.Controls.Label labelSerial = new Label();
-					labelSerial.FormatType = EditBox.TextFormats.NoFormatting;
-					labelSerial.Text = sLotNumbers;
-					tt.Labels.Add(labelSerial);
+					Welririx.UI.Web.Controls.Label labelLot = new Label();
+					labelLot.FormatType = EditBox.TextFormats.NoFormatting;
+					labelLot.Text = sLotNumbers;
+					tt.Labels.Add(labelLot);
 				}
 			}
 		}

@@ -153,25 +153,25 @@ namespace Welririx.Inventory.Transactions
                     {
                         System.Collections.ArrayList transaction = (System.Collections.ArrayList)m_Transactions[i];
 
-                        var template2 = new TextTemplate();
-                        template2.ID = "tt" + itop.ToString();
+                        var textTemplate = new TextTemplate();
+                        textTemplate.ID = "tt" + itop.ToString();
                         result += base.LoadLocalString(ref template, "ReceiptTransaction", "{0}", transaction[2].ToString(), transaction[1].ToString());
-                        template2.Template = template;
+                        textTemplate.Template = template;
 
-                        template2.Style.Add("POSITION", "absolute");
-                        template2.Style.Add("LEFT", "20px");
-                        template2.AllowInternalLineBreak = false;
+                        textTemplate.Style.Add("POSITION", "absolute");
+                        textTemplate.Style.Add("LEFT", "20px");
+                        textTemplate.AllowInternalLineBreak = false;
                         string sTop = itop.ToString() + "px";
-                        template2.Style.Add("TOP", sTop);
-                        template2.Width = 600;
+                        textTemplate.Style.Add("TOP", sTop);
+                        textTemplate.Width = 600;
 
                         var label = new Welririx.UI.Web.Controls.Label();
                         label.ID = "lbl" + itop.ToString();
                         label.Text = transaction[0].ToString();
                         label.InfoViewer = "OpenPOReceiptTransaction";
-                        template2.Labels.Add(label);
+                        textTemplate.Labels.Add(label);
 
-                        gb.Controls.Add(template2);
+                        gb.Controls.Add(textTemplate);
 
                         if (m_htTrackedParts != null)
                         {
@@ -562,26 +562,26 @@ namespace Welririx.Inventory.Transactions
         {
             Result result = Result.Success;
             GridState gs = (GridState)GetControlValueContaining("gPOReceipt");
-            string packing = ((GetControlValueContaining("ebPackingSlip"))).ToString();
+            string packing = GetControlValueContaining("ebPackingSlip").ToString();
             bool bEvent = true;
 
             if (gs != null && gs.UpdatedRows.Count > 0)
             {
-                double iReceived = Converter.CastToDouble(gs.UpdatedRows[0].Cells["gcReceivedQty"].Value);
-                double iUnitCost = Converter.CastToDouble(gs.UpdatedRows[0].Cells["gcUnitCost"].Value);
-                double iTotalCost = iReceived * iUnitCost;
+                double dblReceived = Converter.CastToDouble(gs.UpdatedRows[0].Cells["gcReceivedQty"].Value);
+                double dblUnitCost = Converter.CastToDouble(gs.UpdatedRows[0].Cells["gcUnitCost"].Value);
+                double dblTotalCost = dblReceived * dblUnitCost;
 
 
-                result += gs.SetCellValue(gs.EditorKey, gs.Columns["gcTotalCost"], iTotalCost);
+                result += gs.SetCellValue(gs.EditorKey, gs.Columns["gcTotalCost"], dblTotalCost);
                 //BugFix 48850
-                if (iUnitCost < 0)
+                if (dblUnitCost < 0)
                 {
                     result += SetValidationMessage("gPOReceipt!gcReceivedQty", LoadLocalString("NegativeUnitCost"));
                     bEvent = false;
                 }
                 //BugFix 48850
 
-                if (iUnitCost == 0 && packing.Length == 0 && iReceived > 0)
+                if (dblUnitCost == 0 && packing.Length == 0 && dblReceived > 0)
                 {
                     result += SetValidationMessage("gPOReceipt!gcUnitCost", LoadLocalString("UnitCostRequired"));
                     bEvent = false;
@@ -832,11 +832,11 @@ namespace Welririx.Inventory.Transactions
                     template.Template = "{0} {1}";
                     gb.Controls.Add(template);
 
-                    var sSerial = new Label();
-                    sSerial.FormatType = EditBox.TextFormats.Default;
-                    sSerial.Text = "Serial #: ";
-                    sSerial.CssClass = "InventoryStyleClass";
-                    template.Labels.Add(sSerial);
+                    var lblSerialText = new Label();
+                    lblSerialText.FormatType = EditBox.TextFormats.Default;
+                    lblSerialText.Text = "Serial #: ";
+                    lblSerialText.CssClass = "InventoryStyleClass";
+                    template.Labels.Add(lblSerialText);
 
                     var lblSerial = new Welririx.UI.Web.Controls.Label();
                     lblSerial.FormatType = EditBox.TextFormats.Default;
@@ -857,11 +857,11 @@ namespace Welririx.Inventory.Transactions
                     template.Template = "{0} {1}";
                     gb.Controls.Add(template);
 
-                    var sLot = new Label();
-                    sLot.FormatType = EditBox.TextFormats.Default;
-                    sLot.Text = "Lot #: ";
-                    sLot.CssClass = "InventoryStyleClass";
-                    template.Labels.Add(sLot);
+                    var lblLotText = new Label();
+                    lblLotText.FormatType = EditBox.TextFormats.Default;
+                    lblLotText.Text = "Lot #: ";
+                    lblLotText.CssClass = "InventoryStyleClass";
+                    template.Labels.Add(lblLotText);
 
                     var lblLot = new Label();
                     lblLot.FormatType = EditBox.TextFormats.Default;
@@ -919,9 +919,9 @@ namespace Welririx.Inventory.Transactions
 
             //get the part number for the line item selected
             GridState grid = (GridState)GetControlValue("gPOReceipt");
-            var sEditorKey = Converter.CastToInt(grid.EditorKey);
+            var iEditorKey = Converter.CastToInt(grid.EditorKey);
 
-            var partNo = (grid.Data.Table.AsEnumerable().Where(p => p.Field<int>("gcKey") == sEditorKey).Select(p => p.Field<string>("gcPartNumber"))).First();
+            var partNo = (grid.Data.Table.AsEnumerable().Where(p => p.Field<int>("gcKey") == iEditorKey).Select(p => p.Field<string>("gcPartNumber"))).First();
             result = CallChildApplet("Welririx.Inventory.Transactions.ShowAreaPartLocationApplet", new EventDelegate(OnSelectLocation), StockArea, Part, partNo.ToString(), "Stock Location Popup", true);
             return result;
         }

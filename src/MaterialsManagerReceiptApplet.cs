@@ -214,8 +214,8 @@ namespace Welririx.Inventory.Transactions
 						labelTemplate.Style.Add("POSITION", "absolute");
 						labelTemplate.Style.Add("LEFT", "20px");
 						labelTemplate.AllowInternalLineBreak = false;
-						string hederValue = offset + "px";
-						labelTemplate.Style.Add("TOP", hederValue);
+						string topValue = offset + "px";
+						labelTemplate.Style.Add("TOP", topValue);
                         labelTemplate.Width = 600;
 
 						lblSub = new Label();
@@ -406,7 +406,7 @@ namespace Welririx.Inventory.Transactions
 
                 tempTrans.Quantity = dblQty;
                 tempTrans.UnitCost = Decimal.Parse(dblCost.ToString());
-                tempTrans.TransactionBy.EmployeeID = ((IEmployee)CurrentUser.Employee).EmployeeID;
+                tempTrans.TransactionBy.EmployeeID = CurrentUser.Employee.EmployeeID;
                 tempTrans.TransactionDateTime = trans.TransactionDateTime;
 
                 tempTrans.StockArea = trans.StockArea;

@@ -192,8 +192,8 @@ public Result InitView(List<int> stockItems, string stockAreaName, string Parent
 					ttControl.Style.Add("LEFT", "20px");
 					ttControl.AllowInternalLineBreak = false;
 
-					string sTemp = iLabelPositionSeq.ToString() + "px";   
-					ttControl.Style.Add("TOP", sTemp);
+					string sTop = iLabelPositionSeq.ToString() + "px";   
+					ttControl.Style.Add("TOP", sTop);
 					ttControl.Width = 600;
 
 					Label label = new Label();
@@ -300,7 +300,7 @@ public Result InitView(List<int> stockItems, string stockAreaName, string Parent
 		IPartReserveTransaction reserveTrans = (IPartReserveTransaction)this.NewComponent("Welririx.Inventory.PartReserveTransaction");
 		result = result + reserveTrans.BeginTransaction("SaveReserve");
 		string sPart;
-		double dAvaliable;
+		double dAvailable;
 		double dReservedQty;
 		string sPriority;
 		string sLocation = "";
@@ -323,7 +323,7 @@ public Result InitView(List<int> stockItems, string stockAreaName, string Parent
 			ArrayList rowList = new ArrayList();
 
 			sPart = row["gcPartNumber"].ToString();
-			dAvaliable = Converter.CastToDouble(row["gcAvailableQty"]);
+			dAvailable = Converter.CastToDouble(row["gcAvailableQty"]);
 			dReservedQty = Converter.CastToDouble(row["gcReservedQty"]);
 			sPriority = row["gcPriority"].ToString();
 
