@@ -145,7 +145,7 @@ namespace Welririx.Inventory.Transactions
             try
             {
                 IIssueTransactionCollection oIssueTransactionTC;
-                oIssueTransactionTC = (IIssueTransactionCollection)ServerApplication.NewComponent("Welririx.Inventory.IssueTransactionCollection", (IComponent)null, CurrentUser);
+                oIssueTransactionTC = (IIssueTransactionCollection)ServerApplication.NewComponent("Welririx.Inventory.IssueTransactionCollection", null, CurrentUser);
 
                 wheres = new DBOperativeCollection();
                 string stockArea = GetStateValue("StockArea") as string;

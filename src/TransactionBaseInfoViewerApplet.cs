@@ -215,20 +215,20 @@ namespace Welririx.Inventory.Transactions
 
                 // Get the type of content FROM the transation
                 string transType = this.GetStateValue("TransactionType").ToString();
-                Hashtable kvp_page = (Hashtable)this.GetStateValue(TransactionBaseInfoViewerApplet.m_PAGE_LIST) as Hashtable;
+                Hashtable kvp_page = (Hashtable)this.GetStateValue(TransactionBaseInfoViewerApplet.m_PAGE_LIST);
                 if (kvp_page != null)
                 {
                     viewerPage = kvp_page[transType].ToString();
                 }
 
             
-                Hashtable kvp_monk = (Hashtable)this.GetStateValue(TransactionBaseInfoViewerApplet.m_MONK_LIST) as Hashtable;
+                Hashtable kvp_monk = (Hashtable)this.GetStateValue(TransactionBaseInfoViewerApplet.m_MONK_LIST);
                 if (kvp_monk != null)
                 {
                     componentMonk = kvp_monk[transType].ToString();
                 }
 
-                Hashtable kvp_binding = (Hashtable)this.GetStateValue(TransactionBaseInfoViewerApplet.m_BIND_LIST) as Hashtable;
+                Hashtable kvp_binding = (Hashtable)this.GetStateValue(TransactionBaseInfoViewerApplet.m_BIND_LIST);
                 if (kvp_binding != null)
                 {
                     bindByID = kvp_binding[transType].ToString();

@@ -1147,7 +1147,7 @@ namespace Welririx.Inventory.Transactions
 
 						expDate = NullDefault.DateTimeDefault;
 						if (dr["EXPDATE"].ToString() != "")
-							expDate = (DateTime)System.Convert.ToDateTime(dr["EXPDATE"].ToString());
+							expDate = System.Convert.ToDateTime(dr["EXPDATE"].ToString());
 
 						dt.Rows.Add(new object[] {serno, lotno, expDate});
 					}
@@ -1211,7 +1211,7 @@ namespace Welririx.Inventory.Transactions
 
 						expDate = NullDefault.DateTimeDefault;
 						if (dr["EXPDATE"].ToString() != "")
-							expDate = (DateTime)System.Convert.ToDateTime(dr["EXPDATE"].ToString());
+							expDate = System.Convert.ToDateTime(dr["EXPDATE"].ToString());
 
 						dt.Rows.Add(new object[] {lotno, qtyAvail, expDate});
 					}
@@ -1241,7 +1241,7 @@ namespace Welririx.Inventory.Transactions
 			
 				if (result.IsSuccess && !result.IsNoDataFound)
 				{
-					result += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPartPopupApplet", null, ((IStockInformation)si).StockInformationKey, transactionNumber, ((IStockInformation)si).Part.PartNumber);
+					result += CallChildApplet("Welririx.Inventory.Transactions.SerializedLotTrackedPartPopupApplet", null, si.StockInformationKey, transactionNumber, si.Part.PartNumber);
 				}
 			}
 			return result;

@@ -157,9 +157,9 @@ namespace Welririx.Inventory.Transactions
             string stockArea = (GetControlValContaining("ebStockArea")).ToString();
             if (stockArea != "")
             {
-                o_StkAreaOpCol.Add((IDOperative)new IDOperativeByCommonID(entity, "TransactionListing.StockArea.StockArea", ComparisonOperator.Like, stockArea));
-                o_StkAreaOpCol.Add((IDOperative)new IDOperativeByCommonID(entity, "TransactionListing.DestinationStockArea.StockArea", ComparisonOperator.Like, stockArea));
-                o_searchCollection.Add((IDOperative)new IDOpNestCollection(o_StkAreaOpCol, Concatinator.Or, Concatinator.And));
+                o_StkAreaOpCol.Add(new IDOperativeByCommonID(entity, "TransactionListing.StockArea.StockArea", ComparisonOperator.Like, stockArea));
+                o_StkAreaOpCol.Add(new IDOperativeByCommonID(entity, "TransactionListing.DestinationStockArea.StockArea", ComparisonOperator.Like, stockArea));
+                o_searchCollection.Add(new IDOpNestCollection(o_StkAreaOpCol, Concatinator.Or, Concatinator.And));
             }
 
             string locName = "";
@@ -201,9 +201,9 @@ namespace Welririx.Inventory.Transactions
                         {
                             o_StkLocKeys.Add(o_StkLoc.StockLocationKey);
                         }
-                        o_StkLocOpCol.Add((IDOperative)new IDOperativeByCommonID(entity, "TransactionListing.StockInformation.StockLocation.StockLocationKey", ComparisonOperator.In, o_StkLocKeys));
-                        o_StkLocOpCol.Add((IDOperative)new IDOperativeByCommonID(entity, "TransactionListing.DestinationStockInformation.StockLocation.StockLocationKey", ComparisonOperator.In, o_StkLocKeys));
-                        o_searchCollection.Add((IDOperative)new IDOpNestCollection(o_StkLocOpCol, Concatinator.Or, Concatinator.And));
+                        o_StkLocOpCol.Add(new IDOperativeByCommonID(entity, "TransactionListing.StockInformation.StockLocation.StockLocationKey", ComparisonOperator.In, o_StkLocKeys));
+                        o_StkLocOpCol.Add(new IDOperativeByCommonID(entity, "TransactionListing.DestinationStockInformation.StockLocation.StockLocationKey", ComparisonOperator.In, o_StkLocKeys));
+                        o_searchCollection.Add(new IDOpNestCollection(o_StkLocOpCol, Concatinator.Or, Concatinator.And));
                     }
                 }
             }
