@@ -107,9 +107,9 @@ namespace Welririx.Inventory.Transactions
 				}
 				else
 				{
-					string controlID = "LoadError";
-					result += LoadLocalString(ref controlID, controlID);
-					OpenMessageBox(controlID);	
+					string message = "LoadError";
+					result += LoadLocalString(ref message, message);
+					OpenMessageBox(message);	
 				}
 			}
 			catch (System.Exception exc)
@@ -883,40 +883,40 @@ namespace Welririx.Inventory.Transactions
 		public Result LoadAssemblyInfoGrid(GridState gs, int TransactionNumber, string TransactionType)
 		{
 			Result result = Result.Success;
-			DataSet testRs = null;
+			DataSet partsRs = null;
 			DataTable dt = new DataTable();
 
-			string DisassemblyQty = null;
+			string sqlString = null;
 			if (TransactionType == TransactionTypes.Assembly)
 			{
-				DisassemblyQty = "SELECT (-SUM(a.QTY)) AS QtySpecified, MAX(c.STKLOC) AS StockLocation, MAX(d.PRTNO) AS PartNumber, b.STKKEY AS StkKey, MAX(e.LOTNO) AS LotNo, MAX(e.SERNO) AS SerNo, ' ' AS SerLotNo ";
+				sqlString = "SELECT (-SUM(a.QTY)) AS QtySpecified, MAX(c.STKLOC) AS StockLocation, MAX(d.PRTNO) AS PartNumber, b.STKKEY AS StkKey, MAX(e.LOTNO) AS LotNo, MAX(e.SERNO) AS SerNo, ' ' AS SerLotNo ";
 			}
 			
 			if (TransactionType == TransactionTypes.Disassembly)
 			{
-				DisassemblyQty = "SELECT SUM(a.QTY) AS QtySpecified, MAX(c.STKLOC) AS StockLocation, MAX(d.PRTNO) AS PartNumber, b.STKKEY AS StkKey, MAX(e.LOTNO) AS LotNo, MAX(e.SERNO) AS SerNo, ' ' AS SerLotNo ";
+				sqlString = "SELECT SUM(a.QTY) AS QtySpecified, MAX(c.STKLOC) AS StockLocation, MAX(d.PRTNO) AS PartNumber, b.STKKEY AS StkKey, MAX(e.LOTNO) AS LotNo, MAX(e.SERNO) AS SerNo, ' ' AS SerLotNo ";
 			}
 
-			DisassemblyQty = DisassemblyQty + "FROM Inventory.PRTLTTN a INNER JOIN ";
-			DisassemblyQty = DisassemblyQty + "Inventory.PRTSTK b ON a.STKKEY = b.STKKEY INNER JOIN ";
-			DisassemblyQty = DisassemblyQty + "Inventory.PRTCAT d ON b.PRTKEY = d.PRTKEY INNER JOIN ";
-			DisassemblyQty = DisassemblyQty + "Inventory.PRTLOC c ON b.STKLOCKEY = c.STKLOCKEY INNER JOIN ";
-			DisassemblyQty = DisassemblyQty + "Inventory.PRTLOT e ON a.STKLOTKEY = e.STKLOTKEY ";
+			sqlString = sqlString + "FROM Inventory.PRTLTTN a INNER JOIN ";
+			sqlString = sqlString + "Inventory.PRTSTK b ON a.STKKEY = b.STKKEY INNER JOIN ";
+			sqlString = sqlString + "Inventory.PRTCAT d ON b.PRTKEY = d.PRTKEY INNER JOIN ";
+			sqlString = sqlString + "Inventory.PRTLOC c ON b.STKLOCKEY = c.STKLOCKEY INNER JOIN ";
+			sqlString = sqlString + "Inventory.PRTLOT e ON a.STKLOTKEY = e.STKLOTKEY ";
 			
 			if (TransactionType == TransactionTypes.Assembly)
 			{
-				DisassemblyQty = DisassemblyQty + "WHERE (a.TRNNO = "  + TransactionNumber + ") AND (a.QTY < 0) " + "GROUP BY b.STKKEY";
+				sqlString = sqlString + "WHERE (a.TRNNO = "  + TransactionNumber + ") AND (a.QTY < 0) " + "GROUP BY b.STKKEY";
 			}
 			if (TransactionType == TransactionTypes.Disassembly)
 			{
-				DisassemblyQty = DisassemblyQty + "WHERE (a.TRNNO = "  + TransactionNumber + ") AND (a.QTY > 0) " + "GROUP BY b.STKKEY";
+				sqlString = sqlString + "WHERE (a.TRNNO = "  + TransactionNumber + ") AND (a.QTY > 0) " + "GROUP BY b.STKKEY";
 			}
 			
 
-			result = DataServices.ExecSQL (CurrentUser.GetProvider(), DisassemblyQty, null, out testRs);
+			result = DataServices.ExecSQL (CurrentUser.GetProvider(), sqlString, null, out partsRs);
 			if (result.IsSuccess)
 			{
-				dt = testRs.Tables[0];
+				dt = partsRs.Tables[0];
 			}
 			
 			foreach (DataColumn dc in dt.Columns)
@@ -1043,7 +1043,7 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 
-			bool flag = false;
+			bool hasAccess = false;
 			IStockArea sa = (IStockArea)NewComponent("Welririx.Inventory.StockArea");
 			sa.StockAreaKey = intSA;
 			result = sa.LoadByKey();
@@ -1055,9 +1055,9 @@ namespace Welririx.Inventory.Transactions
 
 			if (result.IsSuccess && !result.IsNoDataFound &&  CurrentUser.HasAccess(aspects))
 			{
-				flag = true;
+				hasAccess = true;
 			}
-			return flag;
+			return hasAccess;
 		}
 
 
@@ -1259,7 +1259,7 @@ namespace Welririx.Inventory.Transactions
 				(transType != TransactionTypes.Reservation))
 			{
 				int srcBudgKey  = Converter.CastToInt(comp.GetProperty("SourceBudgetKey.BudgetNumberKey"));
-				int dstBudegKey = Converter.CastToInt(comp.GetProperty("DestinationBudgetKey.BudgetNumberKey"));
+				int dstBudgKey = Converter.CastToInt(comp.GetProperty("DestinationBudgetKey.BudgetNumberKey"));
 				IBudgetNumber budgetNumber = NewComponent<IBudgetNumber>();
 				if (srcBudgKey > 1)
 				{
@@ -1274,9 +1274,9 @@ namespace Welririx.Inventory.Transactions
 				{
 					result += comp.SetProperty("SourceBudgetKey.Code", "");
 				}
-				if (dstBudegKey > 1)
+				if (dstBudgKey > 1)
 				{
-					budgetNumber.BudgetNumberKey = dstBudegKey;
+					budgetNumber.BudgetNumberKey = dstBudgKey;
 					result += budgetNumber.LoadByKey();
 					if ((result.IsSuccess) && (!result.IsNoDataFound))
 					{
