@@ -20,7 +20,7 @@ namespace Welririx.Inventory.Transactions
 	/// </summary>
 	public class DirectShipmentLookupApplet : Welririx.Search.SearchApplet
 	{
-		// member to hold Stcok Area
+		// member to hold Stock Area
 		private string m_sStockArea = "";
 		// member to hold Part Number
 		private string m_sPartNumber = "";
@@ -147,7 +147,7 @@ namespace Welririx.Inventory.Transactions
 			Result res = Result.Success;
 			
 			IReturnToVendorTransactionCollection vtCollection = (IReturnToVendorTransactionCollection) this.NewComponent("Welririx.Inventory.ReturnToVendorTransactionCollection");
-			ArrayList arrList = new ArrayList();
+			ArrayList fullyReturnedList = new ArrayList();
 			DBOperativeCollection wheresreturnVT = new DBOperativeCollection();
 						
 			try
@@ -176,26 +176,26 @@ namespace Welririx.Inventory.Transactions
 				//See if there are any returns and if the return quantity is equal to the direct shipment quantity
 				if((res.IsSuccess) && (iNumItems>0))
 				{
-					IDictionary<int, double> hashLIst = new Dictionary<int, double>();
+					IDictionary<int, double> returnedQtyList = new Dictionary<int, double>();
 					double returnQty;
 					foreach(IReturnToVendorTransaction VT in vtCollection)
 					{
 						returnQty = 0;
-						if(hashLIst.ContainsKey(VT.DirectShipmentTransactionNumber.TransactionNumber))
+						if(returnedQtyList.ContainsKey(VT.DirectShipmentTransactionNumber.TransactionNumber))
 						{
-							returnQty = VT.NumberReturned + hashLIst[VT.DirectShipmentTransactionNumber.TransactionNumber];
-							hashLIst[VT.DirectShipmentTransactionNumber.TransactionNumber] = returnQty;
+							returnQty = VT.NumberReturned + returnedQtyList[VT.DirectShipmentTransactionNumber.TransactionNumber];
+							returnedQtyList[VT.DirectShipmentTransactionNumber.TransactionNumber] = returnQty;
 						}
 						else
 						{
-							hashLIst[VT.DirectShipmentTransactionNumber.TransactionNumber] = VT.NumberReturned;
+							returnedQtyList[VT.DirectShipmentTransactionNumber.TransactionNumber] = VT.NumberReturned;
 						}
 
 						if((VT.NumberReturned == VT.DirectShipmentTransactionNumber.Quantity) ||
 							(returnQty == VT.DirectShipmentTransactionNumber.Quantity))
 						//add the shipment both is return to vendor'ed
 						{
-							arrList.Add(VT.DirectShipmentTransactionNumber.TransactionNumber);
+							fullyReturnedList.Add(VT.DirectShipmentTransactionNumber.TransactionNumber);
 						}
 					}
 				}
@@ -205,8 +205,8 @@ namespace Welririx.Inventory.Transactions
 				// query for  direct shipment transactions
 				wheres.Add(new IDOperativeByCommonID("Inventory","TransactionListing.TransactionType",ComparisonOperator.EqualsTo,"DIR"));
 				// Exclude shipments that were fully returned to the vendor
-				if(arrList.Count > 0)
-					wheres.Add(new IDOperativeByCommonID("Inventory","TransactionListing.TransactionNumber",ComparisonOperator.NotIn,arrList));
+				if(fullyReturnedList.Count > 0)
+					wheres.Add(new IDOperativeByCommonID("Inventory","TransactionListing.TransactionNumber",ComparisonOperator.NotIn,fullyReturnedList));
 				res += base.PerformSearch(wheres,false);
 			}
 			catch(System.Exception ex)

@@ -28,8 +28,8 @@ namespace Welririx.Inventory.Transactions
 		public override Result PerformSearch()
 		{
 			Result loResult = Result.Success;
-			string lcTable = string.Empty;
-			string lcColumn = string.Empty;
+			string lcModule = string.Empty;
+			string lcCommonId = string.Empty;
 			DateTime    ldLowerDate = NullDefault.DateTimeDefault;
 			DateTime    ldUpperDate = NullDefault.DateTimeDefault;
 			ArrayList laOperatives;
@@ -42,12 +42,12 @@ namespace Welririx.Inventory.Transactions
 				ldLowerDate = DateTime.Parse(((TextBox)srDateRange.Items[0]).Text);
 			if (((TextBox)srDateRange.Items[1]).Text.Length > 0 ) 
 				ldUpperDate = DateTime.Parse(((TextBox)srDateRange.Items[1]).Text);
-			lcTable = "Inventory";
-			lcColumn = "InvoiceCost.InvoiceReceivedDate";
+			lcModule = "Inventory";
+			lcCommonId = "InvoiceCost.InvoiceReceivedDate";
 			if (ldLowerDate != NullDefault.DateTimeDefault)
-				loWhere.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(lcTable, lcColumn, ComparisonOperator.GreatThanOrEqual, ldLowerDate)); 
+				loWhere.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(lcModule, lcCommonId, ComparisonOperator.GreatThanOrEqual, ldLowerDate)); 
 			if (ldUpperDate != NullDefault.DateTimeDefault)
-				loWhere.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(lcTable, lcColumn, ComparisonOperator.LessThanOrEqual, ldUpperDate)); 
+				loWhere.AddWhereIDOperativeByCommonID(new IDOperativeByCommonID(lcModule, lcCommonId, ComparisonOperator.LessThanOrEqual, ldUpperDate)); 
 
 			loResult += base.PerformSearch(loWhere.WhereOperatives,false);
 			return loResult;

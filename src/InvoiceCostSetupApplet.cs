@@ -195,7 +195,7 @@ namespace Welririx.Inventory.Transactions
 		public Result OnInvoiceReceiptPopup()
 		{
 			Result result = Result.Success;			
-			int vendor = 1;
+			int vendorKey = 1;
 
 			IInvoiceCost invoiceCost = (IInvoiceCost)CompList.GetByID(m_InvoiceCost);
 
@@ -208,9 +208,9 @@ namespace Welririx.Inventory.Transactions
 
 					if (result.IsSuccess && !result.IsNoDataFound)
 					{
-						vendor = invoiceCost.Vendor.VendorKey;
+						vendorKey = invoiceCost.Vendor.VendorKey;
 
-						result = CallChildApplet("Welririx.Inventory.Transactions.InvoiceReceiptPopupApplet", new EventDelegate(OnInvoiceReceiptPopupClosed), vendor);
+						result = CallChildApplet("Welririx.Inventory.Transactions.InvoiceReceiptPopupApplet", new EventDelegate(OnInvoiceReceiptPopupClosed), vendorKey);
 					}
 					else
 					{

@@ -159,18 +159,18 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 
-			System.String selectedType = String.Empty;
+			System.String selectedInvoiceNumber = String.Empty;
 			
 			
 			Welririx.UI.Web.Controls.GridState gs = (Welririx.UI.Web.Controls.GridState)GetControlValContaining("gdSearch");
 
 			if (gs != null && gs.SelectedRows.Count > 0)
 			{
-				selectedType = (System.String)gs.SelectedRows[0].Cells.GetByInternalColumnID(@"InvoiceNumber").Value;
+				selectedInvoiceNumber = (System.String)gs.SelectedRows[0].Cells.GetByInternalColumnID(@"InvoiceNumber").Value;
 			}
 			
 			// close selection page
-			CloseModalView(false, selectedType);
+			CloseModalView(false, selectedInvoiceNumber);
 
 			return result;
 		}

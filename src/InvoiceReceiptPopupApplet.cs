@@ -112,21 +112,21 @@ namespace Welririx.Inventory.Transactions
 		{
 			DBOperativeCollection opList = new DBOperativeCollection();
 
-			DBOperativeCollection PaList = new DBOperativeCollection();
+			DBOperativeCollection opNotUsedList = new DBOperativeCollection();
 
 			opList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.Vendor.VendorKey", ComparisonOperator.EqualTo, m_Vendor));
 			opList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.UnitCost", ComparisonOperator.EqualTo, 0));
-			PaList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.HasUsedOnInvoice", ComparisonOperator.EqualTo, 'N'));
-			PaList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.HasUsedOnInvoice", ComparisonOperator.IsNull, true));
-			opList.Add(new IDOpNestCollection(PaList, Concatinator.Or, Concatinator.None));
+			opNotUsedList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.HasUsedOnInvoice", ComparisonOperator.EqualTo, 'N'));
+			opNotUsedList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.HasUsedOnInvoice", ComparisonOperator.IsNull, true));
+			opList.Add(new IDOpNestCollection(opNotUsedList, Concatinator.Or, Concatinator.None));
 
 			String colName = @"REVTRNNO";
 			if (CurrentUser.GetProvider().PlatformVendor == PlatformVendor.Oracle) 
 			{
 				colName = "UPPER(REVTRNNO)";
 			}
-			String docString = "(select distinct " + colName + " from INVENTORY.prttrnrev)";
-			opList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.TransactionNumber", ComparisonOperator.NotIn, new IDOpFreeForm(docString)));
+			String reversedSubquery = "(select distinct " + colName + " from INVENTORY.prttrnrev)";
+			opList.Add(new IDOperativeByCommonID(@"Inventory", @"ReceiptTransaction.TransactionNumber", ComparisonOperator.NotIn, new IDOpFreeForm(reversedSubquery)));
 
 			return base.PerformSearch(opList, false);
 		}

@@ -223,8 +223,8 @@ namespace Welririx.Inventory.Transactions
 					GridState.GridRow gridRow = grid.SelectedRows[ 0 ]; // the selected row
 					int poNumber = ( int )( gridRow.Cells[ 1 ].Value );
 					int iPOLineNumber = ( int )( gridRow.Cells[ 3 ].Value );
-					int iDelieryNumber = ( int )( gridRow.Cells[ 4 ].Value );
-					CloseModalView ( false, poNumber, iPOLineNumber, iDelieryNumber );
+					int iDeliveryNumber = ( int )( gridRow.Cells[ 4 ].Value );
+					CloseModalView ( false, poNumber, iPOLineNumber, iDeliveryNumber );
 				}
 				else
 				{

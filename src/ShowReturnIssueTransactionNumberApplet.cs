@@ -114,8 +114,8 @@ namespace Welririx.Inventory.Transactions
             string partNumber = GetStateValue("PartNumber") as string;
             result = SetControlValue("SearchEdit_ebPartNumber", partNumber);
 
-            bool isCommingFromResourceUsage = (bool)GetStateValue("FromResourceUsage");
-            if (!isCommingFromResourceUsage)
+            bool isComingFromResourceUsage = (bool)GetStateValue("FromResourceUsage");
+            if (!isComingFromResourceUsage)
             {
                 // enable the Part Number field
                 UI.Web.Controls.EditBox ebPartNoCntrl = FindControl("SearchEdit_ebPartNumber") as UI.Web.Controls.EditBox;

@@ -61,8 +61,8 @@ namespace Welririx.Inventory.Transactions
 			try{
                 result = base.InitialLoad();
 				if (result.IsSuccess) {
-                    bool transType = (bool)GetStateValue(m_TransactionType_Load);
-                    if (transType == true)
+                    bool loadTransTypes = (bool)GetStateValue(m_TransactionType_Load);
+                    if (loadTransTypes == true)
                     {
                         if (m_TRANSACTIONTYPE == null)
                         {
