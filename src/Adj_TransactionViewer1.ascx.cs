@@ -41,7 +41,7 @@ namespace Welririx.Inventory.Transactions
         /// </summary>
         private void InitializeComponent()
         { 
-            ((System.Web.UI.WebControls.TextBox)(this.ebLocationName)).TextChanged += new System.EventHandler(this.ebLocationName_TextChanged);
+            this.ebLocationName.TextChanged += new System.EventHandler(this.ebLocationName_TextChanged);
             this.Load += new System.EventHandler(this.Page_Load);
         }
 

@@ -35,7 +35,7 @@ namespace Welririx.Inventory.Transactions
 		/// </summary>
 		private void InitializeComponent()
 		{    
-            ((System.Web.UI.WebControls.TextBox)(this.HTMLComments)).TextChanged += new System.EventHandler(this.HTMLComments_TextChanged);
+            this.HTMLComments.TextChanged += new System.EventHandler(this.HTMLComments_TextChanged);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

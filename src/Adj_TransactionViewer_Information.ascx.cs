@@ -46,8 +46,8 @@ namespace Welririx.Inventory.Transactions
 		/// </summary>
 		private void InitializeComponent()
 		{    
-            ((System.Web.UI.WebControls.TextBox)(this.ebEmployee)).TextChanged += new System.EventHandler(this.ebEmployee_TextChanged);
-            ((System.Web.UI.WebControls.TextBox)(this.ebTotalCostOfAdj)).TextChanged += new System.EventHandler(this.ebTotalCostOfAdj_TextChanged);
+            this.ebEmployee.TextChanged += new System.EventHandler(this.ebEmployee_TextChanged);
+            this.ebTotalCostOfAdj.TextChanged += new System.EventHandler(this.ebTotalCostOfAdj_TextChanged);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 

@@ -57,7 +57,7 @@ namespace Welririx.Inventory.Transactions
         /// </summary>
         private void InitializeComponent()
         {    
-            ((System.Web.UI.WebControls.TextBox)(this.ebEmployee)).TextChanged += new System.EventHandler(this.ebEmployee_TextChanged);
+            this.ebEmployee.TextChanged += new System.EventHandler(this.ebEmployee_TextChanged);
             this.HeaderTitle = "Average Cost Adjustment Transaction";
             this.Load += new System.EventHandler(this.Page_Load);
 

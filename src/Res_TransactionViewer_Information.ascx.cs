@@ -10,7 +10,7 @@ using System.Web.UI.WebControls;
 namespace Welririx.Inventory.Transactions
 {
     /// <summary>
-    ///		Summary description for Res_TransactionViewer.
+    ///		Summary description for Res_TransactionViewer_Information.
     /// </summary>
     public class Res_TransactionViewer_Information : System.Web.UI.UserControl
     {

@@ -43,7 +43,7 @@ namespace Welririx.Inventory.Transactions
 		/// </summary>
 		private void InitializeComponent()
 		{    
-			((System.Web.UI.WebControls.TextBox)ebEmployee).TextChanged += new System.EventHandler(ebEmployee_TextChanged);
+			ebEmployee.TextChanged += new System.EventHandler(ebEmployee_TextChanged);
 			this.Load += new EventHandler(this.Page_Load);
 		}
 		#endregion
