@@ -38,16 +38,13 @@ namespace Welririx.Inventory.Transactions
 		protected Welririx.UI.Web.Controls.EditBox ebReason;
 		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
 
-		#region IPWEB20059568
 		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
 		protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
-		#endregion
 
 		#region "UI Variable Declaration"
 		
-		//PWEB20051123 - Stockarea needs to be added to the RFI screen.
 		protected Welririx.UI.Web.Controls.EditBox ebStockArea;
 
 		#endregion

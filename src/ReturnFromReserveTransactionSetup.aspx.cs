@@ -37,7 +37,6 @@ namespace Welririx.Inventory.Transactions
 		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
 		#region "UI Variable Declaration"
 		
-		//PWEB20051123 - Stockarea needs to be added to the RFR screen.
 		protected Welririx.UI.Web.Controls.EditBox ebStockArea;
 		
 		#endregion

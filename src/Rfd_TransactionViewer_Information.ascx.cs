@@ -30,14 +30,12 @@ namespace Welririx.Inventory.Transactions
 		protected Welririx.UI.Web.Controls.EditBox ebDate;
 		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
 
-		#region IPWEB20059568
 		
 		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
 		protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
 
-		#endregion 
 		
 		#region "UI Variable Declaration"
 		protected Welririx.UI.Web.Controls.CheckBox cbReopenPO;

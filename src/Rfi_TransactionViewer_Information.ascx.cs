@@ -34,7 +34,6 @@ namespace Welririx.Inventory.Transactions
 		protected Welririx.UI.Web.Controls.EditBox ebDate;
 		#endregion
 
-		#region IPWEB20059568
 		
 		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
@@ -42,7 +41,6 @@ namespace Welririx.Inventory.Transactions
 		
 		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
 
-		#endregion 
 		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
 		
 		#region "Page Load"

@@ -25,13 +25,11 @@ namespace Welririx.Inventory.Transactions
         protected Welririx.UI.Web.Controls.EditBox ebQuantity;
 		protected Welririx.UI.Web.Controls.EditBox ebTransactionLocation;
 		protected Welririx.UI.Web.Controls.EditBox ebDate;
-		#region IPWEB20059568
 
 		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
 		protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
-		#endregion 
 		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
 		
 		#region "Page Load"
