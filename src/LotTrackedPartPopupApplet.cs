@@ -13,14 +13,14 @@ namespace Welririx.Inventory.Transactions
 {
 	public class LotTrackedPartPopupApplet : Welririx.UI.Web.ChildVisualApplet
 	{
-		//This count indicates the number of popup calls for a transaction.  Due to pop-up calls being
-		//trigerred by multiple events multiple times, this count will ensure it only happens once.
 		private int m_StockInfoKey;
 		private string m_TranType;
 		private int m_TranNo;
 		private string m_AssDisPart;
 		private string m_PartNo;
 		private double m_UntrackedQty;
+		//This count indicates the number of popup calls for a transaction.  Due to pop-up calls being
+		//trigerred by multiple events multiple times, this count will ensure it only happens once.
 		private int m_PopupCount = int.MaxValue;
 
 		protected override string PageUrl
@@ -420,9 +420,9 @@ namespace Welririx.Inventory.Transactions
 
 				if (objArr != null)
 				{
-					object[,] arrJM = (object[,])objArr;
+					object[,] arrTrackedParts = (object[,])objArr;
 
-					if (arrJM != null)
+					if (arrTrackedParts != null)
 					{
 						if(m_TranType == "RFI")
 						{
@@ -430,8 +430,8 @@ namespace Welririx.Inventory.Transactions
 
 							if (issue != null)
 							{
-								((ITransactionCore)issue).OverrideSerial = true;
-								res = issue.ConvertToTrackedParts(m_TranNo, m_StockInfoKey, arrJM);
+								issue.OverrideSerial = true;
+								res = issue.ConvertToTrackedParts(m_TranNo, m_StockInfoKey, arrTrackedParts);
 							}
 						}
 						else if(m_TranType == "RFD")
@@ -440,8 +440,8 @@ namespace Welririx.Inventory.Transactions
 
 							if (receipt!=null)
 							{
-								((ITransactionCore)receipt).OverrideSerial = true;
-								res = receipt.ConvertPartsForDirectShipment(m_TranNo, m_StockInfoKey, arrJM);
+								receipt.OverrideSerial = true;
+								res = receipt.ConvertPartsForDirectShipment(m_TranNo, m_StockInfoKey, arrTrackedParts);
 							}
 						}
 						else
@@ -450,8 +450,8 @@ namespace Welririx.Inventory.Transactions
 
 							if (receipt!=null)
 							{
-								((ITransactionCore)receipt).OverrideSerial = true;
-								res = receipt.ConvertToTrackedParts(m_StockInfoKey, arrJM);
+								receipt.OverrideSerial = true;
+								res = receipt.ConvertToTrackedParts(m_StockInfoKey, arrTrackedParts);
 							}
 						}
 

@@ -269,14 +269,14 @@ namespace Welririx.Inventory.Transactions
 
 			if (ValidatePageControls() && PageValidation())
 			{
-				object[,] arrJM = null;
+				object[,] arrTrackedParts = null;
 				string strRow = "row";
 
 				for (int j = 0; j < m_RoundedQty; j++)
 				{
-					if (arrJM == null)
+					if (arrTrackedParts == null)
 					{
-						arrJM = new object[m_RoundedQty,3];
+						arrTrackedParts = new object[m_RoundedQty,3];
 					}
 						
 					string serial = strRow+j.ToString()+"_Serial";
@@ -289,16 +289,16 @@ namespace Welririx.Inventory.Transactions
 						
 					if (sSerialNo != "" && sLotNo != "")
 					{
-						arrJM[j,0] = sSerialNo;
-						arrJM[j,1] = sLotNo;
-						arrJM[j,2] = exDate;						
+						arrTrackedParts[j,0] = sSerialNo;
+						arrTrackedParts[j,1] = sLotNo;
+						arrTrackedParts[j,2] = exDate;						
 					}
 				}
 
-				if (arrJM != null && arrJM.GetLength(0) > 0)
+				if (arrTrackedParts != null && arrTrackedParts.GetLength(0) > 0)
 				{
 					string sessionKey;
-					SessionUtils.SetDatabaseSessionValue(VContext.Session, CurrentUser, out sessionKey, arrJM);
+					SessionUtils.SetDatabaseSessionValue(VContext.Session, CurrentUser, out sessionKey, arrTrackedParts);
 
                     IPartCatalog partCatalog = (IPartCatalog)NewComponent("Welririx.Inventory.PartCatalog");
                     partCatalog.PartKey = m_PartKey;

@@ -44,7 +44,7 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 			
-			result = OpenModalWindow(PageUrl, (600), (536), "Serialized and Lot-Tracked Popup");
+			result = OpenModalWindow(PageUrl, 600, 536, "Serialized and Lot-Tracked Popup");
 			
 			return result;
 		}
@@ -146,7 +146,7 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result resOverall = Result.Success;
 			resOverall = base.InitialLoad();
-			if((resOverall.IsSuccess))
+			if(resOverall.IsSuccess)
 			{				
 				if (m_StockInfoKey > 1)
 				{
@@ -170,7 +170,7 @@ namespace Welririx.Inventory.Transactions
 					partNo.Text = m_PartNo;
 				}
 
-				if(CurrentUser.HasAccess(35761))
+				if(CurrentUser.HasAccess((int)TransactionSecurityPrivileges.TransactionsGenerateLines4SerializedLotTracked))
 				{
 					double dUntrackedParts = 0;
 					resOverall = CheckUntrackedParts(out dUntrackedParts);
@@ -338,7 +338,7 @@ namespace Welririx.Inventory.Transactions
 			return result;
 		}
 
-		#region Child Applet besaviour
+		#region Child Applet behaviour
 
 		public Result ConvertParts()
        	{

@@ -59,7 +59,7 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 			
-			result = OpenModalWindow(PageUrl, (500), (416), "Serialized Part");
+			result = OpenModalWindow(PageUrl, 500, 416, "Serialized Part");
 			
 			return result;
 		}
@@ -109,7 +109,7 @@ namespace Welririx.Inventory.Transactions
 		/// <param name="dQty">Quantity to be received as serialized parts</param>
 		/// <param name="iPartKey">Part primary key</param>
 		/// <param name="iPopupCount">Popup count for arrays</param>
-		/// <param name="sAssDisPart">Assemble/dissemble indicatore</param>
+		/// <param name="sAssDisPart">Assemble/disassemble indicator</param>
 		public Result InitView(double dQty, int iPartKey, int iPopupCount, String sAssDisPart)
 		{
 			Result result = Result.Success;
@@ -265,15 +265,15 @@ namespace Welririx.Inventory.Transactions
 		{
 			Result result = Result.Success;
 
-			object[,] ary = null;
+			object[,] arrTrackedParts = null;
 			if(	base.ValidatePageControls() && PageValidation() )
 			{
 				string sPrefix = "row";
 				for(int i = 0; i < m_RoundedQty; i++)
 				{
-					if(ary == null)
+					if(arrTrackedParts == null)
 					{
-						ary = new object[m_RoundedQty, 2];
+						arrTrackedParts = new object[m_RoundedQty, 2];
 					}
   					string serialId = sPrefix+(i)+"_Serial";
 					string expDateId = sPrefix+(i)+"_ExpDate";
@@ -282,15 +282,15 @@ namespace Welririx.Inventory.Transactions
 					DateTime expDate = Convert.ToDateTime(GetControlValue(expDateId));
 					if(sValue != "")
 					{
-						ary[i,0] = sValue;
-						ary[i,1] = expDate;
+						arrTrackedParts[i,0] = sValue;
+						arrTrackedParts[i,1] = expDate;
 					}
 				}
 				
-				if(ary != null && ary.GetLength(0) > 0)
+				if(arrTrackedParts != null && arrTrackedParts.GetLength(0) > 0)
 				{
 					string newDataKey;
-					SessionUtils.SetDatabaseSessionValue(this.VContext.Session, CurrentUser, out newDataKey, ary);
+					SessionUtils.SetDatabaseSessionValue(this.VContext.Session, CurrentUser, out newDataKey, arrTrackedParts);
 
 					IPartCatalog part = (IPartCatalog)NewComponent("Welririx.Inventory.PartCatalog");
 					part.PartKey = m_PartKey;
@@ -306,7 +306,7 @@ namespace Welririx.Inventory.Transactions
 			Result result = Result.Success;
 			if(val != null && val.Length >0 && ((string)val[0] == "Cancel"))
 			{
-				ClearControl((string)m_ControlId);
+				ClearControl(m_ControlId);
 			}
 			return result;
 		}
