@@ -82,7 +82,6 @@ namespace Welririx.Inventory.Transactions
 
         public Result InitView(int StockInfoKey)
         {
-            Result result = Result.Success;
             return InitView(StockInfoKey, false);
         }
 		#endregion
@@ -92,7 +91,7 @@ namespace Welririx.Inventory.Transactions
         protected override Result AddWhereCriteria(SqlBuilder builder, ref ArrayList componentCollection)
 		{
 			Result result = Result.Success;
-			string sWhereStatmentForReserve = "PRTTRNV.TRNQTY <> (PRTTRNV.QTYRET+PRTTRNV.QTYISS)";
+			string sWhereStatementForReserve = "PRTTRNV.TRNQTY <> (PRTTRNV.QTYRET+PRTTRNV.QTYISS)";
 
 			result = base.AddWhereCriteria(builder, ref componentCollection);
 			if (result.IsSuccess)
@@ -100,9 +99,9 @@ namespace Welririx.Inventory.Transactions
 				if(builder.WhereOperatives != null && builder.WhereOperatives.Count > 0)
 				{
 					const string AND = "AND ";
-					sWhereStatmentForReserve = AND + sWhereStatmentForReserve;
+					sWhereStatementForReserve = AND + sWhereStatementForReserve;
 				}
-			    builder.AddWhereIDOperative(new IDOpFreeForm(sWhereStatmentForReserve));
+			    builder.AddWhereIDOperative(new IDOpFreeForm(sWhereStatementForReserve));
                 builder.AddWhereIDOperative(new IDOperativeByCommonID("Inventory","PartReserveTransaction.StockInformation",ComparisonOperator.EqualTo,stockInfoKey));
 			}
 			return result;

@@ -12,7 +12,7 @@ namespace Welririx.Inventory.Transactions
     /// </summary>
     public class SerializedLotTrackedPartPopupApplet : ChildVisualApplet
     {
-        private const string m_LOTRANSACTIONS = "LotTransactionCol";
+        private const string m_LOTTRANSACTIONS = "LotTransactionCol";
         private int m_StockInfoKey;
         private int m_TranNo;
         private string m_PartNo;
@@ -38,7 +38,7 @@ namespace Welririx.Inventory.Transactions
             Result result = Result.Success;
             result += base.SetDefaultValues();
             //add scenario defs here
-            CompList.Add("Welririx.Inventory.LotTransactionCollection", m_LOTRANSACTIONS);
+            CompList.Add("Welririx.Inventory.LotTransactionCollection", m_LOTTRANSACTIONS);
             return result;
         }
 
@@ -79,7 +79,7 @@ namespace Welririx.Inventory.Transactions
             {
                 // Load data 1st scenario
 
-                ILotTransactionCollection myLots = (ILotTransactionCollection)this.CompList.GetByID(m_LOTRANSACTIONS);
+                ILotTransactionCollection myLots = (ILotTransactionCollection)this.CompList.GetByID(m_LOTTRANSACTIONS);
 
                 DBOperativeCollection myOpCollection = new DBOperativeCollection();
                 string comID = "Inventory";
