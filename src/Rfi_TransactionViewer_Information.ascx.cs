@@ -3,8 +3,11 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using Welririx.Core;
 using Welririx.User.Compatibility;
+using Welririx.Inventory.Assets.Interface;
+using Welririx.Common.Controls.Interface;
+
+using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
 using Welririx.Inventory.AggregateTypes;
@@ -12,41 +15,39 @@ using Welririx.Inventory.AggregateTypes;
 
 namespace Welririx.Inventory.Transactions
 {
-	#region "Class Definition"
 	/// <summary>
-	///		Summary description for Rfd_TransactionViewer_Information.
+	///		Summary description for Rfi_TransactionViewer_Information.
 	///	</summary>
-	public class Rfd_TransactionViewer_Information : System.Web.UI.UserControl
+	public class Rfi_TransactionViewer_Information : System.Web.UI.UserControl
 	{
-        protected Welririx.UI.Web.Controls.EditBox ebTotalCost;
-        protected Welririx.UI.Web.Controls.EditBox ebRMANumber;
-        protected Welririx.UI.Web.Controls.EditBox ebDestBudgetNo;
-        protected Welririx.UI.Web.Controls.EditBox ebSourceBudgetNo;
-        protected Welririx.UI.Web.Controls.EditBox ebReason;
-
-		protected Welririx.UI.Web.Controls.EditBox ebDirTransNumber;
-		protected Welririx.UI.Web.Controls.EditBox ebQuantity;
+		#region "UI Variable declaration"
+		
+		//R5.8 - To capture whether the Parts was returned to stock
+		protected Welririx.UI.Web.Controls.EditBox ebPartsReturned;
+		protected Welririx.UI.Web.Controls.EditBox ebTotalCost;
+		protected Welririx.UI.Web.Controls.EditBox ebReason;
 		protected Welririx.UI.Web.Controls.EditBox ebTransactionLocation;
+		protected Welririx.UI.Web.Controls.EditBox ebIssTransNumber;
+		protected Welririx.UI.Web.Controls.EditBox ebUnitOfIssue;
+		protected Welririx.UI.Web.Controls.EditBox ebQuantity;
+		protected Welririx.UI.Web.Controls.EditBox ebRecEmployee;
 		protected Welririx.UI.Web.Controls.EditBox ebDate;
-		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
+		#endregion
 
-		#region IPWEB20059568
 		
 		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
+		protected Welririx.UI.Web.Controls.Label Label1;
+		
 		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
-		protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
 
-		#endregion 
+		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
 		
-		#region "UI Variable Declaration"
-		protected Welririx.UI.Web.Controls.CheckBox cbReopenPO;
-		#endregion
-		
-		
+		#region "Page Load"
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 		}
+		#endregion
 
 		#region Web Form Designer generated code
 		override protected void OnInit(EventArgs e)
@@ -68,6 +69,4 @@ namespace Welririx.Inventory.Transactions
 		}
 		#endregion
 	}
-	#endregion
-
 }

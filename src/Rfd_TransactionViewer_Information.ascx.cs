@@ -12,17 +12,36 @@ using Welririx.Inventory.AggregateTypes;
 
 namespace Welririx.Inventory.Transactions
 {
+	#region "Class Definition"
 	/// <summary>
-	///		Summary description for Rfr_TransactionViewer_Information.
+	///		Summary description for Rfd_TransactionViewer_Information.
 	///	</summary>
-	public class Rfr_TransactionViewer_Information : System.Web.UI.UserControl
+	public class Rfd_TransactionViewer_Information : System.Web.UI.UserControl
 	{
-		protected Welririx.UI.Web.Controls.EditBox ebLocation;
-		protected Welririx.UI.Web.Controls.EditBox ebResTransNumber;
+        protected Welririx.UI.Web.Controls.EditBox ebTotalCost;
+        protected Welririx.UI.Web.Controls.EditBox ebRMANumber;
+        protected Welririx.UI.Web.Controls.EditBox ebDestBudgetNo;
+        protected Welririx.UI.Web.Controls.EditBox ebSourceBudgetNo;
+        protected Welririx.UI.Web.Controls.EditBox ebReason;
+
+		protected Welririx.UI.Web.Controls.EditBox ebDirTransNumber;
 		protected Welririx.UI.Web.Controls.EditBox ebQuantity;
-		protected Welririx.UI.Web.Controls.EditBox ebReserveEmployee;
+		protected Welririx.UI.Web.Controls.EditBox ebTransactionLocation;
 		protected Welririx.UI.Web.Controls.EditBox ebDate;
 		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
+
+		
+		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
+		protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
+
+		
+		#region "UI Variable Declaration"
+		protected Welririx.UI.Web.Controls.CheckBox cbReopenPO;
+		#endregion
+		
+		
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 		}
@@ -43,14 +62,10 @@ namespace Welririx.Inventory.Transactions
 		/// </summary>
 		private void InitializeComponent()
 		{    
-			((System.Web.UI.WebControls.TextBox)ebEmployee).TextChanged += new System.EventHandler(ebEmployee_TextChanged);
 			this.Load += new EventHandler(this.Page_Load);
 		}
 		#endregion
-
-		private void ebEmployee_TextChanged(object sender, System.EventArgs e)
-		{
-
-		}
 	}
+	#endregion
+
 }

@@ -5,10 +5,13 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using Welririx.Core;
+using Welririx.AccessControl.Business;
 using Welririx.Core.Business;
+using Welririx.Inventory.AggregateTypes;
 using Welririx.User.Compatibility;
 using Welririx.UI.Web.Controls;
 using Welririx.Data.Query;
+using Welririx.Units.Aggregates.Interface;
 using Welririx.Inventory.Assets.Interface;
 using Welririx.Common.Controls.Interface;
 
@@ -16,41 +19,37 @@ using Welririx.Common.Controls.Interface;
 namespace Welririx.Inventory.Transactions
 {
 	/// <summary>
-	/// Summary description for ReturnFromIssueTransactionSetup.
+	/// Summary description for ReturnToVendorTransactionSetup.
 	/// </summary>
-	public class ReturnFromIssueTransactionSetup : Welririx.UI.Web.Controls.Page
+	public class ReturnToVendorTransactionSetup : Welririx.UI.Web.Controls.Page
 	{
-		protected Welririx.UI.Web.Controls.HTMLComments HTMLComments;
-        protected Welririx.UI.Web.Controls.GroupBox gbComments;
-        protected Welririx.UI.Web.Controls.EditBox ebUnitOfIssue;
+        protected Welririx.UI.Web.Controls.EditBox ebQuantity;
 		protected Welririx.UI.Web.Controls.EditBox ebTransactionLocation;
-		protected Welririx.UI.Web.Controls.EditBox ebQuantity;
 		protected Welririx.UI.Web.Controls.EditBox ebDate;
-		protected Welririx.UI.Web.Controls.EditBox ebRecEmployee;
 		protected Welririx.UI.Web.Controls.EditBox ebEmployee;
-		protected Welririx.UI.Web.Controls.GroupBox gbAdditionalInfo;
-		protected Welririx.UI.Web.Controls.EditBox ebPartDescription;
+        protected Welririx.UI.Web.Controls.GroupBox gbAssociated;
+        protected Welririx.UI.Web.Controls.EditBox ebPartDescription;
 		protected Welririx.UI.Web.Controls.EditBox ebPartNumber;
 		protected Welririx.UI.Web.Controls.EditBox ebLocationName;
-		protected Welririx.UI.Web.Controls.EditBox ebIssTransNumber;
-		protected Welririx.UI.Web.Controls.EditBox ebTotalCost;
-		protected Welririx.UI.Web.Controls.EditBox ebPartsReturned;
 		protected Welririx.UI.Web.Controls.EditBox ebReason;
-		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
+		protected Welririx.UI.Web.Controls.EditBox ebRMANumber;
+		protected Welririx.UI.Web.Controls.EditBox ebPOLineItem;
+		protected Welririx.UI.Web.Controls.EditBox ebReopenPO;
+        protected Welririx.UI.Web.Controls.HTMLComments HTMLComments;
+        protected Welririx.UI.Web.Controls.GroupBox gbComments;
+        protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
+        
 
-		#region IPWEB20059568
-		protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
-		protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
-		protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
-		protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
-		#endregion
+        protected Welririx.UI.Web.Controls.Label lblSourceBudgetNum;
+        protected Welririx.UI.Web.Controls.UserControlContainer uccSourceBudgetNum;
+        protected Welririx.UI.Web.Controls.UserControlContainer uccDestBudgetNum;
+        protected Welririx.UI.Web.Controls.Label lblDestBudgetNum;
 
-		#region "UI Variable Declaration"
-		
-		//PWEB20051123 - Stockarea needs to be added to the RFI screen.
+        #region "UI Variable Declaration"
 		protected Welririx.UI.Web.Controls.EditBox ebStockArea;
 
 		#endregion
+
 
 		#region "Page Load"
 		private void Page_Load(object sender, System.EventArgs e)
@@ -74,11 +73,10 @@ namespace Welririx.Inventory.Transactions
 		/// </summary>
 		private void InitializeComponent()
 		{
-			base.HeaderTitle = "Return From Issue Transaction";
+			base.HeaderTitle = "Return To Vendor Transaction";
 			this.Load += new EventHandler(this.Page_Load);
 
 		}
 		#endregion
-
-    }
+	}
 }
