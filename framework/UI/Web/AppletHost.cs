@@ -80,7 +80,7 @@ namespace Welririx.UI.Web
 		readonly Dictionary<string, VisualApplet> m_Loaded = new Dictionary<string, VisualApplet>();
 		readonly HashSet<string> m_Closed = new HashSet<string>();
 
-		/// <param name="session">the session store (HttpSessionState through SessionDictionary, or any dictionary)</param>
+		/// <param name="session">the session store (a Hashtable kept in the ASP.NET session, see Page.SessionHost, or any dictionary)</param>
 		/// <param name="webRoot">physical web folder when not hosted (tests); null under ASP.NET</param>
 		public AppletHost(IDictionary session, string webRoot)
 		{
