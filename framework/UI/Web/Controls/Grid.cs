@@ -162,7 +162,7 @@ namespace Welririx.UI.Web.Controls
 		internal void PostDeleted(IEnumerable<object> keys)
 		{
 			int number;
-			foreach (object key in keys) DeletedKeys.Add(int.TryParse(Converter.CastToString(key), out number) ? (object)number : key);
+			foreach (object key in keys) DeletedKeys.Add(int.TryParse(Converter.CastToString(key), out number) ? number : key);
 		}
 
 		/// <summary>Writes the posted edits into the data.</summary>
