@@ -19,7 +19,7 @@ namespace Welririx.Inventory.Transactions.Tests
 		}
 
 		[Fact]
-		public void ListsTheStockOfTheAreaAndIssuesTheChosenItems()
+		public void ListsTheAreasStockOpensTheIssueOnTheChosenItemsAndRelistsOnClose()
 		{
 			TestDatabase.Create();
 			TestDatabase.Sql("INSERT INTO PRTAREA (STKAREAKEY, STKAREA) VALUES (2, 'MAIN'), (3, 'EAST');"
