@@ -158,9 +158,9 @@ namespace Welririx.Inventory.Transactions.Tests
 		{
 			string setup;
 			AddReceipts(out setup, new Dictionary<string, object> { { "ebVendor", "V1" }, { "ebInvoiceNumber", "INV-1" } });
-			AppletHost shown = Request();
-			shown.Show(setup);
-			EditBox vendor = (EditBox)shown.Load(setup).FindControl("ebVendor");
+			AppletHost host = Request();
+			host.Show(setup);
+			EditBox vendor = (EditBox)host.Load(setup).FindControl("ebVendor");
 			Assert.False(vendor.Enabled);
 			// the box as the page renders it in its form: its "..." button is disabled with it
 			Page page = new Page { EnableEventValidation = false };
