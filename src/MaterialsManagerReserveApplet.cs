@@ -522,11 +522,7 @@ public Result InitView(List<int> stockItems, string stockAreaName, string Parent
 	/// <returns>Result</returns>
 	public override Result DefaultCloseRule()
 	{
-				Result result = Result.Success;
-				
-				result = this.CloseModalView(this.m_ParentId, "Welririx.Inventory.MaterialsManagement.MaterialsManagerInfoviewerApplet", "SearchOnReturnFromAction", null);
-
-				return result;
+				return this.CloseModalView(this.m_ParentId, "Welririx.Inventory.MaterialsManagement.MaterialsManagerInfoviewerApplet", "SearchOnReturnFromAction", null);
 	}
  }
 }
