@@ -87,9 +87,7 @@ namespace Welririx.Inventory.Transactions
 		/// </summary>
 		public override Result InitView()
 		{
-			Result res = Result.Success;
-			res = base.InitView(true,false,PageUrl);
-			return res;
+			return base.InitView(true,false,PageUrl);
 		}
 
 		/// <summary>

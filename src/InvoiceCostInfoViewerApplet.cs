@@ -131,9 +131,7 @@ namespace Welririx.Inventory.Transactions
 		/// <returns>The Result Structure.</returns>
 		protected override Result InitialLoad()
 		{
-			Result loResult = Result.Success;
-			loResult = base.InitialLoad();
-			return loResult;
+			return base.InitialLoad();
 		}
 		
 		protected override Result InitialLoad(string id)

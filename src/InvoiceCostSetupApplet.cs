@@ -121,11 +121,7 @@ namespace Welririx.Inventory.Transactions
 		/// <returns>result of the Applet InitView operation</returns>
 		public override Result InitView ()
 		{
-			Result result = Result.Success;
-
-			result = base.SetViewPage(PageUrl);
-		
-			return result;
+			return base.SetViewPage(PageUrl);
 		}
 
 		#endregion	

@@ -89,11 +89,7 @@ namespace Welririx.Inventory.Transactions
 		/// </summary>
 		protected override Result InitialLoad()
 		{
-			Result result = Result.Success;
-
-			result = base.InitialLoad();
-
-			return result;
+			return base.InitialLoad();
 		}
 
 		#endregion

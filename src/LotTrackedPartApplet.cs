@@ -51,11 +51,7 @@ namespace Welririx.Inventory.Transactions
         /// <returns> </returns>
         protected override Result SetDefaultValues()
         {
-            Result result = Result.Success;
-
-            result = base.SetDefaultValues();
-
-            return result;
+            return base.SetDefaultValues();
         }
 
         /// <summary>
@@ -63,9 +59,7 @@ namespace Welririx.Inventory.Transactions
         /// </summary>
         public override Result InitView()
         {
-            Result result = Result.Success;
-            result = OpenModalWindow(this.PageUrl, 500, 416, "Lot Tracked Part");
-            return result;
+            return OpenModalWindow(this.PageUrl, 500, 416, "Lot Tracked Part");
         }
 
         /// <summary>

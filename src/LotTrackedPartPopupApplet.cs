@@ -30,16 +30,12 @@ namespace Welririx.Inventory.Transactions
 		
 		protected override Result SetDefaultValues()
 		{
-			Result res = Result.Success;
-			res = base.SetDefaultValues();
-			return res;
+			return base.SetDefaultValues();
 		}
 
 		public override Result InitView()
 		{
-			Result res = Result.Success;
-			res = OpenModalWindow(PageUrl, 600, 536, "Lot-Tracked Part Popup");
-			return res;
+			return OpenModalWindow(PageUrl, 600, 536, "Lot-Tracked Part Popup");
 		}
 
 		public Result InitView(int iStockInfoKey)

@@ -31,16 +31,12 @@ namespace Welririx.Inventory.Transactions
 		
 		protected override Result SetDefaultValues()
 		{
-			Result res = Result.Success;
-			res = base.SetDefaultValues();
-			return res;
+			return base.SetDefaultValues();
 		}
 
 		public override Result InitView()
 		{
-			Result res = Result.Success;
-			res = OpenModalWindow(PageUrl, 500, 416, "Serialized/Lot Tracked Part");
-			return res;
+			return OpenModalWindow(PageUrl, 500, 416, "Serialized/Lot Tracked Part");
 		}
 
 		//This signature uses when CreateKit and CreateAssembly were first opening the popup.

@@ -42,11 +42,7 @@ namespace Welririx.Inventory.Transactions
 		
 		public override Result  InitView()
 		{
-			Result result = Result.Success;
-			
-			result = OpenModalWindow(PageUrl, 600, 536, "Serialized and Lot-Tracked Popup");
-			
-			return result;
+			return OpenModalWindow(PageUrl, 600, 536, "Serialized and Lot-Tracked Popup");
 		}
 
 		/// <summary>

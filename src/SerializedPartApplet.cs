@@ -57,11 +57,7 @@ namespace Welririx.Inventory.Transactions
 		
 		public override Result  InitView()
 		{
-			Result result = Result.Success;
-			
-			result = OpenModalWindow(PageUrl, 500, 416, "Serialized Part");
-			
-			return result;
+			return OpenModalWindow(PageUrl, 500, 416, "Serialized Part");
 		}
 
 		/// <summary>

@@ -64,11 +64,7 @@ namespace Welririx.Inventory.Transactions
         /// </summary>
         public override Result InitView()
         {
-            Result result = Result.Success;
-
-            result = this.InitView(true, true, this.PagePath + "/ShowReturnIssueTransactionNumberLookup.ascx");
-
-            return result;
+            return this.InitView(true, true, this.PagePath + "/ShowReturnIssueTransactionNumberLookup.ascx");
         }
 
 

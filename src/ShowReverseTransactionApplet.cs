@@ -60,11 +60,7 @@ namespace Welririx.Inventory.Transactions
             //
             // Set the page to the ascx name
             //
-            Result result = Result.Success;
-
-            result = this.InitView(true, true, this.PagePath + "/ShowReverseTransactionLookup.ascx");
-
-            return result;
+            return this.InitView(true, true, this.PagePath + "/ShowReverseTransactionLookup.ascx");
         }
 
         /// <summary>

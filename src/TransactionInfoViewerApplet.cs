@@ -86,9 +86,7 @@ namespace Welririx.Inventory.Transactions
 		/// <returns>Returns the Result</returns>
 		public override Result InitView()
 		{
-			Result result = Result.Success;
-			result = OpenWindow (PageUrl, 800, 636);
-			return result;
+			return OpenWindow (PageUrl, 800, 636);
 		}
 
 		/// <summary>
@@ -986,9 +984,7 @@ namespace Welririx.Inventory.Transactions
 		/// <returns></returns>
 		public Result OnRequisitionPopup ()
 		{
-			Result result = Result.Success;
-			result = CallChildApplet("Welririx.Inventory.Transactions.RequisitionLineItemPopupApplet", new EventDelegate (OnRequisitionPopupClosed));					
-			return result;
+			return CallChildApplet("Welririx.Inventory.Transactions.RequisitionLineItemPopupApplet", new EventDelegate (OnRequisitionPopupClosed));
 		}
 
 		/// <summary>

@@ -40,9 +40,7 @@ namespace Welririx.Inventory.Transactions
 	#region InitView
 		public override Result InitView()
 		{
-			Result result = Result.Success;
-			result = base.InitView(false, PagePath + "/TransactionLookup.ascx");
-			return result;
+			return base.InitView(false, PagePath + "/TransactionLookup.ascx");
 		}
 
         public override Result InitView(object TranType)
