@@ -106,7 +106,7 @@ namespace Welririx.Inventory.Transactions
                             }
                         }
                     }
-                    else if (iOIssue.WorkOrder.WorkOrderNumber == 1 && issuesFromWorkOrder != false)
+                    else if (iOIssue.WorkOrder.WorkOrderNumber == 1 && issuesFromWorkOrder)
                     {
                         iOIssue.TransactionNumber = TransNumber;
                         result += iOIssue.LoadByKey();

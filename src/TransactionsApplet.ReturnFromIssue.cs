@@ -215,7 +215,7 @@ namespace Welririx.Inventory.Transactions {
 														bool bMatCostUpdated = true;
 														result += UpdateOrDeleteMaterialCostRecord(oTrans.FromTransactionNumber.TransactionNumber, 
 															oTrans.Quantity, strCostingMethod, out bMatCostUpdated);
-														if(result.IsSuccess && bMatCostUpdated != false) {
+														if(result.IsSuccess && bMatCostUpdated) {
 															result += oTrans.CommitTransaction("ReturnIssue");
 
 															if((bool)GetStateValue("FromResourceUsage")==true) {

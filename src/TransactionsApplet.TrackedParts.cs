@@ -137,7 +137,7 @@ namespace Welririx.Inventory.Transactions
                                         {
                                             res += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartApplet", new EventDelegate(ReturnFromPreSaveDisassembleForReceipt), new object[] { dQty, part.PartKey, iCountTrackedParts });
                                         }
-                                        else if (!bIsSerialized && bIsLotTracked != false)
+                                        else if (!bIsSerialized && bIsLotTracked)
                                         {
                                             res += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartApplet", new EventDelegate(ReturnFromPreSaveDisassembleForReceipt), new object[] { dQty, part.PartKey, iCountTrackedParts });
                                         }
@@ -162,7 +162,7 @@ namespace Welririx.Inventory.Transactions
                                 {
                                     res += CallChildApplet("Welririx.Inventory.Transactions.SerializedPartPopupApplet", new EventDelegate(ReturnFromPreSaveDisassembleForIssue), new object[] { disTran.StockInformation.StockInformationKey, iCountTrackedParts });
                                 }
-                                else if (!bIsSerialized && bIsLotTracked != false)
+                                else if (!bIsSerialized && bIsLotTracked)
                                 {
                                     res += CallChildApplet("Welririx.Inventory.Transactions.LotTrackedPartPopupApplet", new EventDelegate(ReturnFromPreSaveDisassembleForIssue), new object[] { disTran.StockInformation.StockInformationKey, iCountTrackedParts });
                                 }
@@ -300,7 +300,7 @@ namespace Welririx.Inventory.Transactions
                         arrData[i, 1] = Convert.ToDateTime(oExpDate);
                     }
                 }
-                else if (bIsSerialized == false && bIsLotTracked != false)
+                else if (bIsSerialized == false && bIsLotTracked)
                 {
                     if (arrData == null)
                     {
@@ -417,7 +417,7 @@ namespace Welririx.Inventory.Transactions
                         
                     }
                 }
-                else if (!bSerialized && bLotTracked != false)
+                else if (!bSerialized && bLotTracked)
                 {
                     for (int r = 0; r < arrTrackedParts.GetLength(0); r++)
                     {
