@@ -638,7 +638,7 @@ namespace Welririx.Inventory.Transactions
 						{
 							LotStockParts.Add(stockInformationKey, LotSerializeStatus.SerializedOnly);
 						}
-						else if (!isSerialized && isTrackedByLotNumber != false)
+						else if (!isSerialized && isTrackedByLotNumber)
 						{
 							LotStockParts.Add(stockInformationKey, LotSerializeStatus.LotTrackedOnly);
 						}
