@@ -1078,7 +1078,7 @@ namespace Welririx.Inventory.Transactions
 				bool serialized = part.IsSerialized;
 				bool lotTracked = part.IsTrackedByLotNumber;
 
-				if ( (serialized && !lotTracked) || (serialized && (lotTracked != false)) )
+				if ( (serialized && !lotTracked) || (serialized && lotTracked) )
 				{
 					//This is serialized (Serialized/Both) - access the Serialized tab
 					result = LoadSerializedParts();
