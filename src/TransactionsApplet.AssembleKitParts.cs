@@ -697,7 +697,6 @@ namespace Welririx.Inventory.Transactions
 			int TheStockInformationKey = 0;
 
 			System.Data.DataSet theData = null;
-			string theDataItem = "";
 			string StockArea	= (GetStateValue("StockArea") as string);				
 			int StkAreaKey = 0;
 			int PrtCatKey = 0;
